@@ -1,0 +1,19 @@
+#nullable enable
+using AndroidX.Lifecycle;
+using Java.Lang;
+
+namespace App.Droid.Utils.UI
+{
+    /// <summary>
+    /// Wrapper para guardar qualquer tipo do c# dentro do android.
+    /// </summary>
+    public class LiveDataHolder<T> : Object
+    {
+        public LiveDataHolder(T value)
+        {
+            Value = value;
+        }
+
+        public T Value { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Core.Administrativo.RecursosBeta
+{
+    public interface IAcessoRecursoBetaGateway
+    {
+        bool TemAcessoARecurso(string recurso);
+    }
+}

@@ -1,0 +1,10 @@
+namespace Core.CondicoesDePagamento
+{
+    public static class CondicaoPagamentoSQLiteGatewayFactory
+    {
+        public static ICondicaoPagamentoGateway Make(int contaID)
+        {
+            return new CondicaoPagamentoSQLiteGateway(contaID);
+        }
+    }
+}

@@ -1,0 +1,21 @@
+using Core.Infraestrutura.Utils;
+
+namespace Core.CondicoesDePagamento
+{
+    public static class FormatarLabelCondicaoDePagamento
+    {
+        public static string Formatar(string nome, decimal? valorMinimo)
+        {
+            var valorMinimoString = string.Empty;
+
+            if (valorMinimo.HasValue)
+            {
+                // Formats with the current culture's currency symbol, as in " (Val. mín.: R$
+                // 50,00)" under pt-BR.
+                valorMinimoString = $" (Val. mín.: {valorMinimo:C})";
+            }
+
+            return nome + valorMinimoString;
+        }
+    }
+}

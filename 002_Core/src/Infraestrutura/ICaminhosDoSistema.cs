@@ -1,0 +1,10 @@
+namespace Core.Infraestrutura
+{
+    public interface ICaminhosDoSistema
+    {
+        /// <summary>
+        /// The root path of the app's storage.
+        /// </summary>
+        string CaminhoPadraoDoSistema { get; }
+    }
+}

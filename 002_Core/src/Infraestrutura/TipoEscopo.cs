@@ -1,0 +1,11 @@
+namespace Core.Infraestrutura
+{
+    public enum TipoEscopo
+    {
+        /// <summary>
+        /// Item is the only scope defined.
+        /// </summary>
+        Nenhum = 0,
+        Item = 1
+    }
+}

@@ -1,0 +1,10 @@
+namespace Core.Novidades
+{
+    /// <summary>
+    /// Reports whether a news synchronization is pending.
+    /// </summary>
+    public interface IVerificarPendenciaDeSincronizarNovidadeUseCase
+    {
+        bool Executar();
+    }
+}

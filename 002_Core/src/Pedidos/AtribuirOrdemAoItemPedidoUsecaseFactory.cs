@@ -1,0 +1,10 @@
+namespace Core.Pedidos
+{
+    public static class AtribuirOrdemAoItemPedidoUsecaseFactory
+    {
+        public static AtribuirOrdemAoItemPedidoUsecase Make()
+        {
+            return new AtribuirOrdemAoItemPedidoUsecase();
+        }
+    }
+}

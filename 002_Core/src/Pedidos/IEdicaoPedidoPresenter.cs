@@ -1,0 +1,10 @@
+namespace Core.Pedidos
+{
+    /// <summary>
+    /// Updates the order screen when the profitability configuration changes.
+    /// </summary>
+    public interface IEdicaoPedidoPresenter
+    {
+        void AtualizarConfiguracaoDeRentabilidadeDoPedido(int configuracaoRentabilidadeID);
+    }
+}

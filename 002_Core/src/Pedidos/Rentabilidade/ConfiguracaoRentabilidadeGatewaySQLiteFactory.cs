@@ -1,0 +1,10 @@
+namespace Core.Pedidos.Rentabilidade
+{
+    public static class ConfiguracaoRentabilidadeGatewaySQLiteFactory
+    {
+        public static IConfiguracaoRentabilidadeGateway Make(int contaID)
+        {
+            return new ConfiguracaoRentabilidadeGatewaySQLite(contaID);
+        }
+    }
+}

@@ -1,0 +1,12 @@
+namespace Core.Pedidos.Rentabilidade
+{
+    /// <summary>
+    /// Desativada, the default, turns profitability off.
+    /// </summary>
+    public enum TipoRentabilidadeEnum
+    {
+        Desativada,
+        PorPrecoMinimo,
+        PorDesconto
+    }
+}

@@ -1,0 +1,11 @@
+namespace Core.Pedidos.ViewModels
+{
+    /// <summary>
+    /// Message kind for grid V3.
+    /// </summary>
+    public enum TipoDaMensagem
+    {
+        MensagemDeSucesso,
+        MensagemDeErro
+    }
+}

@@ -1,0 +1,10 @@
+namespace Core.Representadas
+{
+    /// <summary>
+    /// Tells whether a client may buy from a given supplier.
+    /// </summary>
+    public interface IRepresentadaClienteGateway
+    {
+        bool TemAcesso(int clienteID, int representadaID);
+    }
+}

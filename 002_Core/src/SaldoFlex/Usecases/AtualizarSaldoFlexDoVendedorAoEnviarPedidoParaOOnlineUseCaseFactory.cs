@@ -1,0 +1,14 @@
+using Core.Pedidos;
+
+namespace Core.SaldoFlex.Usecases
+{
+    public static class AtualizarSaldoFlexDoVendedorAoEnviarPedidoParaOOnlineUseCaseFactory
+    {
+        public static AtualizarSaldoFlexDoVendedorAoEnviarPedidoParaOOnlineUseCase Make()
+        {
+            return new AtualizarSaldoFlexDoVendedorAoEnviarPedidoParaOOnlineUseCase(
+                PossuiAcessoAoSaldoFlexUseCaseFactory.Make(),
+                ContaCorrenteGateway.Make());
+        }
+    }
+}

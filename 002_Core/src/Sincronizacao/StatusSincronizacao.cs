@@ -1,0 +1,28 @@
+namespace Core.Sincronizacao
+{
+    /// <summary>
+    /// Sync outcomes; only Sucesso means success, and the others map to specific user messages.
+    /// </summary>
+    public enum StatusSincronizacao
+    {
+        PerdeuAcesso,
+        Sucesso,
+        ErroConexao,
+        ErroLogin,
+        EmpresaBloqueada,
+        ErroEnvioRegistro,
+        ErroBuscaRegistros,
+        ErroCadastroConta,
+        ErroMultiplosLogins,
+        Bloqueado,
+        EmailExistente,
+        ErroBuscaCaptcha,
+        ErroConsultaCnpj,
+        BloqueioDeVendasSemEstoque,
+        SaldoFlexInsuficiente,
+        ErroMensagemDaApi,
+        ColaboradorBloqueado,
+        PedidoClienteBloqueado,
+        LimiteCreditoIndisponivel
+    }
+}
