@@ -4,7 +4,7 @@ using Android.App;
 using Android.OS;
 using AndroidX.AppCompat.App;
 using Android.Runtime;
-using App.Droid.Utils.LifeCycle;
+using App.Droid.Utils.Lifecycle;
 using AndroidX.Lifecycle;
 using Core.Infraestrutura.Inicializacao;
 using Sentry;

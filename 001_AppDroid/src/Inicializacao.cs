@@ -4,7 +4,6 @@ using Android.Content;
 using Android.OS;
 using Android.Runtime;
 using AndroidX.AppCompat.App;
-using App.Droid.Configuracoes;
 using Xamarin.Essentials;
 using Core.Administrativo;
 using Core.Infraestrutura;

@@ -4,12 +4,10 @@ using Android.Content;
 using Android.Content.PM;
 using AndroidX.AppCompat.App;
 using App.Droid.Agenda.Notificacoes;
-using App.Droid.Configuracoes;
 
 using App.Droid.Menu;
 using App.Droid.Pedidos.ListagemPedidos;
 using App.Droid.Usuarios;
-using Core.Comercial.Pedidos;
 using Core.Infraestrutura;
 using Core.Infraestrutura.Utils;
 using Core.Infraestrutura.Preferencias;
@@ -27,9 +25,6 @@ using App.Droid.Utils.Lifecycle;
 using App.Droid.Utils.UI;
 using AndroidX.Lifecycle;
 using Android.Net;
-using Core.Agenda.Activitys;
-using Core.Infraestrutura.Data.Model;
-using App.Droid.Agenda.Repositorios;
 using App.Droid.Pedidos.ListagemPedidosRefactor;
 
 namespace App.Droid

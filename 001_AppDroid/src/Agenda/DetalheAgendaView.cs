@@ -12,6 +12,7 @@ using Android.Views;
 using App.Droid.Extensions;
 using App.Droid.Utils;
 using App.Droid.Utils.UI;
+using App.Droid.Utils.UI.Widget;
 using App.Droid.Utils.UI.Converters;
 using Core.Agenda;
 using Core.Agenda.UI;

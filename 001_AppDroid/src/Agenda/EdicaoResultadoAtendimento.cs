@@ -8,7 +8,6 @@ using App.Droid.Utils.Lifecycle;
 using Core.Agenda.UI;
 using Core.Infraestrutura.Utils;
 using ReactiveUI;
-using ReactiveUI.Droid;
 using System;
 using System.Collections.Generic;
 using System.Linq.Expressions;

@@ -7,6 +7,7 @@ using Android.Widget;
 using AndroidX.AppCompat.Widget;
 using App.Droid.Utils;
 using App.Droid.Utils.UI;
+using App.Droid.Utils.UI.Widget;
 using App.Droid.Utils.UI.Converters;
 using App.Droid.Views;
 using Core.Agenda.UI;

@@ -6,6 +6,7 @@ using Android.Views;
 using Android.Widget;
 using App.Droid.Clientes;
 using App.Droid.Utils.UI;
+using App.Droid.Utils.UI.Widget;
 using App.Droid.Views;
 using Core.Agenda;
 using Core.Agenda.UI;

@@ -2,11 +2,9 @@ using System;
 using AndroidX.Lifecycle;
 using Core.Agenda.UI;
 using Core.Infraestrutura.UI;
-using CheckInCheckOutParametros = Core.Clientes.Atendimentos.CheckInCheckouts.UI.CheckInCheckOutParametros;
 using App.Droid.Utils.UI;
 using App.Droid.Utils.UI.Navegacao;
 using System.Reactive.Linq;
-using Core.Produtos.Filtros.UI.Legacy;
 
 namespace App.Droid.Agenda
 {

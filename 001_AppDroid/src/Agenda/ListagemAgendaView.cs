@@ -5,7 +5,6 @@ using AndroidX.RecyclerView.Widget;
 using App.Droid.Utils.UI;
 using Google.Android.Material.Tabs;
 using ReactiveUI;
-using ReactiveUI.Droid;
 using Core.Agenda.UI;
 using System;
 using System.Linq;

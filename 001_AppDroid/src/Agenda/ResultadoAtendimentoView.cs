@@ -6,7 +6,7 @@ using Android.Widget;
 using AndroidX.AppCompat.Widget;
 using AndroidX.Core.Widget;
 using App.Droid.Utils.UI.Converters;
-using App.Utils;
+using App.Droid.Utils;
 using Core.Agenda;
 using Core.Agenda.UI;
 using Core.Pedidos;

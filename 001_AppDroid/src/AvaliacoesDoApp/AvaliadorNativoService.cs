@@ -7,6 +7,7 @@ using Core.Infraestrutura.Utils;
 using Java.Lang;
 using Xamarin.Google.Android.Play.Core.Review;
 using Exception = Java.Lang.Exception;
+using Task = Android.Gms.Tasks.Task;
 
 namespace App.Droid.AvaliacoesDoApp;
 

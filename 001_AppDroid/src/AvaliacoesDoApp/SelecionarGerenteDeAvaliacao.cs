@@ -1,5 +1,6 @@
 using Android.App;
 using Android.Gms.Tasks;
+using Task = Android.Gms.Tasks.Task;
 using Xamarin.Google.Android.Play.Core.Review;
 using Xamarin.Google.Android.Play.Core.Review.Testing;
 

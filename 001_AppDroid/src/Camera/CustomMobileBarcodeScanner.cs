@@ -4,6 +4,7 @@ using Android.Content;
 using Xamarin.Essentials;
 using ZXing;
 using ZXing.Mobile;
+using Result = ZXing.Result;
 
 namespace App.Droid.Camera
 {

@@ -7,7 +7,6 @@ using Core.Infraestrutura;
 using Core.Infraestrutura.Utils;
 using Core.Metricas;
 using Core.Metricas.Interfaces;
-using Core.Parceiros;
 using App.Droid.Metricas;
 
 namespace App.Droid.Clientes

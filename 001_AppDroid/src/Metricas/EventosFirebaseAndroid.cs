@@ -1,6 +1,6 @@
 using Android.Content;
 using Android.OS;
-using Core.Empresas.InformacoesEmpresa;
+using static Core.Empresas.InformacoesEmpresa;
 using Core.Metricas;
 using Core.Metricas.Interfaces;
 using Firebase.Analytics;

@@ -26,7 +26,7 @@ using Core.Produtos.Grades;
 using Core.Produtos.Imagens;
 using Core.SaldoFlex.Usecases;
 using Core.TabelasDePreco;
-using Core.TabelasDePreco.TabelaPreco;
+using static Core.TabelasDePreco.TabelaPreco;
 
 using System.Collections;
 using Core.Impostos;

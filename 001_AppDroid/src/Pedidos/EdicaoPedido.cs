@@ -14,7 +14,6 @@ using Android.Text.Style;
 using Android.Views;
 using Android.Widget;
 using App.Droid.Agenda;
-using App.Droid.CondicoesPagamento;
 using App.Droid.Produtos;
 using App.Droid.Representadas;
 using App.Droid.Showcase;
@@ -62,9 +61,6 @@ using App.Droid.Pedidos.ListagemPedidosRefactor;
 using App.Droid.Pedidos.EdicaoPedidoConfigurarSeletores;
 using App.Droid.Presenters;
 using App.Droid.SaldoFlex.Presenters;
-using AndroidX.LocalBroadcastManager.Widget;
-using Core.CondicoesDePagamento.ValorMinimoPorCondicaoDePagamento;
-using Core.Pedidos.CamposCustom.Entities;
 using Core.SaldoFlex;
 using Core.SaldoFlex.Usecases;
 using Core.SaldoFlex.UI.Usecases;
@@ -74,7 +70,6 @@ using Core.PoliticasComerciais.Factories;
 using Core.PoliticasComerciais.Usecases;
 using Core.SaldoFlex.UI.Presenters;
 using App.Droid.Pedidos.EdicaoPedidoViews;
-using Core.Clientes.Titulos.UiControllers;
 using Core.Colaboradores;
 namespace App.Droid.Pedidos
 {

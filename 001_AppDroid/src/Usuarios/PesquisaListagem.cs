@@ -4,7 +4,7 @@ using Android.OS;
 using Android.Widget;
 using AndroidX.AppCompat.App;
 using Core.Administrativo.CriarConta;
-using Core.Empresas.InformacoesEmpresa;
+using static Core.Empresas.InformacoesEmpresa;
 using Newtonsoft.Json;
 
 namespace App.Droid.Usuarios

@@ -7,7 +7,7 @@ using Android.Widget;
 using AndroidX.AppCompat.App;
 using Core.Administrativo;
 using Core.Administrativo.CriarConta;
-using Core.Empresas.InformacoesEmpresa;
+using static Core.Empresas.InformacoesEmpresa;
 using Core.Infraestrutura;
 using Core.Infraestrutura.Utils;
 using Core.Metricas.Interfaces;

@@ -4,7 +4,7 @@ using Android.OS;
 using AndroidX.AppCompat.App;
 using AndroidX.AppCompat.Widget;
 using Core.Administrativo.CriarConta;
-using Core.Empresas.InformacoesEmpresa;
+using static Core.Empresas.InformacoesEmpresa;
 using Newtonsoft.Json;
 using System;
 using Android.Widget;

@@ -3,7 +3,7 @@ using Android.App;
 using Android.Content;
 using Android.Views;
 using Android.Widget;
-using Core.Empresas.InformacoesEmpresa;
+using Core.Empresas;
 
 namespace App.Droid.Usuarios
 {

@@ -6,7 +6,7 @@ using Android.OS;
 using Android.Views;
 using Android.Widget;
 using App.Droid.Utils.UI;
-using AppGestaoDePedidos;
+using App.Droid;
 using Core.Infraestrutura.Utils;
 using Xamarin.Essentials;
 

@@ -6,7 +6,7 @@ using Android.Util;
 using Android.Views;
 using Android.Widget;
 using AndroidX.Fragment.App;
-using Core.Extensions;
+using Core.Infraestrutura.Extensions;
 
 
 namespace App.Droid.Utils {

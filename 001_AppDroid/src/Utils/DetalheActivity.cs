@@ -7,7 +7,7 @@ namespace App.Droid.Utils
     using Android.Widget;
     using AndroidX.AppCompat.App;
     using AndroidX.AppCompat.Widget;
-    using App.Droid.Extensions;
+    using global::App.Droid.Extensions;
 
     [Android.App.ActivityAttribute(
            Label = "DetalheActivity")]

@@ -6,8 +6,8 @@ namespace App.Droid.Utils {
 	using Android.Graphics;
 	using Android.Views;
 	using Android.Widget;
-	using App.Droid.Extensions;
-	using App.Droid.Utils;
+	using global::App.Droid.Extensions;
+	using global::App.Droid.Utils;
 	using Core.Infraestrutura;
 	using Core.Infraestrutura.Utils;
 

@@ -78,13 +78,13 @@ namespace App.Droid.Utils
                                 break;
                             }
                             // Removes one character at the end, then reapplies the quantity mask.
-                            qtd.Text = AplicarMascara.Executar(CamposEnum.quantidade, qtd.Text, "", qtd.Text.Length - 1, 1);
+                            qtd.Text = AplicarMascara.Executar(CamposEnum.Quantidade, qtd.Text, "", qtd.Text.Length - 1, 1);
                             break;
                         case nameof(TipoTeclaNumerica.Virgula):
-                            qtd.Text = AplicarMascara.Executar(CamposEnum.quantidade, qtd.Text, ",", qtd.Text.Length, 0);
+                            qtd.Text = AplicarMascara.Executar(CamposEnum.Quantidade, qtd.Text, ",", qtd.Text.Length, 0);
                             break;
                         default:
-                            qtd.Text = AplicarMascara.Executar(CamposEnum.quantidade, qtd.Text, ((Button)sender).Text, qtd.Text.Length, 0);
+                            qtd.Text = AplicarMascara.Executar(CamposEnum.Quantidade, qtd.Text, ((Button)sender).Text, qtd.Text.Length, 0);
                             break;
                     }
                 };

@@ -3,6 +3,7 @@ using Java.Lang;
 using System.Collections.Generic;
 using static AndroidX.Fragment.App.FragmentManager;
 using static Java.Lang.String;
+using String = Java.Lang.String;
 
 namespace App.Droid.Utils
 {

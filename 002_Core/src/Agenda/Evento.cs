@@ -4,7 +4,7 @@ using Core.Empresas;
 using Core.Infraestrutura;
 using Core.Roteirizacao;
 using Core.Sincronizacao;
-using Core.Sincronizacao.GeradorDeJsonParaModelsDaSincronizacao;
+using static Core.Sincronizacao.GeradorDeJsonParaModelsDaSincronizacao;
 using Newtonsoft.Json;
 using SQLite;
 using System;

@@ -20,7 +20,7 @@ namespace Core.CasasDecimais
             return AjustarSinalDeNegativoParaAntesDoSimboloMonetario(moeda, ApresentarValorMonetario.Executar(campo, valor));
         }
 
-        public static string Executar(decimal valor, string moeda, int casasDecimais = 2)
+        public static string Executar(decimal valor, string moeda = "0", int casasDecimais = 2)
         {
             return AjustarSinalDeNegativoParaAntesDoSimboloMonetario(moeda, ApresentarValorMonetario.Executar(valor, casasDecimais));
         }

@@ -52,7 +52,7 @@ namespace Core.CasasDecimais
         /// <param name="valor">Valor que vai ser apresentado.</param>
         /// <param name="moeda">Descrição da moeda com o Simbolo para ser apresentado.</param>
         /// <returns>Valor monetário formatado de acordo com a moeda.</returns>
-        public virtual string ApresentarComMoeda(decimal valor, string moeda)
+        public virtual string ApresentarComMoeda(decimal valor, string moeda = "0")
         {
             return ApresentarValorMonetarioComMoeda.Executar(Campo, valor, moeda);
         }
@@ -63,7 +63,7 @@ namespace Core.CasasDecimais
         /// <param name="valor">Valor que vai ser apresentado.</param>
         /// <param name="moeda">Descrição da moeda com o Simbolo para ser apresentado.</param>
         /// <returns>Valor monetário formatado de acordo com a moeda.</returns>
-        public virtual string ApresentarComMoeda(decimal? valor, string moeda)
+        public virtual string ApresentarComMoeda(decimal? valor, string moeda = "0")
         {
             return ApresentarValorMonetarioComMoeda.Executar(Campo, valor, moeda);
         }

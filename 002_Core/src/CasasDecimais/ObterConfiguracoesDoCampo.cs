@@ -17,10 +17,10 @@ namespace Core.CasasDecimais
         /// Overload with the flag passed in, so callers can pick the table without reading the beta
         /// service.
         /// </summary>
-        public static ConfiguracoesDoCampo Executar(CamposEnum campo, bool temAcessoAoBetaDeCasasDecimais)
+        public static ConfiguracoesDoCampo Executar(CamposEnum campo, bool tevePermissao)
         {
             Dictionary<CamposEnum, ConfiguracoesDoCampo> configuracoes;
-            if (temAcessoAoBetaDeCasasDecimais)
+            if (tevePermissao)
                 configuracoes = ConfiguracoesComBetaDeCasasDecimais;
             else
                 configuracoes = ConfiguracoesPadrao;

@@ -23,7 +23,7 @@ namespace Core.Categorias
         /// the filter kind". When the plan has per-client categories and the client has links, the
         /// result is narrowed to the categories that client may see.
         /// </summary>
-        public virtual FiltroDeCategorias Executar(string plano, int clienteID, int representadaID, FiltroCategoria filtroDeCategoria, int? categoriaID)
+        public virtual FiltroDeCategorias Executar(string plano, int clienteID, int representadaID, FiltroCategoria filtroDeCategoria = FiltroCategoria.Todas, int? categoriaID = null)
         {
             // Both fields are per-call state read by the helpers below, so this must run before
             // DeveValidarAcessoACategorias or ObterSubcategorias.

@@ -57,12 +57,12 @@ namespace Core.Clientes
         public bool DeveValidarTelefone => _validacaoCadastroCliente.DeveValidarTelefone;
 
         /// <summary>
-        /// Individuals are checked as TipoPessoa.Fisica and companies as Juridica. The customer's
+        /// Individuals are checked as TipoPessoa.F and companies as J. The customer's
         /// ID goes along to the validation.
         /// </summary>
         public ErroValidacao ValidarCpfCnpjCadastrado(Cliente cliente)
         {
-            return _validacaoCadastroCliente.ValidarCnpjCpf(cliente.ID, cliente.CNPJ, cliente.IsPessoaFisica ? TipoPessoa.Fisica : TipoPessoa.Juridica);
+            return _validacaoCadastroCliente.ValidarCnpjCpf(cliente.ID, cliente.CNPJ, cliente.IsPessoaFisica ? TipoPessoa.F : TipoPessoa.J);
         }
 
         /// <summary>

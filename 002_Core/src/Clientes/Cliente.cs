@@ -4,7 +4,7 @@ using Core.Colaboradores;
 using Core.Contatos;
 using Core.Impostos.ExcecoesFiscais;
 using Core.Infraestrutura;
-using Core.Infraestrutura.Database.MobileBD;
+using static Core.Infraestrutura.Database.MobileBD;
 using Core.Infraestrutura.Utils;
 using Core.Sincronizacao;
 using Core.Empresas;

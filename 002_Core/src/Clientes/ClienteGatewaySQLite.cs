@@ -4,7 +4,7 @@ using Core.Clientes.NovaEdicaoCliente.Models;
 using Core.Colaboradores;
 using Core.Colaboradores.Equipes;
 using Core.Infraestrutura;
-using Core.Infraestrutura.Database.MobileBD;
+using static Core.Infraestrutura.Database.MobileBD;
 using Core.Infraestrutura.Utils;
 using System;
 using System.Collections.Generic;

@@ -22,7 +22,7 @@ namespace Core.Clientes
         /// </summary>
         public override IEnumerable<Cliente> BuscarRegistros(
             string pesquisa = null,
-            TipoPesquisa opcaoPesquisa = TipoPesquisa.Padrao)
+            TipoPesquisa opcaoPesquisa = TipoPesquisa.Tipo0)
         {
             var resultadoPesquisa = _clienteGatewaySqlite.Buscar(pesquisa, null);
             return resultadoPesquisa;

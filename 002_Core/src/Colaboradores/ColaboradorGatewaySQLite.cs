@@ -113,6 +113,18 @@ namespace Core.Colaboradores
             return colaboradorId == 0;
         }
 
+        /// <summary>
+        /// Staff of this account whose ID is in the list; deleted records are left out, as in
+        /// Buscar. The order is not defined, callers sort.
+        /// </summary>
+        public List<Colaborador> FiltrarPorIds(IEnumerable<int> colaboradoresIds)
+        {
+            var ids = colaboradoresIds.ToList();
+            return MobileBD.bd.database.Table<Colaborador>()
+                              .Where(c => c.EmpresaID == _empresaID && ids.Contains(c.ID) && c.Excluido == false)
+                              .ToList();
+        }
+
         IColaborador IColaboradorGateway.BuscarPorId(int idColaborador) => BuscarPorId(idColaborador);
 
         IEnumerable<IColaborador> IColaboradorGateway.FiltrarPorIds(IEnumerable<int> colaboradoresIds) => FiltrarPorIds(colaboradoresIds);

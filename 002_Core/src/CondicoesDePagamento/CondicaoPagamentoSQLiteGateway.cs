@@ -82,6 +82,23 @@ namespace Core.CondicoesDePagamento
         }
 
         /// <summary>
+        /// Like BuscarCondicoesDePagamentoParaRepresentada, restricted to the given ids: conditions of
+        /// the company for the supplier or with RepresentadaID 0, deleted ones left out.
+        /// </summary>
+        public IEnumerable<ICondicaoPagamento> BuscarCondicoesDePagamentoPorListaDeIds(IEnumerable<int> ids, int representadaID)
+        {
+            var listaDeIds = ids.ToList();
+
+            return MobileBD.bd.database.Table<CondicaoPagamento>()
+                     .Where(c => c.EmpresaID == _empresaId)
+                     .Where(c => (c.RepresentadaID == representadaID || c.RepresentadaID == 0) && c.Excluido == false)
+                     .Where(c => listaDeIds.Contains(c.ID))
+                     .ToList()
+                     .OrderBy(c => Formatacao.RemoverAcentos(c.Nome.Trim()))
+                     .ToList();
+        }
+
+        /// <summary>
         /// Counts both supplier-specific conditions and those with RepresentadaID 0.
         /// </summary>
         public int BuscarQuantidadeCondicoesDePagamentoParaRepresentada(int representadaID)

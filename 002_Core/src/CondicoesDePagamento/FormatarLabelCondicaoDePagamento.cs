@@ -17,5 +17,13 @@ namespace Core.CondicoesDePagamento
 
             return nome + valorMinimoString;
         }
+
+        /// <summary>
+        /// The condition's minimum value goes into the label only when exibirValorMinimo is true.
+        /// </summary>
+        public static string Formatar(ICondicaoPagamento condicao, bool exibirValorMinimo)
+        {
+            return Formatar(condicao.Nome, exibirValorMinimo ? condicao.ValorMinimo : null);
+        }
     }
 }

@@ -26,7 +26,11 @@ namespace Core.Empresas
             Representante,
             Distribuidora,
             Industria,
-            Outro
+            Outro,
+            Tecnico,
+            Vendas,
+            RepresentacaoComercial = Representante,
+            Distribuicao = Distribuidora
         }
 
         /// <summary>

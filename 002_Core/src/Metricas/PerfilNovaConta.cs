@@ -1,4 +1,4 @@
-using Core.Empresas.InformacoesEmpresa;
+using static Core.Empresas.InformacoesEmpresa;
 
 namespace Core.Metricas
 {

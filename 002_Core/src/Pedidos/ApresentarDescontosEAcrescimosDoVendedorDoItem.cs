@@ -1,9 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Core.CasasDecimais.CamposDoItemDoPedido;
+using static Core.CasasDecimais.CamposDoItemDoPedido;
 using Core.Infraestrutura;
 using Core.PoliticasComerciais;
+using DescontoDePolitica = Core.PoliticasComerciais.DescontoDePolitica;
 
 namespace Core.Pedidos
 {

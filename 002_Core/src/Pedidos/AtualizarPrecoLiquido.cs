@@ -1,8 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Core.CasasDecimais.CamposDoItemDoPedido;
+using static Core.CasasDecimais.CamposDoItemDoPedido;
 using Core.PoliticasComerciais;
+using DescontoDePolitica = Core.PoliticasComerciais.DescontoDePolitica;
 
 namespace Core.Pedidos
 {

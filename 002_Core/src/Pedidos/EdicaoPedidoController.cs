@@ -1,10 +1,7 @@
-using Core.Auth.Models;
 using Core.Colaboradores;
 using Core.Configuracoes;
 using Core.Empresas;
-using Core.Full.Services;
 using Core.Infraestrutura.Utils;
-using Core.PontosVendas;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

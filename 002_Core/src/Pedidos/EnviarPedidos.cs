@@ -88,7 +88,7 @@ namespace Core.Pedidos
         public static List<Pedido> ObterTodosPedidosOffline()
         {
             var pedidosCompletos =
-                Pedido.Buscar(FiltroPedidos.Offline)
+                Pedido.Buscar(FiltroPedidos.Offline, string.Empty, 0)
                 .Where(p => p.Gerado)
                 .Select(p => MobileBD.bd.GetItem<Pedido>(p.ID))
                 .OrderBy(p => p.TotalSaldoFlex ?? 0)

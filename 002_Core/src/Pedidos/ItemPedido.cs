@@ -141,7 +141,6 @@ namespace Core.Pedidos
         [JsonProperty("st")]
         public decimal? ST { get; set; }
 
-        [Ignore]
         private int? _produtoNcmId;
 
         [Ignore]
@@ -997,7 +996,7 @@ namespace Core.Pedidos
                 }
                 foreach (var grade in grades)
                 {
-                    GradesKey chaveGradeCorTamanho = null;
+                    GradesKey chaveGradeCorTamanho;
                     if (grade.Tipo == TipoGrade.Cor)
                     {
                         chaveGradeCorTamanho = new GradesKey(grade, null);

@@ -109,6 +109,11 @@ namespace Core.Pedidos
         public IProduto Produto { get; private set; }
         public decimal? ValorFreteUnitario { get; set; }
         public string GrupoGrades { get; set; }
+        /// <summary>
+        /// Set by callers that build a throwaway item; no calculation reads them.
+        /// </summary>
+        public string Ordem { get; set; }
+        public decimal PrecoBruto { get; set; }
 
         /// <summary>
         /// Shallow copy: Pedido, Produto, the rule collections and the Descontos list are shared

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Core.Administrativo.RecursosBeta;
-using Core.CasasDecimais.CamposDoProduto;
+using static Core.CasasDecimais.CamposDoProduto;
 using Core.Categorias;
 using Core.Clientes;
 using Core.Clientes.TagDeClientes;

@@ -133,7 +133,7 @@ namespace Core.Pedidos
                 where id_online = 0
                 and empresa_id = {_contaID}
                 and criador_id = {colaboradorID}
-                and status = {(int) StatusDoPedido.Enviado}
+                and status = {(int) StatusDoPedido.Concluido}
                 ";
 
             return MobileBD.bd.database.ExecuteScalar<decimal>(sql);
@@ -425,7 +425,7 @@ namespace Core.Pedidos
             if(status == null)
             {
                return $@"WHERE p.empresa_id = {this._contaID} 
-                AND (p.STATUS = {(int) StatusDoPedido.Aberto} OR p.STATUS = {(int) StatusDoPedido.Enviado}) ";
+                AND (p.STATUS = {(int) StatusDoPedido.Orcamento} OR p.STATUS = {(int) StatusDoPedido.Concluido}) ";
             }
             return $@"WHERE p.empresa_id = {this._contaID} 
                 AND (p.STATUS = {(int) status}) ";
@@ -578,7 +578,7 @@ namespace Core.Pedidos
                 FROM {table.Name} p
                 LEFT JOIN vendas_cliente c ON c.id = p.cliente_id  
                 WHERE p.empresa_id = ?
-                  AND (p.STATUS = {(int) StatusDoPedido.Aberto} OR p.STATUS = {(int) StatusDoPedido.Enviado}) ");
+                  AND (p.STATUS = {(int) StatusDoPedido.Orcamento} OR p.STATUS = {(int) StatusDoPedido.Concluido}) ");
         }
 
         private void LimitaQuantidadeDeRegistros(int limite, StringBuilder sql)

@@ -1,6 +1,6 @@
 using System.Linq;
 using Core.PoliticasComerciais.DescontosEmLote;
-using Core.CasasDecimais.CamposDoItemDoPedido;
+using static Core.CasasDecimais.CamposDoItemDoPedido;
 
 namespace Core.Pedidos
 {

@@ -1,9 +1,6 @@
-using Core.CasasDecimais.CamposDoItemDoPedido;
 using Core.Clientes;
 using Core.Clientes.TagDeClientes;
-using Core.Infraestrutura.Data;
 using Core.Infraestrutura.Utils;
-using Core.Origens;
 using Core.PoliticasComerciais.DescontosEmLote;
 using System;
 using System.Collections.Generic;

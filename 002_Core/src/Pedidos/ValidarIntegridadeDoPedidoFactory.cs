@@ -16,7 +16,7 @@ namespace Core.Pedidos
 
             return new ValidarIntegridadeDoPedido(
                 VerificarValorMinimoCondicaoDePagamentoUsecaseFactory.Make(),
-                ValidarBloqueioDeRentabilidadeRuimUsecaseFactory.Make(empresaId),
+                ValidarBloqueioDeRentabilidadeRuimUsecaseFactory.Make(empresaId, presenter: null),
                 CondicaoPagamentoSQLiteGatewayFactory.Make(empresaId));
         }
     }

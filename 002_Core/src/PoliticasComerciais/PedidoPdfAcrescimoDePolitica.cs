@@ -1,4 +1,4 @@
-using Core.CasasDecimais.CamposDoItemDoPedido;
+using Core.CasasDecimais;
 using Core.Pedidos;
 using Core.PoliticasComerciais.DescontosEmLote;
 using System;
@@ -31,6 +31,6 @@ namespace Core.PoliticasComerciais {
         /// </summary>
         private static bool AcrescimoFoiPreenchido(decimal acrescimo) => acrescimo < 0;
 
-        private static string FormatarPercentual(decimal valor) => DescontoDePolitica.ApresentarComSimbolo(Math.Abs(valor));
+        private static string FormatarPercentual(decimal valor) => CamposDoItemDoPedido.DescontoDePolitica.ApresentarComSimbolo(Math.Abs(valor));
     }
 }

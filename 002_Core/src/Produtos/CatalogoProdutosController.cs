@@ -23,12 +23,10 @@ using Core.Pedidos.Modelo;
 using Core.Pedidos.Modelo.Helpers;
 using Core.Pedidos.Modelo.ItemPedido;
 using Core.Pedidos.Modelo.UseCases;
-using Core.Pedidos.Ordem;
 using Core.Pedidos.Rentabilidade;
 using Core.Pedidos.TabelaPrecoZerada;
 using Core.Pedidos.ValorMinimoPorCondicaoDePagamento;
 using Core.PoliticasComerciais;
-using Core.PoliticasComerciais.Calculo;
 using Core.PoliticasComerciais.DescontosEmLote;
 using Core.PoliticasComerciais.Entity;
 using Core.PoliticasComerciais.Factories;
@@ -757,7 +755,7 @@ namespace Core.Produtos
         public static IEnumerable<Produto> CalculaDescontosDasPoliticasEAtribuiAoProduto(IEnumerable<Produto> produtos, IEnumerable<IPolitica> promocoes)
         {
             var produtosDasRegrasDasPoliticas = new Dictionary<int, IEnumerable<int>>();
-            var descontosEntity = new DescontoEntity();
+            var descontosEntity = new Pedidos.DescontoEntity();
 
             foreach (var produto in produtos)
             {
@@ -1430,7 +1428,7 @@ namespace Core.Produtos
             var validarValorMinimoChain = ValidarValorMinimoNaAlteracaoDeItemUsecaseFactory
                 .Make(Sessao.sessao.EmpresaLogada.ID, presenter);
 
-            validarValorMinimoChain.Executar(pedido.CondicaoPagamentoID, pedido.Itens.ToList<IItemPedido>());
+            validarValorMinimoChain.Executar(pedido.CondicaoPagamentoID, pedido.Itens.ToList<IItemPedido>(), null);
 
             if (presenter.PossuiErro())
             {
@@ -1451,7 +1449,7 @@ namespace Core.Produtos
         {
             // Built from the model, so on iOS it reflects the catalogue only if the model was
             // loaded.
-            var pedido = Core.Pedidos.Modelo.Helpers.Helper.ConverterDoModeloParaPedido(_modeloPedido, null);
+            var pedido = Core.Pedidos.Modelo.Helpers.Helper.ConverterDoModeloParaPedido(_modeloPedido, (Pedido)null);
             return _validarBloqueioDeVendaQuandoTabelaDePrecoZeradaUseCase.Executar(pedido.Itens);
         }
 
@@ -1620,7 +1618,7 @@ namespace Core.Produtos
 
             if (_modeloPedido.Itens.Any(item => item.Id == itemPedido.ID))
             {
-                var itemModelo = _modeloPedido.ObterItemEIndicePorId(itemPedido.ID).item;
+                var itemModelo = _modeloPedido.ObterItemEIndicePorId(itemPedido.ID).itemPedido;
                 if (itemModelo.ExisteNoModeloPedido)
                 {
                     // A quantity of zero or less removes the item from the model.
@@ -1630,7 +1628,7 @@ namespace Core.Produtos
                             proximaQuantidade, itemPedido.QuantidadeGradeString, itemPedido.VersaoGrade);
                         _modeloPedido = new ModeloPedidoBuilder(_modeloPedido, itemModelo)
                             .AlterarQuantidadeDoItem(quantidadeObtida)
-                            .Build().modeloPedido;
+                            .Build().Item1;
                     }
                     else
                     {
@@ -1649,7 +1647,7 @@ namespace Core.Produtos
 
             var configuracaoIcmsSt = ObterConfiguracaoIcmsStModelo(produto);
             var descontos = produto.RegrasAplicadas.Select(regra =>
-                new Desconto(regra.ID, regra.Escalonamento.First().Desconto, anularQuantidade: true)).ToArray();
+                new Desconto(regra.ID, regra.Escalonamento.First().Desconto, movimentaSaldoFlex: true)).ToArray();
             var quantidade = Core.Pedidos.Modelo.Helpers.Helper.ObterQuantidade(proximaQuantidade,
                 itemPedido.QuantidadeGradeString, itemPedido.VersaoGrade);
             var modeloProduto = CriarModeloProduto(produto);

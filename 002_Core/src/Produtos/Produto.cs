@@ -1,22 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Core.ContasAPagar;
-using Core.ContasAReceber;
 using Core.Empresas;
-using Core.Imagens;
-using Core.Imagens.Infra;
 using Core.Infraestrutura;
 using Core.Infraestrutura.Database;
-using Core.Infraestrutura.Database.SQL;
-using Core.Infraestrutura.DomainEvents;
-using Core.Notificacoes;
-using Core.Notificacoes.Models.Enums;
-using Core.Notificacoes.PushQueue;
 using Core.Pedidos;
-using Core.Pedidos.AutorizacaoAwareContext;
 using Core.Pedidos.Modelo;
-using Core.Politicas;
 using Core.PoliticasComerciais.DescontosEmLote;
 using Core.Produtos.Grades;
 using Core.Produtos.UseCases;
@@ -26,11 +15,9 @@ using Core.TabelasDePreco;
 using Newtonsoft.Json;
 using SQLite;
 using Core.Impostos.NCMs;
-using Core.Logs;
 using Core.Categorias;
 using Core.Clientes;
 using Core.Estoque;
-using Core.Imagens.Dominio.Repositorio.Modelo;
 using Core.Produtos.Grades.V3;
 
 namespace Core.Produtos
@@ -491,7 +478,7 @@ namespace Core.Produtos
                 if (grade != null)
                 {
                     // Anything that is not a colour grade is treated as a size grade.
-                    if (grade.Tipo == GradeTipo.Cor)
+                    if (grade.Tipo == TipoGrade.Cor)
                         gradesCores.Add(grade);
                     else
                         gradesTamanhos.Add(grade);

@@ -9,7 +9,6 @@ namespace Core.Sincronizacao
     using Core.Infraestrutura;
     using Core.Infraestrutura.Requisicoes;
     using Core.Infraestrutura.Utils;
-    using Core.Vendedores;
     using Flurl.Http;
     using Polly;
 

@@ -4,11 +4,8 @@ namespace Core.Sincronizacao
     using System.Globalization;
     using System.Linq;
     using Core.Clientes.Atendimentos;
-    using Core.Hist;
     using Core.Infraestrutura;
-    using Core.Infraestrutura.Dominio;
     using Core.PoliticasComerciais.DescontosEmLote;
-    using Core.PoliticasComerciais.RegrasPromocional;
     using Core.Pedidos;
     using Core.Pedidos.CamposCustom;
     using Newtonsoft.Json;

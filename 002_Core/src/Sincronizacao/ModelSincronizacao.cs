@@ -18,7 +18,7 @@ namespace Core.Sincronizacao
         /// <summary>
         /// Relative weight of this model within the sync.
         /// </summary>
-        public int Peso { get; set; }
+        public float Peso { get; set; }
 
         /// <summary>
         /// When true, downloads skip the record-limit header and the last-change filter.

@@ -3,7 +3,6 @@ using Core.Administrativo.CriarConta;
 using Core.Colaboradores;
 using Core.Estoque;
 using Core.Infraestrutura;
-using Core.Infraestrutura.DB;
 using Core.Infraestrutura.Requisicoes;
 using Core.Infraestrutura.Threading.Tasks;
 using Core.Infraestrutura.Utils;
@@ -63,6 +62,11 @@ namespace Core.Sincronizacao
         /// </summary>
         public Sincronizador(Action<Exception> exceptionHandler)
             : this(Sessao.sessao.EmpresaLogada.EmailSenhaCodificado, exceptionHandler)
+        {
+        }
+
+        public Sincronizador(string authBasic)
+            : this(authBasic, DevLogGateway.LogarErro)
         {
         }
 

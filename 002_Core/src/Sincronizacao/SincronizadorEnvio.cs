@@ -6,6 +6,7 @@ using System.Net.Http;
 using System.Reflection;
 using System.Text;
 using System.Threading.Tasks;
+using Core.Administrativo.CriarConta;
 using Core.Colaboradores;
 using Core.Infraestrutura;
 using Core.Infraestrutura.MensagensDeApi;
@@ -48,7 +49,7 @@ namespace Core.Sincronizacao
             try
             {
                 var urlApi = await ObterUrlDaApi.ExecutarAsync("colaboradores_multicontas/");
-                var urlColaboradoresMulticontas = GerarIdentificacaoMobile.Executar(urlApi);
+                var urlColaboradoresMulticontas = Core.Infraestrutura.Requisicoes.GerarIdentificacaoMobile.Executar(urlApi);
                 var requisicao = CriarRequisicaoServidor(urlColaboradoresMulticontas);
                 var requisicaoComTimeout = requisicao.ComTimeout(TimeSpan.FromSeconds(20));
                 var colaboradoresDoServidor = await requisicaoComTimeout.GetJson<List<ColaboradorMulticonta>>();
@@ -240,9 +241,9 @@ namespace Core.Sincronizacao
             return 0;
         }
 
-        public virtual ResultadoEnvioRegistro ExecutarMetodoServidor(string url, string dados, string metodo, int tentativasRestantes = 3)
+        public virtual ResultadoEnvioRegistro ExecutarMetodoServidor(string url, string dados, string metodo = "POST", int tentativasRestantes = 3)
         {
-            var urlEnvioDados = GerarIdentificacaoMobile.Executar(url);
+            var urlEnvioDados = Core.Infraestrutura.Requisicoes.GerarIdentificacaoMobile.Executar(url);
             string conteudoDaResposta = string.Empty;
             HttpStatusCode? statusCode = null;
             IFlurlRequest requisicao = null;
@@ -424,6 +425,68 @@ namespace Core.Sincronizacao
 
             InformarProgresso(EtapasSincronizacao.EnviandoAlteracoesLocais, 0);
             return GerarEmailPedidoEEnviar(pedido, emails, assunto, mensagem, assinatura);
+        }
+
+        /// <summary>
+        /// Asks the server to e-mail the online order. The order is read again because sending it
+        /// online just before stores its OnlineID in the database, not in the object passed in. The
+        /// reply lists in "emails_nao_enviados" the addresses the server could not send to.
+        /// </summary>
+        private ResultadoSincronizacao GerarEmailPedidoEEnviar(Pedido pedido, List<string> emails, string assunto, string mensagem, string assinatura)
+        {
+            var pedidoOnline = Pedido.BuscarPedidoPorID(pedido.ID);
+            var emailJson = GeradorDeJsonParaModelsDaSincronizacao.GerarJsonEnvioEmail(emails, assunto, mensagem, assinatura, pedidoOnline.OnlineID);
+            var resultado = ExecutarMetodoServidor(ObterUrlDaApi.Executar("enviar_email_pedido/"), emailJson);
+            if (resultado.Status != StatusSincronizacao.Sucesso)
+                return resultado;
+
+            InformarProgresso(EtapasSincronizacao.Finalizado, 0);
+            return new ResultadoEnvioEmail
+            {
+                Status = StatusSincronizacao.Sucesso,
+                Mensagem = MensagemEmailEnviadoComSucesso,
+                EmailsNaoEnviados = resultado.JsonRetorno["emails_nao_enviados"]?.ToObject<List<string>>() ?? new List<string>()
+            };
+        }
+
+        /// <summary>
+        /// Creates the trial account from the sign-up data, with no credentials since none exist
+        /// yet. The reply has the same sucesso, email_existente and erros_form_colaborador fields
+        /// as the sign-up validation (ValidarCadastroDaConta), plus the new account's empresa_id
+        /// and colaborador_id on success.
+        /// </summary>
+        public async Task<ResultadoCadastroConta> CadastrarContaResumido(DadosCadastro dadosCadastro)
+        {
+            InformarProgresso(EtapasSincronizacao.Iniciando, 0);
+            if (!await PossuiConexaoComOServidor.Executar())
+                return new ResultadoCadastroConta(StatusSincronizacao.ErroConexao, MensagemErroConexaoComInternet);
+
+            try
+            {
+                var url = Core.Infraestrutura.Requisicoes.GerarIdentificacaoMobile.Executar(await ObterUrlDaApi.ExecutarAsync("cadastrar_conta_resumido/"));
+                var resposta = await RequisicaoFlurl.Criar(url)
+                    .ComTimeout(TimeSpan.FromSeconds(20))
+                    .PostJson(GeradorDeJsonParaModelsDaSincronizacao.GerarJsonDadosDeCadastro(dadosCadastro));
+
+                var retorno = JsonConvert.DeserializeObject<RetornoValidarCadastroDeConta>(resposta);
+                if (!retorno.Sucesso)
+                {
+                    var erros = retorno.ErrosFormColaborador?.ToDictionary(a => a.Key, b => b.Value.First());
+                    var status = retorno.EmailExistente ? StatusSincronizacao.EmailExistente : StatusSincronizacao.ErroCadastroConta;
+                    return new ResultadoCadastroConta(status, MensagemErroDeCadastro, erros);
+                }
+
+                var resultado = JsonConvert.DeserializeObject<ResultadoCadastroConta>(resposta);
+                resultado.Status = StatusSincronizacao.Sucesso;
+                resultado.Mensagem = MensagemContaCadastradaComSucesso;
+                InformarProgresso(EtapasSincronizacao.Finalizado, 0);
+                return resultado;
+            }
+            catch (Exception e)
+            {
+                _exceptionHandler?.Invoke(e);
+                return new ResultadoCadastroConta(StatusSincronizacao.ErroConexao, MensagemErroConexaoComInternet);
+            }
         }
     }
 }

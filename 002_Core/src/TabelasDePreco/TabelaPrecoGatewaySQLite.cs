@@ -45,5 +45,26 @@ namespace Core.TabelasDePreco
 
             return Obter(t => t.ID == ID);
         }
+
+        /// <summary>
+        /// Deleted tables are dropped even when their id is requested; id 0 gives the default table,
+        /// as in ObterPorID.
+        /// </summary>
+        public IEnumerable<ITabelaPreco> BuscarTabelasDePrecoPorListaDeIds(int representadaId, IEnumerable<int> ids)
+        {
+            var listaDeIds = ids.ToList();
+            var tabelas = new List<TabelaPreco>();
+
+            if (listaDeIds.Contains(TabelaPreco.ID_TABELA_PRECO_PADRAO))
+                tabelas.Add(new TabelaPreco.TabelaPadrao());
+
+            tabelas.AddRange(ObterConexao().Table<TabelaPreco>()
+                .Where(t => t.Excluido == false && t.RepresentadaID == representadaId && t.EmpresaID == _contaID)
+                .Where(t => listaDeIds.Contains(t.ID))
+                .OrderBy(t => t.Nome)
+                .ToList());
+
+            return tabelas;
+        }
     }
 }

@@ -15,8 +15,6 @@ using AndroidX.Core.Widget;
 using Google.Android.Material.Tabs;
 using App.Droid.Utils.Componentes.Estados;
 using Core.Pedidos.DetalheItemOnline.Models;
-using App.Droid.Utils.Commands;
-using App.Droid.Base;
 using App.Droid.Utils.Menu;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,5 +1,4 @@
 using App.Droid.Utils.Componentes.ComponenteDeBusca.FragmentDeBusca.Modelo;
-using App.Droid.Utils.Componentes.ComponenteDeBusca.Redesign.Select;
 using Core.Colaboradores;
 using Core.Infraestrutura.Utils;
 using Core.Pedidos;

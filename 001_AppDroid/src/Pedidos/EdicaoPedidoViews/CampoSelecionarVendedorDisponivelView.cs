@@ -3,7 +3,6 @@ using System.Linq;
 using App.Droid.Views;
 using AndroidX.AppCompat.Widget;
 using AndroidX.ViewPager.Widget;
-using Core.Coletas;
 using AndroidX.RecyclerView.Widget;
 using Core.Infraestrutura.Utils;
 using Core.Infraestrutura;
@@ -11,12 +10,9 @@ using AppCompatTextView = AndroidX.AppCompat.Widget.AppCompatTextView;
 using Core.Colaboradores;
 using Android.Widget;
 using Core.Pedidos;
-using Core.SaldoFlex.Views;
 using Core.SaldoFlex.Usecases;
-using Core.Infraestrutura.Sentry;
 using System.Threading.Tasks;
 using App.Droid.Utils;
-using Core.NotasFiscais;
 
 namespace App.Droid.Pedidos.EdicaoPedidoViews
 {

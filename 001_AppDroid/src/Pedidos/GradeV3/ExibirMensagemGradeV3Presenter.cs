@@ -7,7 +7,7 @@ using Core.Pedidos.ViewModels;
 
 namespace App.Droid.Pedidos.GradeV3
 {
-    using App.Droid.Utils;
+    using global::App.Droid.Utils;
 
     /// <summary>
     /// Shows view-model messages as long snackbars on the given view; the view must sit in a

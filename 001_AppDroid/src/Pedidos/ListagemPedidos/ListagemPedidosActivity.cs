@@ -11,7 +11,6 @@ using App.Droid.Utils;
 using App.Droid.Utils.Lifecycle;
 using App.Droid.Utils.UI;
 using App.Droid.Utils.Componentes;
-using Core.Pedidos.ListagemPedidosRefactor;
 using System;
 using System.Threading.Tasks;
 using ActivityCompat = AndroidX.Core.App.ActivityCompat;
@@ -19,7 +18,7 @@ using ContextCompat = AndroidX.Core.Content.ContextCompat;
 
 namespace App.Droid.Pedidos.ListagemPedidos
 {
-    using Utils.Componentes.CustomToggleButtonsArea;
+    using static Utils.Componentes.CustomToggleButtonsArea;
     using ListagemPedidosRefactor;
 
     /// <summary>

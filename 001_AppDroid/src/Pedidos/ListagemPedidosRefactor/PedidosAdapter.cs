@@ -11,7 +11,6 @@ using App.Droid.Utils.Extensions;
 using Core.Pedidos;
 using Core.Pedidos.UI;
 using Exception = System.Exception;
-using App.Droid.Resources;
 using Android.Widget;
 using AndroidX.AppCompat.Widget;
 using AndroidX.Core.Content;

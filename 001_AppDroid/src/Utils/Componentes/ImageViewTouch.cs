@@ -3,6 +3,7 @@ using Android.Graphics;
 using Android.Views;
 using Android.Widget;
 using Java.Lang;
+using Object = Java.Lang.Object;
 using Exception = System.Exception;
 using IAttributeSet = Android.Util.IAttributeSet;
 

@@ -2,6 +2,7 @@ using Android.Animation;
 using Android.Views;
 using App.Droid.Extensions;
 using Java.Lang;
+using Object = Java.Lang.Object;
 
 namespace App.Droid.Utils.UI
 {

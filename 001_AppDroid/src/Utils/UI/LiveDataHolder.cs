@@ -1,6 +1,7 @@
 #nullable enable
 using AndroidX.Lifecycle;
 using Java.Lang;
+using Object = Java.Lang.Object;
 
 namespace App.Droid.Utils.UI
 {

@@ -29,7 +29,7 @@ namespace Core.Administrativo.BloqueioDaConta
                 bool isBloqueado = await _gateway.IsBloqueado();
                 return new Sincronizacao.ResultadoSincronizacao
                 {
-                    Status = isBloqueado ? Sincronizacao.StatusSincronizacao.ContaBloqueada : Sincronizacao.StatusSincronizacao.Sucesso,
+                    Status = isBloqueado ? Sincronizacao.StatusSincronizacao.EmpresaBloqueada : Sincronizacao.StatusSincronizacao.Sucesso,
                     Mensagem = isBloqueado ? CriarMensagem() : string.Empty
                 };
             }

@@ -4,7 +4,6 @@ using Core.Clientes.Atendimentos;
 using Core.Colaboradores;
 using Core.Infraestrutura.Threading.Tasks;
 using Core.Infraestrutura.Utils;
-using Core.Infraestrutura.Utils.Guards;
 using Core.Roteirizacao.UseCases;
 using System;
 using System.Collections.Generic;
@@ -84,23 +83,23 @@ namespace Core.Agenda.UI
                 return new DetalheAgendaViewState(
                     id: evento.ID,
                     model: DetalheAgendaModelEnum.Evento,
-                    data: evento.DataEvento,
-                    descricao: evento.Descricao,
+                    horario: evento.DataEvento,
+                    detalhes: evento.Descricao,
                     clienteId: cliente?.ID,
-                    clienteNome: cliente?.Nome ?? string.Empty,
-                    clienteCnpj: cliente?.CNPJ ?? string.Empty,
-                    colaboradorId: colaborador?.ID ?? 0,
-                    colaboradorNome: colaborador?.Nome ?? string.Empty,
+                    cliente: cliente?.Nome ?? string.Empty,
+                    cnpj: cliente?.CNPJ ?? string.Empty,
+                    idResponsavel: colaborador?.ID ?? 0,
+                    responsavel: colaborador?.Nome ?? string.Empty,
                     tipo: evento.TipoEnum,
-                    roteiroNome: ObterNomeDoRoteiroUseCaseFactory.Make().Executar(evento.RecorrenciaId),
-                    primeiroTelefone: cliente?.PrimeiroTelefone ?? string.Empty,
+                    roteiro: ObterNomeDoRoteiroUseCaseFactory.Make().Executar(evento.RecorrenciaId),
+                    telefone: cliente?.PrimeiroTelefone ?? string.Empty,
                     endereco: cliente != null ? Formatacao.Endereco(cliente) : string.Empty,
                     realizado: evento.Realizado,
-                    clientePessoaFisica: cliente?.IsPessoaFisica ?? false,
+                    ehPessoaFisica: cliente?.IsPessoaFisica ?? false,
                     situacaoDaVisita: situacaoDaVisita,
                     resultado: ResultadoViewState.CreatePlaceholder(),
                     excluido: evento.Excluido,
-                    podeEditar: UsuarioPodeEditarEventoOuAtendimentoUsecase.Executar(Sessao.sessao.ColaboradorId, evento));
+                    editavel: UsuarioPodeEditarEventoOuAtendimentoUsecase.Executar(Sessao.sessao.ColaboradorId, evento));
             }
             catch (Exception ex)
             {
@@ -132,23 +131,23 @@ namespace Core.Agenda.UI
                 return new DetalheAgendaViewState(
                         id: atendimento.ID,
                         model: DetalheAgendaModelEnum.Atendimento,
-                        data: atendimento.DataFim.GetValueOrDefault(),
-                        descricao: atendimento.Motivo ?? string.Empty,
+                        horario: atendimento.DataFim.GetValueOrDefault(),
+                        detalhes: atendimento.Motivo ?? string.Empty,
                         clienteId: cliente?.ID,
-                        clienteNome: cliente?.Nome ?? string.Empty,
-                        clienteCnpj: cliente?.CNPJ ?? string.Empty,
-                        colaboradorId: colaborador?.ID ?? 0,
-                        colaboradorNome: colaborador?.Nome ?? string.Empty,
+                        cliente: cliente?.Nome ?? string.Empty,
+                        cnpj: cliente?.CNPJ ?? string.Empty,
+                        idResponsavel: colaborador?.ID ?? 0,
+                        responsavel: colaborador?.Nome ?? string.Empty,
                         tipo: atendimento.TipoEnum,
-                        roteiroNome: ObterNomeDoRoteiroUseCaseFactory.Make().Executar(atendimento),
-                        primeiroTelefone: cliente?.PrimeiroTelefone ?? string.Empty,
+                        roteiro: ObterNomeDoRoteiroUseCaseFactory.Make().Executar(atendimento),
+                        telefone: cliente?.PrimeiroTelefone ?? string.Empty,
                         endereco: cliente != null ? Formatacao.Endereco(cliente) : string.Empty,
                         realizado: true,
-                        clientePessoaFisica: cliente?.IsPessoaFisica ?? false,
+                        ehPessoaFisica: cliente?.IsPessoaFisica ?? false,
                         situacaoDaVisita: situacaoDaVisita,
                         resultado: AgendaController.ObterResultadoViewState(atendimento),
                         excluido: atendimento.Excluido,
-                        podeEditar: UsuarioPodeEditarEventoOuAtendimentoUsecase.Executar(Sessao.sessao.ColaboradorId, atendimento));
+                        editavel: UsuarioPodeEditarEventoOuAtendimentoUsecase.Executar(Sessao.sessao.ColaboradorId, atendimento));
             }
             catch (Exception ex)
             {

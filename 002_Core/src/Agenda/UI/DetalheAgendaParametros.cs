@@ -1,4 +1,3 @@
-using Core.Infraestrutura.Utils.Guards;
 
 namespace Core.Agenda.UI
 {

@@ -99,6 +99,6 @@ namespace Core.Agenda.UI
             "Rua Exemplo, 100\nSala 10\nCentro, Cidade Exemplo, UF\n00000-000",
             false,
             false,
-            SituacaoDaVisita.VisitaIniciada);
+            Clientes.Atendimentos.SituacaoDaVisita.VisitaIniciada);
     }
 }

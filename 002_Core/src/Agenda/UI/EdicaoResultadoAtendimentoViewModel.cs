@@ -37,7 +37,7 @@ namespace Core.Agenda.UI
             IconeVisivel = false
         };
 
-        public SelectViewModel Resultado { get; } = new SelectViewModel("Resultado do Atendimento", estaObrigatorio: true);
+        public SelectViewModel Resultado { get; } = new SelectViewModel("Resultado do Atendimento", true);
 
         public EdicaoResultadoAtendimentoViewModel(EdicaoResultadoAtendimentoParametros argumentosDaNavegacao)
         {
@@ -187,7 +187,7 @@ namespace Core.Agenda.UI
 
         static SelectItemViewModel ConverterParaSelectItemViewModel(ResultadoAtendimentoViewState item, int ordem)
         {
-            return new SelectItemViewModel(item.Id, item.Nome, ordem);
+            return new SelectItemViewModel(item.Id, item.Nome, ordem, false);
         }
 
         static ResultadoAtendimentoViewState ConverterParaResultadoAtendimentoViewState(SelectItemViewModel selectItem)

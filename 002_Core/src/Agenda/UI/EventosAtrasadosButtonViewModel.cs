@@ -91,8 +91,8 @@ namespace Core.Agenda.UI
                 .Select(args =>
                 {
                     (var abaSelecionada, var quantidade) = args;
-                     // Any tab other than NaoRealizados hides the button regardless of the count.
-                     if (abaSelecionada != AbaDaListagemAgendaEnum.NaoRealizados)
+                     // Any tab other than Programados hides the button regardless of the count.
+                     if (abaSelecionada != AbaDaListagemAgendaEnum.Programados)
                         return false;
 
                     // Zero or a negative count hides it.

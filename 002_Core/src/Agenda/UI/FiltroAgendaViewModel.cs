@@ -20,9 +20,9 @@ namespace Core.Agenda.UI
         public SelectViewModel MeioDeContato { get; } = new SelectViewModel("Meio de contato", true);
         public SelectViewModel Roteiro { get; } = new SelectViewModel("Roteiros", true);
 
-        public SelectItemViewModel PeriodoOpcaoEsteMes = new SelectItemViewModel((int) PeriodoDoFiltroDaAgenda.ApenasEsteMes, "Este mês");
-        public SelectItemViewModel PeriodoOpcaoUltimoMes = new SelectItemViewModel((int) PeriodoDoFiltroDaAgenda.UltimoMes, "Último mês");
-        public SelectItemViewModel PeriodoOpcaoPersonalizada = new SelectItemViewModel((int) PeriodoDoFiltroDaAgenda.Personalizado, "Personalizado", isDefault: true);
+        public SelectItemViewModel PeriodoOpcaoEsteMes = new SelectItemViewModel((int) PeriodoDoFiltroDaAgenda.EsteMes, "Este mês", 0, false);
+        public SelectItemViewModel PeriodoOpcaoUltimoMes = new SelectItemViewModel((int) PeriodoDoFiltroDaAgenda.UltimoMes, "Último mês", 0, false);
+        public SelectItemViewModel PeriodoOpcaoPersonalizada = new SelectItemViewModel((int) PeriodoDoFiltroDaAgenda.Personalizado, "Personalizado", 0, true);
         public CampoEdicaoDataViewModel PeriodoInicial { get; } = new CampoEdicaoDataViewModel("De", DateTime.Today);
         public CampoEdicaoDataViewModel PeriodoFinal { get; } = new CampoEdicaoDataViewModel("Até", DateTime.Today);
 
@@ -53,7 +53,7 @@ namespace Core.Agenda.UI
 
             AplicarCommand = ReactiveCommand.CreateFromTask(AplicarAsync);
             LimparCommand = ReactiveCommand.CreateFromTask(LimparAsync);
-            LimparFiltros = new BotaoViewModel("Limpar filtros", LimparCommand);
+            LimparFiltros = new BotaoViewModel("Limpar filtros", async () => await LimparCommand.Execute());
             SelecionarPeriodoCommand = ReactiveCommand.CreateFromTask<PeriodoDoFiltroDaAgenda>(SelecionarPeriodoAsync);
             SelecionarClienteCommand = ReactiveCommand.CreateFromTask<int>(SelecionarClienteAsync);
 

@@ -321,7 +321,7 @@ namespace Core.Agenda.UI
         {
             // Planned items and the overdue count are loaded only in the general listing; the
             // client detail shows completed items alone.
-            if (Parametros.ContextoDeExibicao == ContextoDeExibicaoDaAgenda.ListagemGeral)
+            if (Parametros.ContextoDeExibicao == ContextoDeExibicaoDaAgenda.Agenda)
             {
                await CarregarItensProgramadosAsync();
                AtualizarContadorDeEventosDeAtrasados();

@@ -1,7 +1,5 @@
 using Core.Clientes.Atendimentos;
-using Core.ClientesLite;
 using Core.Colaboradores;
-using Core.Infraestrutura.Contexto;
 using Core.Infraestrutura.Utils;
 
 namespace Core.Agenda.Usecases

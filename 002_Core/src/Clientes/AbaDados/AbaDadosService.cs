@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
 using Core.Clientes.AbaDados.Interfaces;
 using Core.Clientes.AbaDados.Models;
 using Core.Clientes.Enderecos;

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Core.Clientes.AbaDados.Models;
 using Core.Clientes.Titulos;
 

@@ -38,7 +38,7 @@ namespace Core.Clientes.Atendimentos
 select * from 
 (
     SELECT 
-           {(int)TipoDeEntidade.Atendimento} as entidade, 
+           {(int)ItemRealizadoEntidade.Atendimento} as entidade, 
            id,
            cliente_id,
            colaborador_id,
@@ -60,7 +60,7 @@ select * from
         {FiltrarAtendimentosQuePossuemRecorrencia(filtro)}
     UNION ALL
     SELECT 
-           {(int)TipoDeEntidade.Evento} as entidade, 
+           {(int)ItemRealizadoEntidade.Evento} as entidade, 
            id,
            cliente_id,
            colaborador_id,

@@ -3,7 +3,6 @@ using Core.Clientes;
 using Core.Clientes.Atendimentos;
 using Core.Colaboradores;
 using Core.Empresas;
-using Core.Equipamentos;
 using Core.Infraestrutura;
 using Core.Infraestrutura.Database;
 using Core.Infraestrutura.UI;

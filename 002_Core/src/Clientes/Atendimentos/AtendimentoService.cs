@@ -3,14 +3,11 @@ using Newtonsoft.Json;
 using Core.Agenda;
 using Core.Clientes.Atendimentos.CheckInCheckOuts;
 using Core.Empresas;
-using Core.Geral;
 using Core.Infraestrutura;
 using Core.Infraestrutura.Database;
 using Core.Infraestrutura.Exceptions;
 using Core.Infraestrutura.Threading.Tasks;
 using Core.Infraestrutura.Utils;
-using Core.Infraestrutura.WebSockets;
-using Core.Localizacao;
 using Core.Sincronizacao;
 using SQLite;
 using System;
@@ -18,7 +15,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Core.Clientes.Atendimentos;
 using Core.Infraestrutura.UI;
-using Core.Infraestrutura.Utils.Networking;
 using Core.Clientes.Atendimentos.Usecases;
 
 namespace Core.Clientes.Atendimentos
@@ -33,7 +29,7 @@ namespace Core.Clientes.Atendimentos
         /// Only events with a client can become visits; an event without one throws instead of
         /// saving a visit with no client.
         /// </summary>
-        public static Atendimento CriarAtendimento(Evento evento)
+        public static Atendimento CriarAtendimento(Agenda.Evento evento)
         {
             if (!evento.ClienteId.HasValue)
             {

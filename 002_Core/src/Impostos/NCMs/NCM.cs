@@ -1,6 +1,5 @@
 using Core.Empresas;
 using Core.Infraestrutura;
-using Core.Infraestrutura.Contexts;
 using Core.Representadas;
 using Core.Sincronizacao;
 using Newtonsoft.Json;

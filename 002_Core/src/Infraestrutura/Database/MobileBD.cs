@@ -8,7 +8,6 @@ using Core.Colaboradores;
 using Core.Empresas;
 using Core.Infraestrutura.Exceptions;
 using Core.Infraestrutura.Utils;
-using Core.Infraestrutura.Utils.ApplicationEnvironment;
 using Environment = System.Environment;
 using System.Globalization;
 using System.IO;

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using Core.Infraestrutura.Utils;
-using Core.Infraestrutura.Utils.ApplicationEnvironment;
 using SQLite;
 
 namespace Core.Infraestrutura.Database

@@ -1,5 +1,5 @@
 using Core.Infraestrutura.Utils;
-using Core.Infraestrutura.Utils.ApplicationEnvironment;
+using static Core.Infraestrutura.Utils.ApplicationEnvironment;
 using System;
 using System.Text;
 

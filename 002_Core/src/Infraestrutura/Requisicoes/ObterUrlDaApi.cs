@@ -1,3 +1,4 @@
+using System;
 using System.Threading.Tasks;
 using Core.Infraestrutura.Threading.Tasks;
 using Flurl;
@@ -12,8 +13,14 @@ namespace Core.Infraestrutura.Requisicoes
         public const string UrlPadrao = "https://app.plataforma-vendas.example/api/";
         public const string UrlSandbox = "https://sandbox.plataforma-vendas.example/api/";
 
+        /// <summary>
+        /// An API address set on the host (environment variable URL_DA_API) takes the place of both constants.
+        /// </summary>
+        public static string UrlConfigurada => Environment.GetEnvironmentVariable("URL_DA_API");
+
 		public static string Executar()
 		{
+            if (UrlConfigurada != null) return UrlConfigurada;
             if (!EstaEmModoSandbox.Executar())
             {
                 return UrlPadrao;
@@ -25,7 +32,7 @@ namespace Core.Infraestrutura.Requisicoes
         public static async Task<string> ExecutarAsync()
         {
             // The sandbox check is moved off the calling thread.
-            return await AppTask.Run(() => EstaEmModoSandbox.Executar() ? UrlSandbox : UrlPadrao);
+            return await AppTask.Run(() => UrlConfigurada ?? (EstaEmModoSandbox.Executar() ? UrlSandbox : UrlPadrao));
         }
 
 		public static string Executar(string url)

@@ -30,7 +30,7 @@ namespace Core.Infraestrutura.UI
                 titulo: "Erro inesperado.",
                 mensagem: e.Message,
                 positivo: new DialogButtonViewState(
-                    titulo: "Ok",
+                    texto: "Ok",
                     tipo: DialogButtonType.Positivo));
 
             await NotificarExcecao(@this, viewState);

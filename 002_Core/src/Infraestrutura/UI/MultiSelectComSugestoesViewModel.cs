@@ -1,6 +1,6 @@
 using System;
 
-namespace Core.Infraestrutura.UI
+namespace Core.Infraestrutura
 {
     /// <summary>
     /// Keeps a suggestions list that mirrors the unselected items of a multi-select, moving items

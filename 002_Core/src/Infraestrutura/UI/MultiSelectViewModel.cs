@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 
-namespace Core.Infraestrutura.UI
+namespace Core.Infraestrutura
 {
     /// <summary>
     /// Select allowing any number of chosen items; it counts as filled once at least one is

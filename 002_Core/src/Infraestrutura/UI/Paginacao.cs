@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-namespace Core.Infraestrutura.UI
+namespace Core.Infraestrutura
 {
     /// <summary>
     /// One-based page number and page size, both at least 1.

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using Core.Infraestrutura.Utils;
 
-namespace Core.Infraestrutura.UI
+namespace Core.Infraestrutura
 {
     /// <summary>
     /// Asks for the next page when an item within Fronteira of the end of Dados is shown.

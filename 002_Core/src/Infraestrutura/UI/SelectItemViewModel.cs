@@ -1,4 +1,4 @@
-namespace Core.Infraestrutura.UI
+namespace Core.Infraestrutura
 {
     public class SelectItemViewModel
     {
@@ -9,7 +9,7 @@ namespace Core.Infraestrutura.UI
 
         public bool Habilitado { get; internal set; } = true;
 
-        public SelectItemViewModel(int id, string texto, int ordem, bool selecionado)
+        public SelectItemViewModel(int id, string texto, int ordem, bool selecionado = false)
         {
             Id = id;
             Texto = texto;

@@ -1,4 +1,4 @@
-namespace Core.Infraestrutura.UI
+namespace Core.Infraestrutura
 {
     /// <summary>
     /// Representação somente de leitura de um item de select (util, por exemplo,

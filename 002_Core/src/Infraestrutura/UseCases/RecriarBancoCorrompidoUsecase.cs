@@ -1,12 +1,11 @@
 using System;
 using System.Threading.Tasks;
-using Core.Infraestrutura.Log;
 using Core.Infraestrutura.UI;
 using Flurl;
 using Polly;
 using Core.Infraestrutura.Database;
 
-namespace Core.Infraestrutura.UseCases
+namespace Core.Infraestrutura
 {
     public class RecriarBancoCorrompidoUsecase
     {

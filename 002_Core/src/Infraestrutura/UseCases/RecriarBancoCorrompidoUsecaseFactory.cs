@@ -1,6 +1,6 @@
 using Core.Infraestrutura.UI;
 
-namespace Core.Infraestrutura.UseCases
+namespace Core.Infraestrutura
 {
     /// <summary>
     /// Builds the use case with the default alert view.

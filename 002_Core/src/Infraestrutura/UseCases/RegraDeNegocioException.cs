@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.Serialization;
 
-namespace Core.Infraestrutura.UseCases
+namespace Core.Infraestrutura
 {
     /// <summary>
     /// Exception thrown when a business rule is broken.

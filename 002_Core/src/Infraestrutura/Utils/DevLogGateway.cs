@@ -3,7 +3,6 @@ using System.Linq;
 using System.Reflection;
 using Core.Colaboradores;
 using Flurl.Util;
-using Sessao;
 
 namespace Core.Infraestrutura.Utils
 {
@@ -20,7 +19,7 @@ namespace Core.Infraestrutura.Utils
             _deviceContext = deviceContext;
         }
 
-        public static void LogarErro(System.Exception exception)
+        public static void LogarErro(this System.Exception exception)
         {
             LogarErro(exception, new Dictionary<string, string>());
         }

@@ -457,7 +457,7 @@ namespace Core.Infraestrutura.Utils
         /// <param name="casas">Casas decimais</param>
         /// <param name="moeda">Tipo da moeda</param>
         /// <returns>Monetário no formato moeda + " " + 1,234.56</returns>
-        public static string Monetario(decimal? dados, int casas, string moeda)
+        public static string Monetario(decimal? dados, int casas = 2, string moeda = "0")
         {
             return TipoMoeda(moeda) + " " + dados.GetValueOrDefault().ToString("N" + casas);
         }

@@ -1,7 +1,7 @@
 using System.Text;
 using System.Text.RegularExpressions;
 
-namespace Core.Infraestrutura.Utils
+namespace Core.Infraestrutura
 {
     public static class PadronizarTextoPesquisavelUseCase
     {

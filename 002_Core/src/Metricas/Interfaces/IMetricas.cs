@@ -1,4 +1,4 @@
-using Core.Empresas.InformacoesEmpresa;
+using static Core.Empresas.InformacoesEmpresa;
 
 namespace Core.Metricas.Interfaces
 {
@@ -8,7 +8,7 @@ namespace Core.Metricas.Interfaces
     /// </summary>
     public interface IMetricas
     {
-        void DefinirUserProperties(int? empresaId, int? colaboradorId, string colaboradorEmail, bool? ehCliente);
+        void DefinirUserProperties(int? empresaId = null, int? colaboradorId = null, string email = null, bool? ehCliente = null);
         void ResetarUserProperties();
         void LogarEvento(string nome);
         /// <summary>

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Core.Infraestrutura.Database;
-using Core.Infraestrutura.Database.DataModel;
 
 namespace Core.Pedidos.CamposCustom
 {

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Core.Pedidos.Orcamentos;
-using Core.Pedidos.PedidosParaOperador;
 
 namespace Core.Pedidos.CamposCustom
 {

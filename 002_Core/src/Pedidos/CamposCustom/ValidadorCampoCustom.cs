@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Core.Infraestrutura.Validacao;
 using Core.Infraestrutura.Validacao.Pedido;
-using Core.Pedidos.PedidosParaOperador;
 
 namespace Core.Pedidos.CamposCustom
 {

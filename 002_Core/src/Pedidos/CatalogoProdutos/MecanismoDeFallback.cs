@@ -3,7 +3,7 @@ using System.Collections.Concurrent;
 using System.Linq.Expressions;
 using System.Threading;
 using System.Threading.Tasks;
-using Core.Infraestrutura.Database.MobileBD;
+using static Core.Infraestrutura.Database.MobileBD;
 using Core.Infraestrutura.Utils;
 using Newtonsoft.Json;
 

@@ -169,7 +169,7 @@ namespace Core.Pedidos.Criacao
         {
             // If an exit happens before ExibirCarregamento, _carregamento may still be null here.
             // This line then throws inside finally.
-            Carregamento = _carregamento.Copiar(exibir: false);
+            Carregamento = _carregamento.Copiar(ehVisivel: false);
         }
 
         private void InvocarNavegarParaEdicaoDePedido(int pedidoId)

@@ -33,7 +33,7 @@ namespace Core.Pedidos.DescontosEAcrescimosEmLote
 
                     // ST is recalculated for each item because it depends on the item's new net
                     // price.
-                    var calculoAliquotaST = calcularAliquotaDeSTUsecase.Executar(pedido, itemPedido, recalculandoAliquota: false);
+                    var calculoAliquotaST = calcularAliquotaDeSTUsecase.Executar(pedido, itemPedido, recalcular: false);
                     itemPedido.ST = calculoAliquotaST.AliquotaST;
 
                 }

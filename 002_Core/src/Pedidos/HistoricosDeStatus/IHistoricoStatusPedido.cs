@@ -1,4 +1,3 @@
-using Core.Orcamentos;
 using System;
 
 namespace Core.Pedidos.HistoricosDeStatus

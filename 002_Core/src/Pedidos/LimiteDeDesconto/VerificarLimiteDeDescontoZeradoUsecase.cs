@@ -2,7 +2,6 @@ namespace Core.Pedidos.LimiteDeDesconto
 {
     using System.Threading.Tasks;
     using Core.Colaboradores;
-    using Core.Infraestrutura.DataContracts;
     using Core.Infraestrutura.Threading.Tasks;
 
     /// <summary>

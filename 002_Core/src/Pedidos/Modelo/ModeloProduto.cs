@@ -51,9 +51,9 @@ namespace Core.Pedidos.Modelo
         public readonly string Cor;
 
         public ModeloProduto(int id, string codigo, string nome, string unidade, decimal? multiplo, bool? pesoDimensoesUnitario, decimal? pesoBruto,
-            decimal? ipi, string tipoIpi, decimal? aliquotaSt, decimal? altura, decimal? largura,
-            decimal? comprimento, decimal precoTabela, decimal estoque, string tipo, int? produtoAgregadorId, bool precosEspecificos, string observacao,
-            VersaoGrade versaoGrade = VersaoGrade.Nenhuma, string caminhoDaImagem = null, string cor = null)
+            decimal? ipi, string tipoIpi, decimal? aliquotaST, decimal? altura, decimal? largura,
+            decimal? comprimento, decimal precoTabela, decimal saldoEstoque, string tipo, int? produtoAgregadorId, bool precosEspecificos, string observacao,
+            VersaoGrade versaoGrade = VersaoGrade.Nenhuma, string urlImagemPrincipal = null, string corHtml = null)
         {
             Id = id;
             Codigo = codigo;
@@ -66,7 +66,7 @@ namespace Core.Pedidos.Modelo
 
             Ipi = ipi;
             TipoIpi = tipoIpi;
-            AliquotaSt = aliquotaSt;
+            AliquotaSt = aliquotaST;
 
             Altura = altura;
             Largura = largura;
@@ -74,7 +74,7 @@ namespace Core.Pedidos.Modelo
 
             PrecoTabela = precoTabela;
 
-            Estoque = estoque;
+            Estoque = saldoEstoque;
 
             Tipo = tipo;
 
@@ -82,13 +82,13 @@ namespace Core.Pedidos.Modelo
 
             VersaoGrade = versaoGrade;
 
-            CaminhoDaImagem = caminhoDaImagem;
+            CaminhoDaImagem = urlImagemPrincipal;
 
             PrecosEspecificos = precosEspecificos;
 
             Observacao = observacao;
 
-            Cor = cor;
+            Cor = corHtml;
         }
     }
 }

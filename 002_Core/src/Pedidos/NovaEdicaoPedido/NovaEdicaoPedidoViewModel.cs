@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using Core.CasasDecimais.CamposDoPedido;
+using static Core.CasasDecimais.CamposDoPedido;
 using Core.Clientes;
 using Core.Colaboradores;
 using Core.Contatos;

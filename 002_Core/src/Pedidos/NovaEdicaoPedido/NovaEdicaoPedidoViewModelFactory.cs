@@ -22,9 +22,9 @@ namespace Core.Pedidos.NovaEdicaoPedido
         {
             return new NovaEdicaoPedidoViewModel(
                 colaboradorGateway: ColaboradorGatewaySQLiteFactory.Make(),
-                possuiRepresentadaUsecase: PossuiRepresentadaUseCaseFactory.Make(),
-                obterCondicoesPagamentoUsecase: NovoObterCondicoesDePagamentoUsecaseFactory.Make(),
-                verificarValorMinimoCondicaoPagamentoUsecase: VerificarValorMinimoCondicaoDePagamentoUsecaseFactory.Make(),
+                possuiRepresentadaUseCase: PossuiRepresentadaUseCaseFactory.Make(),
+                obterCondicoesDePagamentoUsecase: NovoObterCondicoesDePagamentoUsecaseFactory.Make(),
+                verificarValorMinimoCondicaoDePagamentoUsecase: VerificarValorMinimoCondicaoDePagamentoUsecaseFactory.Make(),
                 representadaGateway: RepresentadaGatewaySQLiteFactory.Make(),
                 possuiPermissaoTipoPedidoUseCase: PossuiPermissaoTipoPedidoUseCaseFactory.Make(),
                 tipoPedidoGateway: new TipoPedidoGatewaySQLite(),

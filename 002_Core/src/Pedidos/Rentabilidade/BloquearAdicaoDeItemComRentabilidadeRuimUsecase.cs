@@ -1,5 +1,3 @@
-using Core.Comissoes;
-using Core.Usuarios;
 
 namespace Core.Pedidos.Rentabilidade
 {

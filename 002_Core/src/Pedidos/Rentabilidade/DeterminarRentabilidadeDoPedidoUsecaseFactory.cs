@@ -5,7 +5,7 @@ namespace Core.Pedidos.Rentabilidade
     /// </summary>
     public static class DeterminarRentabilidadeDoPedidoUsecaseFactory
     {
-        public static DeterminarRentabilidadeDoPedidoUsecase Make(int contaID, IVisibilidadeRentabilidadePresenter presenter)
+        public static DeterminarRentabilidadeDoPedidoUsecase Make(int contaID, IVisibilidadeRentabilidadePresenter presenter = null)
         {
             return new DeterminarRentabilidadeDoPedidoUsecase(PermiteVisualizarRentabilidadeUsecaseFactory.Make(contaID),
                 ConfiguracaoRentabilidadeGatewaySQLiteFactory.Make(contaID),

@@ -49,7 +49,7 @@ namespace Core.Pedidos.Rentabilidade
                 _presenter.MostrarRentabilidade(rentabilidadeEnum);
         }
 
-        public async System.Threading.Tasks.Task ExecutarAsync(IPedido pedido, CancellationToken cancellationToken)
+        public async System.Threading.Tasks.Task ExecutarAsync(IPedido pedido, CancellationToken cancellationToken = default)
         {
             _presenter.EsconderRentabilidade(RentabilidadeEnum.Indefinida);
 

@@ -1,7 +1,7 @@
 namespace Core.Pedidos.Rentabilidade
 {
     /// <summary>
-    /// Levels from best to worst; Indefinida means not computed.
+    /// Levels from best to worst; Indefinida means not computed, NaoExibir means not shown.
     /// </summary>
     public enum RentabilidadeEnum
     {
@@ -10,5 +10,6 @@ namespace Core.Pedidos.Rentabilidade
         Regular,
         Ruim,
         Indefinida,
+        NaoExibir,
     }
 }

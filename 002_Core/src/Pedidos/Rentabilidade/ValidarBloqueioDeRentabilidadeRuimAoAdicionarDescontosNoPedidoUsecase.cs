@@ -1,5 +1,4 @@
 using Core.Pedidos.Calculos.Descontos;
-using Core.Pedidos.StructData;
 using System.Collections.Generic;
 using System.Linq;
 

@@ -1,4 +1,3 @@
-using Core.Pedidos.Rentabilidade.Utils;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;

@@ -1,4 +1,3 @@
-using Core.Pedidos.Rentabilidade.Utils;
 
 namespace Core.Pedidos.Rentabilidade
 {

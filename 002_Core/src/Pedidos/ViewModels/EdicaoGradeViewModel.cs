@@ -591,7 +591,7 @@ namespace Core.Pedidos.ViewModels
             // model's state.
             CarregarQuantidadeAPartirDoTexto(textoQuantidade);
             var (valido, mensagem) = await AppTask.Run(
-                    () => ValidarModeloPedidoGradeUseCase.Executar(this, Validacoes.ValidarQuantidadeMinima),
+                    () => ValidarModeloPedidoGradeUseCase.Executar(this, Validacoes.ValidarMultiplo),
                     token);
 
             if (!valido)

@@ -14,7 +14,7 @@ namespace Core.PoliticasComerciais.Factories
             return new AplicarDescontoEmLote
             (
                 pedidoGateway: PedidoGatewaySQLiteFactory.Make(contaId),
-                gateway: new PoliticaDeDescontosGatewaySQLite(),
+                politicaDeDescontosGateway: new PoliticaDeDescontosGatewaySQLite(),
                 atualizarPoliticasDeDescontoEValidarPedido: AtualizarPoliticasDeDescontoEValidarPedidoFactory.Make(contaId)
             );
         }

@@ -19,7 +19,7 @@ namespace Core.PoliticasComerciais.Factories
             var obterDescontosDePoliticaDoNovoPedido = new ObterDescontosDePoliticaDoNovoItemDoPedido(gerarContextoDoPedido, calculadoraDeDesconto);       
             // Only the method delegate is passed, so the use case depends on the function and not
             // on the class.
-            return new CalcularPrecoDoItemParaExibicaoInicialNoCatalogo(calcularPoliticaDeDesconto: obterDescontosDePoliticaDoNovoPedido.ExecutarObterItemPedidoAtualizado);
+            return new CalcularPrecoDoItemParaExibicaoInicialNoCatalogo(calcularPoliticasDoItemPedidoDelegate: obterDescontosDePoliticaDoNovoPedido.ExecutarObterItemPedidoAtualizado);
         }
     }
 }

@@ -1,5 +1,4 @@
 using Core.PoliticasComerciais.Usecases;
-using Core.Itens;
 using Core.Representadas;
 using Core.Impostos;
 using Core.Infraestrutura.Utils;

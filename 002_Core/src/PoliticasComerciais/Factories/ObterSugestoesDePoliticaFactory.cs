@@ -1,5 +1,4 @@
 using Core.PoliticasComerciais.Usecases;
-using Core.Itens;
 using Core.PoliticasComerciais.Filtros;
 using Core.Representadas;
 using Core.Infraestrutura.Threading.Tasks;

@@ -1,7 +1,6 @@
 using Core.Categorias;
 using Core.Pedidos;
 using Core.Representadas;
-using Core.Web;
 using System;
 using System.Collections.Generic;
 using System.Linq;

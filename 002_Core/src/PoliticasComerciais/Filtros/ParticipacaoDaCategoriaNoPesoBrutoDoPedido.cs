@@ -3,6 +3,7 @@ using System.Linq;
 using Core.Categorias;
 using Core.Infraestrutura.Utils;
 using Core.Pedidos;
+using Core.PoliticasComerciais.DescontosEmLote;
 
 namespace Core.PoliticasComerciais.Filtros
 {

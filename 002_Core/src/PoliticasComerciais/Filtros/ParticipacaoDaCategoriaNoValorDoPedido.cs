@@ -4,6 +4,7 @@ using Core.Categorias;
 using Core.Infraestrutura.Utils;
 using Core.Pedidos;
 using Core.Pedidos.Calculos;
+using Core.PoliticasComerciais.DescontosEmLote;
 
 namespace Core.PoliticasComerciais.Filtros
 {

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Core.Infraestrutura.Utils;
 using Core.Pedidos;
+using Core.PoliticasComerciais.DescontosEmLote;
 
 namespace Core.PoliticasComerciais.Filtros
 {

@@ -13,7 +13,7 @@ namespace Core.PoliticasComerciais.Filtros
         static public Produto Make(HashSet<int> ids)
         {
             // Reads the current session, so this must run after a company is logged in.
-            IProdutoGateway gateway = new ProdutoGatewaySQLiteFactory(Sessao.sessao.EmpresaLogada.ID).Make();
+            IProdutoGateway gateway = ProdutoGatewaySQLiteFactory.Make(Sessao.sessao.EmpresaLogada.ID);
             return new Produto(ids, gateway.BuscarProdutosPorID);
         }
     }

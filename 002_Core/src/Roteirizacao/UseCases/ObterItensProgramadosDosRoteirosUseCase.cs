@@ -140,20 +140,20 @@ namespace Core.Roteirizacao.UseCases
                              id: 0,
                              horario: data,
                              tipo: TiposDeEventoEnum.Visita,
-                             clienteId: cliente?.ID,
-                             cliente: cliente?.Nome ?? string.Empty,
-                             motivo: roteiro.Nome,
-                             colaboradorId: colaborador?.ID ?? 0,
-                             colaboradorNome: colaborador?.Nome ?? string.Empty,
+                             idDoCliente: cliente?.ID,
+                             nomeDoCliente: cliente?.Nome ?? string.Empty,
+                             nomeDoRoteiro: roteiro.Nome,
+                             idDoResponsavel: colaborador?.ID ?? 0,
+                             nomeDoResponsavel: colaborador?.Nome ?? string.Empty,
                              telefone: cliente?.PrimeiroTelefone ?? string.Empty,
-                             enderecoParaMapa: enderecoParaMapa),
-                temPedido: false,
-                idPedido: null,
-                situacaoVisita: SituacaoDaVisita.VisitaProgramada,
-                temFoto: false,
-                ehItemDoRoteiro: false,
+                             endereco: enderecoParaMapa),
+                realizado: false,
+                idDoAtendimento: null,
+                situacaoDaVisita: SituacaoDaVisita.VisitaProgramada,
+                excluido: false,
+                editavel: false,
                 recorrenciaId: roteiro.RecorrenciaId,
-                ordemVisita: ordem);
+                ordem: ordem);
         }
 
         /// <summary>
@@ -167,7 +167,7 @@ namespace Core.Roteirizacao.UseCases
                 return cliente;
             }
 
-            cliente = _clienteGateway.ObterPorID(roteiroCliente.ClienteId);
+            cliente = (Cliente)_clienteGateway.ObterPorID(roteiroCliente.ClienteId);
             clientes.Add(roteiroCliente.ClienteId, cliente);
             return cliente;
         }
@@ -182,7 +182,7 @@ namespace Core.Roteirizacao.UseCases
                 return colaborador;
             }
 
-            colaborador = _colaboradorGateway.BuscarPorId(roteiro.ColaboradorId);
+            colaborador = (Colaborador)_colaboradorGateway.BuscarPorId(roteiro.ColaboradorId);
             colaboradores.Add(colaborador.ID, colaborador);
             return colaborador;
         }

@@ -20,7 +20,7 @@ namespace Core.Roteirizacao.UseCases
         {
             // Events point to their recurrence directly. Anything else is treated as an
             // attendance.
-            if (itemRealizado.Entidade == (int)EntidadeDoHistorico.Evento)
+            if (itemRealizado.Entidade == (int)ItemRealizadoEntidade.Evento)
             {
                 Evento evento = AgendaService.ObterEvento(itemRealizado.Id);
                 return Executar(evento.RecorrenciaId);

@@ -1,5 +1,4 @@
 using System;
-using Core.Sincronizacao.Models.Entidades;
 
 namespace Core.Sincronizacao.UI
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Core.Sincronizacao.Models.Entidades;
 
 namespace Core.Sincronizacao.UI
 {

@@ -1,6 +1,4 @@
 using Core.Colaboradores;
-using Core.Sincronizacao.Models.Entidades;
-using Core.Sincronizacao.UI.Visualizacoes.Base;
 
 namespace Core.Sincronizacao.UI
 {

@@ -5,7 +5,6 @@ using Core.Colaboradores;
 using Core.Infraestrutura.Database;
 using Core.Infraestrutura.Utils;
 using Core.Metricas.Interfaces;
-using Core.Sincronizacao.Models.Entidades;
 
 namespace Core.Sincronizacao.UI
 {
@@ -282,7 +281,7 @@ namespace Core.Sincronizacao.UI
         private bool StatusDeveDirecionarParaLogin(StatusSincronizacao status)
         {
             return status == StatusSincronizacao.ErroLogin
-                   || status == StatusSincronizacao.ColaboradorNaoEncontrado
+                   || status == StatusSincronizacao.PerdeuAcesso
                    || status == StatusSincronizacao.ColaboradorBloqueado;
         }
 

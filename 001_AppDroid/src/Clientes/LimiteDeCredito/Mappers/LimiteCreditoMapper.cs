@@ -1,7 +1,7 @@
 using App.Droid.Utils.Componentes;
 using Core.Clientes.LimiteDeCredito;
 using System.Collections.Generic;
-using AppColors = App.Droid.Resource.Colors;
+using AppColors = App.Droid.Resource.Color;
 using AppDrawables = App.Droid.Resource.Drawable;
 
 namespace App.Droid.Clientes.LimiteDeCredito.Mappers

@@ -21,7 +21,7 @@ namespace App.Droid.Pedidos.ListagemPedidos.Models
             _titulo = titulo;
         }
 
-        public class ConfiguracaoPaginas : Object, TabLayoutMediator.ITabConfigurationStrategy
+        public class ConfiguracaoPaginas : Java.Lang.Object, TabLayoutMediator.ITabConfigurationStrategy
         {
             private readonly Context _context;
             private readonly List<Pagina> _paginas;

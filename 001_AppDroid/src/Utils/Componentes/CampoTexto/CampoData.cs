@@ -12,7 +12,7 @@ namespace App.Droid.Utils.Componentes.CampoTexto
     /// <summary>
     /// Date field that opens a calendar on tap and offers a neutral button to clear the value.
     /// </summary>
-    public class CampoData : App.Droid.Utils.Componentes.CampoTexto.CampoTexto
+    public class CampoData : global::App.Droid.Utils.Componentes.CampoTexto.CampoTexto
     {
         public CampoData(Context context) : base(context)
         {

@@ -12,7 +12,7 @@ namespace App.Droid.Utils.Componentes.CampoTexto
     /// <summary>
     /// Text field variant that adds a separate label and a leading icon to the base field.
     /// </summary>
-    public class CampoIcone : App.Droid.Utils.Componentes.CampoTexto.CampoTexto
+    public class CampoIcone : global::App.Droid.Utils.Componentes.CampoTexto.CampoTexto
     {
         TextView _tvLabel;
         ImageView _ivIcone;

@@ -1,3 +1,4 @@
+using Core.Agenda.Usecases;
 using Core.Infraestrutura;
 using Core.Infraestrutura.Threading.Tasks;
 using Core.Infraestrutura.Utils;
@@ -52,7 +53,7 @@ namespace Core.Agenda.UI.EdicaoEvento
                 var sessao = Sessao.sessao;
                 // Edit permission is checked against the logged-in employee; any failure while
                 // converting yields the non-editable placeholder.
-                var editavel = evento.UsuarioTemPermissaoDeEdicao(sessao.ColaboradorId);
+                var editavel = UsuarioPodeEditarEventoOuAtendimentoUsecase.Executar(sessao.ColaboradorId, evento);
 
                 return new EdicaoEventoViewState(
                     evento.ID,

@@ -1,6 +1,7 @@
 using Core.Infraestrutura.Geolocalizacao;
 using Core.Infraestrutura.Threading.Tasks;
 using System;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace Core.Clientes.Atendimentos.CheckInCheckOuts
@@ -19,14 +20,14 @@ namespace Core.Clientes.Atendimentos.CheckInCheckOuts
         /// </summary>
         public async Task<int> FazerCheckInAsync(int clienteId, int? eventoId = null)
         {
-            var localizacao = await _obterLocalizacaoAsync.Invoke();
+            var localizacao = await _obterLocalizacaoAsync.Invoke(CancellationToken.None);
             var checkIn = await FazerCheckInAsync(clienteId, localizacao, eventoId);
             return checkIn.ID;
         }
 
         public async Task<int> FazerCheckOutAsync(int checkInId)
         {
-            var localizacao = await _obterLocalizacaoAsync.Invoke();
+            var localizacao = await _obterLocalizacaoAsync.Invoke(CancellationToken.None);
             var checkOut = await FazerCheckOutAsync(checkInId, localizacao);
             return checkOut.ID;
         }

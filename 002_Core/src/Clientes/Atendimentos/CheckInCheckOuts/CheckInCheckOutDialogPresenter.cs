@@ -21,7 +21,7 @@ namespace Core.Clientes.Atendimentos.CheckInCheckOuts
         {
             var texto = (isCheckedIn ? "Check-In" : "Check-Out") + " realizado com sucesso!";
             var textoDoBotaoDeFinalizar = isCheckedIn ? "Prosseguir" : "Finalizar";
-            return viewState.Copiar(exibir: true, texto: texto, textoBotao: textoDoBotaoDeFinalizar);
+            return viewState.Copiar(ehVisivel: true, textoDoSucesso: texto, textoDoBotao: textoDoBotaoDeFinalizar);
         }
 
         /// <summary>
@@ -31,7 +31,7 @@ namespace Core.Clientes.Atendimentos.CheckInCheckOuts
             CarregamentoDialogViewState carregamentoDialogViewState,
             bool isCheckedIn)
         {
-            return carregamentoDialogViewState.Copiar(exibir: false);
+            return carregamentoDialogViewState.Copiar(ehVisivel: false);
         }
 
         public CarregamentoDialogViewState ExibirCarregamento(
@@ -43,7 +43,7 @@ namespace Core.Clientes.Atendimentos.CheckInCheckOuts
             var acao = isCheckedIn ? "Check-Out" : "Check-In";
             var texto = $"Fazendo {acao}...";
 
-            return viewState.Copiar(exibir: true, texto: texto);
+            return viewState.Copiar(ehVisivel: true, textoDoProgresso: texto);
         }
 
         /// <summary>
@@ -52,7 +52,7 @@ namespace Core.Clientes.Atendimentos.CheckInCheckOuts
         public async System.Threading.Tasks.Task NotificarExcecao(System.Exception exception)
         {
             await _dialogView.NotificarExcecao(
-                dialogViewState: new DialogViewState(
+                viewState: new DialogViewState(
                     "Algo inesperado aconteceu",
                     "Aguarde alguns instantes e tente novamente.",
                     new DialogButtonViewState("Ok", DialogButtonType.Positivo)));
@@ -64,10 +64,10 @@ namespace Core.Clientes.Atendimentos.CheckInCheckOuts
         protected virtual DialogViewState ObterSolicitarConfirmacaoDeCheckInViewState()
         {
             return DialogViewState.MakeSolicitarConfirmacaoViewState(
-                mensagem: "Deseja fazer check-in?",
-                mensagemAdicional: "Lembre-se de fazer check-in ao iniciar uma visita.",
-                textoBotaoPositivo: "Fazer Check-in",
-                textoBotaoNegativo: "Agora não");
+                titulo: "Deseja fazer check-in?",
+                mensagem: "Lembre-se de fazer check-in ao iniciar uma visita.",
+                confirmacao: "Fazer Check-in",
+                negacao: "Agora não");
         }
 
         public async System.Threading.Tasks.Task<bool> SolicitarConfirmacaoDeCheckInCheckOut(bool isCheckedIn)
@@ -94,21 +94,21 @@ namespace Core.Clientes.Atendimentos.CheckInCheckOuts
                 return await dialogView.SolicitarConfirmacao(
                     titulo: "Check-in em andamento",
                     mensagem: "Para prosseguir, você precisa fazer o check-out.",
-                    textoBotaoPositivo: "Fazer Check-out",
-                    textoBotaoNegativo: "Agora não");
+                    confirmacao: "Fazer Check-out",
+                    negacao: "Agora não");
             }
 
             return await dialogView.SolicitarConfirmacao(
                 titulo: "Deseja fazer check-out?",
                 mensagem: "Lembre-se de fazer check-out ao finalizar uma visita.",
-                textoBotaoPositivo: "Fazer Check-out",
-                textoBotaoNegativo: "Agora não");
+                confirmacao: "Fazer Check-out",
+                negacao: "Agora não");
         }
 
         public async System.Threading.Tasks.Task NotificarExcecaoDeServicoDeLocalizacaoNaoSuportadoException()
         {
             await _dialogView.NotificarExcecao(
-                dialogViewState: new DialogViewState(
+                viewState: new DialogViewState(
                     "Check-in não disponível.",
                     "Seu dispositivo não suporta o sistema GPS. Por isso, você não poderá utilizar o recurso de Check-in.",
                     new DialogButtonViewState("Entendi", DialogButtonType.Positivo)));
@@ -121,7 +121,7 @@ namespace Core.Clientes.Atendimentos.CheckInCheckOuts
         public async System.Threading.Tasks.Task NotificarExcecaoDeServicoDeLocalizacaoDesabilitadoException()
         {
             await _dialogView.NotificarExcecao(
-                dialogViewState: new DialogViewState(
+                viewState: new DialogViewState(
                     "GPS desligado",
                     "Ligue o GPS do seu dispositivo para utilizar o recurso Check-in/Check-out.",
                     new DialogButtonViewState("Ir para configurações", DialogButtonType.Positivo)));
@@ -130,7 +130,7 @@ namespace Core.Clientes.Atendimentos.CheckInCheckOuts
         public async System.Threading.Tasks.Task NotificarExcecaoDePermissaoNegadaException()
         {
             await _dialogView.NotificarExcecao(
-                dialogViewState: new DialogViewState(
+                viewState: new DialogViewState(
                     "Permissão negada.",
                     "Para utilizar o check-in/out você precisa conceder a permissão de localização.",
                     new DialogButtonViewState("Ir para configurações", DialogButtonType.Positivo)));

@@ -38,12 +38,12 @@ namespace Core.Clientes.Atendimentos.CheckInCheckOuts
         {
             // Soft-deleted rows are skipped; if several live check-ins share the visit, which one
             // Obter returns is decided by the base gateway.
-            return Obter(c => c.Excluido == false && c.AtendimentoId == atendimentoId && c.Tipo == (int)CheckInCheckOut.TIPO.CHECK_IN);
+            return Obter(c => c.Excluido == false && c.AtendimentoId == atendimentoId && c.Tipo == (int)CheckInCheckOutEnum.CheckIn);
         }
 
         public CheckInCheckOut ObterCheckOutDoAtendimento(int atendimentoId)
         {
-            return Obter(c => c.Excluido == false && c.AtendimentoId == atendimentoId && c.Tipo == (int)CheckInCheckOut.TIPO.CHECK_OUT);
+            return Obter(c => c.Excluido == false && c.AtendimentoId == atendimentoId && c.Tipo == (int)CheckInCheckOutEnum.CheckOut);
         }
 
         /// <summary>
@@ -91,7 +91,7 @@ namespace Core.Clientes.Atendimentos.CheckInCheckOuts
         public bool PossuiCheckIn(int empresaLogadaId, int atendimentoId)
         {
             return Contar(c => c.Excluido == false && c.EmpresaId == empresaLogadaId
-                            && c.AtendimentoId == atendimentoId && c.Tipo == (int)CheckInCheckOut.TIPO.CHECK_IN) > 0;
+                            && c.AtendimentoId == atendimentoId && c.Tipo == (int)CheckInCheckOutEnum.CheckIn) > 0;
         }
 
         #endregion

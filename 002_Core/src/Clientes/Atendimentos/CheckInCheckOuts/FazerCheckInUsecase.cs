@@ -35,7 +35,7 @@ namespace Core.Clientes.Atendimentos.CheckInCheckOuts
                 AtendimentoId = atendimento.ID,
                 ClienteId = clienteId,
                 EmpresaId = atendimento.EmpresaId,
-                Tipo = (int)CheckInCheckOut.TIPO.CHECK_IN
+                Tipo = (int)CheckInCheckOutEnum.CheckIn
             };
 
             // Location is set before saving so the stored row includes it.

@@ -44,7 +44,7 @@ public static class FazerCheckOutUsecase
         }
 
         // Tipo 2 is compared as a raw number here, while the new record uses
-        // CheckInCheckOutTipo.CheckOut.
+        // CheckInCheckOutEnum.CheckOut.
         if (checkIn.Tipo == 2)
         {
             throw CheckOutException.MakeCheckInEhUmCheckOut(checkInId);
@@ -64,7 +64,7 @@ public static class FazerCheckOutUsecase
             AtendimentoId = checkIn.AtendimentoId,
             ClienteId = checkIn.ClienteId,
             EmpresaId = checkIn.EmpresaId,
-            Tipo = (int)CheckInCheckOutTipo.CheckOut
+            Tipo = (int)CheckInCheckOutEnum.CheckOut
         };
 
         CheckInCheckOutAtribuirLocalizacao.AtribuirLocalizacao(checkOut, localizacao);

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using Core.Agenda;
 using Core.Agenda.UI;
 using Core.Agenda.UI.EdicaoEvento;
-using Core.Agenda.UI.ListagemDeVisitasRealizadas;
 using Core.Empresas;
 using Core.Infraestrutura;
 using Core.Infraestrutura.Threading.Tasks;

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using Core.Infraestrutura;
 
 namespace Core.Clientes.Atendimentos.Usecases
 {

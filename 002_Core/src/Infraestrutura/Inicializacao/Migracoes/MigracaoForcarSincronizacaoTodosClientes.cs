@@ -1,7 +1,6 @@
 using System;
 using SQLite;
 using Core.Infraestrutura.Utils;
-using Core.Vendas.Cliente;
 
 namespace Core.Infraestrutura.Inicializacao.Migracoes
 {

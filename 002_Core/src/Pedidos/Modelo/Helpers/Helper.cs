@@ -273,7 +273,7 @@ namespace Core.Pedidos.Modelo.Helpers
                 //"Id da grade no snapshot do pedido" não lembro pra que é usado, mas acho que iam ter múltiplas versões de snapshot de uma grade.
                 //está injetando o proxy de produtoGateway somente porque é a unica forma de obter o ProdutoGradeID, talvez vale testar se da resultado igual, performance de 2ms SQlite ao 200ms web Progress.
                 ProdutoService produtoService = ProdutoServiceFactory.Make(
-                productoGradeSnapshotId: itemPedido.ProdutoGradeSnapshotID.GetValueOrDefault(),
+                snapshotId: itemPedido.ProdutoGradeSnapshotID.GetValueOrDefault(),
                 empresaId: Sessao.sessao.EmpresaLogada.ID,
                 representadaId: pedido.RepresentadaID);
 

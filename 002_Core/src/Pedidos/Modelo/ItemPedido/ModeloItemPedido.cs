@@ -4,6 +4,7 @@ using Core.Pedidos.Calculos;
 using Core.Pedidos.Modelo;
 using Core.Pedidos.Rentabilidade;
 using Core.PoliticasComerciais;
+using DescontoDePolitica = Core.PoliticasComerciais.DescontoDePolitica;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -171,92 +172,92 @@ namespace Core.Pedidos.Modelo.ItemPedido
         /// <summary>
         /// Construtor
         /// </summary>
-        /// <param name="Id">Id.</param>
-        /// <param name="PedidoId">Pedido id.</param>
-        /// <param name="Produto">Produto.</param>
-        /// <param name="TabelaPreco">Tabela preco.</param>
-        /// <param name="_cotacaoMoeda">Cotacao moeda.</param>
-        /// <param name="Quantidade">Quantidade.</param>
-        /// <param name="_descontosVendedor">Desconto vendedor.</param>
-        /// <param name="_descontosDePromocao">Desconto promocao.</param>
-        /// <param name="_descontosDePolitica">Desconto politica.</param>
-        /// <param name="_sugestaoDeDescontos">Sugestao desconto.</param>
-        /// <param name="Moeda">Moeda.</param>
-        /// <param name="_precoFinal">Preco final.</param>
-        /// <param name="_ipi">Ipi.</param>
-        /// <param name="TipoIpi">Tipo ipi.</param>
-        /// <param name="ValorFreteUnitario">Valor frete unitario.</param>
-        /// <param name="PossuiSaldoFlex">Possui saldo flex.</param>
-        /// <param name="InformacoesAdicionais">Informacoes adicionais.</param>
-        /// <param name="Ordem">Ordem.</param>
-        /// <param name="_precoMinimo">Preco minimo.</param>
-        /// <param name="_temAcessoAoBetaDeCasasDecimais">Acesso beta casas decimais.</param>
-        /// <param name="_temAcessoAoRecursoConfiguracaoST">Acesso st.</param>
-        /// <param name="_aliquotaProdutoST">Aliquota st.</param>
+        /// <param name="id">Id.</param>
+        /// <param name="pedidoId">Pedido id.</param>
+        /// <param name="produto">Produto.</param>
+        /// <param name="tabelaPreco">Tabela preco.</param>
+        /// <param name="cotacaoMoeda">Cotacao moeda.</param>
+        /// <param name="quantidade">Quantidade.</param>
+        /// <param name="descontosEAcrescimosDoVendedor">Desconto vendedor.</param>
+        /// <param name="descontosDePromocao">Desconto promocao.</param>
+        /// <param name="descontosDePolitica">Desconto politica.</param>
+        /// <param name="grupoGradeIds">Sugestao desconto.</param>
+        /// <param name="moeda">Moeda.</param>
+        /// <param name="precoLiquidoCalculado">Preco final.</param>
+        /// <param name="ipi">Ipi.</param>
+        /// <param name="tipoIpi">Tipo ipi.</param>
+        /// <param name="valorFreteUnitario">Valor frete unitario.</param>
+        /// <param name="temAcessoAoRecursoDeSaldoFlex">Possui saldo flex.</param>
+        /// <param name="informacoesAdicionais">Informacoes adicionais.</param>
+        /// <param name="ordem">Ordem.</param>
+        /// <param name="precoMinimo">Preco minimo.</param>
+        /// <param name="temAcessoAoBetaDeCasasDecimais">Acesso beta casas decimais.</param>
+        /// <param name="temAcessoAoRecursoDeConfiguracaoST">Acesso st.</param>
+        /// <param name="aliquotaST">Aliquota st.</param>
         public ModeloItemPedido(
-            int Id,
-            int PedidoId,
-            ModeloProduto Produto,
-            ModeloTabelaPreco TabelaPreco,
-            decimal _cotacaoMoeda,
-            Quantidade Quantidade,
-            decimal[] _descontosVendedor,
-            Desconto[] _descontosDePromocao,
-            Desconto[] _descontosDePolitica,
-            Desconto[] _sugestaoDeDescontos,
-            string Moeda,
-            decimal? _precoFinal,
-            decimal _ipi,
-            string TipoIpi,
-            decimal ValorFreteUnitario,
-            bool PossuiSaldoFlex,
-            string InformacoesAdicionais,
-            int? Ordem,
-            decimal? _precoMinimo,
-            bool _temAcessoAoBetaDeCasasDecimais,
-            bool _temAcessoAoRecursoConfiguracaoST,
-            decimal? _aliquotaProdutoST,
-            int? ProdutoGradeSnapshotID,
-            string _grupoGrade,
-            ModeloConfiguracaoRentabilidade _configuracaoRentabilidade,
-            string ProdutoAgregadorCodigo,
-            string ProdutoAgregadorNome,
-            IConfiguracaoIcmsSt _configuracaoIcmsSt = null,
-            string _clienteSuframa = null,
-            int? CategoriaId = null,
-            decimal? _produtoPrecoTabelaOriginal = null)
+            int id,
+            int pedidoId,
+            ModeloProduto produto,
+            ModeloTabelaPreco tabelaPreco,
+            decimal cotacaoMoeda,
+            Quantidade quantidade,
+            decimal[] descontosEAcrescimosDoVendedor,
+            Desconto[] descontosDePromocao,
+            Desconto[] descontosDePolitica,
+            Desconto[] grupoGradeIds,
+            string moeda,
+            decimal? precoLiquidoCalculado,
+            decimal ipi,
+            string tipoIpi,
+            decimal valorFreteUnitario,
+            bool temAcessoAoRecursoDeSaldoFlex,
+            string informacoesAdicionais,
+            int? ordem,
+            decimal? precoMinimo,
+            bool temAcessoAoBetaDeCasasDecimais,
+            bool temAcessoAoRecursoDeConfiguracaoST,
+            decimal? aliquotaST,
+            int? produtoGradeSnapshotId,
+            string grupoGrade,
+            ModeloConfiguracaoRentabilidade configuracaoRentabilidade,
+            string codigoDoProdutoAgregador,
+            string nomeDoProdutoAgregador,
+            IConfiguracaoIcmsSt configuracaoIcmsSt = null,
+            string clienteSuframa = null,
+            int? categoriaId = null,
+            decimal? precoProdutoTabela = null)
         {
-            this.id = Id;
-            this.pedidoId = PedidoId;
-            this.produto = Produto;
-            this.tabelaPreco = TabelaPreco;
-            this.cotacaoMoeda = _cotacaoMoeda;
-            this.quantidade = Quantidade;
-            this.descontosVendedor = _descontosVendedor;
-            this.descontosDePromocao = _descontosDePromocao;
-            this.descontosDePolitica = _descontosDePolitica;
-            this.sugestaoDeDescontos = _sugestaoDeDescontos;
-            this.moeda = Moeda;
-            this.precoFinal = _precoFinal;
-            this.ipi = _ipi;
-            this.tipoIpi = TipoIpi;
-            this.valorFreteUnitario = ValorFreteUnitario;
-            this.possuiSaldoFlex = PossuiSaldoFlex;
-            this.informacoesAdicionais = InformacoesAdicionais;
-            this.ordem = Ordem;
-            this.precoMinimo = _precoMinimo;
-            this.temAcessoAoBetaDeCasasDecimais = _temAcessoAoBetaDeCasasDecimais;
-            this.temAcessoAoRecursoConfiguracaoST = _temAcessoAoRecursoConfiguracaoST;
-            this.aliquotaProdutoST = _aliquotaProdutoST;
-            this.produtoGradeSnapshotID = ProdutoGradeSnapshotID;
-            this.grupoGrade = _grupoGrade;
-            this.configuracaoRentabilidade = _configuracaoRentabilidade;
-            this.produtoAgregadorCodigo = ProdutoAgregadorCodigo;
-            this.produtoAgregadorNome = ProdutoAgregadorNome;
-            this.configuracaoIcmsSt = _configuracaoIcmsSt;
-            this.clienteSuframa = _clienteSuframa;
-            this.categoriaId = CategoriaId;
-            this.produtoPrecoTabelaOriginal = _produtoPrecoTabelaOriginal;
+            this.id = id;
+            this.pedidoId = pedidoId;
+            this.produto = produto;
+            this.tabelaPreco = tabelaPreco;
+            this.cotacaoMoeda = cotacaoMoeda;
+            this.quantidade = quantidade;
+            this.descontosVendedor = descontosEAcrescimosDoVendedor;
+            this.descontosDePromocao = descontosDePromocao;
+            this.descontosDePolitica = descontosDePolitica;
+            this.sugestaoDeDescontos = grupoGradeIds;
+            this.moeda = moeda;
+            this.precoFinal = precoLiquidoCalculado;
+            this.ipi = ipi;
+            this.tipoIpi = tipoIpi;
+            this.valorFreteUnitario = valorFreteUnitario;
+            this.possuiSaldoFlex = temAcessoAoRecursoDeSaldoFlex;
+            this.informacoesAdicionais = informacoesAdicionais;
+            this.ordem = ordem;
+            this.precoMinimo = precoMinimo;
+            this.temAcessoAoBetaDeCasasDecimais = temAcessoAoBetaDeCasasDecimais;
+            this.temAcessoAoRecursoConfiguracaoST = temAcessoAoRecursoDeConfiguracaoST;
+            this.aliquotaProdutoST = aliquotaST;
+            this.produtoGradeSnapshotID = produtoGradeSnapshotId;
+            this.grupoGrade = grupoGrade;
+            this.configuracaoRentabilidade = configuracaoRentabilidade;
+            this.produtoAgregadorCodigo = codigoDoProdutoAgregador;
+            this.produtoAgregadorNome = nomeDoProdutoAgregador;
+            this.configuracaoIcmsSt = configuracaoIcmsSt;
+            this.clienteSuframa = clienteSuframa;
+            this.categoriaId = categoriaId;
+            this.produtoPrecoTabelaOriginal = precoProdutoTabela;
         }
 
         public int Id { get => id; init => id = value; }
@@ -1243,25 +1244,12 @@ namespace Core.Pedidos.Modelo.ItemPedido
                 decimal valor = _valorUnitarioDeIpi.GetValueOrDefault();
                 if (!_valorUnitarioDeIpi.HasValue)
                 {
-                    valor = CalcularValorUnitarioDeIpi(PrecoLiquidoEmReais, Ipi, TipoIpi);
+                    valor = Impostos.Calculos.ValorUnitarioDeIpi.Executar(PrecoLiquidoEmReais, Ipi, TipoIpi);
                     _valorUnitarioDeIpi = valor;
                     return valor;
                 }
                 return valor;
             }
-        }
-
-        private decimal CalcularValorUnitarioDeIpi(decimal precoLiquidoEmReais, decimal ipi, string tipoIpi)
-        {
-            // An IPI of type "V" is already a unit amount in reais. Any other type is a percentage
-            // of the net price.
-            if (ipi == 0)
-                return ipi;
-
-            if (tipoIpi == "V")
-                return ipi;
-
-            return precoLiquidoEmReais * ipi / 100;
         }
 
         private decimal BaseCalculoSt

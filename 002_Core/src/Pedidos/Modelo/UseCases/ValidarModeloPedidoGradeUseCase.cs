@@ -8,7 +8,7 @@ namespace Core.Pedidos.Modelo.UseCases
     /// </summary>
     public static class ValidarModeloPedidoGradeUseCase
     {
-        public static (bool EstaValidado, string Erro) Executar(EdicaoGradeViewModel edicaoGradeViewModel, Validacoes[] validacoes)
+        public static (bool EstaValidado, string Erro) Executar(EdicaoGradeViewModel edicaoGradeViewModel, params Validacoes[] validacoes)
         {
             // Only the first requested check is ever evaluated because every case returns; an
             // unknown check fails.
@@ -16,7 +16,7 @@ namespace Core.Pedidos.Modelo.UseCases
             {
                 switch (validacao)
                 {
-                    case Validacoes.Multiplo:
+                    case Validacoes.ValidarMultiplo:
                         return ValidarMultiplo(edicaoGradeViewModel);    
                     default:
                         return (false, "Validacão não implementada");

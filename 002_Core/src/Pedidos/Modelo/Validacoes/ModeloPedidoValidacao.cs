@@ -88,16 +88,14 @@ namespace Core.Pedidos.Modelo.Validacoes
 
         void VerificarRentabilidadeDoItem(ModeloItemPedido item)
         {
-            // Total discount is passed as zero; the seller's discounts and surcharges go in
-            // through the list instead.
+            // The seller's discounts and surcharges go in through the list.
             var itemPedido = new ItemPedidoStruct(
-                descontoTotalEmPorcentagem: 0,
-                precoLiquido: item.PrecoLiquidoCalculado,
+                precoFinal: item.PrecoLiquidoCalculado,
                 precoMinimo: item.PrecoMinimo,
-                precoTabela: item.ProdutoPrecoTabela,
-                codigoDoProduto: item.ProdutoCodigo,
-                nomeDoProduto: item.ProdutoNome,
-                descontosEAcrescimosDoVendedor: item.DescontosEAcrescimosDoVendedor.ToList());
+                produtoPrecoTabela: item.ProdutoPrecoTabela,
+                produtoCodigo: item.ProdutoCodigo,
+                produtoNome: item.ProdutoNome,
+                descontos: item.DescontosEAcrescimosDoVendedor.ToList());
 
             if (RentabilidadeFactoryMethod
                 .Make(_configuracao)
@@ -183,7 +181,7 @@ namespace Core.Pedidos.Modelo.Validacoes
             {
                 // Each item's discounts and surcharges are combined into one percentage before
                 // comparing with the salesperson's limits.
-                var descontoTotalEmPorcentagem = DescontoEntity.CalcularPercentualDeDescontoTotal(item.DescontosEAcrescimosDoVendedor);
+                var descontoTotalEmPorcentagem = ItemPedido.DescontoEntity.CalcularPercentualDeDescontoTotal(item.DescontosEAcrescimosDoVendedor);
                 var resultadoValidacao = usecase.Executar(permissaoDeVisualizacaoDoLimite, limiteDoColaborador, descontoTotalEmPorcentagem);
 
                 switch (resultadoValidacao.Extrapolou)

@@ -2,8 +2,6 @@ using Core.Colaboradores;
 using Core.Infraestrutura.Utils;
 using Core.Pedidos.LimiteDeDesconto;
 using Core.Pedidos.Rentabilidade;
-using Core.Pedidos.Repositorios;
-using Core.Pedidos.Repositorios.Estoque;
 using Core.SaldoFlex.Usecases;
 using System;
 using System.Linq;

@@ -13,6 +13,8 @@ namespace System.Runtime.CompilerServices
                     Inherited = false)]
     internal sealed partial class NullableAttribute : Attribute
     {
+        public readonly byte[] NullableFlags;
+
         /// <summary>
         /// The single-byte form applies one nullability flag to the whole type.
         /// </summary>

@@ -9,6 +9,8 @@ namespace System.Runtime.CompilerServices
     [AttributeUsage(AttributeTargets.Class | AttributeTargets.Delegate | AttributeTargets.Interface | AttributeTargets.Method | AttributeTargets.Struct, AllowMultiple = false, Inherited = false)]
     internal sealed partial class NullableContextAttribute : Attribute
     {
+        public readonly byte Flag;
+
         /// <summary>
         /// Stores the default nullability flag for the annotated scope.
         /// </summary>

@@ -1,0 +1,127 @@
+using Core.Administrativo.RecursosBeta;
+using Core.Impostos;
+using Core.Infraestrutura.Database;
+using Core.Infraestrutura.Utils;
+using Core.Pedidos;
+using Core.Pedidos.Calculos;
+using Core.Pedidos.Calculos.Descontos;
+using Core.Impostos.Calculos;
+using Xunit;
+
+namespace Core.Tests
+{
+    [Collection("Banco")]
+    public class CalculosDoPedidoTests
+    {
+        static PedidoStruct Pedido(decimal? frete, params ItemPedidoStruct[] itens)
+        {
+            var pedido = new PedidoStruct(itens: itens.Cast<IItemPedido>().ToList(), valorFrete: frete, empresaId: BancoDeTestes.EmpresaId);
+            foreach (var item in itens)
+                item.Pedido = pedido;
+            return pedido;
+        }
+
+        [Fact]
+        public void TotalDoPedido_SomaItensComIpiESt_MaisOFrete()
+        {
+            // 100 + 10% IPI + 5% ST on 110 = 115.50, × 2 = 231.00
+            var emReais = new ItemPedidoStruct(quantidade: 2, precoFinal: 100, produtoIPI: 10, produtoTipoIPI: TipoIPI.Porcentagem, st: 5);
+            // 10 at 5.2 = 52; IPI 1.50 per unit; ST 10% on 52 + 1.50 + freight 2 = 5.55; (52 + 1.50 + 5.55) × 3 = 177.15
+            var emDolar = new ItemPedidoStruct(quantidade: 3, precoFinal: 10, cotacaoMoeda: 5.2m, produtoMoeda: "1",
+                produtoIPI: 1.5m, produtoTipoIPI: TipoIPI.Valor, st: 10, valorFreteUnitario: 2);
+            var pedido = Pedido(50, emReais, emDolar);
+
+            Assert.Equal(231.00m, ObterTotal.DosItens(new[] { emReais }));
+            Assert.Equal(458.15m, ObterTotal.DoPedido(pedido));
+            Assert.Equal(356m, ObterTotalEmProdutos.DoPedido(pedido));
+        }
+
+        [Theory]
+        [InlineData("1", 5.2, 52)]   // price × quote
+        [InlineData("0", 5.2, 10)]   // the real is never converted
+        [InlineData("1", 0, 10)]     // no quote
+        [InlineData("1", -1, 10)]
+        public void PrecoEmReal_MultiplicaPelaCotacaoSalvoRealOuCotacaoNaoPositiva(string moeda, decimal cotacao, decimal esperado)
+        {
+            var item = new ItemPedidoStruct(quantidade: 1, precoFinal: 10, cotacaoMoeda: cotacao, produtoMoeda: moeda);
+
+            Assert.Equal(esperado, ObterTotalEmProdutos.DosItens(new[] { item }));
+        }
+
+        [Theory]
+        [InlineData(85, 100, 15)]
+        [InlineData(110, 100, -10)]
+        [InlineData(5, 0, 0)]
+        public void PercentualDeDesconto_ComparaPrecoFinalComBase(decimal final, decimal @base, decimal esperado)
+        {
+            Assert.Equal(esperado, ObterPercentualDeDesconto.Executar(final, @base));
+        }
+
+        [Theory]
+        [InlineData(new[] { 10.0 }, new[] { 5.0 }, new double[0], 85.50)]   // 100 × 0.9 × 0.95
+        [InlineData(new[] { 10.0 }, new double[0], new[] { -10.0 }, 99)]     // surcharge: 100 × 0.9 × 1.1
+        [InlineData(new[] { 66.667 }, new double[0], new double[0], 33.33)]  // rounded to 2 places
+        [InlineData(new[] { 60.0 }, new double[0], new[] { 150.0 }, 0)]      // below zero -> 0
+        public void PrecoLiquido_CompoeOsPercentuais(double[] vendedor, double[] promocoes, double[] politicas, decimal esperado)
+        {
+            static IEnumerable<decimal> D(double[] v) => v.Select(x => (decimal)x);
+
+            Assert.Equal(esperado, ObterPrecoLiquidoDoItem.Executar(100, D(vendedor), D(promocoes), D(politicas)));
+        }
+
+        [Fact]
+        public void PrecoLiquido_ComBetaDeCasasDecimais_ArredondaEmDezCasas()
+        {
+            var acesso = new AcessoRecursoBeta { EmpresaID = BancoDeTestes.EmpresaId, Recurso = RecursosBeta.CasasDecimais, DataLiberacao = DateTime.Today };
+            MobileBD.bd.SaveItem(acesso);
+            Cached.Clear();
+            try
+            {
+                Assert.Equal(33.333m, ObterPrecoLiquidoDoItem.Executar(100, new[] { 66.667m }, [], []));
+            }
+            finally
+            {
+                MobileBD.bd.DeleteItem<AcessoRecursoBeta>(acesso.ID);
+                Cached.Clear();
+            }
+        }
+
+        [Fact]
+        public void FreteUnitario_RateiaOFretePelaParticipacaoDoItem()
+        {
+            // 30 of 90 and 60 of 90 in products; freight 10 spread per unit, rounded to 10 places.
+            var a = new ItemPedidoStruct(quantidade: 3, precoFinal: 10);
+            var b = new ItemPedidoStruct(quantidade: 1, precoFinal: 60);
+            var semQuantidade = new ItemPedidoStruct(quantidade: 0, precoFinal: 5);
+            var pedido = Pedido(10, a, b, semQuantidade);
+            var salvos = new List<IItemPedido>();
+
+            // Joined as RecalcularAliquotaDosItensDoPedidoUsecaseFactory does.
+            new RecalcularAliquotaDosItensDoPedidoUsecase(
+                id => pedido,
+                ObterValorFreteUnitarioDosItens.Make().Executar,
+                CalcularAliquotaDeSTUsecaseFactory.Make(BancoDeTestes.EmpresaId).Executar,
+                salvos.Add).Executar(0, 0);
+
+            Assert.Equal(new IItemPedido[] { a, b, semQuantidade }, salvos);
+            Assert.Equal(1.1111111111m, a.ValorFreteUnitario);
+            Assert.Equal(6.6666666667m, b.ValorFreteUnitario);
+            Assert.Equal(0m, semQuantidade.ValorFreteUnitario);
+
+            pedido.ValorFrete = null;
+            var semFrete = ObterValorFreteUnitarioDosItens.Make().Executar(pedido);
+            Assert.Equal(0m, FreteUnitarioDoItem.ObterValor(semFrete, b));
+            Assert.Null(FreteUnitarioDoItem.ObterValor(semFrete, new ItemPedidoStruct(quantidade: 3, precoFinal: 10)));
+        }
+
+        [Theory]
+        [InlineData(200, 10, TipoIPI.Porcentagem, 20)]
+        [InlineData(200, 10, null, 20)]
+        [InlineData(200, 7.5, TipoIPI.Valor, 7.5)]
+        [InlineData(200, 0, TipoIPI.Valor, 0)]
+        public void IpiUnitario_PercentualOuValor(decimal precoLiquido, decimal ipi, string tipo, decimal esperado)
+        {
+            Assert.Equal(esperado, ValorUnitarioDeIpi.Executar(precoLiquido, ipi, tipo));
+        }
+    }
+}
