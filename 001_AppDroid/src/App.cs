@@ -124,7 +124,7 @@ namespace App.Droid
         /// <summary>
         /// Restarts the app from the launch screen, wiping the current back stack.
         /// </summary>
-        public static void ReiniciarAplicativo(Activity activity, bool mostrarOpcoes)
+        public static void ReiniciarAplicativo(Activity activity, bool mostrarOpcoes = false)
         {
             Intent mStartActivity = new Intent(activity, typeof(LaunchScreen));
             // Sets the result before Finish so any activity waiting on this one gets an OK result.

@@ -279,19 +279,19 @@ namespace App.Droid
                 // Password, authorization and block results each leave for the login screen and
                 // finish this activity. Any other failure only shows a message and does not
                 // navigate.
-                if (args.Resultado.Status == StatusSincronizacao.EXIGIR_NOVA_SENHA) {
+                if (args.Resultado.Status == StatusSincronizacao.ErroLogin) {
                     SolicitarAtualizacaoDeSenha();
                 }
-                else if(args.Resultado.Status == StatusSincronizacao.NAO_AUTORIZADO) {
+                else if(args.Resultado.Status == StatusSincronizacao.PerdeuAcesso) {
                     SolicitarLogin();
                 }
-                else if(args.Resultado.Status == StatusSincronizacao.COLABORADOR_BLOQUEADO) {
+                else if(args.Resultado.Status == StatusSincronizacao.ColaboradorBloqueado) {
                     DeslogarColaborador(args.Resultado.Mensagem);
                 }
-                else if (args.Resultado.Status != StatusSincronizacao.SUCESSO) {
+                else if (args.Resultado.Status != StatusSincronizacao.Sucesso) {
                     await AlertViewFactory.Make().ExibirMensagem("Não foi possível sincronizar", args.Resultado.Mensagem, "Ok");
                 }
-                else if (args.Resultado.Status == StatusSincronizacao.SUCESSO)
+                else if (args.Resultado.Status == StatusSincronizacao.Sucesso)
                 {
                     // A successful sync reruns the session check, which can send startup down any
                     // of the three paths again.

@@ -190,8 +190,8 @@ public sealed class DetalheAgendaView : IViewFor<DetalheAgendaViewModel>
 				// Visits show the detail value in light blue; events and any other value keep the
 				// default colour.
 				return model switch {
-					DetalheAgendaModelEnum.Agenda => Detalhes.ValorColorStateListPadrao,
-					DetalheAgendaModelEnum.Atendimento => Context.ObterColorStateList(Resource.Color.azul_claro),
+					DetalheAgendaModelEnum.Evento => Detalhes.ValorColorStateListPadrao,
+					DetalheAgendaModelEnum.Atendimento => ColorService.ObterColorStateList(Context, Resource.Color.azul_claro),
 					_ => Detalhes.ValorColorStateListPadrao,
 				};
 			});		

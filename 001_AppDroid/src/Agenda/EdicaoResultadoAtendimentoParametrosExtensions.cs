@@ -26,7 +26,7 @@ namespace App.Droid.Agenda
             intent.PutExtra(ChaveItemProgramado, JsonConvert.SerializeObject(parametros.ItemProgramado));
         }
 
-        public static EdicaoResultadoAtendimentoParametros Make(Intent intent)
+        public static EdicaoResultadoAtendimentoParametros Make(this Intent intent)
         {
             // Absent numeric extras become 0 and the cancellation flag becomes false.
             var atendimentoId = intent.GetIntExtra(ChaveAtendimentoId, 0);

@@ -78,7 +78,7 @@ namespace App.Droid.Agenda
                     .Where(value => !value)
                     .Subscribe(value =>
                     {
-                        Visibility = value.BooleanoParaViewState();
+                        Visibility = ConversoresDeValor.BooleanoParaViewState(value);
                     });
 
             // Showing waits twice the tab-switch animation time, e.g. 250 ms gives a 500 ms delay,
@@ -92,7 +92,7 @@ namespace App.Droid.Agenda
                     {
                         // Reads Visivel again instead of the delayed value, so a hide that arrived
                         // during the delay is not undone.
-                        Visibility = ViewModel.Visivel.BooleanoParaViewState();
+                        Visibility = ConversoresDeValor.BooleanoParaViewState(ViewModel.Visivel);
                     });
 
             return new System.Reactive.Disposables.CompositeDisposable

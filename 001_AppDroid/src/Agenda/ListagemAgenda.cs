@@ -86,7 +86,7 @@ namespace App.Droid.Agenda
 
       // Default parameters leave EventoId at its default, which the check in OnCreate treats as
       // "open no detail".
-      var parametros = new ListagemAgendaParametros(default, default);
+      var parametros = new ListagemAgendaParametros(default(int), default);
 
       Apresentar(context, parametros);
     }
@@ -136,7 +136,7 @@ namespace App.Droid.Agenda
     private static ListagemAgendaParametros RestaurarParametros(Bundle bundle)
     {
       // Starts from defaults, so any key missing from the bundle keeps its default value.
-      var parametros = new ListagemAgendaParametros(default, default);
+      var parametros = new ListagemAgendaParametros(default(int), default);
 
       var serializationInfo = SerializationInfoExtensions.Make();
 

@@ -20,9 +20,9 @@ namespace App.Droid.Agenda
       // activity attaches to them only while resumed.
       ViewModelCore = new ListagemAgendaViewModel(parametros, NavegarParaDetalhe, NavegarParaEdicaoEvento, NavegarParaEdicaoResultadoAtendimento, null);
       // A null or blank loading message maps to default rather than a shown state.
-      ViewModelCore.MensagensDeCarregamento.Select(mensagem => !string.IsNullOrWhiteSpace(mensagem) ? new CarregamentoDialogViewState(exibir: true, mensagem) : default).Subscribe(CarregandoDialogViewModel.Atualizar);
+      ViewModelCore.MensagensDeCarregamento.Select(mensagem => !string.IsNullOrWhiteSpace(mensagem) ? new CarregamentoDialogViewState(ehVisivel: true, mensagem) : default).Subscribe(CarregandoDialogViewModel.Atualizar);
       // Every success message opens the success dialog with an "Ok" button.
-      ViewModelCore.MensagensDeSucesso.Subscribe(mensagem => SucessoDialogViewModel.Atualizar(new SucessoDialogViewState(exibir: true, mensagem, "Ok")));
+      ViewModelCore.MensagensDeSucesso.Subscribe(mensagem => SucessoDialogViewModel.Atualizar(new SucessoDialogViewState(ehVisivel: true, mensagem, "Ok")));
     }
 
     public ListagemAgendaViewModel ViewModelCore { get; }

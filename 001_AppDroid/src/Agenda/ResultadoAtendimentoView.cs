@@ -193,9 +193,9 @@ namespace App.Droid.Agenda
         {
             switch (@this)
             {
-                case TiposDeEventoEnum.Telefonema: return Resource.Drawable.icon_evento_telefone;
-                case TiposDeEventoEnum.Compromisso: return Resource.Drawable.icon_evento_alerta;
-                case TiposDeEventoEnum.Vistoria: return Resource.Drawable.icon_evento_clientes;
+                case TiposDeEventoEnum.Ligacao: return Resource.Drawable.icon_evento_telefone;
+                case TiposDeEventoEnum.Outros: return Resource.Drawable.icon_evento_alerta;
+                case TiposDeEventoEnum.Visita: return Resource.Drawable.icon_evento_clientes;
                 case TiposDeEventoEnum.TarefaWeb: return Resource.Drawable.icon_evento_tarefa_web;
                 case TiposDeEventoEnum.Email: return Resource.Drawable.icon_evento_email;
                 default: return Resource.Drawable.icon_evento_atendimento;

@@ -8,6 +8,7 @@ using Java.Lang;
 using Xamarin.Google.Android.Play.Core.Review;
 using Exception = Java.Lang.Exception;
 using Task = Android.Gms.Tasks.Task;
+using Object = Java.Lang.Object;
 
 namespace App.Droid.AvaliacoesDoApp;
 

@@ -381,7 +381,7 @@ public class DetalheCliente : AppCompatActivity, AndroidX.ViewPager.Widget.ViewP
         filtroInicial.DataFim = null;
         filtroInicial.DataInicio = null;
 
-        var parametros = new ListagemAgendaParametros(ContextoDeExibicaoDaAgenda.DetalhesCliente, filtroInicial);
+        var parametros = new ListagemAgendaParametros(ContextoDeExibicaoDaAgenda.DetalheCliente, filtroInicial);
         _itensRealizadosAgendaFragment = (ItensRealizadosAgendaFragment) adapter.ObterFragmentoRecriado(_abas.Id, IndiceAbaAtendimentos) 
             ?? ItensRealizadosAgendaFragment.Make(parametros);
 
@@ -584,11 +584,11 @@ public class DetalheCliente : AppCompatActivity, AndroidX.ViewPager.Widget.ViewP
 
     private void AoNavegarParaConfiguracoesDeGps()
     {
-        App.Droid.Navegacao.NavegarParaConfiguracoesDeGps.Executar(this);
+        global::App.Droid.Navegacao.NavegarParaConfiguracoesDeGps.Executar(this);
     }
         
     private void AoNavegarParaConfiguracoesDePermissaoAoLocal()
     {
-        App.Droid.Navegacao.NavegarParaPermissoesDoApp.Executar(this);
+        global::App.Droid.Navegacao.NavegarParaPermissoesDoApp.Executar(this);
     }
 }

@@ -354,7 +354,7 @@ namespace App.Droid.Clientes
                 dialog.Show();
                 dialog.BotaoClicado += (botao) =>
                 {
-                    if (botao == TipoBotao.Positivo)
+                    if (botao == TipoBotao.Sim)
                     {
                         SalvarRegistro(registro);
                         InicializarActivityListagemEnderecoDeEntrega();

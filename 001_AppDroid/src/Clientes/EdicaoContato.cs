@@ -93,12 +93,12 @@ namespace App.Droid.Clientes
                 if (!string.IsNullOrWhiteSpace(email.Text))
                 {
                     // Matching is by exact, case-sensitive text after trimming the field. A match
-                    // keeps the stored ID and Tipo. Edited or new text gets ID 0 and COMERCIAL.
+                    // keeps the stored ID and Tipo. Edited or new text gets ID 0 and the commercial type "T".
                     var emailOld = listaEmails.Where(e => e.Email_ == email.Text.Trim()).FirstOrDefault();
                     contato.Emails.Add(new Email()
                     {
                         Email_ = email.Text.Trim(),
-                        Tipo = emailOld?.Tipo ?? EmailTipo.COMERCIAL,
+                        Tipo = emailOld?.Tipo ?? "T",
                         ID = emailOld?.ID ?? 0
                     });
                 }
@@ -115,7 +115,7 @@ namespace App.Droid.Clientes
                     contato.Telefones.Add(new Telefone()
                     {
                         Numero = telefone.Text.Trim(),
-                        Tipo = telefoneOld?.Tipo ?? TelefoneTipo.COMERCIAL,
+                        Tipo = telefoneOld?.Tipo ?? "T",
                         ID = telefoneOld?.ID ?? 0
                     });
                 }

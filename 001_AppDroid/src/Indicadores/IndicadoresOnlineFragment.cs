@@ -54,7 +54,7 @@ namespace App.Droid.Indicadores
             var bloqueado = await BloqueioDeColaboradorServiceFactory.Make().VerificarAsync();
             if (bloqueado.IsBloqueado)
             {
-                new App.Droid.Pedidos.Presenter.NavegarParaTelaDeLoginPresenter(Context).InformarColaboradorBloqueado(bloqueado.MensagemDeErro);
+                new global::App.Droid.Pedidos.Presenter.NavegarParaTelaDeLoginPresenter(Context).InformarColaboradorBloqueado(bloqueado.MensagemDeErro);
                 return;
             }
 

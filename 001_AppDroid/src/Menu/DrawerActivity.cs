@@ -5,6 +5,7 @@ using Android.Views;
 using Android.Widget;
 using AndroidX.AppCompat.App;
 using AndroidX.Core.App;
+using AndroidX.Core.View;
 using AndroidX.LocalBroadcastManager.Content;
 using AndroidX.Lifecycle;
 using App.Droid.Agenda;
@@ -359,11 +360,11 @@ namespace App.Droid.Menu
             this.LiberarOrientacao();
             switch (resultado.Status)
             {
-                case StatusSincronizacao.CredenciaisInvalidas:
+                case StatusSincronizacao.ErroLogin:
                     new NavegarParaTelaDeLoginPresenter(this).SolicitarAtualizacaoDaSenha();
                     break;
 
-                case StatusSincronizacao.SemAcesso:
+                case StatusSincronizacao.PerdeuAcesso:
                     new NavegarParaTelaDeLoginPresenter(this).InformarPerdaDeAcesso();
                     break;
 

@@ -89,7 +89,7 @@ namespace App.Droid.Opcoes
 
         async void AoResponderDialogSandbox(Utils.TipoBotao botao)
         {
-            if (botao == TipoBotao.BotaoSim)
+            if (botao == TipoBotao.Sim)
             {
                 // The mode is toggled before logout, so the restart comes up in the new
                 // environment.

@@ -176,7 +176,7 @@ namespace App.Droid.Opcoes
 
         void AoResponderDialogLogout(TipoBotao botao)
         {
-            if (botao == TipoBotao.BotaoSim)
+            if (botao == TipoBotao.Sim)
                 Logout(this, EventArgs.Empty);
         }
 

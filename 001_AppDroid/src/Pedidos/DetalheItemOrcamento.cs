@@ -72,7 +72,7 @@ namespace App.Droid.Pedidos
                 // FirstOrDefault returns null when the item ID is not in this order, and the next
                 // line then dereferences it before the null check on _produto.
                 _itemPedido = _pedido.Itens.FirstOrDefault(ip => ip.ID == itemPedidoID);
-                _produto = Database.MobileBD.bd.GetItem<Produto>(_itemPedido.ProdutoID);
+                _produto = Core.Infraestrutura.Database.MobileBD.bd.GetItem<Produto>(_itemPedido.ProdutoID);
             });
 
             // Only a missing product row is handled. The screen shows a message and leaves before
@@ -425,9 +425,8 @@ namespace App.Droid.Pedidos
 
         private void DeterminarRentabilidadeDoPedido()
         {
-            // usaCorrecaoDaTabela is false and dentroDoItem is true, so the presenter evaluates
-            // this single item's indicator.
-            var visibilidadePresenter = new VisibilidadeRentabilidadePresenter(FindViewById<ImageView>(Resource.Id.img_rentabilidade_item_pedido), usaCorrecaoDaTabela: false, dentroDoItem: true);
+            // Only the item tooltip is on, so the presenter shows this single item's indicator.
+            var visibilidadePresenter = new VisibilidadeRentabilidadePresenter(FindViewById<ImageView>(Resource.Id.img_rentabilidade_item_pedido), mostrarTooltipPedido: false, mostrarTooltipItem: true);
             DeterminarRentabilidadeDoItemUsecaseFactory
                 .Make(_empresaId, visibilidadePresenter)
                 .Executar(_itemPedido, _pedido.ConfiguracaoRentabilidadeID);

@@ -537,7 +537,7 @@ namespace App.Droid.Pedidos
                 // The cell text carries the unit suffix, so it is unmasked before the last
                 // character is dropped. For example, "12" becomes "1", and "5" becomes "" and then
                 // "0".
-                val = AplicarMascara.Executar(CamposEnum.Quantidade, txt.Text, String.Empty);
+                val = AplicarMascara.Executar(CamposEnum.Quantidade, txt.Text, String.Empty, -1);
                 val = val.Substring(0, val.Length - 1);
                 val = val == "" ? "0" : val;
 
@@ -590,7 +590,7 @@ namespace App.Droid.Pedidos
                 // If the mask or the rounding throws, the stored quantity for that cell becomes 0.
                 try
                 {
-                    val = AplicarMascara.Executar(CamposEnum.Quantidade, txt.Text, String.Empty);
+                    val = AplicarMascara.Executar(CamposEnum.Quantidade, txt.Text, String.Empty, -1);
                     // A lone "0" is treated as empty so the digit replaces it. For example, typing
                     // 5 on a zero cell gives "5", not "05".
                     val = val == "0" ? "" : val;

@@ -443,7 +443,7 @@ namespace App.Droid.Pedidos
             };
             _selecionadorCondicaoDePagamento.AoLimparClickListener += (_, __) =>
             {
-                AoSelecionarCondicaoDePagamento(_pedido.CondicaoPagamentoID, _pedido.CondicaoPagamento, new OptionModel(0, string.Empty), true);
+                AoSelecionarCondicaoDePagamento(_pedido.CondicaoPagamentoID, _pedido.CondicaoPagamento, new OptionModel(0, string.Empty, false, true), true);
             };
 
             _tilCondicaoDePagamentoTextoLivre?.ExibirView(exibirCampoLivre);
@@ -493,9 +493,9 @@ namespace App.Droid.Pedidos
                 new SaldoFlexInsuficientePresenter(this), 
                 new PedidoStruct(
                     id: modeloPedido.Id,
-                    representadaID: modeloPedido.Representada.Id,
-                    empresaID: modeloPedido.EmpresaId,
-                    criadorID: modeloPedido.CriadorId,
+                    representadaId: modeloPedido.Representada.Id,
+                    empresaId: modeloPedido.EmpresaId,
+                    criadorId: modeloPedido.CriadorId,
                     status: _pedido.Status,
                     totalSaldoFlex: modeloPedido.TotalSaldoFlex
                 ));
@@ -623,14 +623,14 @@ namespace App.Droid.Pedidos
                 int y = coordinatesOfBotaoCliente[1] + _botaoCliente.Height / 2;
 
                 var setupHand = _showcaseView.SetUpHand(x, y);
-                var fadeInHand = _showcaseView.FadeInHand(delay: 800, endAction: null, startAction: () =>
+                var fadeInHand = _showcaseView.FadeInHand(duration: 800, atEnd: null, atStart: () =>
                 {
                     _botaoCliente.Pressed = true;
                 });
-                var fadeOutHand = _showcaseView.FadeOutHand(delay: 800, endAction: () =>
+                var fadeOutHand = _showcaseView.FadeOutHand(duration: 800, atEnd: () =>
                 {
                     _botaoCliente.Pressed = false;
-                }, startAction: () =>
+                }, atStart: () =>
                 {
                     DesbloquearScroll();
                     MatarAnimacao();
@@ -664,14 +664,14 @@ namespace App.Droid.Pedidos
                 int y = coordinatesOfBotaoRepresentada[1] + _botaoRepresentada.Height / 2;
 
                 var setupHand = _showcaseView.SetUpHand(x, y);
-                var fadeInHand = _showcaseView.FadeInHand(delay: 800, endAction: null, startAction: () =>
+                var fadeInHand = _showcaseView.FadeInHand(duration: 800, atEnd: null, atStart: () =>
                 {
                     _botaoRepresentada.Pressed = true;
                 });
-                var fadeOutHand = _showcaseView.FadeOutHand(delay: 800, endAction: () =>
+                var fadeOutHand = _showcaseView.FadeOutHand(duration: 800, atEnd: () =>
                 {
                     _botaoRepresentada.Pressed = false;
-                }, startAction: () =>
+                }, atStart: () =>
                 {
                     DesbloquearScroll();
                     MatarAnimacao();
@@ -732,14 +732,14 @@ namespace App.Droid.Pedidos
                 int y = coordinatesOfBotaoCatalogo[1] + _botaoProdutos.Height / 2;
 
                 var setupHand = _showcaseView.SetUpHand(x, y);
-                var fadeInHand = _showcaseView.FadeInHand(delay: 800, endAction: null, startAction: () =>
+                var fadeInHand = _showcaseView.FadeInHand(duration: 800, atEnd: null, atStart: () =>
                 {
                     _botaoProdutos.Pressed = true;
                 });
-                var fadeOutHand = _showcaseView.FadeOutHand(delay: 800, endAction: () =>
+                var fadeOutHand = _showcaseView.FadeOutHand(duration: 800, atEnd: () =>
                 {
                     _botaoProdutos.Pressed = false;
-                }, startAction: () =>
+                }, atStart: () =>
                 {
                     DesbloquearScroll();
                     MatarAnimacao();
@@ -797,7 +797,7 @@ namespace App.Droid.Pedidos
                     Resources.GetString(Resource.String.pedido_explicar_envio_email_explicacao_texto),
                     MatarAnimacao);
 
-                var currentAnimation = _showcaseView.FadeInShowcaseView(delay: 500);
+                var currentAnimation = _showcaseView.FadeInShowcaseView(duration: 500);
                 _currentAnimation = currentAnimation;
                 _currentAnimation.Start();
             }
@@ -822,7 +822,7 @@ namespace App.Droid.Pedidos
                     MatarAnimacao);
                 _showcaseView.OverrideButtonClick(this);
 
-                var currentAnimation = _showcaseView.FadeInShowcaseView(delay: 500);
+                var currentAnimation = _showcaseView.FadeInShowcaseView(duration: 500);
                 _currentAnimation = currentAnimation;
                 _currentAnimation.Start();
             }
@@ -930,11 +930,11 @@ namespace App.Droid.Pedidos
             {
                 pedido = PedidoService.CriarPedidoSemSalvar();
             }
-            // The order list is told whether it has to refresh, but only when the navigator left
-            // that choice to this screen. A new unsaved order needs no refresh.
-            if (NavegarParaListagemPedidos.AcaoAoAbrirATela == AcaoAoAbrirATela.ControladaPeloNavegador)
+            // The order list is told whether it has to refresh, but only when no other screen has
+            // asked it for anything yet. A new unsaved order needs no refresh.
+            if (NavegarParaListagemPedidos.AcaoAoAbrirATela == AcaoAoAbrirATela.Nenhuma)
             {
-                NavegarParaListagemPedidos.AcaoAoAbrirATela = pedido.ID == 0 ? AcaoAoAbrirATela.Nenhuma : AcaoAoAbrirATela.AtualizarStatus;
+                NavegarParaListagemPedidos.AcaoAoAbrirATela = pedido.ID == 0 ? AcaoAoAbrirATela.Nenhuma : AcaoAoAbrirATela.AtualizarPedido;
             }
 
             _pedido = pedido;
@@ -1010,7 +1010,7 @@ namespace App.Droid.Pedidos
         private async Task AtribuirVendedorAsync(int colaboradorID)
         {
             var resultado = await Task.Run(() => ValidarSaldoFlexNaTrocaDeVendedorUseCase.Executar(_pedido.ID, colaboradorID));
-            if (resultado == ValidarSaldoFlexNaTrocaDeVendedorUseCase.Resultado.Sucesso)
+            if (resultado == ValidarSaldoFlexNaTrocaDeVendedorUseCase.Resultado.Valido)
             {
                 registro.CriadorID = colaboradorID;
 
@@ -1020,7 +1020,7 @@ namespace App.Droid.Pedidos
             }
 
             var mensagem = ObterMensagemDeAoTrocarVendedorDoPedidoUseCase.Executar(_pedido, colaboradorID, resultado);
-            TaskExceptions.TentarExecutar(_alertView.ExibirMensagem("Saldo flex insuficiente", mensagem));
+            TaskExceptions.TentarExecutar(_alertView.ExibirMensagem("Saldo flex insuficiente", mensagem, "OK"));
             _selecionadorVendedor.AtualizarDadosDaClasseDeConfiguracao(_pedido, true);
         }
 
@@ -1204,7 +1204,7 @@ namespace App.Droid.Pedidos
 
         private Pedido CalcularPoliticasDeDescontoESaldoFlex(Pedido pedido)
         {
-            var pedidoAtualizado = _atualizarPoliticasDeDescontoDoPedidoUsecase.Executar(pedido);
+            var pedidoAtualizado = (Pedido)_atualizarPoliticasDeDescontoDoPedidoUsecase.Executar(pedido);
             AtribuirValorSaldoFlexNosItemsEPedidoUseCase.Executar(pedidoAtualizado);
             return pedidoAtualizado;
         }
@@ -1245,7 +1245,7 @@ namespace App.Droid.Pedidos
         private async Task AbrirSelecaoClienteAsync()
         {
             await AguardarTarefaDoThrottle();
-            var novoIntent = new Intent(this, typeof(App.Droid.Clientes.ListagemClientes));
+            var novoIntent = new Intent(this, typeof(global::App.Droid.Clientes.ListagemClientes));
             novoIntent.PutExtra("SelecionarRegistro", true);
             novoIntent.PutExtra("SelecionandoClienteParaPedido", true);
             novoIntent.PutExtra("FeedbackSelecao", _guiaSelecionarCliente);
@@ -1403,7 +1403,7 @@ namespace App.Droid.Pedidos
             if (!resultado.Valido)
                 return;
 
-            var versaoSO = new App.Droid.Utils.ServicoVerificacaoVersaoSOAndroid(this);
+            var versaoSO = new global::App.Droid.Utils.ServicoVerificacaoVersaoSOAndroid(this);
             if (versaoSO.VerificaSeExtrapolouDataDeCorteDaVersaoEExibeAlerta())
                 return;
 
@@ -1441,36 +1441,36 @@ namespace App.Droid.Pedidos
         void ResultadoEnviarOnline(ResultadoSincronizacao resultado)
         {
             this.LiberarOrientacao();
-            if (resultado.Status == StatusSincronizacao.SENHA_INVALIDA)
+            if (resultado.Status == StatusSincronizacao.ErroLogin)
             {
                 new NavegarParaTelaDeLoginPresenter(this).SolicitarAtualizacaoDaSenha();
             }
-            else if (resultado.Status == StatusSincronizacao.CLIENTE_INVALIDO)
+            else if (resultado.Status == StatusSincronizacao.PerdeuAcesso)
             {
                 new NavegarParaTelaDeLoginPresenter(this).InformarPerdaDeAcesso();
             }
-            else if (resultado.Status == StatusSincronizacao.ERRO_BLOQUEIO_VENDA_SEM_ESTOQUE)
+            else if (resultado.Status == StatusSincronizacao.BloqueioDeVendasSemEstoque)
             {
                 ExibirResultadoBloqueioDeVendaSemEstoque((ResultadoEnvioRegistro)resultado);
             }
-            else if (resultado.Status == StatusSincronizacao.SALDO_FLEX_INSUFICIENTE)
+            else if (resultado.Status == StatusSincronizacao.SaldoFlexInsuficiente)
             {
                 new ExibirResultadoSaldoFlexInsuficientePresenter(this, SupportFragmentManager)
                     .Executar(resultado as ResultadoSaldoFlexInsuficiente, _pedido);
             }
-            else if (resultado.Status == StatusSincronizacao.COLABORADOR_BLOQUEADO)
+            else if (resultado.Status == StatusSincronizacao.ColaboradorBloqueado)
             {
                 new NavegarParaTelaDeLoginPresenter(this).InformarColaboradorBloqueado(resultado.Mensagem);
             }
-            else if (resultado.Status == StatusSincronizacao.CLIENTE_BLOQUEADO)
+            else if (resultado.Status == StatusSincronizacao.PedidoClienteBloqueado)
             {
                 DialogUtil.ExibirDialogComBotaoFechar(this, "Cliente bloqueado", "Não foi possível enviar o pedido pois o cliente está bloqueado.");
             }
-            else if (resultado.Status == StatusSincronizacao.CLIENTE_LIMITE_CREDITO_EXCEDIDO)
+            else if (resultado.Status == StatusSincronizacao.LimiteCreditoIndisponivel)
             {
                 DialogUtil.ExibirDialogComBotaoFechar(this, "Limite de crédito excedido", resultado.Mensagem);
             }
-            else if (resultado.Status == StatusSincronizacao.SUCESSO)
+            else if (resultado.Status == StatusSincronizacao.Sucesso)
             {
                 RecarregarObjetoPedido();
                 GuiaInicial();
@@ -1566,7 +1566,7 @@ namespace App.Droid.Pedidos
         {
             if (resultado.Status == StatusGeracaoPedido.Sucesso)
             {
-                TaskExceptions.TentarExecutar(_alertView.ExibirMensagem(Resources?.GetString(Resource.String.pedido_gerado_com_sucesso_titulo), resultado.Mensagem));
+                TaskExceptions.TentarExecutar(_alertView.ExibirMensagem(Resources?.GetString(Resource.String.pedido_gerado_com_sucesso_titulo), resultado.Mensagem, "OK"));
             }
         }
 
@@ -1597,7 +1597,7 @@ namespace App.Droid.Pedidos
             if (resultado.Valido)
                 return false;
 
-            if (resultado.Status != StatusGeracaoPedido.SaldoFlexVendedorInsuficiente)
+            if (resultado.Status != StatusGeracaoPedido.SemSaldoFlexSuficiente)
                 return false;
 
             var saldoInsuficiente = resultado.Mensagem;
@@ -1611,7 +1611,7 @@ namespace App.Droid.Pedidos
 
             // The short-balance text is shown in bold inside the message body, which is rendered
             // as HTML. An optional title replaces the default one.
-            App.Droid.SaldoFlex.MensagemErroSaldoFlex
+            global::App.Droid.SaldoFlex.MensagemErroSaldoFlex
                 .Make(
                     titulo: string.IsNullOrWhiteSpace(tituloOpcional) ? mensagem.Titulo : tituloOpcional,
                     mensagem: mensagem.Mensagem.Replace(saldoInsuficiente, $"<b>{saldoInsuficiente}</b>")
@@ -1624,7 +1624,7 @@ namespace App.Droid.Pedidos
         {
             switch (resultado.Status)
             {
-                case StatusGeracaoPedido.CondicaoPagamentoInvalida:
+                case StatusGeracaoPedido.SemCondicaoPagamento:
                     MostrarCampoScroll(_selecionadorCondicaoDePagamento);
                     if (_viewModel.ExibirCampoLivreCondicaoDePagamento(registro.RepresentadaID, registro.ClienteID))
                     {
@@ -1636,7 +1636,7 @@ namespace App.Droid.Pedidos
                     else
                         _selecionadorCondicaoDePagamento.ExibirOuEsconderErro(true, resultado.Mensagem);
                     return true;
-                case StatusGeracaoPedido.TransportadoraInvalida:
+                case StatusGeracaoPedido.SemTransportadoraObrigatoria:
                     MostrarCampoScroll(_selecionadorTransportadora);
                     _selecionadorTransportadora.ExibirOuEsconderErro(true, resultado.Mensagem);
                     return true;
@@ -1792,7 +1792,7 @@ namespace App.Droid.Pedidos
         /// </summary>
         void ConfigurarObservers()
         {
-            _viewModel.UltimaCondicaoPagamentoCliente.Observe(this, LiveDataObserverFactory.CreateLiveDataHolderObserver((cond) =>
+            _viewModel.UltimaCondicaoPagamentoCliente.Observe(this, LiveDataObserverFactory.CreateLiveDataHolderObserver<CondicaoPagamentoPedidoModel>((cond) =>
             {
                 _tvUltimaCondicaoPagamento ??= FindViewById<TextView>(Resource.Id.textViewUltimaCondicaoPagamento);
                 if (cond == null)
@@ -1810,7 +1810,7 @@ namespace App.Droid.Pedidos
                 _tvUltimaCondicaoPagamento.Click += UltimaCondicaoPagamentoClicado;
             }));
 
-            _viewModel.Seletores.CamposExtrasSeletoresMultiplos.Observe(this, LiveDataObserverFactory.CreateLiveDataHolderObserver((camposCustom) =>
+            _viewModel.Seletores.CamposExtrasSeletoresMultiplos.Observe(this, LiveDataObserverFactory.CreateLiveDataHolderObserver<IDictionary<CampoCustom, IEnumerable<CampoCustomPedido>>>((camposCustom) =>
             {
                 if (camposCustom == null)
                     return;
@@ -1821,7 +1821,7 @@ namespace App.Droid.Pedidos
                 }
             }));
 
-            _viewModel.Seletores.CamposExtrasSeletoresSimples.Observe(this, LiveDataObserverFactory.CreateLiveDataHolderObserver((camposCustom) =>
+            _viewModel.Seletores.CamposExtrasSeletoresSimples.Observe(this, LiveDataObserverFactory.CreateLiveDataHolderObserver<IDictionary<CampoCustom, CampoCustomPedido>>((camposCustom) =>
             {
                 if (camposCustom == null)
                     return;
@@ -1836,7 +1836,7 @@ namespace App.Droid.Pedidos
                 }
             }));
 
-            _viewModel.ExibirResumoItemPedido.Observe(this, LiveDataObserverFactory.CreateLiveDataHolderObserver((exibir) =>
+            _viewModel.ExibirResumoItemPedido.Observe(this, LiveDataObserverFactory.CreateLiveDataHolderObserver<bool>((exibir) =>
             {
                 if (exibir)
                 {
@@ -1850,7 +1850,7 @@ namespace App.Droid.Pedidos
                 }
             }));
 
-            _viewModel.CondicaoDePagamentoFoiAtualizada.Observe(this, LiveDataObserverFactory.CreateLiveDataHolderObserver((foiAtualizada) =>
+            _viewModel.CondicaoDePagamentoFoiAtualizada.Observe(this, LiveDataObserverFactory.CreateLiveDataHolderObserver<bool>((foiAtualizada) =>
             {
                 if (_pedido == null)
                     return;
@@ -1872,14 +1872,14 @@ namespace App.Droid.Pedidos
         /// </summary>
         private void ConfigurarObserversActivityResultLauncher()
         {
-            _viewModel.OnActivityResultSelecionarCliente.Observe(this, LiveDataObserverFactory.CreateLiveDataHolderObserver((clienteId) =>
+            _viewModel.OnActivityResultSelecionarCliente.Observe(this, LiveDataObserverFactory.CreateLiveDataHolderObserver<int?>((clienteId) =>
             {
                 if (!clienteId.HasValue) 
                     return;
                 OnActivityResultSelecionarCliente(clienteId.Value);
             }));
 
-            _viewModel.OnActivityResultSelecionarRepresentada.Observe(this, LiveDataObserverFactory.CreateLiveDataHolderObserver((representadaId) =>
+            _viewModel.OnActivityResultSelecionarRepresentada.Observe(this, LiveDataObserverFactory.CreateLiveDataHolderObserver<int?>((representadaId) =>
             {
                 if (!representadaId.HasValue)
                     return;
@@ -1893,14 +1893,14 @@ namespace App.Droid.Pedidos
                 OnActivityResultAlterarItem();
             }));
 
-            _viewModel.OnActivityResultEnviarEmail.Observe(this, LiveDataObserverFactory.CreateLiveDataHolderObserver((produtosSemEstoque) =>
+            _viewModel.OnActivityResultEnviarEmail.Observe(this, LiveDataObserverFactory.CreateLiveDataHolderObserver<string>((produtosSemEstoque) =>
             {
                 if (produtosSemEstoque == null)
                     return;
                 OnActivityResultEnviarEmail(produtosSemEstoque);
             }));
 
-            _viewModel.OnActivityResultEnderecoEntrega.Observe(this, LiveDataObserverFactory.CreateLiveDataHolderObserver((enderecoSelecionadoId) =>
+            _viewModel.OnActivityResultEnderecoEntrega.Observe(this, LiveDataObserverFactory.CreateLiveDataHolderObserver<int?>((enderecoSelecionadoId) =>
             {
                 if (!enderecoSelecionadoId.HasValue)
                     return;
@@ -1914,42 +1914,42 @@ namespace App.Droid.Pedidos
                 OnActivityResultRegistrarMotivoCancelamento();
             }));
 
-            _viewModel.OnActivityResultSeletorTransportadora.Observe(this, LiveDataObserverFactory.CreateLiveDataHolderObserver((dados) =>
+            _viewModel.OnActivityResultSeletorTransportadora.Observe(this, LiveDataObserverFactory.CreateLiveDataHolderObserver<IDictionary<Intent, Result>>((dados) =>
             {
                 if (dados == null)
                     return;
                 OnActivityResultSeletorTransportadora(dados.Keys.First(), dados.Values.First());
             }));
 
-            _viewModel.OnActivityResultSeletorCondicaoDePagamento.Observe(this, LiveDataObserverFactory.CreateLiveDataHolderObserver((dados) =>
+            _viewModel.OnActivityResultSeletorCondicaoDePagamento.Observe(this, LiveDataObserverFactory.CreateLiveDataHolderObserver<IDictionary<Intent, Result>>((dados) =>
             {
                 if (dados == null)
                     return;
                 OnActivityResultSeletorCondicaoDePagamento(dados.Keys.First(), dados.Values.First());
             }));
 
-            _viewModel.OnActivityResultSeletorContato.Observe(this, LiveDataObserverFactory.CreateLiveDataHolderObserver((dados) =>
+            _viewModel.OnActivityResultSeletorContato.Observe(this, LiveDataObserverFactory.CreateLiveDataHolderObserver<IDictionary<Intent, Result>>((dados) =>
             {
                 if (dados == null)
                     return;
                 OnActivityResultSeletorContato(dados.Keys.First(), dados.Values.First());
             }));
 
-            _viewModel.OnActivityResultSeletorTipoDePedido.Observe(this, LiveDataObserverFactory.CreateLiveDataHolderObserver((dados) =>
+            _viewModel.OnActivityResultSeletorTipoDePedido.Observe(this, LiveDataObserverFactory.CreateLiveDataHolderObserver<IDictionary<Intent, Result>>((dados) =>
             {
                 if (dados == null)
                     return;
                 OnActivityResultSeletorTipoDePedido(dados.Keys.First(), dados.Values.First());
             }));
 
-            _viewModel.OnActivityResultSeletorVendedor.Observe(this, LiveDataObserverFactory.CreateLiveDataHolderObserver((dados) =>
+            _viewModel.OnActivityResultSeletorVendedor.Observe(this, LiveDataObserverFactory.CreateLiveDataHolderObserver<IDictionary<Intent, Result>>((dados) =>
             {
                 if (dados == null)
                     return;
                 OnActivityResultSeletorVendedor(dados.Keys.First(), dados.Values.First());
             }));
 
-            _viewModel.OnActivityResultSeletorCamposExtras.Observe(this, LiveDataObserverFactory.CreateLiveDataHolderObserver((dados) =>
+            _viewModel.OnActivityResultSeletorCamposExtras.Observe(this, LiveDataObserverFactory.CreateLiveDataHolderObserver<IDictionary<Intent, Result>>((dados) =>
             {
                 if (dados == null)
                     return;
@@ -2324,7 +2324,7 @@ namespace App.Droid.Pedidos
 
             SelecionarClienteUsecaseFactory
                 .Make(
-                    empresaId: empresaLogada.ID,
+                    contaId: empresaLogada.ID,
                     colaboradorId: colaboradorID,
                     plano: Sessao.sessao.EmpresaLogada.Plano,
                     presenter: presenter
@@ -2381,7 +2381,7 @@ namespace App.Droid.Pedidos
 
             SelecionarRepresentadaUsecaseFactory
                 .Make(
-                    empresaId: empresaLogada.ID,
+                    contaID: empresaLogada.ID,
                     presenter: presenter
                 )
                 .Executar(_pedido.ClienteID, selectedRepresentada.ID, empresaLogada.Plano);
@@ -2759,7 +2759,7 @@ namespace App.Droid.Pedidos
             var view = campoView.FindViewById(Resource.Id.campo_edit_text_editText) as EditText;
             view.Id = campo.ID;
             view.SetInputTypeToDecimalDigits(campo.CasasDecimais);
-            campoView.FindViewById<TextView>(Resource.Id.campo_edit_text_TextInputLayout).Text = campo.Nome.ObterNomeComFormato(campo.Formato);
+            campoView.FindViewById<TextView>(Resource.Id.campo_edit_text_TextInputLayout).Text = CampoCustomEntity.ObterNomeComFormato(campo.Nome, campo.Formato);
             CampoNumerico(view,
                 new ValidacaoDecimal());
 
@@ -3027,7 +3027,7 @@ namespace App.Droid.Pedidos
         {
             if (!_possuiAcessoAoSaldoFlex)
                 return;
-            TaskExceptions.TentarExecutar(App.Droid.SaldoFlex.Usecases.ApresentarDialogDetalhesSaldoFlexUseCase.Executar(this, registro));
+            TaskExceptions.TentarExecutar(global::App.Droid.SaldoFlex.Usecases.ApresentarDialogDetalhesSaldoFlexUseCase.Executar(this, registro));
         }
 
         private void AoNavegarParaConfiguracoesDeGps()

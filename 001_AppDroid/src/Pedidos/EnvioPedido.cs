@@ -254,17 +254,17 @@ namespace App.Droid.Pedidos
                 case StatusSincronizacao.EnvioDeEmailComErro:
                     MostrarResultadoEnvio(resultado as ResultadoEnvioEmail);
                     break;
-                case StatusSincronizacao.ErroAtualizacaoSenha:
+                case StatusSincronizacao.ErroLogin:
                     var atualizarSenhaPresenter = new NavegarParaTelaDeLoginPresenter(this);
                     atualizarSenhaPresenter.SolicitarAtualizacaoDaSenha();
                     break;
-                case StatusSincronizacao.FalhaLogin:
+                case StatusSincronizacao.PerdeuAcesso:
                     var telaLoginPresenter = new NavegarParaTelaDeLoginPresenter(this);
                     telaLoginPresenter.InformarPerdaDeAcesso();
                     break;
                 // Stock blocks get their own layout when the server lists the products. Otherwise
                 // a plain message is shown.
-                case StatusSincronizacao.BloqueioVendaSemEstoque:
+                case StatusSincronizacao.BloqueioDeVendasSemEstoque:
                     ExibirResultadoBloqueioDeVendaSemEstoque(resultado);
                     break;
                 case StatusSincronizacao.SaldoFlexInsuficiente:
@@ -275,10 +275,10 @@ namespace App.Droid.Pedidos
                     var presenterTelaLogin= new NavegarParaTelaDeLoginPresenter(this);
                     presenterTelaLogin.InformarColaboradorBloqueado(resultado.Mensagem);
                     break;
-                case StatusSincronizacao.ClienteBloqueado:
+                case StatusSincronizacao.PedidoClienteBloqueado:
                     DialogUtil.ExibirDialogComBotaoFechar(this, "Cliente bloqueado", "Não foi possível enviar o pedido pois o cliente está bloqueado.");
                     break;
-                case StatusSincronizacao.LimiteDeCreditoExcedido:
+                case StatusSincronizacao.LimiteCreditoIndisponivel:
                     DialogUtil.ExibirDialogComBotaoFechar(this, "Limite de crédito excedido", resultado.Mensagem);
                     break;
                 default:

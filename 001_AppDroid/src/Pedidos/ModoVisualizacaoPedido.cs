@@ -2,18 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using App.Droid.ApresentadoresDeInformacoesAdicionais;
 using App.Droid.AvaliacoesDoApp;
-using App.Droid.ClientesRefecatory.View;
-using App.Droid.Compartilhamento;
 using App.Droid.Extensions;
-using App.Droid.Fragments.InformacoesAdicionais;
-using App.Droid.InformacoesAdicionais.Constants;
 using App.Droid.Metricas;
 using App.Droid.Navegacao;
 using App.Droid.Pedidos.ListagemPedidosRefactor;
 using App.Droid.Pedidos.ModoVisualizacaoPedidoViews;
-using App.Droid.Pedidos.ModoVisualizacaoPedidoViewsRefactor;
 using App.Droid.Presenters;
 using App.Droid.SaldoFlex.Usecases;
 using App.Droid.Utils;
@@ -44,17 +38,13 @@ using Core.Contatos;
 using Core.CasasDecimais;
 using Core.Infraestrutura;
 using Core.Infraestrutura.Database;
-using Core.Infraestrutura.Logs;
 using Core.Infraestrutura.Preferencias;
 using Core.Infraestrutura.Requisicoes;
-using Core.Infraestrutura.Requisicoes.UsuarioB2B;
 using Core.Infraestrutura.UI;
 using Core.Infraestrutura.Utils;
 using Core.Metricas;
 using Core.Pedidos;
-using Core.Pedidos.Consultas;
 using Core.Pedidos.HistoricosDeStatus;
-using Core.Pedidos.Historicos.UseCases;
 using Core.Pedidos.Modelo;
 using Core.Pedidos.Modelo.UseCases;
 using Core.Pedidos.Rentabilidade;
@@ -62,22 +52,12 @@ using Core.Pedidos.TiposDePedido;
 using Core.Representadas;
 using Core.FormasDePagamento;
 using Core.Transportadoras;
-using Core.ControleDeEndereco;
 using Core.SaldoFlex.Usecases;
-using Core.SaldoFlex.Usecases.Modelos;
 using Google.Android.Material.FloatingActionButton;
 using Xamarin.Essentials;
 using static Xamarin.Essentials.Permissions;
-using Core.InformacoesAdicionais.Gateways;
-using Core.Colaboradores.Equipes.ValueObjects;
-using App.Droid.Pedidos.ModoVisualizacaoPedidoViews.ConfirmacaoPedidoB2BUI;
 using Core.PoliticasComerciais;
-using Core.Campanhas;
-using Core.PoliticasComerciais.Enums;
-using App.Droid.Campanhas;
 using Core.Indicadores;
-using App.Droid.Indicadores.UI;
-using Core.Administrativo.Uteis;
 using Core.CondicoesDePagamento;
 
 namespace App.Droid.Pedidos
@@ -273,7 +253,7 @@ namespace App.Droid.Pedidos
             _pedidoPresenter = new PedidoPresenter();
             // Cost display is turned off for both items and the order total on this read-only
             // screen.
-            _visibilidadeRentabilidadePresenter = new VisibilidadeRentabilidadePresenter(null, ExibirCustoNoItemPedido: false, ExibirTotalDeCustoDoPedido: false);
+            _visibilidadeRentabilidadePresenter = new VisibilidadeRentabilidadePresenter(null, mostrarTooltipPedido: false, mostrarTooltipItem: false);
             DeterminarRentabilidadeDoItemUsecaseFactory.Make(Sessao.sessao.EmpresaLogada.ID, _visibilidadeRentabilidadePresenter);
             _equipeGateway = EquipeGatewaySQLiteFactory.Make();
             _ehResponsavelPorAlgumaEquipe = _equipeGateway.VerificaSeOColaboradorEhResponsavelPorAlgumaEquipe();
@@ -507,7 +487,7 @@ namespace App.Droid.Pedidos
 
             // GetButton returns the button only after Show. For that reason, the colour and the
             // full-width layout are applied after the dialog is shown.
-            var botaoFechar = alert.GetButton((int)DialogButtonType.Neutral);
+            var botaoFechar = alert.GetButton((int)Android.Content.DialogButtonType.Neutral);
             botaoFechar.SetTextColor(ContextObterCor.ObterCor(this, Resource.Color.azul_jalvitia));
             var params_ = (LinearLayout.LayoutParams)botaoFechar.LayoutParameters;
             params_.Width = ViewGroup.LayoutParams.MatchParent;

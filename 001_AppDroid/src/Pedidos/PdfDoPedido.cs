@@ -2,11 +2,13 @@ using Android.App;
 using Android.Content;
 using Android.Content.PM;
 using Android.Net;
+using Uri = Android.Net.Uri;
 using Android.Widget;
 using App.Droid.Utils;
 using Core.Pedidos;
 using Core.Pedidos.PDF;
 using Java.IO;
+using File = Java.IO.File;
 using System.Linq;
 using System.Threading.Tasks;
 using Core.Infraestrutura;
@@ -78,7 +80,7 @@ namespace App.Droid.Pedidos
 
             if (caminhoPdf == null)
             {
-                await _alertView.ExibirMensagem("Visualizar PDF", "Ocorreu um erro ao fazer o download do PDF.");
+                await _alertView.ExibirMensagem("Visualizar PDF", "Ocorreu um erro ao fazer o download do PDF.", "Fechar");
                 return null;
             }
 
@@ -168,7 +170,7 @@ namespace App.Droid.Pedidos
         {
             if (grantResults.Where((_, i) => grantResults[i] == Permission.Denied).ToList().Any())
             {
-                await _alertView.ExibirMensagem("Visualizar PDF", "Para visualizar o PDF é necessário conceder permissão de Leitura e Escrita.");
+                await _alertView.ExibirMensagem("Visualizar PDF", "Para visualizar o PDF é necessário conceder permissão de Leitura e Escrita.", "Fechar");
                 return true;
             }
 

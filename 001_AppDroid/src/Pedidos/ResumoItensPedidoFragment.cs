@@ -12,7 +12,6 @@ using App.Droid.Presenters;
 using App.Droid.Utils;
 using Core.Infraestrutura.Utils;
 using Core.Pedidos;
-using Core.Pedidos.Buscar;
 using Core.Pedidos.Modelo;
 using Core.Pedidos.Rentabilidade;
 using Core.PoliticasComerciais.DescontosEmLote;
@@ -121,12 +120,12 @@ namespace App.Droid.Pedidos
 
         private List<IItemPedido> ObterItensParaCalcularRentabilidade() {
             return _modeloPedido.Itens.Select(item => new ItemPedidoStruct(
-                quantidadeCalculada: item.QuantidadeCalculada,
-                precoUnitario: item.PrecoLiquidoCalculado,
+                quantidade: item.QuantidadeCalculada,
+                precoFinal: item.PrecoLiquidoCalculado,
                 precoMinimo: item.PrecoMinimo,
-                precoTabela: item.ProdutoPrecoTabela,
-                descontosEAcrescimosDoVendedor: item.DescontosEAcrescimosDoVendedor.ToList(),
-                idUnidadeSelecionada: _modeloPedido.Id
+                produtoPrecoTabela: item.ProdutoPrecoTabela,
+                descontos: item.DescontosEAcrescimosDoVendedor.ToList(),
+                pedidoId: _modeloPedido.Id
             ){RegrasItemPedidoPromocao = item.DescontosDePromocao.Select(x => new RegraItemPedidoStruct{Desconto = x.DescontoAplicado}),
             RegrasItemPedidoPolitica = item.DescontosDePolitica.Select(x => new RegraItemPedidoStruct{Desconto = x.DescontoAplicado})
             }).ToList<IItemPedido>();

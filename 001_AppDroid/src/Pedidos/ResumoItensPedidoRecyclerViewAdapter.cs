@@ -185,7 +185,7 @@ namespace App.Droid.Pedidos
 
             ExibirDescontoMedioDoPedido(informacoesGeraisViewHolder);
             informacoesGeraisViewHolder.DescontoOuAcrescimoMedioLabel.Text = ObterTextoDeApresentacaoDoDescontoMedio(descontoMedio);
-            informacoesGeraisViewHolder.DescontoMedio.Text = DescontoDoVendedor.ApresentarComSimbolo(ObterValorAbsolutoDoDesconto(descontoMedio));
+            informacoesGeraisViewHolder.DescontoMedio.Text = CamposDoItemDoPedido.DescontoDoVendedor.ApresentarComSimbolo(ObterValorAbsolutoDoDesconto(descontoMedio));
         }
 
         private void ConfigurarSaldoFlex(InformacoesGeraisViewHolder informacoesGeraisViewHolder, decimal saldoFlex)
@@ -237,7 +237,7 @@ namespace App.Droid.Pedidos
             // A V3 grade row lists at most QuantidadeMaximaDeItensDeGrade sub-items. If the group
             // has more, a "see more" button opens the full group. For example, 8 items show 5 plus
             // the button, while 5 items show 5 with no button.
-            if (item.Quantidade.VersaoGrade == VersaoGrade.V3)
+            if (item.Quantidade.VersaoGrade == VersaoGrade.GradeV3)
             {
                 var itensDeGradeCount = _modeloPedido.ItensDeGrade(item.GrupoGrade).Count;
                 var quantidadeDeItensVisiveis = Math.Min(itensDeGradeCount, QuantidadeMaximaDeItensDeGrade);
@@ -296,7 +296,7 @@ namespace App.Droid.Pedidos
         {
             // For V3 items the image is looked up by the aggregator product id, which becomes 0
             // when that id is null. Other items use their own product id.
-            var imagemPath = ObterCaminhoDaImagemDoProduto.ExecutarOtimizado(item.VersaoGrade == VersaoGrade.V3 ? item.Produto.ProdutoAgregadorId.GetValueOrDefault() : item.ProdutoId);
+            var imagemPath = ObterCaminhoDaImagemDoProduto.ExecutarOtimizado(item.VersaoGrade == VersaoGrade.GradeV3 ? item.Produto.ProdutoAgregadorId.GetValueOrDefault() : item.ProdutoId);
 
             if (!string.IsNullOrWhiteSpace(imagemPath))
             {

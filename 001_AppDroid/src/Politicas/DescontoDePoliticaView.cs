@@ -2,7 +2,6 @@ using Android.Text;
 using Android.Widget;
 using App.Droid.Extensions;
 using AndroidX.AppCompat.Widget;
-using App.Droid.Utils.Mascaras;
 using Core.PoliticasComerciais;
 using Core.PoliticasComerciais.DescontosEmLote;
 using System;

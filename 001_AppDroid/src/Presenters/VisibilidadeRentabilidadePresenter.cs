@@ -7,7 +7,6 @@ using Android.Graphics;
 using App.Droid.Utils.Extensions;
 using Core.Pedidos.Rentabilidade;
 using Core.Pedidos.UI;
-using Core.Pedidos.V2.TabelaDePreco.Preco;
 using Android.Views;
 
 namespace App.Droid.Presenters
@@ -57,13 +56,13 @@ namespace App.Droid.Presenters
             
             switch (rentabilidade)
             {
-                case RentabilidadeEnum.MaximaParaReajuste:
+                case RentabilidadeEnum.Otimo:
                     hexColor = Color.ParseColor("#1AC861");
                     break;
-                case RentabilidadeEnum.SuperiorParaReajuste:
+                case RentabilidadeEnum.Bom:
                     hexColor = Color.ParseColor("#1498FF");
                     break;
-                case RentabilidadeEnum.MinimaParaReajuste:
+                case RentabilidadeEnum.Regular:
                     hexColor = Color.ParseColor("#FD9709");
                     break;
                 case RentabilidadeEnum.Ruim:

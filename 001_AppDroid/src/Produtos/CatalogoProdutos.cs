@@ -34,7 +34,6 @@ using Core.Colaboradores;
 using Core.Empresas;
 using Core.Infraestrutura;
 using Core.Infraestrutura.Database;
-using Core.Infraestrutura.DropDown;
 using Core.Infraestrutura.Exceptions;
 using Core.Infraestrutura.Threading;
 using Core.Infraestrutura.Threading.Tasks;
@@ -604,7 +603,7 @@ namespace App.Droid.Produtos
 
             switch (_controller.TipoVisualizacao)
             {
-                case TipoVisualizacaoCatalogo.CatalogoBasico:
+                case TipoVisualizacaoCatalogo.Catalogo:
                     numeroDeColunasDeProdutos = 2;
                     margemListagemCatalogo = new Rect(20, 0, 0, 40);
                     layoutDoProduto = Resource.Layout.catalogo_produto;
@@ -632,7 +631,7 @@ namespace App.Droid.Produtos
                     _pagerSnapHelper.AttachToRecyclerView(_listagemCatalogo);
                     // On tabs other than the basic catalog, the list is nudged by a third of the
                     // screen width after layout, hinting that it scrolls sideways.
-                    if (_controller.AbaSelecionada != TipoDaAbaSelecionadaCatalogo.CatalogoBasico)
+                    if (_controller.AbaSelecionada != TipoDaAbaSelecionadaCatalogo.Todos)
                         _listagemCatalogo.Post(AnimarScrollModoUnico);
                     break;
             }
@@ -668,7 +667,7 @@ namespace App.Droid.Produtos
         {
             var layoutManager = new GridLayoutManagerQueAguentaBugDoAndroidEmDevicesSamsung(this, numeroDeColunasDeProdutos, _listagemCatalogo)
             {
-                Orientation = _controller.TipoVisualizacao == TipoVisualizacaoCatalogo.VisualizacaoUnica ? GridLayoutManager.Horizontal : GridLayoutManager.Vertical
+                Orientation = _controller.TipoVisualizacao == TipoVisualizacaoCatalogo.ProdutoUnico ? GridLayoutManager.Horizontal : GridLayoutManager.Vertical
             };
 
             layoutManager.SetSpanSizeLookup(new SectionedSpanSizeLookup(adapter, layoutManager));
@@ -701,22 +700,22 @@ namespace App.Droid.Produtos
 
         private SectionedGridRecyclerViewAdapter CriarEConfigurarAdapter(int layoutDoProduto)
         {
-            var layoutDoOnboarding = _controller.TipoVisualizacao == TipoVisualizacaoCatalogo.VisualizacaoUnica
+            var layoutDoOnboarding = _controller.TipoVisualizacao == TipoVisualizacaoCatalogo.ProdutoUnico
                 ? Resource.Layout.catalogo_produto_onboarding_modo_unico
                 : Resource.Layout.catalogo_produto_onboarding;
 
             var icone = 0;
-            if (_controller.TipoVisualizacao == TipoVisualizacaoCatalogo.VisualizacaoUnica)
+            if (_controller.TipoVisualizacao == TipoVisualizacaoCatalogo.ProdutoUnico)
             {
                 switch (_controller.AbaSelecionada)
                 {
-                    case TipoDaAbaSelecionadaCatalogo.ProdutosMaisVendidos:
+                    case TipoDaAbaSelecionadaCatalogo.Reposicao:
                         icone = Resource.Drawable.favoritos;
                         break;
-                    case TipoDaAbaSelecionadaCatalogo.ProdutosComOferta:
+                    case TipoDaAbaSelecionadaCatalogo.Promocoes:
                         icone = Resource.Drawable.ico_ofertas;
                         break;
-                    case TipoDaAbaSelecionadaCatalogo.ProdutosParaLiquidar:
+                    case TipoDaAbaSelecionadaCatalogo.Destaques:
                         icone = Resource.Drawable.ico_produtosParaLiquidar;
                         break;
                     default:
@@ -745,15 +744,15 @@ namespace App.Droid.Produtos
 
             // Favorites show a single section at position 0. In single-item view its title goes in
             // the title slot; otherwise it goes in the last text slot.
-            if (_controller.AbaSelecionada == TipoDaAbaSelecionadaCatalogo.ProdutosMaisVendidos)
+            if (_controller.AbaSelecionada == TipoDaAbaSelecionadaCatalogo.Reposicao)
             {
-                if (_controller.TipoVisualizacao == TipoVisualizacaoCatalogo.VisualizacaoUnica)
+                if (_controller.TipoVisualizacao == TipoVisualizacaoCatalogo.ProdutoUnico)
                 {
-                    catalogoProdutosAdapter.SetSections(new Section(0, default, Resources.GetString(Resource.String.titulo_favoritos), string.Empty, string.Empty));
+                    catalogoProdutosAdapter.SetSections(new[] { new Section(0, default, Resources.GetString(Resource.String.titulo_favoritos), string.Empty, string.Empty) });
                 }
                 else
                 {
-                    catalogoProdutosAdapter.SetSections(new Section(0, default, string.Empty, string.Empty, Resources.GetString(Resource.String.titulo_favoritos)));
+                    catalogoProdutosAdapter.SetSections(new[] { new Section(0, default, string.Empty, string.Empty, Resources.GetString(Resource.String.titulo_favoritos)) });
                 }
             }
             else
@@ -854,29 +853,29 @@ namespace App.Droid.Produtos
             // reset both.
             switch ((TipoDaAbaSelecionadaCatalogo)itemSelecionado.Position)
             {
-                case TipoDaAbaSelecionadaCatalogo.ProdutosComOferta:
-                    _controller.AbaSelecionada = TipoDaAbaSelecionadaCatalogo.ProdutosComOferta;
+                case TipoDaAbaSelecionadaCatalogo.Promocoes:
+                    _controller.AbaSelecionada = TipoDaAbaSelecionadaCatalogo.Promocoes;
                     _textoProximaAbaBlankState.Text = Resources.GetString(Resource.String.navegarParaAba_catalogoProdutosVendidos);
                     ResetarCategoria();
                     ResetarPesquisa();
                     break;
 
-                case TipoDaAbaSelecionadaCatalogo.ProdutosMaisVendidos:
-                    _controller.AbaSelecionada = TipoDaAbaSelecionadaCatalogo.ProdutosMaisVendidos;
+                case TipoDaAbaSelecionadaCatalogo.Reposicao:
+                    _controller.AbaSelecionada = TipoDaAbaSelecionadaCatalogo.Reposicao;
                     _textoProximaAbaBlankState.Text = Resources.GetString(Resource.String.navegarParaAba_produtosComOferta);
                     ResetarCategoria();
                     ResetarPesquisa();
                     break;
 
-                case TipoDaAbaSelecionadaCatalogo.ProdutosParaLiquidar:
-                    _controller.AbaSelecionada = TipoDaAbaSelecionadaCatalogo.ProdutosParaLiquidar;
+                case TipoDaAbaSelecionadaCatalogo.Destaques:
+                    _controller.AbaSelecionada = TipoDaAbaSelecionadaCatalogo.Destaques;
                     _textoProximaAbaBlankState.Text = Resources.GetString(Resource.String.navegarParaAba_catalogoBasico);
                     ResetarCategoria();
                     ResetarPesquisa();
                     break;
 
-                case TipoDaAbaSelecionadaCatalogo.CatalogoBasico:
-                    _controller.AbaSelecionada = TipoDaAbaSelecionadaCatalogo.CatalogoBasico;
+                case TipoDaAbaSelecionadaCatalogo.Todos:
+                    _controller.AbaSelecionada = TipoDaAbaSelecionadaCatalogo.Todos;
                     break;
             }
             _controller.LimparCacheDosProdutos();
@@ -885,7 +884,7 @@ namespace App.Droid.Produtos
 
         private void ResetarCategoria()
         {
-            _controller.FiltroCategoriaSelecionado = FiltroCategoria.TodosOsProdutos;
+            _controller.FiltroCategoriaSelecionado = FiltroCategoria.Todas;
             _categoriaSelecionada = null;
         }
 
@@ -960,13 +959,13 @@ namespace App.Droid.Produtos
                     if (!_estaComAFragmentDeCategoriaAberta) FecharCatalogoDeProdutos();
                     break;
                 case Resource.Id.catalogo_visualizacao:
-                    AlterarModoVisualizacao(TipoVisualizacaoCatalogo.CatalogoBasico);
+                    AlterarModoVisualizacao(TipoVisualizacaoCatalogo.Catalogo);
                     break;
                 case Resource.Id.listagem_visualizacao:
                     AlterarModoVisualizacao(TipoVisualizacaoCatalogo.Listagem);
                     break;
                 case Resource.Id.carrosel_visualizacao:
-                    AlterarModoVisualizacao(TipoVisualizacaoCatalogo.VisualizacaoUnica);
+                    AlterarModoVisualizacao(TipoVisualizacaoCatalogo.ProdutoUnico);
                     break;
                 case Resource.Id.categorias:
                     ChamarFiltroDeCategorias();
@@ -1052,10 +1051,10 @@ namespace App.Droid.Produtos
                 case TipoVisualizacaoCatalogo.Listagem:
                     _itemMenuModoCatalogo.SetVisible(true);
                     break;
-                case TipoVisualizacaoCatalogo.CatalogoBasico:
+                case TipoVisualizacaoCatalogo.Catalogo:
                     _itemMenuModoVisualizacaoUnica.SetVisible(true);
                     break;
-                case TipoVisualizacaoCatalogo.VisualizacaoUnica:
+                case TipoVisualizacaoCatalogo.ProdutoUnico:
                     _itemMenuModoListagem.SetVisible(true);
                     break;
             }
@@ -1187,13 +1186,13 @@ namespace App.Droid.Produtos
             {
                 switch (_controller.AbaSelecionada)
                 {
-                    case TipoDaAbaSelecionadaCatalogo.ProdutosComOferta:
+                    case TipoDaAbaSelecionadaCatalogo.Promocoes:
                         MostrarMensagemDeListagemVazia(Resource.String.catalogo_mostrar_mensagem_listagem_de_ofertas_vazia, Resource.Drawable.ico_alert_grande_laranja);
                         break;
-                    case TipoDaAbaSelecionadaCatalogo.ProdutosParaLiquidar:
+                    case TipoDaAbaSelecionadaCatalogo.Destaques:
                         MostrarMensagemDeListagemVazia(Resource.String.catalogo_mostrar_mensagem_listagem_de_produtosLiquidar_vazia, Resource.Drawable.ico_alert_grande_gray);
                         break;
-                    case TipoDaAbaSelecionadaCatalogo.ProdutosMaisVendidos:
+                    case TipoDaAbaSelecionadaCatalogo.Reposicao:
                         MostrarMensagemDeListagemVazia(Resource.String.catalogo_mostrar_mensagem_listagem_de_produtosVendidos_vazia, Resource.Drawable.ico_alert_grande_azul);
                         break;
                 }
@@ -1223,14 +1222,14 @@ namespace App.Droid.Produtos
 
             switch (_controller.AbaSelecionada)
             {
-                case TipoDaAbaSelecionadaCatalogo.ProdutosMaisVendidos:
-                    posicaoAbaSelecionada = (int)TipoDaAbaSelecionadaCatalogo.ProdutosComOferta;
+                case TipoDaAbaSelecionadaCatalogo.Reposicao:
+                    posicaoAbaSelecionada = (int)TipoDaAbaSelecionadaCatalogo.Promocoes;
                     break;
-                case TipoDaAbaSelecionadaCatalogo.ProdutosParaLiquidar:
-                    posicaoAbaSelecionada = (int)TipoDaAbaSelecionadaCatalogo.CatalogoBasico;
+                case TipoDaAbaSelecionadaCatalogo.Destaques:
+                    posicaoAbaSelecionada = (int)TipoDaAbaSelecionadaCatalogo.Todos;
                     break;
-                case TipoDaAbaSelecionadaCatalogo.ProdutosComOferta:
-                    posicaoAbaSelecionada = (int)TipoDaAbaSelecionadaCatalogo.ProdutosParaLiquidar;
+                case TipoDaAbaSelecionadaCatalogo.Promocoes:
+                    posicaoAbaSelecionada = (int)TipoDaAbaSelecionadaCatalogo.Destaques;
                     break;
             }
 
@@ -1320,6 +1319,7 @@ namespace App.Droid.Produtos
             var dialog = new CustomDialog(
                 this,
                 TipoDialog.Progresso,
+                titulo: null,
                 mensagem: Resources.GetString(Resource.String.catalogo_salvando));
 
             dialog.BarraDeProgressoIndeterminada = true;
@@ -1411,6 +1411,7 @@ namespace App.Droid.Produtos
             var dialog = new CustomDialog(
                 this,
                 TipoDialog.Progresso,
+                titulo: null,
                 mensagem: Resources.GetString(Resource.String.abrindoProduto));
             dialog.BarraDeProgressoIndeterminada = true;
             dialog.Show();
@@ -1453,6 +1454,7 @@ namespace App.Droid.Produtos
             var dialog = new CustomDialog(
                 this,
                 TipoDialog.Progresso,
+                titulo: null,
                 mensagem: Resources.GetString(Resource.String.abrindoProduto));
             dialog.BarraDeProgressoIndeterminada = true;
             dialog.Show();
@@ -1482,6 +1484,7 @@ namespace App.Droid.Produtos
             var dialog = new CustomDialog(
                 this,
                 TipoDialog.Progresso,
+                titulo: null,
                 mensagem: Resources.GetString(Resource.String.abrindoProduto));
             dialog.BarraDeProgressoIndeterminada = true;
             dialog.Show();
@@ -1512,13 +1515,13 @@ namespace App.Droid.Produtos
                 // The category filter is cleared when the picked entry's name is the literal
                 // "Selecionar todas"; any other name filters by that category.
                 _controller.FiltroCategoriaSelecionado = categoriaSelecionada.Nome == "Selecionar todas"
-                    ? FiltroCategoria.TodosOsProdutos
-                    : FiltroCategoria.PorCategoria;
+                    ? FiltroCategoria.Todas
+                    : FiltroCategoria.CategoriasSelecionadas;
             }
             else
             {
                 _categoriaSelecionada = null;
-                _controller.FiltroCategoriaSelecionado = FiltroCategoria.TodosOsProdutos;
+                _controller.FiltroCategoriaSelecionado = FiltroCategoria.Todas;
             }
 
             ConfigurarToolbarEAppBar();
@@ -1723,7 +1726,7 @@ namespace App.Droid.Produtos
                 {
                     // A snapshot is taken so edits arriving while the batch runs go into the
                     // emptied buffer, not into the dictionary being applied.
-                    AlterouQuantidade(_produtosAlterados.ToDictionary());
+                    AlterouQuantidade(System.Linq.Enumerable.ToDictionary(_produtosAlterados));
                 });
         }
 

@@ -308,13 +308,11 @@ namespace App.Droid.Produtos
         {
             _visibilidadeRentabilidadePresenter.AtualizarIcone(iconeRentabilidadeView);
 
-            // Cost is passed as 0. Only the price, minimum price and table price feed the
-            // rentabilidade here.
+            // Only the price, minimum price and table price feed the rentabilidade here.
             var itemPedido = new ItemPedidoStruct(
-                custo: 0,
                 precoFinal: precoFinal,
                 precoMinimo: produto.PrecoMinimo,
-                precoOriginal: precoOriginal);
+                produtoPrecoTabela: precoOriginal);
 
             _determinarRentabilidadeDoItemUsecase.Executar(itemPedido, configuracaoRentabilidadeId);
         }
@@ -475,7 +473,7 @@ namespace App.Droid.Produtos
                 // With no images in the catalogue, the grid view drops the image panel and the
                 // list view keeps it.
                 viewHolder.PainelImagem.Visibility =
-                    _catalogoController.TipoVisualizacao == TipoVisualizacaoCatalogo.Grade
+                    _catalogoController.TipoVisualizacao == TipoVisualizacaoCatalogo.Catalogo
                         ? ViewStates.Gone
                         : ViewStates.Visible;
             }

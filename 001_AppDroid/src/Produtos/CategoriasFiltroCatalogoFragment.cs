@@ -118,7 +118,7 @@ namespace App.Droid.Produtos
             // Options are compared by reference, so only these exact instances match.
             if (categoria == _opcaoProdutosSemCategoria)
             {
-                FinalizarSelecaoCategoria(FiltroCategoria.ProdutosSemCategoria, categoria);
+                FinalizarSelecaoCategoria(FiltroCategoria.SemCategoria, categoria);
                 return;
             }
 
@@ -126,7 +126,7 @@ namespace App.Droid.Produtos
             {
                 // "Select all" at root clears the filter; inside a level it filters by the
                 // category being viewed.
-                FinalizarSelecaoCategoria(FiltroCategoria.Todos, _categoriaSelecionadaDaTela == _opcaoTodasAsCategorias ? null : _categoriaSelecionadaDaTela);
+                FinalizarSelecaoCategoria(FiltroCategoria.Todas, _categoriaSelecionadaDaTela == _opcaoTodasAsCategorias ? null : _categoriaSelecionadaDaTela);
                 return;
             }
 
@@ -139,7 +139,7 @@ namespace App.Droid.Produtos
                 return;
             }
 
-            FinalizarSelecaoCategoria(FiltroCategoria.Todos, _categoriaSelecionadaDaTela);
+            FinalizarSelecaoCategoria(FiltroCategoria.Todas, _categoriaSelecionadaDaTela);
             return;
         }
 
@@ -184,7 +184,7 @@ namespace App.Droid.Produtos
                 // Back at the root closes with no category; elsewhere it moves up one level.
                 if (_categoriaSelecionadaDaTela == _opcaoTodasAsCategorias)
                 {
-                    FinalizarSelecaoCategoria(FiltroCategoria.Todos);
+                    FinalizarSelecaoCategoria(FiltroCategoria.Todas);
                     return true;
                 }
 

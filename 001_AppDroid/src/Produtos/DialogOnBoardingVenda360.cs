@@ -66,10 +66,10 @@ namespace App.Droid.Produtos
                 case TipoDaAbaSelecionadaCatalogo.Reposicao:
                     CriarDialogDeOnBoarding(botaoParaAbrirODialog, Resource.Drawable.ic_historico_de_reposicao, "REPOSIÇÕES", Resource.Drawable.arte_modal_inteligencia_reposicao, _context.Resources.GetString(Resource.String.mensagem_apresentacao_venda_360_reposicoes));
                     break;
-                case TipoDaAbaSelecionadaCatalogo.Promocao:
+                case TipoDaAbaSelecionadaCatalogo.Promocoes:
                     CriarDialogDeOnBoarding(botaoParaAbrirODialog, Resource.Drawable.ic_promocoes, "PROMOÇÕES", Resource.Drawable.arte_modal_promocoes, _context.Resources.GetString(Resource.String.mensagem_apresentacao_venda_360_promocoes));
                     break;
-                case TipoDaAbaSelecionadaCatalogo.Destaque:
+                case TipoDaAbaSelecionadaCatalogo.Destaques:
                     CriarDialogDeOnBoarding(botaoParaAbrirODialog, Resource.Drawable.ic_star, "DESTAQUES", Resource.Drawable.arte_modal_produtos_destaque, _context.Resources.GetString(Resource.String.mensagem_apresentacao_venda_360_destaques));
                     break;
             }

@@ -116,7 +116,7 @@ namespace App.Droid.Produtos
                 ValorMaximo = configuracoesDoCampoIpi.ValorMaximo
             });
 
-            AplicarMascaraDecimal(CamposEnum.ST, campoAliquotaSt, new ValidacaoDecimal
+            AplicarMascaraDecimal(CamposEnum.St, campoAliquotaSt, new ValidacaoDecimal
             {
                 ValorMinimo = configuracoesDoCampoSt.ValorMinimo,
                 ValorMaximo = configuracoesDoCampoSt.ValorMaximo
@@ -141,7 +141,7 @@ namespace App.Droid.Produtos
             EditText valor = (valoresAdicionar.FindViewById(Resource.Id.etxt_Preco) as EditText);
             valor.SetSingleLine(true);
 
-            AplicarMascaraDecimal(CamposEnum.PrecoProduto, valor, new ValidacaoObrigatorio(), new ValidacaoDecimal());
+            AplicarMascaraDecimal(CamposEnum.PrecoTabela, valor, new ValidacaoObrigatorio(), new ValidacaoDecimal());
             _painelPrecos.AddView(valoresAdicionar);
 
             return valor;

@@ -160,16 +160,16 @@ namespace App.Droid.Produtos
                 // A quick tap adds one step. Holding for 300 ms starts repeating every 100 ms, so
                 // a two-second hold gives roughly 18 extra calls, each of which goes through the
                 // zero-price check.
-                IvBotaoAdicionar?.SetOnTouchListener(new OnTouchHeldDownListener(period: TimeSpan.FromMilliseconds(300), repeatInterval: TimeSpan.FromMilliseconds(100), quickClick: AdicionarClicado, repeatingClicks: AdicionarClicado));
-                IvBotaoRemover?.SetOnTouchListener(new OnTouchHeldDownListener(period: TimeSpan.FromMilliseconds(300), repeatInterval: TimeSpan.FromMilliseconds(100), quickClick: RemoverClicado, repeatingClicks: RemoverClicado));
+                IvBotaoAdicionar?.SetOnTouchListener(new OnTouchHeldDownListener(initialInterval: TimeSpan.FromMilliseconds(300), throttleInterval: TimeSpan.FromMilliseconds(100), onHeld: AdicionarClicado, onRelease: AdicionarClicado));
+                IvBotaoRemover?.SetOnTouchListener(new OnTouchHeldDownListener(initialInterval: TimeSpan.FromMilliseconds(300), throttleInterval: TimeSpan.FromMilliseconds(100), onHeld: RemoverClicado, onRelease: RemoverClicado));
             }
             else
             {
                 PainelNome.Click += AbrirEdicaoDoItemPedido;
                 PainelQuantidadeEstoque.Click += AbrirEdicaoDoItemPedido;
                 PainelGrades.Click += GradeClicada;
-                BotaoAdicionar?.SetOnTouchListener(new OnTouchHeldDownListener(period: TimeSpan.FromMilliseconds(300), repeatInterval: TimeSpan.FromMilliseconds(100), quickClick: AdicionarClicado, repeatingClicks: AdicionarClicado));
-                BotaoRemover?.SetOnTouchListener(new OnTouchHeldDownListener(period: TimeSpan.FromMilliseconds(300), repeatInterval: TimeSpan.FromMilliseconds(100), quickClick: RemoverClicado, repeatingClicks: RemoverClicado));    
+                BotaoAdicionar?.SetOnTouchListener(new OnTouchHeldDownListener(initialInterval: TimeSpan.FromMilliseconds(300), throttleInterval: TimeSpan.FromMilliseconds(100), onHeld: AdicionarClicado, onRelease: AdicionarClicado));
+                BotaoRemover?.SetOnTouchListener(new OnTouchHeldDownListener(initialInterval: TimeSpan.FromMilliseconds(300), throttleInterval: TimeSpan.FromMilliseconds(100), onHeld: RemoverClicado, onRelease: RemoverClicado));    
             }
 
             PoliticaSugestoesIcone = PoliticaSugestoesIconeCatalogo.MakeFromCatalogoViewHolder(catalogoActivity, view, _catalogoActivity._deveCarregarSugestoesDeDescontosSobDemanda, estaExibindoListagem);
@@ -191,9 +191,9 @@ namespace App.Droid.Produtos
                 PainelImagem.Click += AbrirEdicaoDoItemPedido;
             }
 
-            if (catalogoController.TipoVisualizacao == TipoVisualizacaoCatalogo.Grade)
+            if (catalogoController.TipoVisualizacao == TipoVisualizacaoCatalogo.Catalogo)
             {
-                PainelImagem.LayoutParameters!.Height = catalogoActivity.ConverterPixelParaDp(Resource.Dimension.altura_layout_catalogo_principal);
+                PainelImagem.LayoutParameters!.Height = UtilsAndroid.ConverterPixelParaDp(catalogoActivity, Resource.Dimension.altura_layout_catalogo_principal);
             }
         }
 
@@ -434,7 +434,7 @@ namespace App.Droid.Produtos
         {
             // Uses a different icon size when the product is already in the order.
             var idDimensao = jaAdicionado ? Resource.Dimension.tamanho_icone_rentabilidade_ja_adicionado : Resource.Dimension.tamanho_icone_rentabilidade;
-            return _catalogoActivity.ApplicationContext.ConverterPixelParaDp(idDimensao);
+            return UtilsAndroid.ConverterPixelParaDp(_catalogoActivity.ApplicationContext, idDimensao);
         }
     }
 }

@@ -161,7 +161,7 @@ namespace App.Droid.Produtos
             // An id of 0 means the representada is taken from the intent extra.
             var representadaID = id == 0 ? Intent.GetIntExtra("RepresentadaID", 0) : id;
 
-            _representada = RepresentadaGatewaySQLiteFactory.Make().ObterPorID(representadaID);
+            _representada = (Representada)RepresentadaGatewaySQLiteFactory.Make().ObterPorID(representadaID);
         }
 
         private void ConfigurarTitulo()
@@ -319,7 +319,7 @@ namespace App.Droid.Produtos
         public override void OnLoadMore(int page, int totalItemsCount, RecyclerView view)
         {
             // Each scroll past the end appends the requested page to the adapter's current list.
-            _listagemDeProdutoAdapter.AtualizarListagemDeProduto(_listagemProdutosController.BuscarRegistrosPaginado(string.Empty, page: page).ToList());
+            _listagemDeProdutoAdapter.AtualizarListagemDeProduto(_listagemProdutosController.BuscarRegistrosPaginado(string.Empty, paginaAtual: page).ToList());
         }
     }
 }

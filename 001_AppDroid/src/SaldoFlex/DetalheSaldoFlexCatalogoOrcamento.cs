@@ -94,7 +94,7 @@ namespace App.Droid.SaldoFlex
                 SaldoAtual = Convert.ToDecimal(Arguments!.GetDouble(BundleSaldoAtual, 0)),
                 SaldoTodosItens = Convert.ToDecimal(Arguments!.GetDouble(BundleSaldoTodosItens, 0)),
                 SaldoPrevisto = Convert.ToDecimal(Arguments!.GetDouble(BundleSaldoPrevisto, 0)),
-                StatusDoPedido = (StatusDoPedido)Arguments!.GetInt(BundleStatusDoPedido, (int)StatusDoPedido.EmAprovacao)
+                StatusDoPedido = (StatusDoPedido)Arguments!.GetInt(BundleStatusDoPedido, (int)StatusDoPedido.Orcamento)
             };
         }
 

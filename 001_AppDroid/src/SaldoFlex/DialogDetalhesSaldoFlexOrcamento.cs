@@ -91,7 +91,7 @@ namespace App.Droid.SaldoFlex
                 SaldoDosDemaisItens = Convert.ToDecimal(Arguments!.GetDouble(BundleSaldoDosDemaisItens, 0)),
                 SaldoDoItem = Convert.ToDecimal(Arguments!.GetDouble(BundleSaldoDoItem, 0)),
                 SaldoPrevisto = Convert.ToDecimal(Arguments!.GetDouble(BundleSaldoPrevisto, 0)),
-                StatusDoPedido = (StatusDoPedido)Arguments!.GetInt(BundleStatusDoPedido, (int)StatusDoPedido.EmAprovacao)
+                StatusDoPedido = (StatusDoPedido)Arguments!.GetInt(BundleStatusDoPedido, (int)StatusDoPedido.Orcamento)
             };
         }
 

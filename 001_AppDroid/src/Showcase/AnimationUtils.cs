@@ -3,6 +3,7 @@ using Android.Views;
 using Android.Views.Animations;
 using Android.Widget;
 using Java.Lang;
+using Object = Java.Lang.Object;
 using static Android.Animation.ValueAnimator;
 
 namespace App.Droid.Showcase

@@ -306,7 +306,7 @@ namespace App.Droid.Showcase
 
                         if (hasUpdatedLabels)
                         {
-                            mDynamicDetailLayout = new DynamicLayout(mSubText, mPaintDetail, ((Java.Lang.Number)mBestTextPosition[2]).IntValue(), Layout.Alignment.AlignNormal, 1.2f, 1f, true);
+                            mDynamicDetailLayout = new DynamicLayout(mSubText, mPaintDetail, ((Java.Lang.Number)mBestTextPosition[2]).IntValue(), Android.Text.Layout.Alignment.AlignNormal, 1.2f, 1f, true);
                         }
                         // Detail text starts 12 dp below the title baseline.
                         canvas.Translate(mBestTextPosition[0], mBestTextPosition[1] + 12 * metricScale);

@@ -1,11 +1,9 @@
 using Android.Views;
 using Android.Widget;
 using App.Droid.Extensions;
-using Core.Extensions;
 using Core.Infraestrutura.Utils;
 using Core.Sincronizacao.UI;
 using System.Reactive.Disposables;
-using App.Droid.Logout;
 
 namespace App.Droid.Sincronizacao
 {

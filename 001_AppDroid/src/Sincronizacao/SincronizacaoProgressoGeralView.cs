@@ -5,7 +5,6 @@ using Android.Content.Res;
 using Android.Views;
 using AndroidX.Core.Content;
 using AndroidX.Interpolator.View.Animation;
-using Core.Extensions;
 using Core.Infraestrutura.Utils;
 using Core.Sincronizacao.UI;
 using Java.Sql;

@@ -12,7 +12,6 @@ using Core.Colaboradores;
 using Core.Infraestrutura;
 using Core.Infraestrutura.Requisicoes;
 using Core.Infraestrutura.Utils;
-using Core.Infraestrutura.Repository;
 using Core.Metricas.Interfaces;
 using Core.Sincronizacao;
 using SQLite;
@@ -30,7 +29,6 @@ using App.Droid.Agenda.Notificacoes;
 using AndroidX.AppCompat.Widget;
 using App.Droid.Sincronizacao;
 using static App.Droid.Utils.ScreenOrientationActivityExtension;
-using Core.Colaboradores.ValidacaoCodigoAutenticacao;
 using DialogFragment = AndroidX.Fragment.App.DialogFragment;
 using FragmentTransaction = AndroidX.Fragment.App.FragmentTransaction;
 using App.Droid.Usuarios.Presenters;
@@ -147,7 +145,7 @@ namespace App.Droid.Usuarios
         /// </summary>
         void DeslogarColaborador()
         {
-            AlarmeDeEventosService.Make(this, inicializarSeNaoEstiver: false).LimparNotificacoes();
+            AlarmeDeEventosService.Make(this, false).LimparNotificacoes();
             _loginController.Metricas = MetricasAndroidFactory.Make(this);
             _loginController.FazerLogout(() => { });
             _primeiroLogin = true;
@@ -265,7 +263,7 @@ namespace App.Droid.Usuarios
             // message.
             fragment.AoFinalizarSincronizacaoComResultado += (_, args) =>
             {
-                if (args.Resultado.Status == StatusSincronizacao.SenhaInvalida)
+                if (args.Resultado.Status == StatusSincronizacao.ErroLogin)
                 {
                     DeslogarColaborador();
                     this.MostrarMensagemErro(args.Resultado.Mensagem);
@@ -498,7 +496,7 @@ namespace App.Droid.Usuarios
 
             switch (resultado.Status)
             {
-                case StatusSincronizacao.ErroNaValidacao:
+                case StatusSincronizacao.ErroConexao:
                     this.MostrarMensagemErro(resultado.Mensagem);
                     LiberarBotoes(true);
                     break;
@@ -520,7 +518,7 @@ namespace App.Droid.Usuarios
                     break;
                 // Server errors are matched by the exact keys "nome", "senha" and "email". Several
                 // fields can be flagged at once, and other keys are ignored.
-                case StatusSincronizacao.ErroDeValidacaoDeDados:
+                case StatusSincronizacao.ErroCadastroConta:
                     foreach (var key in resultado.Erros.Keys)
                     {
                         if (key.Equals("nome"))

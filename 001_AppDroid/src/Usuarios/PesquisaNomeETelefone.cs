@@ -12,7 +12,6 @@ using Core.Infraestrutura;
 using Core.Infraestrutura.Utils;
 using Core.Metricas.Interfaces;
 using Core.Sincronizacao;
-using Core.Validacoes;
 
 namespace App.Droid.Usuarios
 {
@@ -99,12 +98,12 @@ namespace App.Droid.Usuarios
         }
 
         /// <summary>
-        /// Only Concluido goes to login; any other status leaves the user on this screen with the
+        /// Only EmailExistente goes to login; any other status leaves the user on this screen with the
         /// message so the form can be sent again.
         /// </summary>
         private void ResultadoCadastrarConta(ResultadoCadastroConta resultado)
         {
-            if (resultado.Status == StatusSincronizacao.Concluido)
+            if (resultado.Status == StatusSincronizacao.EmailExistente)
             {
                 RedirecionarParaLogin();
                 return;

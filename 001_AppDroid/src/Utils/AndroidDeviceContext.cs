@@ -185,7 +185,7 @@ namespace App.Droid.Utils {
         }
 
         public Plataforma Plataforma {
-            get => Plataforma.ANDROID;
+            get => Plataforma.Android;
         }
 
         public bool EstaEmModoSandbox(string chaveModoSandbox) {
@@ -225,7 +225,7 @@ namespace App.Droid.Utils {
                 .BuscarPorId(Core.Infraestrutura.Utils.Sessao.sessao.ColaboradorId);
 
             SentrySdk.ConfigureScope(scope => {
-                scope.User = new Sentry.User {
+                scope.User = new Sentry.SentryUser {
                     Id = colaborador.ID.ToString(),
                     Email = colaborador.Email.ToString()
                 };

@@ -17,19 +17,19 @@ namespace App.Droid.Utils {
 
         public TipoAparelho GetTipo() {
             if (UtilsAndroid.EstaUsandoTablet(_context)) {
-                return TipoAparelho.AndroidTablet;
+                return TipoAparelho.Tablet;
             }
-            return TipoAparelho.AndroidCelular;
+            return TipoAparelho.Smartphone;
         }
 
         public TipoOrientacao GetTipoOrientacao() {
             if (_context.Resources.Configuration.Orientation == Android.Content.Res.Orientation.Landscape) {
-                return TipoOrientacao.Horizontal;
+                return TipoOrientacao.Landscape;
             } else if (_context.Resources.Configuration.Orientation == Android.Content.Res.Orientation.Portrait) {
-                return TipoOrientacao.Vertical;
+                return TipoOrientacao.Portrait;
             } else {
-                // Square and undefined orientations both map to Invalida.
-                return TipoOrientacao.Invalida;
+                // Square and undefined orientations both map to Unknown.
+                return TipoOrientacao.Unknown;
             }
         }
 

@@ -15,13 +15,13 @@ public static class DialogUtil
     {
         var closeButton = new ButtonConfig(
             id: Resource.Id.btn__action,
-            nome: "Fechar",
-            onButtonPress: (dialog) => dialog.Dismiss());
+            text: "Fechar",
+            onClick: (dialog) => dialog.Dismiss());
 
         var notificationBodyDialog = new NotificationConfigBody(
             titulo: titulo,
             mensagem: mensagem,
-            listBtns: new List<ButtonConfig> { closeButton }
+            buttonConfigs: new List<ButtonConfig> { closeButton }
         );
 
         MessageDialog.ExibirNotificacao(context, notificationBodyDialog);
@@ -35,7 +35,7 @@ public static class DialogUtil
         var notificationBodyDialog = new NotificationConfigBody(
             titulo: titulo,
             mensagem: mensagem,
-            listBtns: new List<ButtonConfig>(),
+            buttonConfigs: new List<ButtonConfig>(),
             tipoDeDialog: TipoDeDialog.Progresso
         );
 

@@ -528,7 +528,7 @@ namespace App.Droid.Utils
 
             customDialog.BotaoClicado += (botao) =>
             {
-                if (botao == TipoBotao.BotaoEsquerda)
+                if (botao == TipoBotao.Sim)
                 {
                     ExcluirRegistro(registro);
 

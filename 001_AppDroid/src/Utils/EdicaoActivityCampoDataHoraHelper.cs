@@ -100,11 +100,11 @@ public class EdicaoActivityCampoDataHoraHelper
         // fallback.
         var now = DateTime.Today;
         if (!string.IsNullOrWhiteSpace(campoData.Text))
-            now = campoData.Text.ParseDataSimples(DateTime.Today);
+            now = Formatacao.ParseDataSimples(campoData.Text, DateTime.Today);
 
         var datePickerDialog = new DatePickerDialog(_activity, (sender, e) =>
         {
-            campoData.Text = e.Date.DataSimples();
+            campoData.Text = Formatacao.DataSimples(e.Date);
             campoData.ClearError();
         }, now.Year, now.Month - 1, now.Day);
 
@@ -127,7 +127,7 @@ public class EdicaoActivityCampoDataHoraHelper
         // Empty field starts the picker at the current local time of day.
         var time = DateTimeOffset.Now.TimeOfDay;
         if (!string.IsNullOrWhiteSpace(campoHora.Text))
-            time = campoHora.Text.ParseHoraSimples();
+            time = Formatacao.ParseHoraSimples(campoHora.Text);
 
         var timePickerDialog = new TimePickerDialog(_activity, (sender, e) =>
         {

@@ -16,7 +16,7 @@ using Uri = Android.Net.Uri;
 
 namespace App.Droid.Utils
 {
-    public class UtilsAndroid
+    public static class UtilsAndroid
     {
         public static Intent CriarAberturaUrl(string url)
         {
@@ -93,7 +93,7 @@ namespace App.Droid.Utils
             return (int)valorEmPixel;
         }
 
-        public static int ConverterDpParaPixel(Context context, int valorDp)
+        public static int ConverterDpParaPixel(this Context context, int valorDp)
         {
             return (int)TypedValue.ApplyDimension(ComplexUnitType.Dip, valorDp, context.Resources
                                                                                        .DisplayMetrics);

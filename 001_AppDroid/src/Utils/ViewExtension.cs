@@ -8,7 +8,7 @@ namespace App.Droid.Utils {
         /// <summary>
         /// Gone frees the view's space in the layout.
         /// </summary>
-        public static void ExibirView(this View view, bool estaVisivel) {
+        public static void ExibirView(this View view, bool estaVisivel = true) {
             view.Visibility = estaVisivel ? ViewStates.Visible : ViewStates.Gone;
         }
         

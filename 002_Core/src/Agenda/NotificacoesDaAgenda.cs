@@ -137,6 +137,7 @@ namespace Core.Agenda
                 TiposDeEventoEnum.Whatsapp => "WhatsApp",
                 TiposDeEventoEnum.Skype => "Skype",
                 TiposDeEventoEnum.Outros => "Outros",
+                TiposDeEventoEnum.TarefaWeb => "Tarefa Web",
                 _ => "Desconhecido",
             };
 

@@ -8,6 +8,11 @@ namespace Core.Agenda
     {
         EsteMes,
         UltimoMes,
-        Personalizado
+        Personalizado,
+
+        // Added after the original members so their stored int values stay the same.
+        Atrasados,
+        Hoje,
+        Todos
     }
 }

@@ -6,7 +6,7 @@ namespace Core.Agenda
     {
         /// <summary>
         /// obterHoje lets callers fix "today", for example in tests. Any period other than this
-        /// month or last month gives today minus three months.
+        /// month, last month or today gives today minus three months.
         /// </summary>
         public static DateTime ObterDataInicio(this PeriodoDoFiltroDaAgenda @this, Func<DateTime> obterHoje = null)
         {
@@ -15,6 +15,7 @@ namespace Core.Agenda
             {
                 case PeriodoDoFiltroDaAgenda.EsteMes: return new DateTime(year: hoje.Year, month: hoje.Month, day: 1);
                 case PeriodoDoFiltroDaAgenda.UltimoMes: return new DateTime(year: hoje.Year, month: hoje.Month, day: 1).AddMonths(-1);
+                case PeriodoDoFiltroDaAgenda.Hoje: return hoje;
                 default: return hoje.AddMonths(-3);
             }
         }
@@ -29,6 +30,10 @@ namespace Core.Agenda
                 case PeriodoDoFiltroDaAgenda.EsteMes: return new DateTime(year: hoje.Year, month: hoje.Month, day: 1).AddMonths(1).AddDays(-1);
                 // Last day of the previous month, e.g. in March this gives 28 or 29 February.
                 case PeriodoDoFiltroDaAgenda.UltimoMes: return new DateTime(year: hoje.Year, month: hoje.Month, day: 1).AddDays(-1);
+                // Overdue: up to the last second of yesterday, so FiltroDaAgenda.EhFiltroDeEventosAtrasados holds.
+                case PeriodoDoFiltroDaAgenda.Atrasados: return hoje.AddSeconds(-1);
+                // Today up to its last second, as in FiltroDaAgenda.CriarFiltroDeBadgeDaAgenda.
+                case PeriodoDoFiltroDaAgenda.Hoje: return hoje.AddDays(1).AddSeconds(-1);
                 default: return hoje.AddMonths(3);
             }
         }

@@ -11,6 +11,7 @@ namespace Core.Agenda
         Outros = 3,
         Email = 4,
         Whatsapp = 5,
-        Skype = 6
+        Skype = 6,
+        TarefaWeb = 7
     }
 }

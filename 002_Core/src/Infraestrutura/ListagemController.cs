@@ -35,7 +35,7 @@ namespace Core.Infraestrutura
         /// </summary>
         public List<T> RegistrosCompletos => _registrosCompletos as List<T>;
 
-        public void CarregarListagem(string pesquisa, Action<IEnumerable<T>, string> cbAtualizarListagem, Action<string> cbMostrarMascara, Action cbRemoverMascara, TipoPesquisa opcaoPesquisa)
+        public void CarregarListagem(string pesquisa, Action<IEnumerable<T>, string> cbAtualizarListagem, Action<string> cbMostrarMascara, Action cbRemoverMascara, TipoPesquisa opcaoPesquisa = TipoPesquisa.Tipo0)
         {
             cbMostrarMascara?.Invoke("Carregando...");
             GerarTaskBuscarRegistros(pesquisa, cbAtualizarListagem, cbMostrarMascara, cbRemoverMascara, opcaoPesquisa);
@@ -74,7 +74,7 @@ namespace Core.Infraestrutura
         /// Each keystroke restarts a 400 ms one-shot timer, so only the last text typed within that
         /// window is searched.
         /// </summary>
-        public void TextoPesquisaAlterado(string pesquisa, Action<IEnumerable<T>, string> cbAtualizarListagem, Action<string> cbMostrarMascara, Action cbRemoverMascara, TipoPesquisa opcaoPesquisa)
+        public void TextoPesquisaAlterado(string pesquisa, Action<IEnumerable<T>, string> cbAtualizarListagem, Action<string> cbMostrarMascara, Action cbRemoverMascara, TipoPesquisa opcaoPesquisa = TipoPesquisa.Tipo0)
         {
             MatarTimerPesquisa();
 

@@ -77,7 +77,7 @@ namespace Core.Produtos
         /// A blank search keeps the previous term, so paging continues the last search. Pages have
         /// 15 items.
         /// </summary>
-        public IEnumerable<Produto> BuscarRegistrosPaginado(string pesquisa, TipoPesquisa opcaoPesquisa, int paginaAtual)
+        public IEnumerable<Produto> BuscarRegistrosPaginado(string pesquisa, TipoPesquisa opcaoPesquisa = TipoPesquisa.Tipo0, int paginaAtual = 0)
         {
             if (!String.IsNullOrWhiteSpace(pesquisa))
             {

@@ -23,6 +23,11 @@ namespace Core.Sincronizacao
         ErroMensagemDaApi,
         ColaboradorBloqueado,
         PedidoClienteBloqueado,
-        LimiteCreditoIndisponivel
+        LimiteCreditoIndisponivel,
+        /// <summary>
+        /// The order e-mail went out but some addresses failed; the result is a
+        /// ResultadoEnvioEmail listing them in EmailsNaoEnviados.
+        /// </summary>
+        EnvioDeEmailComErro
     }
 }

@@ -19,7 +19,6 @@ using App.Droid.Utils.Componentes.Estados;
 using App.Droid.Utils.Lifecycle;
 using App.Droid.Utils.UI;
 using Core.Clientes.Utils;
-using Core.Enums;
 using Core.Infraestrutura;
 using Core.Infraestrutura.Utils;
 using Core.Metricas.Interfaces;
@@ -117,16 +116,16 @@ namespace App.Droid.Clientes.AbaDados
                     {
                         case UiState.Carregando:
                             ConfigurarLayoutCarregamento();
-                            _rvAbaDados.ExibirView(visible: false);
+                            _rvAbaDados.ExibirView(estaVisivel: false);
                             break;
                         case UiState.Sucesso:
-                            _cvCarregamento.ExibirView(visible: false);
+                            _cvCarregamento.ExibirView(estaVisivel: false);
                             _rvAbaDados.ExibirView();
                             break;
                         // The error view is only ever shown, never hidden, by these branches.
                         case UiState.Erro erro:
-                            _cvCarregamento.ExibirView(visible: false);
-                            _rvAbaDados.ExibirView(visible: false);
+                            _cvCarregamento.ExibirView(estaVisivel: false);
+                            _rvAbaDados.ExibirView(estaVisivel: false);
                             ConfigurarMensagemErro(erro);
                             break;
                         default:

@@ -320,7 +320,7 @@ namespace App.Droid.Clientes.NotasFiscais
 				case EIndiceAcaoNotaFiscalFooterEnum.VerMais:
 					CarregarMaisNotasFiscais();
 					break;
-				case EIndiceAcaoNotaFiscalFooterEnum.VoltarParaTopo:
+				case EIndiceAcaoNotaFiscalFooterEnum.VoltarAoTopo:
 					// Scrolls to the header card, the first item of the concatenated adapter.
 					_rvNotasFiscais.SmoothScrollToPosition(0);
 					break;

@@ -17,10 +17,10 @@ namespace App.Droid.Clientes.NotasFiscais
 		public LiveData EstadoTela => _estadoTela;
 		public LiveData Secoes => _secoes;
 		public LiveData EstadoDownloadPdf => _estadoDownloadPdf;
-		private MutableLiveData _toolBar { get; } = new (new LiveDataHolder<Dictionary<string, string>>());
-		private MutableLiveData _estadoTela { get; } = new (new LiveDataHolder<UiState>());
-		private MutableLiveData _secoes { get; } = new (new LiveDataHolder<List<NotaFiscalModel>>());
-		private MutableLiveData _estadoDownloadPdf { get; } = new (new LiveDataHolder<UiState>());
+		private MutableLiveData _toolBar { get; } = new (new LiveDataHolder<Dictionary<string, string>>(null));
+		private MutableLiveData _estadoTela { get; } = new (new LiveDataHolder<UiState>(null));
+		private MutableLiveData _secoes { get; } = new (new LiveDataHolder<List<NotaFiscalModel>>(null));
+		private MutableLiveData _estadoDownloadPdf { get; } = new (new LiveDataHolder<UiState>(null));
 		public LiveData EstadoDoFooter => _estadoDoFooter;
 		private MutableLiveData _estadoDoFooter { get; } = new (new LiveDataHolder<ENotaFiscalFooterEstadoEnum>(ENotaFiscalFooterEstadoEnum.SemProximaPagina));
 
@@ -85,7 +85,7 @@ namespace App.Droid.Clientes.NotasFiscais
 			_secoes.PostValue(new LiveDataHolder<List<NotaFiscalModel>>(_viewModelCore.Itens));
 			
 			var estado = _viewModelCore.PossuiProximaPagina
-				? ENotaFiscalFooterEstadoEnum.TemProxima
+				? ENotaFiscalFooterEstadoEnum.VerMaisDisponivel
 				: ENotaFiscalFooterEstadoEnum.SemProximaPagina;
 			
 			_estadoDoFooter.PostValue(new LiveDataHolder<ENotaFiscalFooterEstadoEnum>(estado));

@@ -359,7 +359,7 @@ namespace App.Droid.Clientes.NovaEdicaoCliente
                 // Fisica to keep the fields consistent.
                 case Resource.Id.component_tipo_pessoa:
                     _seletorView.NotificarCarregarDados(ConfiguracaoSeletorTipoPessoa.ValorInicial());
-                    _viewModel.AtualizarListagemConformeTipoPessoa(TipoPessoa.Fisica);
+                    _viewModel.AtualizarListagemConformeTipoPessoa(TipoPessoa.F);
                     break;
                 
                 case Resource.Id.component_estado:

@@ -371,7 +371,7 @@ namespace App.Droid.Pedidos.DescontosEAcrescimosEmLote
             foreach (var campo in ObterCamposPreenchidos())
             {
                 var descontoConvertido = CamposDoItemDoPedido.DescontoDoVendedor.Arredondar(campo.Trim());
-                descontos.Add(descontoConvertido.Negate());
+                descontos.Add(decimal.Negate(descontoConvertido));
             }
 
             return descontos;

@@ -282,7 +282,7 @@ namespace App.Droid.Pedidos.DetalheItemOnline
         {
             // Grades with per-item prices are capped at 5 rows; the rest are reached through "Ver
             // mais". Other versions list every row.
-            var itensDeGradeComPrecosEspecificos = item.VersaoGrade == VersaoGrade.GradeComPrecoPorItem ? item.ItensGrade.Take(5) : item.ItensGrade;
+            var itensDeGradeComPrecosEspecificos = item.VersaoGrade == VersaoGrade.GradeV3 ? item.ItensGrade.Take(5) : item.ItensGrade;
             foreach (var itemGrade in itensDeGradeComPrecosEspecificos)
             {
                 var linearLayoutGrade = LayoutInflater.Inflate(Resource.Layout.el_grade, null);

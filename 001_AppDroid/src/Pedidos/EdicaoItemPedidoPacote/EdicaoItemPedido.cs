@@ -76,6 +76,7 @@ using App.Droid.Utils.Componentes;
 using App.Droid.Utils.Extensions;
 using App.Droid.Utils.Lifecycle;
 using App.Droid.Utils.UI.Converters;
+using Quantidade = Core.Pedidos.Modelo.Quantidade;
 
 namespace App.Droid.Pedidos.EdicaoItemPedidoPacote
 {
@@ -300,7 +301,7 @@ namespace App.Droid.Pedidos.EdicaoItemPedidoPacote
                     // The order model comes from the static handoff, and _pedido is rebuilt from
                     // it. This replaces the order read from the database two lines above.
                     _modeloPedido = EdicaoItemPedidoApresentar.ModeloPedidoCarregamento;
-                    _pedido = Helper.ConverterDoModeloParaPedido(_modeloPedido, null);
+                    _pedido = Helper.ConverterDoModeloParaPedido(_modeloPedido, (Core.Pedidos.Pedido)null);
 
                     // Saldo flex access and the ICMS ST configuration must be computed before
                     // CarregarModeloItemPedidoDoRegistro. Building the model reads both.
@@ -550,7 +551,7 @@ namespace App.Droid.Pedidos.EdicaoItemPedidoPacote
         {
             switch (_modeloItemPedido.Quantidade.VersaoGrade)
             {
-                case VersaoGrade.GradeSimples:
+                case VersaoGrade.GradeV2:
                     return true;
                 case VersaoGrade.GradeV3:
                     return true;
@@ -610,8 +611,8 @@ namespace App.Droid.Pedidos.EdicaoItemPedidoPacote
         private void ConfigurarRentabilidadeDoItem(int? configuracaoRentabilidadeID)
         {
             var visibilidadeRentabilidadePresenter = new VisibilidadeRentabilidadePresenter(_iconeRentabilidadeView,
-                mostrarSempre: false,
-                toggle: true);
+                mostrarTooltipPedido: false,
+                mostrarTooltipItem: true);
 
             if (_linearLayoutSubtotalSaldoFlex != null)
             {
@@ -819,7 +820,7 @@ namespace App.Droid.Pedidos.EdicaoItemPedidoPacote
                     var limiteDeAcrescimoEDesconto =
                         validarLimiteDeAcrescimoEDescontoNaEdicaoDeItemDePedidoUsecase.Executar(Sessao.sessao.ColaboradorId, representadaId, itemPedidoStruct);
 
-                    if (limiteDeAcrescimoEDesconto.Extrapolou != LimiteDeDescontoEnum.Nenhum)
+                    if (limiteDeAcrescimoEDesconto.Extrapolou != LimiteDeDescontoEnum.NaoExtrapolou)
                     {
                         return new ErroValidacao(validarLimiteDeAcrescimoEDescontoNaEdicaoDeItemDePedidoPresenter.ObterMensagemErro());
                     }
@@ -894,9 +895,9 @@ namespace App.Droid.Pedidos.EdicaoItemPedidoPacote
             {
                 _painelCotacao.Visibility = ViewStates.Visible;
 
-                var configuracoesCampo = ObterConfiguracoesDoCampo.Executar(CamposEnum.Cotacao);
+                var configuracoesCampo = ObterConfiguracoesDoCampo.Executar(CamposEnum.CotacaoMoeda);
 
-                AplicarMascaraDecimal(CamposEnum.Cotacao, _cotacao,
+                AplicarMascaraDecimal(CamposEnum.CotacaoMoeda, _cotacao,
                     new ValidacaoObrigatorio(),
                     new ValidacaoDecimal
                     {
@@ -1794,7 +1795,7 @@ namespace App.Droid.Pedidos.EdicaoItemPedidoPacote
         {
             return _produto.VersaoGrade switch
             {
-                VersaoGrade.GradeSimples => versaoTablet ? typeof(EdicaoGradeTablet) : typeof(EdicaoGrade),
+                VersaoGrade.GradeV2 => versaoTablet ? typeof(EdicaoGradeTablet) : typeof(EdicaoGrade),
                 VersaoGrade.GradeV3 => typeof(EdicaoGradeV3Activity),
                 _ => typeof(EdicaoGrade)
             };
@@ -1843,7 +1844,7 @@ namespace App.Droid.Pedidos.EdicaoItemPedidoPacote
                         Quantidade = new Quantidade(_modeloPedido.QuantidadeCalculada(EdicaoItemPedidoApresentar.ModeloItemPedidoParaNovaTela.GrupoGrade), VersaoGrade.GradeV3)
                     };
 
-                    CampoAlterado(CamposEnum.AfterActivityResult);
+                    CampoAlterado(CamposEnum.QuantidadeGradeV3);
                     ConfigurarAvisoDeEstoque();
                     return;
                 }
@@ -1880,7 +1881,7 @@ namespace App.Droid.Pedidos.EdicaoItemPedidoPacote
                 .DeserializeObject<Dictionary<string, decimal>>(dicionarioGradeQuantidade)
                 .ConverterParaQuantidadeGrade();
 
-            CampoAlterado(CamposEnum.Linear, quantidades);
+            CampoAlterado(CamposEnum.QuantidadeGradeV2, quantidades);
         }
 
         protected override void SalvarRegistro(Core.Pedidos.ItemPedido itemPedido)
@@ -2192,7 +2193,7 @@ namespace App.Droid.Pedidos.EdicaoItemPedidoPacote
 
         private void TabelaDePrecoAlterada(object sender, AdapterView.ItemSelectedEventArgs e)
         {
-            CampoAlterado(CamposEnum.TabelaDePreco);
+            CampoAlterado(CamposEnum.PrecoTabela);
         }
 
         /// <summary>
@@ -2670,8 +2671,8 @@ namespace App.Droid.Pedidos.EdicaoItemPedidoPacote
                 var temAcessoAoRecursoDeCasasDecimaisDoPedido = AcessoRecursoBetaServices.TemAcessoAoRecursoCasasDecimais();
 
                 _modeloPedido = IniciarModeloPedidoUseCaseFactory.Make(Sessao.sessao.EmpresaLogada.ID)
-                    .Executar(pedido, temAcessoAoRecursoDeSaldoFlex: _temAcessoAoRecursoDeSaldoFlex, temAcessoAoRecursoDeConfiguracaoSt: temAcessoAoRecursoDeConfiguracaoSt,
-                        politicaDeDescontosGateway: _politicaDeDescontosGateway, temAcessoAoRecursoDeCasasDecimaisDoPedido: temAcessoAoRecursoDeCasasDecimaisDoPedido);
+                    .Executar(pedido, itensPedido: pedido.Itens, temAcessoAoRecursoDeSaldoFlex: _temAcessoAoRecursoDeSaldoFlex, temAcessoAoRecursoDeConfiguracaoST: temAcessoAoRecursoDeConfiguracaoSt,
+                        politicaDeDescontosGateway: _politicaDeDescontosGateway, temAcessoAoBetaDeCasasDecimais: temAcessoAoRecursoDeCasasDecimaisDoPedido);
             }
 
             // When the record has no ID, the RegistroID passed in the Intent identifies the item.
@@ -3109,12 +3110,12 @@ namespace App.Droid.Pedidos.EdicaoItemPedidoPacote
                 await CampoAlteradoFoiQuantidadeAsync();
             }
 
-            if (campo == CamposEnum.Linear)
+            if (campo == CamposEnum.QuantidadeGradeV2)
             {
                 await CampoAlteradoFoiQuantidadeGradeV2Async(quantidadesGrades);
             }
 
-            if (campo == CamposEnum.AfterActivityResult)
+            if (campo == CamposEnum.QuantidadeGradeV3)
             {
                 await CampoAlteradoFoiQuantidadeGradeV3Async();
             }
@@ -3144,12 +3145,12 @@ namespace App.Droid.Pedidos.EdicaoItemPedidoPacote
                 await CampoAlteradoFoiDescontosDePromocaoAsync();
             }
 
-            if (campo == CamposEnum.TabelaDePreco)
+            if (campo == CamposEnum.PrecoTabela)
             {
                 await CampoAlteradoFoiTabelaDePrecoAsync();
             }
 
-            if (campo == CamposEnum.Cotacao)
+            if (campo == CamposEnum.CotacaoMoeda)
             {
                 CampoAlteradoFoiCotacao();
             }

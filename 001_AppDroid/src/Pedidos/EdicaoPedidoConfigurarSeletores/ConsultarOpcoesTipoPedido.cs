@@ -47,4 +47,20 @@ public class ConsultarOpcoesTipoPedido : IConsultarOpcoes
     }
 
     public void AtualizarSelecionados(List<OptionModel> options) => _itensSelecionados = options;
+
+    /// <summary>
+    /// The order's current type as the selector's starting option: with no type (null or 0) it is
+    /// the default "Venda" entry, otherwise the stored type, even one deleted since.
+    /// </summary>
+    public static OptionModel ValorInicial(Pedido pedido)
+    {
+        if (pedido.TipoPedidoId.GetValueOrDefault() == 0)
+            return new OptionModel(0, TextoDaOpcaoVazia, true, false);
+
+        var tipoPedido = new TipoPedidoGatewaySQLite().Obter(pedido.TipoPedidoId.Value);
+        if (tipoPedido is null)
+            return null;
+
+        return new OptionModel(tipoPedido.ID, tipoPedido.Nome, true, false);
+    }
 }

@@ -125,7 +125,7 @@ namespace App.Droid.Pedidos.EdicaoPedidoViews
             // until it returns Liberado.
             var resultado = await Task.Run(() => ValidarSaldoFlexNaTrocaDeVendedorUseCase.Executar(_pedido.ID, colaboradorID));
 
-            if (resultado == ValidarSaldoFlexNaTrocaDeVendedorUseCase.Resultado.Liberado)
+            if (resultado == ValidarSaldoFlexNaTrocaDeVendedorUseCase.Resultado.Valido)
             {
                 _pedido.CriadorID = colaboradorID;
                 _viewModel.SelecionarItem(colaboradorID);

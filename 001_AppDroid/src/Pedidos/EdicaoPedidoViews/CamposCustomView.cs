@@ -50,12 +50,12 @@ namespace App.Droid.Pedidos.EdicaoPedidoViews
 
             _gerarCampoCustomFactories = new Dictionary<TiposCamposCustomEdicaoPedidoEnum, GerarCampoCustom>
             {
-                { TiposCamposCustomEdicaoPedidoEnum.Texto, gerarCampoText },
-                { TiposCamposCustomEdicaoPedidoEnum.TextoSomenteLeitura, ObterDelegateGerarCampoTextoSomenteLeitura(gerarCampoText) },
-                { TiposCamposCustomEdicaoPedidoEnum.Data, gerarCampoData },
-                { TiposCamposCustomEdicaoPedidoEnum.Hora, gerarCampoHora },
-                { TiposCamposCustomEdicaoPedidoEnum.Numerico, gerarCampoNumerico },
-                { TiposCamposCustomEdicaoPedidoEnum.ListaDeValorUnico, campoCustom => GerarCampoCustomListaSimplesView(campoCustom, (AppCompatAutoCompleteTextView)gerarCampoListaDeValorUnico(campoCustom)) }
+                { TiposCamposCustomEdicaoPedidoEnum.CampoTexto, gerarCampoText },
+                { TiposCamposCustomEdicaoPedidoEnum.CampoSomenteLeitura, ObterDelegateGerarCampoTextoSomenteLeitura(gerarCampoText) },
+                { TiposCamposCustomEdicaoPedidoEnum.CampoData, gerarCampoData },
+                { TiposCamposCustomEdicaoPedidoEnum.CampoHora, gerarCampoHora },
+                { TiposCamposCustomEdicaoPedidoEnum.CampoNumerico, gerarCampoNumerico },
+                { TiposCamposCustomEdicaoPedidoEnum.CampoLista, campoCustom => GerarCampoCustomListaSimplesView(campoCustom, (AppCompatAutoCompleteTextView)gerarCampoListaDeValorUnico(campoCustom)) }
             };
 
             InicializarPopuladoresDaView();
@@ -84,12 +84,12 @@ namespace App.Droid.Pedidos.EdicaoPedidoViews
         {
             _populadoresDaView = new Dictionary<TiposCamposCustomEdicaoPedidoEnum, PolularView>
             {
-                { TiposCamposCustomEdicaoPedidoEnum.Texto, PopularView },
-                { TiposCamposCustomEdicaoPedidoEnum.TextoSomenteLeitura, PopularView },
-                { TiposCamposCustomEdicaoPedidoEnum.Data, PopularView },
-                { TiposCamposCustomEdicaoPedidoEnum.Hora, PopularView },
-                { TiposCamposCustomEdicaoPedidoEnum.Numerico, PopularView },
-                { TiposCamposCustomEdicaoPedidoEnum.ListaDeValorUnico, (campo, valor, _) => CampoCustomListaSimplesView.PopularView(campo, valor, ListaSimplesViews) }
+                { TiposCamposCustomEdicaoPedidoEnum.CampoTexto, PopularView },
+                { TiposCamposCustomEdicaoPedidoEnum.CampoSomenteLeitura, PopularView },
+                { TiposCamposCustomEdicaoPedidoEnum.CampoData, PopularView },
+                { TiposCamposCustomEdicaoPedidoEnum.CampoHora, PopularView },
+                { TiposCamposCustomEdicaoPedidoEnum.CampoNumerico, PopularView },
+                { TiposCamposCustomEdicaoPedidoEnum.CampoLista, (campo, valor, _) => CampoCustomListaSimplesView.PopularView(campo, valor, ListaSimplesViews) }
             };
         }
 
@@ -97,12 +97,12 @@ namespace App.Droid.Pedidos.EdicaoPedidoViews
         {
             _populadoresDoPedido = new Dictionary<TiposCamposCustomEdicaoPedidoEnum, PopularCampoCustomPedido>
             {
-                { TiposCamposCustomEdicaoPedidoEnum.Texto, PopularCampoCustomPedidoComValorDaView },
-                { TiposCamposCustomEdicaoPedidoEnum.TextoSomenteLeitura, PopularCampoCustomPedidoComValorDaView },
-                { TiposCamposCustomEdicaoPedidoEnum.Data, PopularCampoCustomPedidoComValorDaView },
-                { TiposCamposCustomEdicaoPedidoEnum.Hora, PopularCampoCustomPedidoComValorDaView },
-                { TiposCamposCustomEdicaoPedidoEnum.Numerico, PopularCampoCustomPedidoComValorDaView },
-                { TiposCamposCustomEdicaoPedidoEnum.ListaDeValorUnico, (campo, valor) => CampoCustomListaSimplesView.PopularCampoCustomPedido(campo, valor, ListaSimplesViews) }
+                { TiposCamposCustomEdicaoPedidoEnum.CampoTexto, PopularCampoCustomPedidoComValorDaView },
+                { TiposCamposCustomEdicaoPedidoEnum.CampoSomenteLeitura, PopularCampoCustomPedidoComValorDaView },
+                { TiposCamposCustomEdicaoPedidoEnum.CampoData, PopularCampoCustomPedidoComValorDaView },
+                { TiposCamposCustomEdicaoPedidoEnum.CampoHora, PopularCampoCustomPedidoComValorDaView },
+                { TiposCamposCustomEdicaoPedidoEnum.CampoNumerico, PopularCampoCustomPedidoComValorDaView },
+                { TiposCamposCustomEdicaoPedidoEnum.CampoLista, (campo, valor) => CampoCustomListaSimplesView.PopularCampoCustomPedido(campo, valor, ListaSimplesViews) }
             };
         }
 

@@ -191,16 +191,16 @@ namespace App.Droid.Pedidos.GradeV3
 
                 switch (tipoAtualizacao)
                 {
-                    case TipoAtualizacao.Ambos:
+                    case TipoAtualizacao.AtualizarQuantidade:
                         await AtualizarProdutosParaSelecao(token);
                         await AtualizarAdapterDaListagem(token);
                         break;
 
-                    case TipoAtualizacao.SomenteListagem:
+                    case TipoAtualizacao.SelecionarProduto:
                         await AtualizarAdapterDaListagem(token);
                         break;
 
-                    case TipoAtualizacao.SomenteProdutos:
+                    case TipoAtualizacao.SelecionarItemVariacao:
                         await AtualizarProdutosParaSelecao(token);
                         await AtualizarAdapterDaListagem(token);
                         break;
@@ -541,7 +541,7 @@ namespace App.Droid.Pedidos.GradeV3
 
             // The quantity field reuses the decimal-places setup of the discount field for its
             // mask.
-            var campoDecimal = new CampoDecimal(CamposEnum.Desconto, _inputQuantidade, this);
+            var campoDecimal = new CampoDecimal(CamposEnum.DescontoDoVendedor, _inputQuantidade, this);
 
             _inputQuantidade.AplicarMascaraDecimal(campoDecimal);
         }

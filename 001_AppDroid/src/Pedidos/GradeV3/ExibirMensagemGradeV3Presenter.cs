@@ -26,13 +26,13 @@ namespace App.Droid.Pedidos.GradeV3
         {
             switch (tipoDaMensagem)
             {
-                case TipoDaMensagem.Informativo:
+                case TipoDaMensagem.MensagemDeSucesso:
                     Snackbar.Make(_view, mensagem, Snackbar.LengthLong).Show();
                     break;
 
-                // Messages about a quantity below the multiple use a dedicated background tint to
-                // stand out from plain informational messages.
-                case TipoDaMensagem.PediuAdicionarEMarcouQuantidadeMenorQueMultiplo:
+                // Error messages, such as a quantity below the multiple, use a dedicated background
+                // tint to stand out from plain success messages.
+                case TipoDaMensagem.MensagemDeErro:
                     var snackBar = Snackbar.Make(_view, mensagem, Snackbar.LengthLong);
 
                     snackBar.SetBackgroundTint(ContextCompat.GetColor(_view.Context, Resource.Color.snackBarBackgroundColor));

@@ -52,7 +52,7 @@ namespace App.Droid.Pedidos.GradeV3
         private async void AoRemoverQuantidadeDeProdutosSelecionados(object sender, EventArgs e)
         {
             await _edicaoGradeViewModel.RemoverQuantidadeDosSelecionados();
-            _exibirMensagemGradeV3Presenter.Executar("Quantidade atualizada", TipoDaMensagem.Sucesso);
+            _exibirMensagemGradeV3Presenter.Executar("Quantidade atualizada", TipoDaMensagem.MensagemDeSucesso);
         }
 
         private void LimparSelecaoDosProdutos(object sender, EventArgs e)

@@ -66,7 +66,7 @@ namespace App.Droid.Pedidos.ListagemPedidosRefactor
                     var telaSemRegistro = new List<PedidoUi>() { PedidoUi.CriarTelaSemRegistros() };
                     _pedidos.PostValue(new LiveDataHolder<List<PedidoUi>>(telaSemRegistro));
                 }
-                else if (ViewModelCore.Filtro != FiltroPedidos.AEnviar)
+                else if (ViewModelCore.Filtro != FiltroPedidos.Offline)
                 {
                     var pedidosComTextoFinal = new List<PedidoUi>(pedidos) { PedidoUi.CriarTextoInformativo() };
                     _pedidos.PostValue(new LiveDataHolder<List<PedidoUi>>(pedidosComTextoFinal));

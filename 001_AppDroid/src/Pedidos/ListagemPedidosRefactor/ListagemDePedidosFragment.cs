@@ -152,7 +152,7 @@ namespace App.Droid.Pedidos.ListagemPedidosRefactor
             var permissoesApp = PermissoesAplicativoFactory.Make(Activity);
             if (!permissoesApp.PossuiPermissaoDeNotificacoes())
             {
-                permissoesApp.SolicitarPermissaoDeNotificacoes();
+                permissoesApp.SolicitarPermissaoDeNotificacoes(requestCodeParaCicloDeVida: 1);
             }
             else if (!permissoesApp.PossuiPermissaoParaAgendar((AlarmManager) Activity.GetSystemService("alarm")))
             {
@@ -188,7 +188,7 @@ namespace App.Droid.Pedidos.ListagemPedidosRefactor
             var enviarTodosPedidosOfflinePresenter = new EnviarTodosPedidosOfflinePresenter(
                 new AndroidDeviceContext(RequireActivity()),
                 AlertViewFactory.Make(),
-                App.Droid.AvaliacoesDoApp.AvaliadorNativoServiceFactory.Make(RequireActivity()));
+                global::App.Droid.AvaliacoesDoApp.AvaliadorNativoServiceFactory.Make(RequireActivity()));
 
             var navegarParaTelaDeLoginPresenter =
                 new NavegarParaTelaDeLoginPresenter(RequireActivity());
@@ -260,7 +260,7 @@ namespace App.Droid.Pedidos.ListagemPedidosRefactor
             // starts so returning to the screen does not reload again.
             if (NavegarParaListagemPedidos.AcaoAoAbrirATela == AcaoAoAbrirATela.RecarregarTudo)
             {
-                ViewModel.ExibirLoading();
+                ViewModel.ExibirLoading(true);
                 TaskExceptions.TentarExecutar(ViewModel.ViewModelCore.RecarregarTela());
                 NavegarParaListagemPedidos.AcaoAoAbrirATela = AcaoAoAbrirATela.Nenhuma;
             }
@@ -382,7 +382,7 @@ namespace App.Droid.Pedidos.ListagemPedidosRefactor
             // first.
             ViewModel.ViewModelCore.Pesquisa = query.Trim();
             if (ViewModel.ViewModelCore.Pesquisa == null) return true;
-            ViewModel.ExibirLoading();
+            ViewModel.ExibirLoading(true);
             ViewModel.RecarregarListagem();
             return true;
         }

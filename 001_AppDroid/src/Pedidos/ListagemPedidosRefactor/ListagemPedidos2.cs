@@ -17,25 +17,16 @@ using Core.Infraestrutura;
 using Core.Infraestrutura.Threading.Tasks;
 using Core.Infraestrutura.UI;
 using Core.Infraestrutura.Utils;
-using Core.Logs.Eventos.Dominio;
-using Core.Parametros.Dominio;
 using Core.Pedidos;
 using Core.Pedidos.CatalogoProdutos;
-using Core.Pedidos.Dominio;
-using Core.Pedidos.EnviarTodosPedidos;
 using Core.Pedidos.ListagemPedidos;
 using Core.Pedidos.UI;
-using Core.UsuarioEmpresa;
 using App.Droid.AvaliacoesDoApp;
 using App.Droid.Clientes;
 using App.Droid.Extensions;
 using App.Droid.Indicadores;
-using App.Droid.Logs.Eventos;
 using App.Droid.Menu;
 using App.Droid.Navegacao;
-using App.Droid.Navegacao.NavegarParaEdicaoPedido;
-using App.Droid.Parametros.VerificarVersao;
-using App.Droid.Pedidos.ListagemPedidosRefactor.Adapter;
 using App.Droid.Pedidos.Presenter;
 using App.Droid.Utils;
 using App.Droid.Utils.Componentes;
@@ -163,7 +154,7 @@ namespace App.Droid.Pedidos.ListagemPedidosRefactor
             var permissao = PermissoesAplicativoFactory.Make(this);
             if (!permissao.PossuiPermissaoDeNotificacoes())
             {
-                permissao.SolicitarPermissaoDeNotificacoes();
+                permissao.SolicitarPermissaoDeNotificacoes(requestCodeParaCicloDeVida: 1);
                 return;
             }
 
@@ -330,7 +321,7 @@ namespace App.Droid.Pedidos.ListagemPedidosRefactor
         {
             var solicitarRecarregamento = true;
             if (ViewModel != null)
-                solicitarRecarregamento = ViewModel.ViewModelCore.AbaSelecionada == ListagemPedidosViewModel.AbaSelecionadaEnum.Todos;
+                solicitarRecarregamento = ViewModel.ViewModelCore.AbaSelecionada == ListagemPedidosViewModel.AbaSelecionadaEnum.TodosOsPedidos;
 
             var customToggleButtonsArea = (CustomToggleButtonsArea)view.FindViewById(Resource.Id.customToggleButtonsArea);
             customToggleButtonsArea.AdicionarBotao("Todos", TodosPedidosClicado, solicitarRecarregamento);
@@ -349,7 +340,7 @@ namespace App.Droid.Pedidos.ListagemPedidosRefactor
 
         private void NaoEnviadosClicado(object sender, EventArgs e)
         {
-            ViewModel.ViewModelCore.Filtro = FiltroPedidos.AEnviar;
+            ViewModel.ViewModelCore.Filtro = FiltroPedidos.Offline;
             ViewModel.ViewModelCore.NotificarNaoEnviadosClicado();
             ZerarListagemEApresentarLoading();
             RecarregarListagem();
@@ -381,7 +372,7 @@ namespace App.Droid.Pedidos.ListagemPedidosRefactor
                     var pedidosTela = new List<PedidoUi>() { PedidoUi.CriarTelaSemRegistros() };
                     _adapter.SubmitList(pedidosTela);
                 }
-                else if (ViewModel.ViewModelCore.Filtro != FiltroPedidos.AEnviar)
+                else if (ViewModel.ViewModelCore.Filtro != FiltroPedidos.Offline)
                 {
                     var pedidosComTextoInformativo = new List<PedidoUi>(pedidos) { PedidoUi.CriarTextoInformativo() };
                     _adapter.SubmitList(pedidosComTextoInformativo);

@@ -1,5 +1,6 @@
 using Android.Content;
 using Android.Net;
+using Uri = Android.Net.Uri;
 using Android.Widget;
 using App.Droid.Utils;
 using Core.Infraestrutura.Validacao;

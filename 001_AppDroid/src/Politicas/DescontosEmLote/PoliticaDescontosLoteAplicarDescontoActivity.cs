@@ -145,7 +145,7 @@ namespace App.Droid.Politicas.DescontosEmLote
         private void CarregarViews()
         {
             var descontoView = FindViewById<AppCompatEditText>(Resource.Id.politica_descontos_em_lote_descontos);
-            descontoView.AplicarMascaraDecimal(CamposEnum.Percentual, this);
+            descontoView.AplicarMascaraDecimal(CamposEnum.DescontoDePolitica, this);
             _descontoView = DescontoDePoliticaView.Make(descontoView, _politicaRegra);
             FindViewById<AppCompatTextView>(Resource.Id.politica_descontos_em_lote_label).Text = PoliticaPresenter.ObterLabelPeloDescontoMaximo(_descontoView.ViewModel);
         }

@@ -1,7 +1,7 @@
 using Android.Views;
 using Android.Widget;
 
-using App.Core.PoliticasComerciais;
+using Core.PoliticasComerciais;
 using App.Droid.Utils;
 
 namespace App.Droid.Politicas.Sugestoes

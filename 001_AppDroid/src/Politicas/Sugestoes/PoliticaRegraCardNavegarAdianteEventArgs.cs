@@ -1,6 +1,6 @@
 using System;
 
-using App.Core.PoliticasComerciais;
+using Core.PoliticasComerciais;
 
 namespace App.Droid.Politicas.Sugestoes
 {

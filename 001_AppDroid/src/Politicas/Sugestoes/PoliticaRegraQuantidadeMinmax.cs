@@ -3,7 +3,7 @@ using Android.Widget;
 
 using AndroidX.ConstraintLayout.Widget;
 
-using App.Core.PoliticasComerciais;
+using Core.PoliticasComerciais;
 using App.Droid.Utils;
 
 namespace App.Droid.Politicas.Sugestoes

@@ -5,7 +5,7 @@ using Android.Content;
 using AndroidX.AppCompat.App;
 using AndroidX.RecyclerView.Widget;
 
-using App.Core.PoliticasComerciais;
+using Core.PoliticasComerciais;
 using App.Droid.Utils;
 
 namespace App.Droid.Politicas.Sugestoes

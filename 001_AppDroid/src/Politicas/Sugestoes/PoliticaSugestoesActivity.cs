@@ -4,12 +4,11 @@ using Android.OS;
 
 using AndroidX.AppCompat.App;
 
-using App.Core.PoliticasComerciais;
+using Core.PoliticasComerciais;
 using System.Collections.Generic;
 
 using AndroidX.AppCompat.Widget;
 
-using App.Droid.Main;
 using Newtonsoft.Json;
 
 namespace App.Droid.Politicas.Sugestoes

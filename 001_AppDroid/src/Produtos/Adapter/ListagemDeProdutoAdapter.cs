@@ -10,12 +10,10 @@ using AndroidX.AppCompat.App;
 using AndroidX.Core.App;
 using AndroidX.Lifecycle;
 using AndroidX.RecyclerView.Widget;
-using App.Droid.Fragments;
 using App.Droid.Produtos.ViewHolders;
 using App.Droid.Utils;
 using Core.CasasDecimais;
 using Core.Colaboradores;
-using Core.Imagens;
 using Core.Infraestrutura;
 using Core.Infraestrutura.Utils;
 using Core.Pedidos.Modelo.UseCases;
@@ -172,7 +170,7 @@ namespace App.Droid.Produtos.Adapter
                 // lifetime, so later stock changes do not show until a new adapter is created.
                 if(!_produtoEstoque.ContainsKey(produto.ID)) _produtoEstoque[produto.ID] = _obterEstoqueTotalDoProdutoUseCase.Executar(produto);
                 var estoque = _produtoEstoque[produto.ID];
-                viewholder.Estoque.Text = String.Format(_activity.Resources.GetString(Resource.String.txt_estoque_produto_grade), estoque.NumeroDecimalInteiro(2));
+                viewholder.Estoque.Text = String.Format(_activity.Resources.GetString(Resource.String.txt_estoque_produto_grade), Formatacao.NumeroDecimalInteiro(estoque, 2));
                 // Negative stock is drawn in red; zero and above use the neutral gray.
                 viewholder.Estoque.SetTextColor(estoque >= 0? Color.ParseColor("#999999") : Color.Red);
                 viewholder.Estoque.Visibility = ViewStates.Visible;

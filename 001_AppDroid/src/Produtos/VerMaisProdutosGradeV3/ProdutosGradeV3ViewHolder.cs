@@ -11,8 +11,6 @@ using App.Droid.Produtos;
 using App.Droid.Utils;
 using Core.CasasDecimais;
 using Core.Colaboradores;
-using Core.Imagens;
-using Core.Infraestrutura.Licenciamentos;
 using Core.Infraestrutura.Threading.Tasks;
 using Core.Infraestrutura.Utils;
 using Core.Pedidos.Modelo.UseCases;
@@ -241,7 +239,7 @@ namespace App.Droid.Produtos.VerMaisProdutosGradeV3
         private void AtualizaQuantidadeDoProduto(IProduto produto)
         {
             // Shows adjusted stock with two decimal places.
-            AdicionarItemDetalheVariacao("Estoque", produto.SaldoEstoqueAjustado.NumeroDecimalInteiro(2));
+            AdicionarItemDetalheVariacao("Estoque", Formatacao.NumeroDecimalInteiro(produto.SaldoEstoqueAjustado, 2));
         }
     }
 }

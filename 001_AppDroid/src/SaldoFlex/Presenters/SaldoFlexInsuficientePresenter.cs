@@ -21,12 +21,9 @@ namespace App.Droid.SaldoFlex.Presenters
         {
             new CustomDialog(
                 context: _context,
-                tipoDialog: TipoDialog.Ok,
+                tipo: TipoDialog.Ok,
                 titulo: titulo,
-                mensagem: mensagem,
-                textoConf: string.Empty,
-                action: null!,
-                customColorStyle: null!
+                mensagem: mensagem
             ).Show();
         }
     }

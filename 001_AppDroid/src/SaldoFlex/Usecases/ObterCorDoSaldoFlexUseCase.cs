@@ -22,8 +22,8 @@ namespace App.Droid.SaldoFlex.Usecases
 
             return estadoSaldo switch
             {
-                EstadoSaldoFlex.SaldoFlexCredito => CorEstadoCredito,
-                EstadoSaldoFlex.SaldoFlexDebito => CorEstadoDebito,
+                EstadoSaldoFlex.Credito => CorEstadoCredito,
+                EstadoSaldoFlex.Debito => CorEstadoDebito,
                 _ => corEstadoNeutro
             };
         }

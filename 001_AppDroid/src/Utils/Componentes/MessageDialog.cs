@@ -221,13 +221,13 @@ public class MessageDialog : Dialog
         public List<ButtonConfig> Butons;
         public TipoDeDialog Tipo;
 
-        public NotificationConfigBody(string title, string message, List<ButtonConfig> butons,
-            TipoDeDialog tipo = TipoDeDialog.Botao)
+        public NotificationConfigBody(string titulo, string mensagem, List<ButtonConfig> buttonConfigs,
+            TipoDeDialog tipoDeDialog = TipoDeDialog.Botao)
         {
-            Title = title;
-            Message = message;
-            Butons = butons;
-            Tipo = tipo;
+            Title = titulo;
+            Message = mensagem;
+            Butons = buttonConfigs;
+            Tipo = tipoDeDialog;
         }
     }
 

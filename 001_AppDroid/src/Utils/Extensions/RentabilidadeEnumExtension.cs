@@ -21,11 +21,11 @@ namespace App.Droid.Utils.Extensions
         private static int ObterIcone(RentabilidadeEnum? rentabilidade)
         {
             var icone = Resource.Drawable.rentabilidade_blue_arrow;
-            if (rentabilidade == RentabilidadeEnum.Negativa)
+            if (rentabilidade == RentabilidadeEnum.Ruim)
             {
                 icone = Resource.Drawable.rentabilidade_red_arrow;
             }
-            else if (rentabilidade == RentabilidadeEnum.Neutra)
+            else if (rentabilidade == RentabilidadeEnum.Regular)
             {
                 icone = Resource.Drawable.rentabilidade_yellow_arrow;
             }

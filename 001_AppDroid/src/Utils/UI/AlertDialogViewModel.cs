@@ -10,7 +10,7 @@ namespace App.Droid.Utils.UI
         /// </summary>
         public AlertDialogViewModel() : this(
             dialogViewState: new DialogViewState("Titulo", "Mensagem",
-                new DialogButtonViewState("Ok", DialogButtonType.Primario)))
+                new DialogButtonViewState("Ok", DialogButtonType.Positivo)))
         {
         }
 

@@ -90,6 +90,15 @@ namespace App.Droid.Utils.UI
             return this.OneWayBind(ViewModel, vm => vm.Valor, view => view.Valor.Text, ViewModel.Converter);
         }
 
+        private IDisposable BindTimePicker()
+        {
+            // An empty value opens the picker at 00:00, the same default as TimePickerDialogExtensions.Make.
+            return ViewModel
+                .WhenAnyValue(vm => vm.Valor)
+                .Select(nulavel => nulavel ?? DateTime.Today.TimeOfDay)
+                .Subscribe(TimePickerDialog.UpdateTime);
+        }
+
         private TextInputEditText InicializarValorView()
         {
             var ehEditavel = Root.FindViewById<TextInputEditText>(Resource.Id.utils_campo_edicao_layout_valor);

@@ -8,7 +8,7 @@ public static class DialogFragmentService
     /// Sets the fragment flag first so it holds even before the dialog exists; the dialog-level
     /// flags are applied only when the dialog is already created.
     /// </summary>
-    public static void ImpedirCancelamentoDoUsuario(DialogFragment fragment)
+    public static void ImpedirCancelamentoDoUsuario(this DialogFragment fragment)
     {
         // Quando `setCancelable(false)`:
         // 1. Bloqueia o "tap" fora do Dialog.
@@ -31,7 +31,7 @@ public static class DialogFragmentService
     /// Must be called inside OnCreateDialog, before the dialog's content is set, since window
     /// features can only be requested before that.
     /// </summary>
-    public static void RemoverTituloAbaixoDeAndroidVelhoOnCreateDialog(Android.App.Dialog dialog)
+    public static void RemoverTituloAbaixoDeAndroidVelhoOnCreateDialog(this Android.App.Dialog dialog)
     {
         // Remove o título do `AlertDialog`.
         //

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reactive;
+using System.Reactive.Linq;
 using System.Reactive.Subjects;
 using System.Threading.Tasks;
 using ReactiveUI;
@@ -114,6 +115,64 @@ namespace Core.Agenda.UI
             private set => this.RaiseAndSetIfChanged(ref _inicializado, value);
         }
         public FiltroDaAgenda Filtro => _filtroDaAgenda;
+
+        /// <summary>
+        /// Without a filter in the parameters the listing starts from FiltroDaAgenda.CriarFiltroInicial.
+        /// A null check-in controller means the one from CheckInCheckOutControllerFactory.
+        /// </summary>
+        public ListagemAgendaViewModel(
+            ListagemAgendaParametros parametros,
+            NavegacaoService<DetalheAgendaParametros> navegarParaDetalhe,
+            NavegacaoService<EdicaoEventoParametros> navegarParaEdicaoEvento,
+            NavegacaoService<EdicaoResultadoAtendimentoParametros> navegarParaEdicaoResultadoAtendimento,
+            CheckInCheckOutController checkInCheckOutController = null)
+        {
+            Parametros = parametros;
+            NavegarParaDetalhe = navegarParaDetalhe;
+            NavegarParaEdicaoEvento = navegarParaEdicaoEvento;
+            NavegarParaEdicaoResultadoAtendimento = navegarParaEdicaoResultadoAtendimento;
+            ContextoDeExibicao = parametros.ContextoDeExibicao;
+            _filtroDaAgenda = parametros.FiltroInicial ?? FiltroDaAgenda.CriarFiltroInicial();
+
+            _itemProgramadoAtualizadoPorPosicao = new Subject<int>();
+            _itemProgramadoRemovidoPorPosicao = new Subject<int>();
+            _itemProgramadoRemovido = new Subject<ItemProgramadoAgendaViewState>();
+            _itemRealizadoAtualizadoPorPosicao = new Subject<int>();
+            _itensRealizadosPaginados = new Subject<PaginadoEvent>();
+            _itensProgramadosPaginados = new Subject<PaginadoEvent>();
+            _mensagensDeSucesso = new Subject<string>();
+            _mensagensDeCarregamento = new Subject<string>();
+
+            // Paging starts once a shown row is within LimiteParaCarregarMaisItens of the end.
+            _paginacaoDosItensProgramados = new PaginacaoViewModel<ItemProgramadoAgendaViewState>(LimiteParaCarregarMaisItens)
+            {
+                PaginarAsync = PaginarItensProgramadosEmDiaOuFuturosAsync
+            };
+            _paginacaoDosItensRealizados = new PaginacaoViewModel<ItemRealizadoAgendaViewState>(LimiteParaCarregarMaisItens)
+            {
+                PaginarAsync = PaginarItensRealizadosAsync
+            };
+            ItensProgramados = new List<ItemProgramadoAgendaViewState>();
+            ItensRealizados = new List<ItemRealizadoAgendaViewState>();
+
+            CheckInCheckOutViewModel = new CheckInCheckOutViewModel(checkInCheckOutController ?? CheckInCheckOutControllerFactory.Make());
+            RealizarEvento = new RealizarEventoViewModel(CheckInCheckOutViewModel);
+            // The screen's loading and success dialogs show the messages of the event completion flow.
+            RealizarEvento.MensagensDeCarregamento.Subscribe(_mensagensDeCarregamento);
+            RealizarEvento.MensagensDeSucesso.Subscribe(_mensagensDeSucesso);
+
+            BotaoDeEventosAtrasados = new EventosAtrasadosButtonViewModel();
+            // The overdue button is only offered on the tab this listing shows.
+            this.WhenAnyValue(vm => vm.AbaSelecionada)
+                .BindTo(BotaoDeEventosAtrasados, botao => botao.AbaSelecionada);
+            BotaoDeEventosAtrasados.WhenAnyValue(botao => botao.UsuarioSolicitouOsEventosAtrasados)
+                .Where(solicitou => solicitou)
+                .Subscribe(AoSolicitarEventosAtrasados);
+
+            AplicarFiltroCommand = ReactiveCommand.CreateFromTask<FiltroDaAgenda>(AplicarFiltroAsync);
+
+            Initialization = InitAsync();
+        }
 
         public ItemProgramadoAgendaViewModel CriarItemProgramadoViewModel()
         {

@@ -11,5 +11,10 @@ namespace Core.Pedidos.Rentabilidade
         Ruim,
         Indefinida,
         NaoExibir,
+        /// <summary>
+        /// Bands the app draws with their own icons (red then blue arrows); no rule here assigns them.
+        /// </summary>
+        PosNegativa,
+        PosPositiva,
     }
 }

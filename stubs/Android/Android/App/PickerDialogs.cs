@@ -52,6 +52,7 @@ namespace Android.App
         public DatePicker DatePicker { get; private set; }
 
         public void UpdateDate(int year, int month, int dayOfMonth) => DatePicker.UpdateDate(year, month, dayOfMonth);
+        public void UpdateDate(DateTime date) => UpdateDate(date.Year, date.Month - 1, date.Day);
 
         public interface IOnDateSetListener : IJavaObject
         {

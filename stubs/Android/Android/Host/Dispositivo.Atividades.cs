@@ -365,7 +365,10 @@ namespace Android.Host
                     d.Cancel();
                     return;
                 }
-                if (dialogo == null) AtividadeAtual?.OnBackPressed();
+                // A popup menu or popup window on top closes with the back key too.
+                if (dialogo is AndroidX.AppCompat.Widget.PopupMenu popup) popup.Dismiss();
+                else if (dialogo is Android.Widget.PopupWindow janela) janela.Dismiss();
+                else if (dialogo == null) AtividadeAtual?.OnBackPressed();
             });
         }
 

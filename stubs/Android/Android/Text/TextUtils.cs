@@ -51,10 +51,11 @@ namespace Android.Text
     {
         protected Layout(ICharSequence text, TextPaint paint, int width, Alignment align, float spacingMult, float spacingAdd)
         {
-            Text = text; Paint = paint; Width = width; Align = align; SpacingMultiplier = spacingMult; SpacingAdd = spacingAdd;
+            TextFormatted = text; Paint = paint; Width = width; Align = align; SpacingMultiplier = spacingMult; SpacingAdd = spacingAdd;
         }
 
-        public ICharSequence Text { get; }
+        public ICharSequence TextFormatted { get; }
+        public string Text => TextFormatted?.ToString();
         public TextPaint Paint { get; }
         public int Width { get; }
         public Alignment Align { get; }

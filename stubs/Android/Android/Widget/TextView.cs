@@ -192,7 +192,7 @@ namespace Android.Widget
         public void SetTypeface(Typeface tf) => Typeface = tf;
         public void SetTypeface(Typeface tf, TypefaceStyle style) => Typeface = Typeface.Create(tf, style);
         public PaintFlags PaintFlags { get; set; }
-        public TextUtils.TruncateAt Ellipsize { get; set; }
+        public TextUtils.TruncateAt? Ellipsize { get; set; }
         public bool AllCaps { get; private set; }
         public void SetAllCaps(bool allCaps) => AllCaps = allCaps;
 

@@ -52,7 +52,7 @@ namespace App.Droid.Clientes.AbaDados.ViewHolders
 
             // A null label hides the label view; an empty string still shows it.
             var exibirLabel = contato.Label != null;
-            _tvLabel.ExibirView(visible: exibirLabel);
+            _tvLabel.ExibirView(estaVisivel: exibirLabel);
             if (exibirLabel)
             {
                 _tvLabel.Text = contato.Label;

@@ -68,7 +68,7 @@ namespace App.Droid.Clientes.LimiteDeCredito.Mappers
                 },
             };
 
-            // Each status adds its own rows under the section header; only Indefinido and Aprovado
+            // Each status adds its own rows under the section header; only NaoDefinido and Aprovado
             // add two rows (available and total), the others add one.
             switch (modelo.StatusTrademaster)
             {
@@ -76,7 +76,7 @@ namespace App.Droid.Clientes.LimiteDeCredito.Mappers
                     lista.Add(ObterSecaoLimiteNaoAplicavelTrademaster(modelo));
                     break;
 
-                case StatusLimiteCreditoTrademaster.Indefinido:
+                case StatusLimiteCreditoTrademaster.NaoDefinido:
                     lista.AddRange(ObterSecaoLimiteNaoDefinidoTrademaster());
                     break;
 

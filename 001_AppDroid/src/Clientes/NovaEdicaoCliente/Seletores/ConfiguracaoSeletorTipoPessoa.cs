@@ -27,13 +27,13 @@ namespace App.Droid.Clientes.NovaEdicaoCliente.Seletores
         {
             return new()
             {
-                new OptionModel((int)TipoPessoa.Fisica.BuscarIndice(), TipoPessoa.Fisica.ToDescriptionString(), ItensSelecionados.Any(it => it.Id == TipoPessoa.Fisica.BuscarIndice() && it.IsSelected), true)
+                new OptionModel((int)TipoPessoa.F.BuscarIndice(), TipoPessoa.F.ToDescriptionString(), ItensSelecionados.Any(it => it.Id == TipoPessoa.F.BuscarIndice() && it.IsSelected), true)
                 {
-                    Text = TipoPessoa.Fisica.ToString()
+                    Text = TipoPessoa.F.ToString()
                 },
-                new OptionModel((int)TipoPessoa.Juridica.BuscarIndice(), TipoPessoa.Juridica.ToDescriptionString(), ItensSelecionados.Any(it => it.Id == TipoPessoa.Juridica.BuscarIndice() && it.IsSelected), true)
+                new OptionModel((int)TipoPessoa.J.BuscarIndice(), TipoPessoa.J.ToDescriptionString(), ItensSelecionados.Any(it => it.Id == TipoPessoa.J.BuscarIndice() && it.IsSelected), true)
                 {
-                    Text = TipoPessoa.Juridica.ToString()
+                    Text = TipoPessoa.J.ToString()
                 },
             };
         }
@@ -68,9 +68,9 @@ namespace App.Droid.Clientes.NovaEdicaoCliente.Seletores
         /// </summary>
         public static OptionModel ValorInicial()
         {
-            return new OptionModel((int)TipoPessoa.Juridica.BuscarIndice(), TipoPessoa.Juridica.ToDescriptionString(), true, false)
+            return new OptionModel((int)TipoPessoa.J.BuscarIndice(), TipoPessoa.J.ToDescriptionString(), true, false)
             {
-                Text = TipoPessoa.Juridica.ToString()
+                Text = TipoPessoa.J.ToString()
             };
         }
     }

@@ -180,7 +180,7 @@ namespace App.Droid.Pedidos.ListagemPedidos.Fragments
             var estaNaAbaTodos = true;
             if (_viewModel != null)
             {
-                estaNaAbaTodos = _viewModel.ViewModelCore.AbaSelecionada == ListagemPedidosViewModel.AbaSelecionadaEnum.Todos;
+                estaNaAbaTodos = _viewModel.ViewModelCore.AbaSelecionada == ListagemPedidosViewModel.AbaSelecionadaEnum.TodosOsPedidos;
             }
 
             var componenteDaoToggle = (CustomToggleButtonsArea)view.FindViewById(Resource.Id.CustomToggleButtonsArea);
@@ -210,7 +210,7 @@ namespace App.Droid.Pedidos.ListagemPedidos.Fragments
 
         private void NaoEnviadosClicado(object sender, EventArgs e)
         {
-            _viewModel.ViewModelCore.Filtro = FiltroPedidos.NaoEnviados;
+            _viewModel.ViewModelCore.Filtro = FiltroPedidos.Offline;
             _viewModel.ViewModelCore.NotificarNaoEnviadosClicado();
             ZerarListagemEApresentarLoading();
             _viewModel.RecarregarListagem();

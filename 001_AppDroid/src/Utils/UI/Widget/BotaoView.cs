@@ -80,7 +80,7 @@ namespace App.Droid.Utils.UI.Widget
         private IDisposable BindClick()
         {
             return MaterialButton
-                    .Events().Click.Subscribe(_ => TentarExecutar(ViewModel.ExecutarAsync()));
+                    .Events().Click.Subscribe(_ => ViewModel.ExecutarAsync().TentarExecutar());
         }
     }
 }

@@ -27,7 +27,7 @@ namespace Core.Pedidos.Modelo.Helpers
 
     public static class Helper
     {
-        public static QuantidadeGrade[] ConverterParaQuantidadeGrade(Dictionary<string, decimal> dicionario)
+        public static QuantidadeGrade[] ConverterParaQuantidadeGrade(this Dictionary<string, decimal> dicionario)
         {
             //erros ficam presentes em casos de grade antiga de um produto que mudou de grade
             if (dicionario == null || !dicionario.Any())
@@ -136,7 +136,7 @@ namespace Core.Pedidos.Modelo.Helpers
             return desconto.ToArray();
         }
 
-        public static ConfiguracaoIcmsSt ConverterParaConfiguracaoIcmsStModelo(IConfiguracaoICMSST configuracaoIcmsst)
+        public static ConfiguracaoIcmsSt ConverterParaConfiguracaoIcmsStModelo(this IConfiguracaoICMSST configuracaoIcmsst)
         {
             // Nullable rates default to zero when absent.
             return new ConfiguracaoIcmsSt(configuracaoIcmsst.ID,
@@ -812,7 +812,7 @@ namespace Core.Pedidos.Modelo.Helpers
             return configuracaoICMSST == null ? (ConfiguracaoIcmsSt?)null : ConverterParaConfiguracaoIcmsStModelo(configuracaoICMSST);
         }
 
-        public static Pedido ConverterDoModeloParaPedido(ModeloPedido modeloPedido, Pedido pedido = null)
+        public static Pedido ConverterDoModeloParaPedido(this ModeloPedido modeloPedido, Pedido pedido = null)
         {
             Pedido pedidoDoBancoDeDados = null;
             try
@@ -958,7 +958,7 @@ namespace Core.Pedidos.Modelo.Helpers
             return modeloPedido.Itens.Select(item => ConverterDoModeloParaItemPedido(item, modeloPedido.EmpresaId, obterUrlDaImagemDoProduto));
         }
 
-        public static ItemPedido ConverterDoModeloParaItemPedido(ModeloItemPedido modeloItemPedido, int empresaId, IObterUrlDaImagemDoProduto obterUrlDaImagemDoProduto)
+        public static ItemPedido ConverterDoModeloParaItemPedido(this ModeloItemPedido modeloItemPedido, int empresaId, IObterUrlDaImagemDoProduto obterUrlDaImagemDoProduto)
         {
             var imagemPrincipal = obterUrlDaImagemDoProduto.Executar(empresaId, modeloItemPedido.ProdutoId);
             var itemPedido = new ItemPedido
@@ -1179,7 +1179,7 @@ namespace Core.Pedidos.Modelo.Helpers
             return regrasConvertidas;
         }
 
-        public static Dictionary<string, decimal> ConverterParaDicionarioGradeV2(Quantidade quantidade)
+        public static Dictionary<string, decimal> ConverterParaDicionarioGradeV2(this Quantidade quantidade)
         {
             var quantidadeGrades = new Dictionary<string, decimal>();
             foreach (var qtdGrade in quantidade.QuantidadeGrade)

@@ -108,13 +108,13 @@ namespace Android.Content.Res
             return v == null ? defValue : float.Parse(v, CultureInfo.InvariantCulture);
         }
 
-        public int GetColor(int index, int defValue)
+        public Android.Graphics.Color GetColor(int index, int defValue)
         {
             var v = Bruto(index);
-            if (v == null || v == "@null") return defValue;
+            if (v == null || v == "@null") return new Android.Graphics.Color(defValue);
             var id = Recursos.Referencia(v);
-            if (id != 0 && Recursos.Tipo(id) == "color") return Recursos.Cor(id);
-            return Recursos.CorDoTexto(Recursos.Resolver(v));
+            if (id != 0 && Recursos.Tipo(id) == "color") return new Android.Graphics.Color(Recursos.Cor(id));
+            return new Android.Graphics.Color(Recursos.CorDoTexto(Recursos.Resolver(v)));
         }
 
         public ColorStateList GetColorStateList(int index)

@@ -36,6 +36,7 @@ namespace Android.Views.InputMethods
             TecladoVisivel = !TecladoVisivel;
             if (!TecladoVisivel) ViewDoTeclado = null;
         }
+        public void ToggleSoftInputFromWindow(IBinder windowToken, ShowSoftInputFlags showFlags, HideSoftInputFlags hideFlags) => ToggleSoftInputFromWindow(windowToken, (ShowFlags)(int)showFlags, hideFlags);
         public void ToggleSoftInput(ShowFlags showFlags, HideSoftInputFlags hideFlags) => TecladoVisivel = !TecladoVisivel;
         public void RestartInput(View view) { }
     }

@@ -39,8 +39,31 @@ namespace AndroidX.Fragment.App
         public int Id { get; internal set; }
         public string Tag { get; internal set; }
         public View View { get; private set; }
-        public bool HasOptionsMenu { get; set; }
-        public bool MenuVisibility { get; set; } = true;
+        bool temMenu;
+        bool menuVisivel = true;
+
+        /// <summary>Whether the fragment adds items to the options menu; changing it while added rebuilds the menu.</summary>
+        public bool HasOptionsMenu
+        {
+            get => temMenu;
+            set
+            {
+                if (temMenu == value) return;
+                temMenu = value;
+                if (IsAdded && !IsHidden) Activity?.InvalidateOptionsMenu();
+            }
+        }
+
+        public bool MenuVisibility
+        {
+            get => menuVisivel;
+            set
+            {
+                if (menuVisivel == value) return;
+                menuVisivel = value;
+                if (temMenu && IsAdded && !IsHidden) Activity?.InvalidateOptionsMenu();
+            }
+        }
         public bool RetainInstance { get; set; }
         public bool IsHidden { get; internal set; }
 

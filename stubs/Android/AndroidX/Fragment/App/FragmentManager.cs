@@ -119,6 +119,7 @@ namespace AndroidX.Fragment.App
             f.Removido = false;
             adicionados.Add(f);
             f.MoverPara(AlvoDe(f));
+            if (f.HasOptionsMenu && f.MenuVisibility) Atividade?.InvalidateOptionsMenu();
         }
 
         /// <summary>Takes a fragment out; one kept for the back stack only loses its view, the others are destroyed.</summary>
@@ -127,6 +128,7 @@ namespace AndroidX.Fragment.App
             if (!adicionados.Remove(f)) return;
             f.Removido = true;
             f.MoverPara(manter ? Math.Min(f.Estado, Fragment.Criado) : Fragment.Inicial);
+            if (f.HasOptionsMenu && f.MenuVisibility) Atividade?.InvalidateOptionsMenu();
             if (!manter) f.Gerenciador = null;
             if (PrimaryNavigationFragment == f) PrimaryNavigationFragment = null;
         }
@@ -137,6 +139,7 @@ namespace AndroidX.Fragment.App
             f.IsHidden = esconder;
             if (f.View != null) f.View.Visibility = esconder ? ViewStates.Gone : ViewStates.Visible;
             f.OnHiddenChanged(esconder);
+            if (f.HasOptionsMenu && f.MenuVisibility) Atividade?.InvalidateOptionsMenu();
         }
 
         internal int AlvoDe(Fragment f)

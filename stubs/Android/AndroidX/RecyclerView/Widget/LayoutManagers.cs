@@ -40,6 +40,9 @@ namespace AndroidX.RecyclerView.Widget
             public void RequestLayout() => RecyclerView?.Relayout();
 
             public abstract LayoutParams GenerateDefaultLayoutParams();
+
+            public virtual Android.OS.IParcelable OnSaveInstanceState() => null;
+            public virtual void OnRestoreInstanceState(Android.OS.IParcelable state) { }
         }
     }
 
@@ -76,8 +79,23 @@ namespace AndroidX.RecyclerView.Widget
         public int FindLastVisibleItemPosition() => Ultimo;
         public int FindLastCompletelyVisibleItemPosition() => Ultimo;
 
-        public override void ScrollToPosition(int position) { }
+        /// <summary>The position last scrolled to (kept and given back across a saved state).</summary>
+        public int PosicaoRolada { get; private set; } = RecyclerView.NoPosition;
+
+        public override void ScrollToPosition(int position) => PosicaoRolada = position;
         public virtual void ScrollToPositionWithOffset(int position, int offset) => ScrollToPosition(position);
+
+        public override Android.OS.IParcelable OnSaveInstanceState() => new SavedState { Posicao = PosicaoRolada };
+
+        public override void OnRestoreInstanceState(Android.OS.IParcelable state)
+        {
+            if (state is SavedState salvo) PosicaoRolada = salvo.Posicao;
+        }
+
+        public class SavedState : Java.Lang.Object, Android.OS.IParcelable
+        {
+            internal int Posicao { get; set; } = RecyclerView.NoPosition;
+        }
 
         public override RecyclerView.LayoutParams GenerateDefaultLayoutParams() =>
             Orientation == Horizontal

@@ -5,7 +5,7 @@ using App.Droid.Clientes.NovaEdicaoCliente.Models.ItensSecao;
 using App.Droid.Utils.Componentes;
 using Core.Clientes;
 using Core.Clientes.NovaEdicaoCliente;
-using Core.Clientes.NovaEdicaoCliente.Comandos;
+using Core.Clientes.NovaEdicaoCliente.Models;
 using Core.Clientes.Utils;
 using Core.Infraestrutura.Extensions;
 using Core.Infraestrutura.Utils;
@@ -73,7 +73,7 @@ namespace App.Droid.Clientes.NovaEdicaoCliente.Mappers.Exibicao
 					{
 						new FragmentDeBusca.Modelo.OptionModel(
 							modeloEdicaoCliente.FormState.TipoPessoa.BuscarIndice(),
-							modeloEdicaoCliente.FormState.TipoPessoa.ToDescriptionString())
+							modeloEdicaoCliente.FormState.TipoPessoa.ToDescriptionString(), true, false)
 						{
 							// Text carries the enum name, while the description string serves as
 							// the label. Consumers of the option can map it back to the enum value
@@ -207,7 +207,7 @@ namespace App.Droid.Clientes.NovaEdicaoCliente.Mappers.Exibicao
 						{
 							new FragmentDeBusca.Modelo.OptionModel(
 								modeloEdicaoCliente.FormState.ExcecaoFiscalId.Value,
-								modeloEdicaoCliente.FormState.ExcecaoFiscal)
+								modeloEdicaoCliente.FormState.ExcecaoFiscal, true, false)
 						}
 				});
 			}
@@ -234,7 +234,7 @@ namespace App.Droid.Clientes.NovaEdicaoCliente.Mappers.Exibicao
 							{
 								new FragmentDeBusca.Modelo.OptionModel(
 									modeloEdicaoCliente.FormState.SegmentoId.Value,
-									modeloEdicaoCliente.FormState.Segmento)
+									modeloEdicaoCliente.FormState.Segmento, true, false)
 							}
 					},
 					new ItemSeletor
@@ -255,7 +255,7 @@ namespace App.Droid.Clientes.NovaEdicaoCliente.Mappers.Exibicao
 							{
 								new FragmentDeBusca.Modelo.OptionModel(
 									modeloEdicaoCliente.FormState.RedeId.Value,
-									modeloEdicaoCliente.FormState.Rede)
+									modeloEdicaoCliente.FormState.Rede, true, false)
 							}
 					}
 				}
@@ -391,7 +391,7 @@ namespace App.Droid.Clientes.NovaEdicaoCliente.Mappers.Exibicao
 							CoreFormatacao.IndexEstado(
 								modeloEdicaoCliente.FormState.Estado),
 							CoreFormatacao.NomeEstado(
-								modeloEdicaoCliente.FormState.Estado))
+								modeloEdicaoCliente.FormState.Estado), true, false)
 						{
 							// Text keeps the raw state code, while the index and display name come
 							// from CoreFormatacao.

@@ -31,10 +31,10 @@ namespace App.Droid.Clientes.NovaEdicaoCliente.Mappers.Gravacao
             clienteEditar.AtribuirRazaoSocial(dados);
             clienteEditar.AtribuirNomeFantasia(dados);
             clienteEditar.AtribuirInscricaoEstadual(dados);
-            // Suframa is read only when the person type came out as Pessoa_Fisica, so this check
+            // Suframa is read only when the person type came out as F (individual), so this check
             // must stay after AtribuirTipoPessoa. If no person type was selected, TipoPessoa keeps
             // whatever value the new form state starts with.
-            if (clienteEditar.TipoPessoa == TipoPessoa.Pessoa_Fisica)
+            if (clienteEditar.TipoPessoa == TipoPessoa.F)
             {
                 clienteEditar.AtribuirSuframa(dados);
             }

@@ -1,0 +1,244 @@
+// The stand-in for the Android device: starts the app as Android does (its [Application] class, OnCreate, then the
+// [Activity(MainLauncher = true)] activity) through the runtime in stubs/Android (Android.Host), shows the screen as
+// text and takes the user's commands on standard input, one a line; after each one it runs the UI loop until idle.
+using System.Globalization;
+using System.Text;
+using Android.Host;
+using Android.Views;
+using Android.Widget;
+
+namespace Aparelho
+{
+    static class Program
+    {
+        const string Uso =
+@"uso: dotnet run --project stubs/Dispositivo -- --dados <pasta> [--api <http://127.0.0.1:5080/api/>] [--local <lat>,<lon>]
+  --dados   pasta de dados do aparelho (arquivos, preferências, banco do app)
+  --api     endereço da API (variável URL_DA_API); sem ele vale o do próprio app
+  --local   posição do aparelho (Geolocation), p. ex. -8.05,-34.9";
+
+        const string Comandos =
+@"comandos (um por linha; <id> é o nome do id, p. ex. btnEntrar ou android:button1; [n] escolhe a n-ésima view com o id, de 0):
+  tocar <id> [n]            toca a view (clique); numa Toolbar, o botão de navegação
+  segurar <id> [n]          toque longo
+  digitar <id> <texto>      põe o texto no campo (DatePicker: aaaa-mm-dd; TimePicker: hh:mm)
+  item <id> <n>             escolhe o item n (de 0) de lista, spinner, recycler, abas ou pager
+  menu <id|título>          escolhe um item de menu (opções, toolbar, gaveta, popup); 'menu home' = botão de voltar da barra
+  botao <positivo|negativo|neutro|texto>   aperta um botão do diálogo aberto
+  voltar                    tecla voltar
+  tela                      mostra a tela inteira
+  esperar [segundos]        roda o aplicativo até ficar ocioso (padrão 30 s)
+  sair";
+
+        static readonly TimeSpan limitePadrao = TimeSpan.FromSeconds(10);
+        static bool quebrou;
+
+        static int Main(string[] args)
+        {
+            Console.OutputEncoding = Encoding.UTF8;
+            string dados = null, api = null, local = null;
+            for (int i = 0; i < args.Length; i++)
+            {
+                var valor = i + 1 < args.Length ? args[i + 1] : null;
+                switch (args[i])
+                {
+                    case "--dados": dados = valor; i++; break;
+                    case "--api": api = valor; i++; break;
+                    case "--local": local = valor; i++; break;
+                    case "-h": case "--help": case "--ajuda": Console.WriteLine(Uso + "\n" + Comandos); return 0;
+                    default: Console.Error.WriteLine("opção desconhecida: " + args[i] + "\n" + Uso); return 2;
+                }
+            }
+            if (string.IsNullOrEmpty(dados))
+            {
+                Console.Error.WriteLine("falta --dados <pasta>\n" + Uso);
+                return 2;
+            }
+            if (api != null) Environment.SetEnvironmentVariable("URL_DA_API", api);
+            if (local != null)
+            {
+                var partes = local.Split(',');
+                if (partes.Length != 2 || !double.TryParse(partes[0], NumberStyles.Float, CultureInfo.InvariantCulture, out var lat)
+                    || !double.TryParse(partes[1], NumberStyles.Float, CultureInfo.InvariantCulture, out var lon))
+                {
+                    Console.Error.WriteLine("--local espera <lat>,<lon>, p. ex. -8.05,-34.9");
+                    return 2;
+                }
+                Xamarin.Essentials.Geolocation.Atual = new Xamarin.Essentials.Location(lat, lon);
+            }
+            dados = Path.GetFullPath(dados);
+            // The app's res/ tree is copied beside the program (App.Droid.csproj copies Resources/ to the output).
+            Recursos.Pasta = Path.Combine(AppContext.BaseDirectory, "Resources");
+            Console.WriteLine($"Dispositivo: dados em {dados}; API {api ?? "(a do aplicativo)"}; local {local ?? "(nenhum)"}. 'ajuda' lista os comandos.");
+
+            var tela = new Tela();
+            Rodar(() => Dispositivo.Iniciar(typeof(App.Droid.Resource).Assembly, dados));
+            tela.Mostrar(true);
+
+            string linha;
+            while (true)
+            {
+                if (!Console.IsInputRedirected) Console.Write("> ");
+                if ((linha = Console.ReadLine()) == null) break;
+                linha = linha.Trim();
+                if (linha.Length == 0 || linha.StartsWith("#")) continue;
+                if (Console.IsInputRedirected) Console.WriteLine("> " + linha);
+                var espaco = linha.IndexOf(' ');
+                var comando = (espaco < 0 ? linha : linha.Substring(0, espaco)).ToLowerInvariant();
+                var resto = espaco < 0 ? "" : linha.Substring(espaco + 1).Trim();
+                if (comando == "sair") break;
+                if (comando == "ajuda") { Console.WriteLine(Comandos); continue; }
+                var limite = limitePadrao;
+                try
+                {
+                    var acao = Comando(tela, comando, resto, ref limite);
+                    if (acao != null) Dispositivo.Post(acao);
+                }
+                catch (ErroDeComando e)
+                {
+                    Console.WriteLine("? " + e.Message);
+                    continue;
+                }
+                Rodar(() => Dispositivo.RodarAteOcioso(limite));
+                tela.Mostrar(comando == "tela");
+            }
+            return quebrou ? 1 : 0;
+        }
+
+        /// <summary>Runs the app's work; an exception escaping it is the app stopping (the device shows it and goes on).</summary>
+        static void Rodar(Action acao)
+        {
+            try
+            {
+                acao();
+            }
+            catch (Exception e)
+            {
+                quebrou = true;
+                Console.WriteLine("!!! o aplicativo parou: " + e);
+            }
+        }
+
+        /// <summary>What a command does on the UI loop (null when it only runs the loop or shows the screen).</summary>
+        static Action Comando(Tela tela, string comando, string resto, ref TimeSpan limite)
+        {
+            var args = resto.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            string Arg(int i, string nome) => i < args.Length ? args[i] : throw new ErroDeComando($"falta {nome}");
+            int Ordem(int i) => i < args.Length ? Numero(args[i]) : 0;
+            switch (comando)
+            {
+                case "tocar":
+                {
+                    var v = tela.Achar(Arg(0, "<id>"), Ordem(1));
+                    if (v is AndroidX.AppCompat.Widget.Toolbar barra) return barra.PerformNavigationClick;
+                    return () => v.PerformClick();
+                }
+                case "segurar":
+                {
+                    var v = tela.Achar(Arg(0, "<id>"), Ordem(1));
+                    return () => v.PerformLongClick();
+                }
+                case "digitar":
+                {
+                    var id = Arg(0, "<id>");
+                    var texto = resto.Length > id.Length ? resto.Substring(id.Length).TrimStart() : "";
+                    var v = tela.Achar(id, 0);
+                    return Digitar(v, texto);
+                }
+                case "item":
+                    return Item(tela.Achar(Arg(0, "<id>"), 0), Numero(Arg(1, "<n>")));
+                case "menu":
+                {
+                    if (resto.Length == 0) throw new ErroDeComando("falta <id|título>");
+                    if (resto == "home" || resto == "android:home") return tela.Subir();
+                    var (menu, item) = tela.AcharItemDeMenu(resto);
+                    if (!item.IsEnabled) throw new ErroDeComando($"o item '{resto}' está desabilitado");
+                    return () =>
+                    {
+                        if (item is MenuItemImpl impl) impl.Executar();
+                        else menu.PerformIdentifierAction(item.ItemId, MenuPerformFlags.None);
+                    };
+                }
+                case "botao":
+                {
+                    if (resto.Length == 0) throw new ErroDeComando("falta <positivo|negativo|neutro|texto>");
+                    var v = tela.AcharBotao(resto);
+                    return () => v.PerformClick();
+                }
+                case "voltar":
+                    Dispositivo.Voltar();
+                    return null;
+                case "tela":
+                    return null;
+                case "esperar":
+                    limite = TimeSpan.FromSeconds(args.Length > 0 ? Numero(args[0]) : 30);
+                    return null;
+                default:
+                    throw new ErroDeComando($"comando desconhecido '{comando}' ('ajuda' lista os comandos)");
+            }
+        }
+
+        static int Numero(string texto)
+            => int.TryParse(texto, NumberStyles.Integer, CultureInfo.InvariantCulture, out var n) && n >= 0 ? n : throw new ErroDeComando($"número inválido '{texto}'");
+
+        static Action Digitar(View v, string texto)
+        {
+            switch (v)
+            {
+                case DatePicker data:
+                    if (!DateTime.TryParseExact(texto, "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out var d))
+                        throw new ErroDeComando("data no formato aaaa-mm-dd");
+                    return () => data.UpdateDate(d.Year, d.Month - 1, d.Day);
+                case TimePicker hora:
+                    if (!TimeSpan.TryParseExact(texto, @"h\:mm", CultureInfo.InvariantCulture, out var h))
+                        throw new ErroDeComando("hora no formato hh:mm");
+                    return () => { hora.Hour = h.Hours; hora.Minute = h.Minutes; };
+                case TextView campo:
+                    if (!campo.Enabled) throw new ErroDeComando("o campo está desabilitado");
+                    return () =>
+                    {
+                        campo.RequestFocus();
+                        campo.Text = texto;
+                    };
+                default:
+                    throw new ErroDeComando($"não dá para digitar num {v.GetType().Name}");
+            }
+        }
+
+        static Action Item(View v, int n)
+        {
+            switch (v)
+            {
+                case AbsSpinner spinner:
+                    if (n >= spinner.Count) throw new ErroDeComando($"o spinner tem {spinner.Count} itens");
+                    return () => spinner.SetSelection(n);
+                case AdapterView lista:
+                    if (n >= lista.Count) throw new ErroDeComando($"a lista tem {lista.Count} itens");
+                    return () => lista.PerformItemClick(lista.GetChildAt(n), n, lista.GetItemIdAtPosition(n));
+                case AndroidX.RecyclerView.Widget.RecyclerView recycler:
+                {
+                    var holder = recycler.FindViewHolderForAdapterPosition(n);
+                    if (holder == null) throw new ErroDeComando($"a lista tem {recycler.GetAdapter()?.ItemCount ?? 0} itens");
+                    return () => holder.ItemView.PerformClick();
+                }
+                case Google.Android.Material.Tabs.TabLayout abas:
+                {
+                    var aba = abas.GetTabAt(n) ?? throw new ErroDeComando($"há {abas.TabCount} abas");
+                    return () => aba.Select();
+                }
+                case AndroidX.ViewPager.Widget.ViewPager pager:
+                    return () => pager.CurrentItem = n;
+                case AndroidX.ViewPager2.Widget.ViewPager2 pager2:
+                    return () => pager2.CurrentItem = n;
+                default:
+                    throw new ErroDeComando($"{v.GetType().Name} não tem itens");
+            }
+        }
+    }
+
+    /// <summary>A command the device cannot carry out (no such view, bad number...): told to the user, the app untouched.</summary>
+    sealed class ErroDeComando : Exception
+    {
+        public ErroDeComando(string mensagem) : base(mensagem) { }
+    }
+}
