@@ -27,7 +27,7 @@ namespace Aparelho
   botao <positivo|negativo|neutro|texto>   aperta um botão do diálogo aberto
   voltar                    tecla voltar
   tela                      mostra a tela inteira
-  esperar [segundos]        roda o aplicativo até ficar ocioso (padrão 30 s)
+  esperar [segundos]        roda o aplicativo até ficar ocioso (até 30 s); com segundos, roda esse tempo todo
   sair";
 
         static readonly TimeSpan limitePadrao = TimeSpan.FromSeconds(10);
@@ -89,9 +89,10 @@ namespace Aparelho
                 if (comando == "sair") break;
                 if (comando == "ajuda") { Console.WriteLine(Comandos); continue; }
                 var limite = limitePadrao;
+                var pausa = false;
                 try
                 {
-                    var acao = Comando(tela, comando, resto, ref limite);
+                    var acao = Comando(tela, comando, resto, ref limite, ref pausa);
                     if (acao != null) Dispositivo.Post(acao);
                 }
                 catch (ErroDeComando e)
@@ -99,10 +100,27 @@ namespace Aparelho
                     Console.WriteLine("? " + e.Message);
                     continue;
                 }
-                Rodar(() => Dispositivo.RodarAteOcioso(limite));
+                // A pause (esperar <s>) keeps the loop going the whole time, for work the app runs off the loop to come back.
+                Rodar(() => { if (pausa) Dispositivo.RodarAte(() => false, limite); else RodarAteQuieto(tela, limite); });
                 tela.Mostrar(comando == "tela");
             }
             return quebrou ? 1 : 0;
+        }
+
+        /// <summary>
+        /// Runs the loop until idle, then a moment more while the screen still changes: work the app runs off the loop
+        /// (Task.Run) isn't known to the loop until it posts back.
+        /// </summary>
+        static void RodarAteQuieto(Tela tela, TimeSpan limite)
+        {
+            var fim = DateTime.UtcNow + limite;
+            while (true)
+            {
+                Dispositivo.RodarAteOcioso(limite);
+                var antes = tela.Retrato();
+                Dispositivo.RodarAte(() => false, TimeSpan.FromMilliseconds(400));
+                if (tela.Retrato() == antes || DateTime.UtcNow >= fim) return;
+            }
         }
 
         /// <summary>Runs the app's work; an exception escaping it is the app stopping (the device shows it and goes on).</summary>
@@ -120,7 +138,7 @@ namespace Aparelho
         }
 
         /// <summary>What a command does on the UI loop (null when it only runs the loop or shows the screen).</summary>
-        static Action Comando(Tela tela, string comando, string resto, ref TimeSpan limite)
+        static Action Comando(Tela tela, string comando, string resto, ref TimeSpan limite, ref bool pausa)
         {
             var args = resto.Split(' ', StringSplitOptions.RemoveEmptyEntries);
             string Arg(int i, string nome) => i < args.Length ? args[i] : throw new ErroDeComando($"falta {nome}");
@@ -171,7 +189,8 @@ namespace Aparelho
                 case "tela":
                     return null;
                 case "esperar":
-                    limite = TimeSpan.FromSeconds(args.Length > 0 ? Numero(args[0]) : 30);
+                    pausa = args.Length > 0;
+                    limite = TimeSpan.FromSeconds(pausa ? Numero(args[0]) : 30);
                     return null;
                 default:
                     throw new ErroDeComando($"comando desconhecido '{comando}' ('ajuda' lista os comandos)");

@@ -35,6 +35,9 @@ namespace Aparelho
 
         #region Drawing
 
+        /// <summary>The screen and the count of lines shown, to tell whether anything changed.</summary>
+        public string Retrato() => Dispositivo.Linhas.Count + "\n" + string.Join("\n", Desenhar());
+
         List<string> Desenhar()
         {
             var linhas = new List<string>();
