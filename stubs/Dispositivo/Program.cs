@@ -73,6 +73,7 @@ namespace Aparelho
 
             var tela = new Tela();
             Rodar(() => Dispositivo.Iniciar(typeof(App.Droid.Resource).Assembly, dados));
+            Rodar(() => RodarAteQuieto(tela, limitePadrao));
             tela.Mostrar(true);
 
             string linha;
