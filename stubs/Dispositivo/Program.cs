@@ -109,8 +109,8 @@ namespace Aparelho
         }
 
         /// <summary>
-        /// Runs the loop until idle, then a moment more while the screen still changes: work the app runs off the loop
-        /// (Task.Run) isn't known to the loop until it posts back.
+        /// Runs the loop until idle (work the app started off the loop included), then a moment more while the screen
+        /// still changes: work not begun as a task (a timer, a thread of its own) isn't known to the loop until it posts back.
         /// </summary>
         static void RodarAteQuieto(Tela tela, TimeSpan limite)
         {
@@ -150,7 +150,7 @@ namespace Aparelho
                 {
                     var v = tela.Achar(Arg(0, "<id>"), Ordem(1));
                     if (v is AndroidX.AppCompat.Widget.Toolbar barra) return barra.PerformNavigationClick;
-                    return () => v.PerformClick();
+                    return () => Tocar(v);
                 }
                 case "segurar":
                 {
@@ -195,6 +195,21 @@ namespace Aparelho
                     return null;
                 default:
                     throw new ErroDeComando($"comando desconhecido '{comando}' ('ajuda' lista os comandos)");
+            }
+        }
+
+        /// <summary>
+        /// A tap: a touch down and up on the view (touch listeners, then the click of a clickable view); a view that
+        /// doesn't take the touch leaves it to its parent, as Android's touch dispatch does.
+        /// </summary>
+        static void Tocar(View v)
+        {
+            for (var alvo = v; alvo != null; alvo = alvo.Parent as View)
+            {
+                var agora = Environment.TickCount64;
+                if (!alvo.DispatchTouchEvent(MotionEvent.Obtain(agora, agora, MotionEventActions.Down, 0, 0, 0))) continue;
+                alvo.DispatchTouchEvent(MotionEvent.Obtain(agora, agora, MotionEventActions.Up, 0, 0, 0));
+                return;
             }
         }
 

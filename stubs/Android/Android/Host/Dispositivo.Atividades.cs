@@ -79,6 +79,7 @@ namespace Android.Host
         {
             threadDaUi = System.Threading.Thread.CurrentThread;
             System.Threading.SynchronizationContext.SetSynchronizationContext(ContextoDeSincronizacao);
+            MarcarThreadDaUi();
             // ReactiveUI's main thread scheduler (ObserveOn(RxApp.MainThreadScheduler)) is the UI loop, as on Android.
             ReactiveUI.RxApp.MainThreadScheduler = new System.Reactive.Concurrency.SynchronizationContextScheduler(ContextoDeSincronizacao, false);
             AssemblyDoApp = app;

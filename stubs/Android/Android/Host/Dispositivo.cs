@@ -112,7 +112,8 @@ namespace Android.Host
 
         /// <summary>
         /// Runs the UI loop on the calling thread (which becomes the UI thread) until nothing is queued that is due within
-        /// the limit (10 s by default) and no async work started on the loop is pending. An exception escaping the app's
+        /// the limit (10 s by default) and no async work started on the loop is pending, on the loop or off it
+        /// (TrabalhoEmSegundoPlano). An exception escaping the app's
         /// code goes to Java.Lang.Thread.DefaultUncaughtExceptionHandler and then stops the loop (the app crashed).
         /// </summary>
         public static void RodarAteOcioso(TimeSpan? limite = null)
@@ -122,6 +123,7 @@ namespace Android.Host
             // The UI thread keeps the loop's context (as Android's main thread does), so work the app starts from a
             // tap outside this call (async handlers, awaits) still comes back to the loop.
             SynchronizationContext.SetSynchronizationContext(ContextoDeSincronizacao);
+            MarcarThreadDaUi();
             {
                 var fim = relogio.ElapsedMilliseconds + (long)(limite ?? TimeSpan.FromSeconds(10)).TotalMilliseconds;
                 while (true)
@@ -134,11 +136,13 @@ namespace Android.Host
                         if (proxima == null)
                         {
                             var aguardando = fila.Where(t => t.Quando <= fim).Select(t => t.Quando).DefaultIfEmpty(long.MaxValue).Min();
-                            if ((aguardando == long.MaxValue && operacoesPendentes <= 0) || agora >= fim) return;
-                            Monitor.Wait(trava, (int)Math.Max(1, Math.Min(aguardando, fim) - agora));
+                            var segundoPlano = TrabalhoEmSegundoPlanoEmCurso(agora);
+                            if ((aguardando == long.MaxValue && operacoesPendentes <= 0 && !segundoPlano) || agora >= fim) return;
+                            Monitor.Wait(trava, (int)Math.Max(1, Math.Min(Math.Min(aguardando, fim) - agora, segundoPlano ? 50 : long.MaxValue)));
                             continue;
                         }
                         fila.Remove(proxima);
+                        quietoDesde = -1;
                     }
                     Executar(proxima.Acao);
                 }

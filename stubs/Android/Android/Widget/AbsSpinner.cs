@@ -12,9 +12,19 @@ namespace Android.Widget
     {
         protected AbsSpinner(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
         protected AbsSpinner(Context context) : base(context) { }
-        protected AbsSpinner(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        protected AbsSpinner(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
-        protected AbsSpinner(Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : base(context, attrs, defStyleAttr, defStyleRes) { }
+        protected AbsSpinner(Context context, IAttributeSet attrs) : base(context, attrs) { LerEntradas(context, attrs); }
+        protected AbsSpinner(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { LerEntradas(context, attrs); }
+        protected AbsSpinner(Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : base(context, attrs, defStyleAttr, defStyleRes) { LerEntradas(context, attrs); }
+
+        // android:entries="@array/x": the items of the array in an adapter of simple_spinner_item, as AbsSpinner's constructor does.
+        void LerEntradas(Context context, IAttributeSet attrs)
+        {
+            var entradas = attrs?.GetAttributeResourceValue(Android.Views.LayoutInflater.NamespaceAndroid, "entries", 0) ?? 0;
+            if (entradas == 0) return;
+            var adaptador = new ArrayAdapter<string>(context, Android.Resource.Layout.SimpleSpinnerItem, context.Resources.GetStringArray(entradas));
+            adaptador.SetDropDownViewResource(Android.Resource.Layout.SimpleSpinnerDropDownItem);
+            Adapter = adaptador;
+        }
 
         public override ISpinnerAdapter Adapter
         {

@@ -43,7 +43,8 @@ namespace AndroidX.AppCompat.Widget
         public string Subtitle { get => SubtitleFormatted?.ToString(); set => SubtitleFormatted = value == null ? null : new Java.Lang.String(value); }
         public Drawable NavigationIcon { get; set; }
         public string NavigationContentDescription { get; set; }
-        public Drawable OverflowIcon { get; set; }
+        /// <summary>The theme's overflow (three dots) icon until the app sets one, as Toolbar has.</summary>
+        public Drawable OverflowIcon { get; set; } = new Android.Graphics.Drawables.DrawableDeRecurso(null);
         public Drawable Logo { get; set; }
         public int TitleTextColor { get; private set; }
         public int SubtitleTextColor { get; private set; }

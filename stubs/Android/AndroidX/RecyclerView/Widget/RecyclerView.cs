@@ -36,7 +36,23 @@ namespace AndroidX.RecyclerView.Widget
 
         public RecyclerView(Context context) : this(context, null) { }
         public RecyclerView(Context context, IAttributeSet attrs) : this(context, attrs, 0) { }
-        public RecyclerView(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { observador = new Observador(this); }
+        public RecyclerView(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr)
+        {
+            observador = new Observador(this);
+            // app:layoutManager names the layout manager class, as RecyclerView.createLayoutManager reads it: a name
+            // starting with '.' is under the app's package, one without a dot under androidx.recyclerview.widget.
+            var nome = attrs?.GetAttributeValue(LayoutInflater.NamespaceApp, "layoutManager");
+            if (string.IsNullOrEmpty(nome)) return;
+            if (nome.StartsWith(".")) nome = context.PackageName + nome;
+            else if (!nome.Contains('.')) nome = "androidx.recyclerview.widget." + nome;
+            var tipo = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(nome.Replace('$', '+'), false, true))
+                .FirstOrDefault(t => t != null && typeof(LayoutManager).IsAssignableFrom(t) && !t.IsAbstract)
+                ?? throw new InvalidOperationException("Unable to find LayoutManager " + nome);
+            var comAtributos = tipo.GetConstructor(new[] { typeof(Context), typeof(IAttributeSet), typeof(int), typeof(int) });
+            SetLayoutManager((LayoutManager)(comAtributos != null
+                ? comAtributos.Invoke(new object[] { context, attrs, defStyleAttr, 0 })
+                : Activator.CreateInstance(tipo)));
+        }
         protected RecyclerView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { observador = new Observador(this); }
 
         public bool HasFixedSize { get; set; }
