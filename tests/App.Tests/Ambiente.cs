@@ -1,0 +1,144 @@
+// One test's world: the backend replacement on a free 127.0.0.1 port with its own data file, and the device
+// stand-in with its own data folder, fed commands on stdin; all killed and deleted at the end.
+using System.Diagnostics;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+
+namespace App.Tests;
+
+public sealed class Ambiente : IDisposable
+{
+    static readonly string Raiz = AcharRaiz();
+    // Same configuration as this test assembly (…/bin/<config>/net10.0/).
+    static readonly string Config = Path.GetFileName(Path.GetDirectoryName(AppContext.BaseDirectory.TrimEnd('/', '\\')));
+
+    readonly DateTime _prazo;
+    readonly List<Process> _processos = new();
+    readonly StringBuilder _saida = new();
+    Process _dispositivo;
+
+    public string Pasta { get; } = Directory.CreateTempSubdirectory("app-tests-").FullName;
+    public string ArquivoServidor => Path.Combine(Pasta, "servidor.json");
+    public string DadosAparelho => Path.Combine(Pasta, "aparelho");
+    public string BancoDoApp => Path.Combine(DadosAparelho, "files", "1.db3");
+    public string Api { get; private set; }
+    public HttpClient Http { get; } = new() { Timeout = TimeSpan.FromSeconds(10) };
+
+    public Ambiente(TimeSpan limite) => _prazo = DateTime.UtcNow + limite;
+
+    TimeSpan Resta => _prazo - DateTime.UtcNow;
+
+    static string AcharRaiz()
+    {
+        for (var d = new DirectoryInfo(AppContext.BaseDirectory); d != null; d = d.Parent)
+            if (Directory.Exists(Path.Combine(d.FullName, "stubs", "Servidor"))) return d.FullName;
+        throw new DirectoryNotFoundException("raiz do repositório não encontrada");
+    }
+
+    static string Programa(string nome) =>
+        Path.Combine(Raiz, "stubs", nome, "bin", Config, "net10.0", nome + ".dll");
+
+    Process Iniciar(string dll, string argumentos, bool entrada)
+    {
+        var p = new Process { StartInfo = new ProcessStartInfo("dotnet", $"\"{dll}\" {argumentos}")
+        {
+            RedirectStandardInput = entrada, RedirectStandardOutput = true, RedirectStandardError = true,
+            StandardOutputEncoding = Encoding.UTF8, UseShellExecute = false,
+        } };
+        p.OutputDataReceived += (_, e) => { if (e.Data != null) lock (_saida) _saida.AppendLine(e.Data); };
+        p.ErrorDataReceived += (_, e) => { if (e.Data != null) lock (_saida) _saida.AppendLine("[stderr] " + e.Data); };
+        p.Start();
+        p.BeginOutputReadLine();
+        p.BeginErrorReadLine();
+        _processos.Add(p);
+        return p;
+    }
+
+    /// <summary>Starts the server on a free port and waits until verificar_online/ answers.</summary>
+    public async Task IniciarServidor()
+    {
+        var l = new TcpListener(IPAddress.Loopback, 0);
+        l.Start();
+        var porta = ((IPEndPoint)l.LocalEndpoint).Port;
+        l.Stop();
+        Api = $"http://127.0.0.1:{porta}/api/";
+        Iniciar(Programa("Servidor"), $"--urls http://127.0.0.1:{porta} --dados \"{ArquivoServidor}\"", false);
+        while (true)
+        {
+            try
+            {
+                if (await Http.GetStringAsync(Api + "verificar_online/") == "true") return;
+            }
+            catch (HttpRequestException) { }
+            if (Resta <= TimeSpan.Zero) throw new TimeoutException("o servidor não respondeu\n" + Saida);
+            await Task.Delay(200);
+        }
+    }
+
+    /// <summary>Starts the device on the app's data folder, against the server.</summary>
+    public void IniciarAparelho() =>
+        _dispositivo = Iniciar(Programa("Dispositivo"), $"--dados \"{DadosAparelho}\" --api {Api}", true);
+
+    /// <summary>Sends commands, then waits until the device has run them all (it echoes a marker after them).</summary>
+    public async Task<string> Comandos(params string[] linhas)
+    {
+        var marca = "marca-" + Guid.NewGuid().ToString("N");
+        foreach (var l in linhas.Append(marca)) await _dispositivo.StandardInput.WriteLineAsync(l);
+        await _dispositivo.StandardInput.FlushAsync();
+        while (!Saida.Contains("> " + marca))
+        {
+            if (_dispositivo.HasExited) throw new InvalidOperationException("o aparelho fechou\n" + Saida);
+            if (Resta <= TimeSpan.Zero) throw new TimeoutException("tempo esgotado no aparelho\n" + Saida);
+            await Task.Delay(100);
+        }
+        return Saida;
+    }
+
+    /// <summary>Lets the app run, a second at a time as a user waits, until the condition holds (or time is nearly up).</summary>
+    public async Task<bool> EsperarAte(Func<bool> condicao)
+    {
+        while (!condicao())
+        {
+            if (Resta < TimeSpan.FromSeconds(5)) return false;
+            await Comandos("esperar 1", "tela");
+        }
+        return true;
+    }
+
+    /// <summary>Waits until the screen is the activity's, no dialog on it.</summary>
+    public async Task<string> EsperarTela(string atividade)
+    {
+        await EsperarAte(() => UltimaTela.StartsWith("== " + atividade + " \"") && !UltimaTela.Split('\n')[0].Contains(" > diálogo"));
+        return UltimaTela;
+    }
+
+    /// <summary>The end of the output, for failure messages.</summary>
+    public string Fim => Saida.Length > 5000 ? "…" + Saida.Substring(Saida.Length - 5000) : Saida;
+
+    public string Saida { get { lock (_saida) return _saida.ToString(); } }
+
+    /// <summary>The last screen the device printed in full (from its header line on).</summary>
+    public string UltimaTela
+    {
+        get
+        {
+            var s = Saida;
+            var i = s.LastIndexOf("\n== ", StringComparison.Ordinal);
+            if (i < 0) return "";
+            var fim = s.IndexOf("\n> ", i, StringComparison.Ordinal);
+            return fim < 0 ? s.Substring(i + 1) : s.Substring(i + 1, fim - i);
+        }
+    }
+
+    public void Dispose()
+    {
+        foreach (var p in _processos)
+        {
+            try { if (!p.HasExited) { p.Kill(true); p.WaitForExit(5000); } } catch (InvalidOperationException) { }
+            p.Dispose();
+        }
+        Http.Dispose();
+        try { Directory.Delete(Pasta, true); } catch (IOException) { }
+    }
+}

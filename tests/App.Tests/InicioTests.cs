@@ -1,0 +1,141 @@
+// The start path, as a sales rep walks it on the device: welcome screen, login, first full sync, order list,
+// and the side menu's sync afterwards. Each test has its own server (seeded data) and device data folder.
+using System.Net.Http.Headers;
+using System.Text;
+using System.Text.Json;
+using System.Text.RegularExpressions;
+using SQLite;
+using Xunit;
+
+namespace App.Tests;
+
+public class InicioTests
+{
+    const int Limite = 150_000;
+    const string Email = "vendedor@exemplo.com.br";
+
+    // From the welcome screen to the login screen, then the rep's e-mail and the password, and "Entrar".
+    static string[] Login(string senha) => new[] { "tocar tela_inicial_logar", $"digitar inputEmailEditText {Email}",
+        $"digitar inputSenhaEditText {senha}", "tocar button_entrar", "esperar", "tela" };
+
+    static async Task<Ambiente> Preparar()
+    {
+        var amb = new Ambiente(TimeSpan.FromMilliseconds(Limite - 10_000));
+        await amb.IniciarServidor();
+        amb.IniciarAparelho();
+        return amb;
+    }
+
+    [Table("vendas_cliente")]
+    class Cliente
+    {
+        [Column("id")] public int Id { get; set; }
+        [Column("nome_fantasia")] public string NomeFantasia { get; set; }
+    }
+
+    static List<Cliente> ClientesNoAparelho(Ambiente amb)
+    {
+        using var db = new SQLiteConnection(amb.BancoDoApp, SQLiteOpenFlags.ReadOnly);
+        return db.Table<Cliente>().OrderBy(c => c.Id).ToList();
+    }
+
+    static async Task NaTela(Ambiente amb, string atividade)
+    {
+        var tela = await amb.EsperarTela(atividade);
+        Assert.True(tela.StartsWith("== " + atividade + " \"") && !tela.Split('\n')[0].Contains("diálogo"), $"esperava {atividade}:\n" + amb.Fim);
+    }
+
+    static void SemQuebra(Ambiente amb) =>
+        Assert.False(amb.Saida.Contains("o aplicativo parou"), "o aplicativo parou:\n" + amb.Fim);
+
+    [Fact(Timeout = Limite)]
+    public async Task PrimeiroLogin_sincroniza_e_mostra_a_lista_de_pedidos()
+    {
+        using var amb = await Preparar();
+        await amb.Comandos("tela");
+        Assert.StartsWith("== TelaInicialActivity", amb.UltimaTela);
+
+        await amb.Comandos(Login("vendas123"));
+
+        await NaTela(amb, "ListagemPedidos2");
+        SemQuebra(amb);
+        Assert.Contains(ClientesNoAparelho(amb), c => c.Id == 100 && c.NomeFantasia == "Mercado Central");
+        Assert.Equal(4, ClientesNoAparelho(amb).Count);
+    }
+
+    [Fact(Timeout = Limite)]
+    public async Task Senha_errada_mostra_o_erro_e_fica_no_login()
+    {
+        using var amb = await Preparar();
+        await amb.Comandos(Login("senha-errada"));
+        await amb.EsperarAte(() => amb.UltimaTela.Contains("AlertDialog"));
+
+        var tela = amb.UltimaTela;
+        Assert.StartsWith("== LoginUsuario", tela);
+        Assert.Contains("AlertDialog \"Erro\"", tela);
+        Assert.Contains("E-mail ou senha incorretos", tela);
+
+        await amb.Comandos("botao positivo", "tela");
+        tela = amb.UltimaTela;
+        Assert.StartsWith("== LoginUsuario", tela);
+        Assert.Contains($"inputEmailEditText TextInputEditText \"{Email}\"", tela);
+        Assert.False(File.Exists(amb.BancoDoApp) && ClientesNoAparelho(amb).Count > 0, "nada devia ser sincronizado");
+        SemQuebra(amb);
+    }
+
+    [Fact(Timeout = Limite)]
+    public async Task Sincronizar_do_menu_envia_o_que_mudou_no_aparelho_e_traz_o_que_mudou_no_servidor()
+    {
+        using var amb = await Preparar();
+        await amb.Comandos(Login("vendas123"));
+        await NaTela(amb, "ListagemPedidos2");
+
+        // The office renames a customer after the first sync (the server's upload API, as its web app would).
+        var put = new HttpRequestMessage(HttpMethod.Put, amb.Api + "clientes/101/")
+        {
+            Content = new StringContent("{\"nome_fantasia\": \"Empório Novo\"}", Encoding.UTF8, "application/json"),
+        };
+        put.Headers.Authorization = new AuthenticationHeaderValue("Basic",
+            Convert.ToBase64String(Encoding.UTF8.GetBytes($"{Email}:vendas123")));
+        put.Headers.Add("TORBETEC-EMPRESA", "1");
+        (await amb.Http.SendAsync(put)).EnsureSuccessStatusCode();
+
+        // The rep renames another one on the phone: side menu > Clientes > the customer > edit > save, back to the list.
+        await amb.Comandos("menu home", "tela");
+        await amb.Comandos($"item rv_menu_lista_de_itens {Posicao(amb, "\"Clientes\"")}", "tela");
+        await amb.Comandos($"item listView {Posicao(amb, "\"Mercado Central\"")}", "tocar floatingActionButton",
+            "digitar inputNomeFantasia Mercado Centro", "menu botao_salvar", "voltar", "tela");
+        await NaTela(amb, "ListagemClientes");
+
+        // The side menu's "Sincronizar".
+        await amb.Comandos("menu home", "tela");
+        await amb.Comandos($"item rv_menu_lista_de_itens {Posicao(amb, "\"Sincronizar\"")}", "esperar", "tela");
+
+        bool Chegou() => ClientesNoAparelho(amb).Any(c => c.Id == 101 && c.NomeFantasia == "Empório Novo");
+        Assert.True(await amb.EsperarAte(() => Chegou() && NoServidor(amb, 100) == "Mercado Centro"),
+            $"servidor: {NoServidor(amb, 100)}; aparelho: {string.Join(", ", ClientesNoAparelho(amb).Select(c => c.NomeFantasia))}\n" + amb.Fim);
+        await NaTela(amb, "ListagemPedidos2");   // a sync that ends well goes back to the orders
+        SemQuebra(amb);
+    }
+
+    /// <summary>The list row (#n) on the last screen whose line has the text.</summary>
+    static string Posicao(Ambiente amb, string texto)
+    {
+        var linha = Regex.Match(amb.UltimaTela, @"#(\d+) [^\n]*" + Regex.Escape(texto));
+        Assert.True(linha.Success, $"sem {texto} na tela:\n" + amb.Fim);
+        return linha.Groups[1].Value;
+    }
+
+    /// <summary>A customer's nome_fantasia in the server's data file (null while it is being rewritten).</summary>
+    static string NoServidor(Ambiente amb, int id)
+    {
+        try
+        {
+            using var json = JsonDocument.Parse(File.ReadAllText(amb.ArquivoServidor));
+            return json.RootElement.GetProperty("empresas")[0].GetProperty("tabelas").GetProperty("clientes/").EnumerateArray()
+                .Where(c => c.GetProperty("id").GetInt32() == id).Select(c => c.GetProperty("nome_fantasia").GetString()).FirstOrDefault();
+        }
+        catch (IOException) { return null; }
+        catch (JsonException) { return null; }
+    }
+}
