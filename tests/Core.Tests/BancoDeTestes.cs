@@ -19,16 +19,21 @@ namespace Core.Tests
         public const int EmpresaId = 1;
         readonly string pasta = Path.Combine(Path.GetTempPath(), "core-tests-" + Guid.NewGuid().ToString("N"));
 
-        public BancoDeTestes()
+        public BancoDeTestes() : this(new ColaboradorMulticonta
+        {
+            ID = 7, EmpresaID = EmpresaId, Email = "vendedor@teste.com.br",
+            NomeEmpresa = "Empresa de testes", NomeColaborador = "Vendedor",
+        })
+        { }
+
+        /// <summary>A fresh data folder logged into the given account (a test may build its own, outside the collection).</summary>
+        internal BancoDeTestes(ColaboradorMulticonta conta)
         {
             FileSystem.AppDataDirectory = pasta;
             CaminhosPadrao.RegistrarInstanciaDoCaminhosDoSistema();
+            Sessao.sessao.ReiniciarSessao();
             MobileBD.IniciarInstancia();
-            Sessao.sessao.IniciarSessaoPrimeiroLogin(new ColaboradorMulticonta
-            {
-                ID = 7, EmpresaID = EmpresaId, Email = "vendedor@teste.com.br",
-                NomeEmpresa = "Empresa de testes", NomeColaborador = "Vendedor",
-            });
+            Sessao.sessao.IniciarSessaoPrimeiroLogin(conta);
             Sessao.sessao.IniciarSessao();
         }
 

@@ -1,5 +1,6 @@
 // Stand-in for Android.App.AlertDialog and its Builder (Mono.Android): a dialog with a title, a message or a list of
-// items, an optional view and up to three buttons (android:id/button1..3) that the device taps.
+// items, an optional view and up to three buttons (android:id/button1..3) that the device taps. The layout and the
+// builder's state are shared with AndroidX.AppCompat.App.AlertDialog (Alerta.cs).
 using System;
 using System.Collections.Generic;
 using Android.Content;
@@ -15,13 +16,7 @@ namespace Android.App
         public const int ThemeHoloLight = 3;
         public const int ThemeDeviceDefaultLight = 5;
 
-        readonly Dictionary<int, (string Texto, EventHandler<DialogClickEventArgs> Acao)> botoes = new Dictionary<int, (string, EventHandler<DialogClickEventArgs>)>();
-        readonly Dictionary<int, Button> viewsDosBotoes = new Dictionary<int, Button>();
-        string mensagem;
-        View vista;
-        string[] itens;
-        EventHandler<DialogClickEventArgs> aoEscolherItem;
-        TextView viewDaMensagem;
+        internal readonly Alerta alerta = new Alerta();
 
         protected AlertDialog(Context context) : base(context) { }
         protected AlertDialog(Context context, int themeResId) : base(context, IsTema(themeResId) ? themeResId : 0) { }
@@ -30,94 +25,37 @@ namespace Android.App
 
         static bool IsTema(int id) => id != 0 && Android.Host.Recursos.Tipo(id) == "style";
 
-        public string Mensagem => mensagem;
-        public IReadOnlyList<string> Itens => itens;
+        public string Mensagem => alerta.mensagem;
+        public IReadOnlyList<string> Itens => alerta.itens;
 
-        public void SetMessage(string message)
-        {
-            mensagem = message;
-            if (viewDaMensagem != null) viewDaMensagem.Text = message;
-        }
+        public void SetMessage(string message) => alerta.SetMessage(message);
 
         public void SetMessage(Java.Lang.ICharSequence message) => SetMessage(message?.ToString());
 
-        public void SetView(View view) => vista = view;
+        public void SetView(View view) => alerta.vista = view;
 
         public void SetButton(int whichButton, string text, EventHandler<DialogClickEventArgs> handler)
-            => botoes[whichButton] = (text, handler);
+            => alerta.botoes[whichButton] = (text, handler);
 
         public void SetButton(int whichButton, Java.Lang.ICharSequence text, IDialogInterfaceOnClickListener listener)
-            => botoes[whichButton] = (text?.ToString(), listener == null ? null : (EventHandler<DialogClickEventArgs>)((s, e) => listener.OnClick(this, e.Which)));
-
-        internal void DefinirItens(string[] lista, EventHandler<DialogClickEventArgs> handler)
-        {
-            itens = lista;
-            aoEscolherItem = handler;
-        }
+            => alerta.botoes[whichButton] = (text?.ToString(), listener == null ? null : (EventHandler<DialogClickEventArgs>)((s, e) => listener.OnClick(this, e.Which)));
 
         /// <summary>The button (DialogButtonType Positive -1, Negative -2, Neutral -3) once the dialog has been created.</summary>
-        public Button GetButton(int whichButton) => viewsDosBotoes.TryGetValue(whichButton, out var b) ? b : null;
+        public Button GetButton(int whichButton) => alerta.GetButton(whichButton);
 
-        public ListView ListView { get; private set; }
+        public ListView ListView => alerta.ListView;
 
         protected override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
-            var contexto = Context;
-            var raiz = new LinearLayout(contexto) { Orientation = Orientation.Vertical };
-            if (Titulo != null)
-                raiz.AddView(new TextView(contexto) { Id = Android.Resource.Id.Title, Text = Titulo });
-            if (mensagem != null)
-                raiz.AddView(viewDaMensagem = new TextView(contexto) { Id = Android.Resource.Id.Message, Text = mensagem });
-            if (itens != null)
-            {
-                ListView = new ListView(contexto) { Id = Android.Resource.Id.List };
-                ListView.Adapter = new ArrayAdapter<string>(contexto, Android.Resource.Layout.SelectDialogItem, itens);
-                ListView.ItemClick += (s, e) =>
-                {
-                    aoEscolherItem?.Invoke(this, new DialogClickEventArgs(e.Position));
-                    Dismiss();
-                };
-                raiz.AddView(ListView);
-            }
-            if (vista != null)
-            {
-                var custom = new FrameLayout(contexto) { Id = Android.Resource.Id.Custom };
-                custom.AddView(vista);
-                raiz.AddView(custom);
-            }
-            var painel = new LinearLayout(contexto) { Orientation = Orientation.Horizontal };
-            foreach (var (qual, id) in new[] { (-3, Android.Resource.Id.Button3), (-2, Android.Resource.Id.Button2), (-1, Android.Resource.Id.Button1) })
-            {
-                if (!botoes.TryGetValue(qual, out var botao)) continue;
-                var view = new Button(contexto) { Id = id, Text = botao.Texto };
-                var which = qual;
-                view.Click += (s, e) =>
-                {
-                    botao.Acao?.Invoke(this, new DialogClickEventArgs(which));
-                    Dismiss();
-                };
-                viewsDosBotoes[qual] = view;
-                painel.AddView(view);
-            }
-            raiz.AddView(painel);
-            SetContentView(raiz);
+            SetContentView(alerta.Montar(this, soltarVista: false));
         }
 
         public class Builder : Java.Lang.Object
         {
             readonly Context contexto;
             readonly int tema;
-            string titulo, mensagem;
-            View vista;
-            int layoutDaVista;
-            string[] itens;
-            EventHandler<DialogClickEventArgs> aoEscolherItem;
-            readonly Dictionary<int, (string, EventHandler<DialogClickEventArgs>)> botoes = new Dictionary<int, (string, EventHandler<DialogClickEventArgs>)>();
-            bool cancelavel = true;
-            IDialogInterfaceOnCancelListener aoCancelar;
-            IDialogInterfaceOnDismissListener aoDispensar;
-            EventHandler<DialogClickEventArgs> nulo;
+            readonly Alerta dados = new Alerta();
 
             public Builder(Context context) : this(context, 0) { }
             public Builder(Context context, int themeResId)
@@ -130,54 +68,43 @@ namespace Android.App
 
             string Texto(int resId) => contexto.GetString(resId);
 
-            public Builder SetTitle(string title) { titulo = title; return this; }
+            public Builder SetTitle(string title) { dados.titulo = title; return this; }
             public Builder SetTitle(int titleId) => SetTitle(Texto(titleId));
             public Builder SetTitle(Java.Lang.ICharSequence title) => SetTitle(title?.ToString());
-            public Builder SetMessage(string message) { mensagem = message; return this; }
+            public Builder SetMessage(string message) { dados.mensagem = message; return this; }
             public Builder SetMessage(int messageId) => SetMessage(Texto(messageId));
             public Builder SetMessage(Java.Lang.ICharSequence message) => SetMessage(message?.ToString());
-            public Builder SetView(View view) { vista = view; return this; }
-            public Builder SetView(int layoutResId) { layoutDaVista = layoutResId; return this; }
+            public Builder SetView(View view) { dados.vista = view; return this; }
+            public Builder SetView(int layoutResId) { dados.layoutDaVista = layoutResId; return this; }
             public Builder SetIcon(int iconId) => this;
             public Builder SetIcon(Android.Graphics.Drawables.Drawable icon) => this;
-            public Builder SetCancelable(bool cancelable) { cancelavel = cancelable; return this; }
-            public Builder SetOnCancelListener(IDialogInterfaceOnCancelListener onCancelListener) { aoCancelar = onCancelListener; return this; }
-            public Builder SetOnDismissListener(IDialogInterfaceOnDismissListener onDismissListener) { aoDispensar = onDismissListener; return this; }
+            public Builder SetCancelable(bool cancelable) { dados.cancelavel = cancelable; return this; }
+            public Builder SetOnCancelListener(IDialogInterfaceOnCancelListener onCancelListener) { dados.aoCancelar = onCancelListener; return this; }
+            public Builder SetOnDismissListener(IDialogInterfaceOnDismissListener onDismissListener) { dados.aoDispensar = onDismissListener; return this; }
 
-            public Builder SetItems(string[] items, EventHandler<DialogClickEventArgs> handler) { itens = items; aoEscolherItem = handler; return this; }
+            public Builder SetItems(string[] items, EventHandler<DialogClickEventArgs> handler) { dados.itens = items; dados.aoEscolherItem = handler; return this; }
             public Builder SetItems(int itemsId, EventHandler<DialogClickEventArgs> handler) => SetItems(contexto.Resources.GetStringArray(itemsId), handler);
             public Builder SetItems(Java.Lang.ICharSequence[] items, IDialogInterfaceOnClickListener listener)
                 => SetItems(Array.ConvertAll(items, i => i.ToString()), (s, e) => listener?.OnClick((IDialogInterface)s, e.Which));
 
-            Builder Botao(int qual, string texto, EventHandler<DialogClickEventArgs> acao) { botoes[qual] = (texto, acao); return this; }
-            static EventHandler<DialogClickEventArgs> De(IDialogInterfaceOnClickListener l)
-                => l == null ? null : (s, e) => l.OnClick((IDialogInterface)s, e.Which);
+            Builder Botao(int qual, string texto, EventHandler<DialogClickEventArgs> acao) { dados.botoes[qual] = (texto, acao); return this; }
 
             public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) => Botao(-1, text, handler);
             public Builder SetPositiveButton(int textId, EventHandler<DialogClickEventArgs> handler) => Botao(-1, Texto(textId), handler);
-            public Builder SetPositiveButton(string text, IDialogInterfaceOnClickListener listener) => Botao(-1, text, De(listener));
-            public Builder SetPositiveButton(int textId, IDialogInterfaceOnClickListener listener) => Botao(-1, Texto(textId), De(listener));
+            public Builder SetPositiveButton(string text, IDialogInterfaceOnClickListener listener) => Botao(-1, text, Alerta.De(listener));
+            public Builder SetPositiveButton(int textId, IDialogInterfaceOnClickListener listener) => Botao(-1, Texto(textId), Alerta.De(listener));
             public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) => Botao(-2, text, handler);
             public Builder SetNegativeButton(int textId, EventHandler<DialogClickEventArgs> handler) => Botao(-2, Texto(textId), handler);
-            public Builder SetNegativeButton(string text, IDialogInterfaceOnClickListener listener) => Botao(-2, text, De(listener));
-            public Builder SetNegativeButton(int textId, IDialogInterfaceOnClickListener listener) => Botao(-2, Texto(textId), De(listener));
+            public Builder SetNegativeButton(string text, IDialogInterfaceOnClickListener listener) => Botao(-2, text, Alerta.De(listener));
+            public Builder SetNegativeButton(int textId, IDialogInterfaceOnClickListener listener) => Botao(-2, Texto(textId), Alerta.De(listener));
             public Builder SetNeutralButton(string text, EventHandler<DialogClickEventArgs> handler) => Botao(-3, text, handler);
             public Builder SetNeutralButton(int textId, EventHandler<DialogClickEventArgs> handler) => Botao(-3, Texto(textId), handler);
-            public Builder SetNeutralButton(string text, IDialogInterfaceOnClickListener listener) => Botao(-3, text, De(listener));
+            public Builder SetNeutralButton(string text, IDialogInterfaceOnClickListener listener) => Botao(-3, text, Alerta.De(listener));
 
             public AlertDialog Create()
             {
                 var d = new AlertDialog(contexto, tema);
-                if (titulo != null) d.SetTitle(titulo);
-                if (mensagem != null) d.SetMessage(mensagem);
-                if (vista != null) d.SetView(vista);
-                else if (layoutDaVista != 0) d.SetView(LayoutInflater.From(d.Context).Inflate(layoutDaVista, null));
-                if (itens != null) d.DefinirItens(itens, aoEscolherItem);
-                foreach (var b in botoes) d.SetButton(b.Key, b.Value.Item1, b.Value.Item2);
-                d.SetCancelable(cancelavel);
-                if (cancelavel) d.SetCanceledOnTouchOutside(true);
-                d.SetOnCancelListener(aoCancelar);
-                d.SetOnDismissListener(aoDispensar);
+                dados.Aplicar(d, d.alerta);
                 return d;
             }
 
