@@ -67,6 +67,11 @@ namespace Aparelho
                 Xamarin.Essentials.Geolocation.Atual = new Xamarin.Essentials.Location(lat, lon);
             }
             dados = Path.GetFullPath(dados);
+            // DISPOSITIVO_EXCECOES=1 prints every exception as it is thrown (stderr), caught ones too: the app hands what it
+            // catches to Sentry, which the stand-in never starts.
+            if (Environment.GetEnvironmentVariable("DISPOSITIVO_EXCECOES") == "1")
+                AppDomain.CurrentDomain.FirstChanceException += (_, e) =>
+                    Console.Error.WriteLine("! exceção: " + e.Exception.GetType().Name + ": " + e.Exception.Message + "\n" + string.Join("\n", new System.Diagnostics.StackTrace(1, true).ToString().Split('\n').Take(12)));
             // The app's res/ tree is copied beside the program (App.Droid.csproj copies Resources/ to the output).
             Recursos.Pasta = Path.Combine(AppContext.BaseDirectory, "Resources");
             Console.WriteLine($"Dispositivo: dados em {dados}; API {api ?? "(a do aplicativo)"}; local {local ?? "(nenhum)"}. 'ajuda' lista os comandos.");
