@@ -128,7 +128,9 @@ namespace App.Droid.Clientes
         /// Only administrators may delete. When an integration configuration exists, its
         /// AlterarClientes flag must also be set.
         /// </summary>
-        protected override bool PermiteExcluir(Contato registro)
+        protected override bool PermiteExcluir(Contato registro) => ColaboradorPodeExcluir();
+
+        internal static bool ColaboradorPodeExcluir()
         {
             var permite = ColaboradorGatewaySQLiteFactory.Make().BuscarPorId(Sessao.sessao.ColaboradorId).Administrador;
             if (Sessao.sessao.ConfiguracaoIntegracao != null)

@@ -108,13 +108,7 @@ namespace App.Droid.Clientes
         /// Same rule as the customer's contacts: only administrators, and with an integration
         /// configuration only when it allows changing customers.
         /// </summary>
-        protected override bool PermiteExcluir(EnderecoAdicional registro)
-        {
-            var permite = ColaboradorGatewaySQLiteFactory.Make().BuscarPorId(Sessao.sessao.ColaboradorId).Administrador;
-            if (Sessao.sessao.ConfiguracaoIntegracao != null)
-                permite &= Sessao.sessao.ConfiguracaoIntegracao.AlterarClientes;
-            return permite;
-        }
+        protected override bool PermiteExcluir(EnderecoAdicional registro) => EdicaoContato.ColaboradorPodeExcluir();
 
         /// <summary>
         /// Soft delete, as for the customer's contacts: the address is only flagged as Excluido.
