@@ -67,6 +67,8 @@ public static class Sincronizacao
         lock (armazem.Trava)
         {
             IEnumerable<JObject> linhas = Armazem.Tabela(conta.Empresa, modelo.Caminho).Children<JObject>();
+            // A beta grant with "colaboradores" goes only to those collaborators.
+            linhas = linhas.Where(l => l["colaboradores"] is not JArray ids || ids.Any(i => (int)i == conta.ColaboradorId));
             if (modelo.Completo)
                 linhas = linhas.Where(l => !Excluido(l));
             else
