@@ -1,9 +1,14 @@
 // One test's world: the backend replacement on a free 127.0.0.1 port with its own data file, and the device
-// stand-in with its own data folder, fed commands on stdin; all killed and deleted at the end.
+// stand-in with its own data folder, fed commands on stdin; all killed and deleted at the end. A device can also run
+// against a server started elsewhere (ServidorCompartilhado), on a copy of a logged-in data folder.
 using System.Diagnostics;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Text.Json;
+using System.Text.RegularExpressions;
+using SQLite;
+using Xunit;
 
 namespace App.Tests;
 
@@ -16,16 +21,39 @@ public sealed class Ambiente : IDisposable
     readonly DateTime _prazo;
     readonly List<Process> _processos = new();
     readonly StringBuilder _saida = new();
+    Action _aoFechar;
     Process _dispositivo;
 
     public string Pasta { get; } = Directory.CreateTempSubdirectory("app-tests-").FullName;
-    public string ArquivoServidor => Path.Combine(Pasta, "servidor.json");
+    public string ArquivoServidor { get; }
     public string DadosAparelho => Path.Combine(Pasta, "aparelho");
     public string BancoDoApp => Path.Combine(DadosAparelho, "files", "1.db3");
     public string Api { get; private set; }
     public HttpClient Http { get; } = new() { Timeout = TimeSpan.FromSeconds(10) };
 
-    public Ambiente(TimeSpan limite) => _prazo = DateTime.UtcNow + limite;
+    public Ambiente(TimeSpan limite)
+    {
+        _prazo = DateTime.UtcNow + limite;
+        ArquivoServidor = Path.Combine(Pasta, "servidor.json");
+    }
+
+    /// <summary>A device against a running server; its data folder starts as a copy of <paramref name="modelo"/>
+    /// (a logged-in folder) when given. <paramref name="aoFechar"/> runs once on Dispose.</summary>
+    public Ambiente(TimeSpan limite, string api, string arquivoServidor, string modelo = null, Action aoFechar = null)
+    {
+        _prazo = DateTime.UtcNow + limite;
+        Api = api;
+        ArquivoServidor = arquivoServidor;
+        _aoFechar = aoFechar;
+        if (modelo != null) Copiar(new DirectoryInfo(modelo), DadosAparelho);
+    }
+
+    static void Copiar(DirectoryInfo de, string para)
+    {
+        Directory.CreateDirectory(para);
+        foreach (var f in de.GetFiles()) f.CopyTo(Path.Combine(para, f.Name));
+        foreach (var d in de.GetDirectories()) Copiar(d, Path.Combine(para, d.Name));
+    }
 
     TimeSpan Resta => _prazo - DateTime.UtcNow;
 
@@ -55,6 +83,9 @@ public sealed class Ambiente : IDisposable
         return p;
     }
 
+    /// <summary>The server's command line: the one place for its start arguments.</summary>
+    static string ArgumentosDoServidor(int porta, string arquivo) => $"--urls http://127.0.0.1:{porta} --dados \"{arquivo}\"";
+
     /// <summary>Starts the server on a free port and waits until verificar_online/ answers.</summary>
     public async Task IniciarServidor()
     {
@@ -63,7 +94,7 @@ public sealed class Ambiente : IDisposable
         var porta = ((IPEndPoint)l.LocalEndpoint).Port;
         l.Stop();
         Api = $"http://127.0.0.1:{porta}/api/";
-        Iniciar(Programa("Servidor"), $"--urls http://127.0.0.1:{porta} --dados \"{ArquivoServidor}\"", false);
+        Iniciar(Programa("Servidor"), ArgumentosDoServidor(porta, ArquivoServidor), false);
         while (true)
         {
             try
@@ -79,6 +110,20 @@ public sealed class Ambiente : IDisposable
     /// <summary>Starts the device on the app's data folder, against the server.</summary>
     public void IniciarAparelho() =>
         _dispositivo = Iniciar(Programa("Dispositivo"), $"--dados \"{DadosAparelho}\" --api {Api}", true);
+
+    /// <summary>From the welcome screen to the login screen, then the e-mail, the password, and "Entrar".</summary>
+    public static string[] Login(string email, string senha) => new[] { "tocar tela_inicial_logar",
+        $"digitar inputEmailEditText {email}", $"digitar inputSenhaEditText {senha}", "tocar button_entrar", "esperar", "tela" };
+
+    /// <summary>Closes the device with `sair` and waits until it has exited (its data folder is then complete).</summary>
+    public async Task Sair()
+    {
+        await _dispositivo.StandardInput.WriteLineAsync("sair");
+        await _dispositivo.StandardInput.FlushAsync();
+        using var cts = new CancellationTokenSource(Resta > TimeSpan.Zero ? Resta : TimeSpan.FromSeconds(1));
+        try { await _dispositivo.WaitForExitAsync(cts.Token); }
+        catch (OperationCanceledException) { throw new TimeoutException("o aparelho não fechou\n" + Fim); }
+    }
 
     /// <summary>Sends commands, then waits until the device has run them all (it echoes a marker after them).</summary>
     public async Task<string> Comandos(params string[] linhas)
@@ -131,6 +176,41 @@ public sealed class Ambiente : IDisposable
         }
     }
 
+    /// <summary>The list row (#n) on the last screen whose line has the text.</summary>
+    public string Posicao(string texto)
+    {
+        var linha = Regex.Match(UltimaTela, @"#(\d+) [^\n]*" + Regex.Escape(texto));
+        Assert.True(linha.Success, $"sem {texto} na tela:\n" + Fim);
+        return linha.Groups[1].Value;
+    }
+
+    /// <summary>Rows of the phone's database (1.db3), mapped as sqlite-net maps them ([Table], [Column]).</summary>
+    public List<T> NoAparelho<T>(string sql, params object[] argumentos) where T : new()
+    {
+        using var db = new SQLiteConnection(BancoDoApp, SQLiteOpenFlags.ReadOnly);
+        return db.Query<T>(sql, argumentos);
+    }
+
+    public List<T> NoAparelho<T>() where T : new()
+    {
+        using var db = new SQLiteConnection(BancoDoApp, SQLiteOpenFlags.ReadOnly);
+        return db.Table<T>().ToList();
+    }
+
+    /// <summary>The rows of one of the server's tables (as its API names them: "clientes/", "pedidos/" …) in the first
+    /// company of its data file; null while the server is rewriting the file.</summary>
+    public List<JsonElement> NoServidor(string tabela)
+    {
+        try
+        {
+            using var json = JsonDocument.Parse(File.ReadAllText(ArquivoServidor));
+            return json.RootElement.GetProperty("empresas")[0].GetProperty("tabelas").GetProperty(tabela)
+                .EnumerateArray().Select(e => e.Clone()).ToList();
+        }
+        catch (IOException) { return null; }
+        catch (JsonException) { return null; }
+    }
+
     public void Dispose()
     {
         foreach (var p in _processos)
@@ -140,5 +220,6 @@ public sealed class Ambiente : IDisposable
         }
         Http.Dispose();
         try { Directory.Delete(Pasta, true); } catch (IOException) { }
+        Interlocked.Exchange(ref _aoFechar, null)?.Invoke();
     }
 }

@@ -1,9 +1,8 @@
 // The start path, as a sales rep walks it on the device: welcome screen, login, first full sync, order list,
-// and the side menu's sync afterwards. Each test has its own server (seeded data) and device data folder.
+// and the side menu's sync afterwards. The login tests have their own server (seeded data) and device data folder;
+// the sync test starts logged in, on a shared server of its own (it renames seed customers the job tests read).
 using System.Net.Http.Headers;
 using System.Text;
-using System.Text.Json;
-using System.Text.RegularExpressions;
 using SQLite;
 using Xunit;
 
@@ -14,9 +13,7 @@ public class InicioTests
     const int Limite = 150_000;
     const string Email = "vendedor@exemplo.com.br";
 
-    // From the welcome screen to the login screen, then the rep's e-mail and the password, and "Entrar".
-    static string[] Login(string senha) => new[] { "tocar tela_inicial_logar", $"digitar inputEmailEditText {Email}",
-        $"digitar inputSenhaEditText {senha}", "tocar button_entrar", "esperar", "tela" };
+    static string[] Login(string senha) => Ambiente.Login(Email, senha);
 
     static async Task<Ambiente> Preparar()
     {
@@ -33,11 +30,7 @@ public class InicioTests
         [Column("nome_fantasia")] public string NomeFantasia { get; set; }
     }
 
-    static List<Cliente> ClientesNoAparelho(Ambiente amb)
-    {
-        using var db = new SQLiteConnection(amb.BancoDoApp, SQLiteOpenFlags.ReadOnly);
-        return db.Table<Cliente>().OrderBy(c => c.Id).ToList();
-    }
+    static List<Cliente> ClientesNoAparelho(Ambiente amb) => amb.NoAparelho<Cliente>("select * from vendas_cliente order by id");
 
     static async Task NaTela(Ambiente amb, string atividade)
     {
@@ -86,8 +79,7 @@ public class InicioTests
     [Fact(Timeout = Limite)]
     public async Task Sincronizar_do_menu_envia_o_que_mudou_no_aparelho_e_traz_o_que_mudou_no_servidor()
     {
-        using var amb = await Preparar();
-        await amb.Comandos(Login("vendas123"));
+        using var amb = await (await ServidorCompartilhado.Obter("sincronizacao")).Aparelho("vendedor");
         await NaTela(amb, "ListagemPedidos2");
 
         // The office renames a customer after the first sync (the server's upload API, as its web app would).
@@ -102,14 +94,14 @@ public class InicioTests
 
         // The rep renames another one on the phone: side menu > Clientes > the customer > edit > save, back to the list.
         await amb.Comandos("menu home", "tela");
-        await amb.Comandos($"item rv_menu_lista_de_itens {Posicao(amb, "\"Clientes\"")}", "tela");
-        await amb.Comandos($"item listView {Posicao(amb, "\"Mercado Central\"")}", "tocar floatingActionButton",
+        await amb.Comandos($"item rv_menu_lista_de_itens {amb.Posicao("\"Clientes\"")}", "tela");
+        await amb.Comandos($"item listView {amb.Posicao("\"Mercado Central\"")}", "tocar floatingActionButton",
             "digitar inputNomeFantasia Mercado Centro", "menu botao_salvar", "voltar", "tela");
         await NaTela(amb, "ListagemClientes");
 
         // The side menu's "Sincronizar".
         await amb.Comandos("menu home", "tela");
-        await amb.Comandos($"item rv_menu_lista_de_itens {Posicao(amb, "\"Sincronizar\"")}", "esperar", "tela");
+        await amb.Comandos($"item rv_menu_lista_de_itens {amb.Posicao("\"Sincronizar\"")}", "esperar", "tela");
 
         bool Chegou() => ClientesNoAparelho(amb).Any(c => c.Id == 101 && c.NomeFantasia == "Empório Novo");
         Assert.True(await amb.EsperarAte(() => Chegou() && NoServidor(amb, 100) == "Mercado Centro"),
@@ -118,24 +110,7 @@ public class InicioTests
         SemQuebra(amb);
     }
 
-    /// <summary>The list row (#n) on the last screen whose line has the text.</summary>
-    static string Posicao(Ambiente amb, string texto)
-    {
-        var linha = Regex.Match(amb.UltimaTela, @"#(\d+) [^\n]*" + Regex.Escape(texto));
-        Assert.True(linha.Success, $"sem {texto} na tela:\n" + amb.Fim);
-        return linha.Groups[1].Value;
-    }
-
     /// <summary>A customer's nome_fantasia in the server's data file (null while it is being rewritten).</summary>
-    static string NoServidor(Ambiente amb, int id)
-    {
-        try
-        {
-            using var json = JsonDocument.Parse(File.ReadAllText(amb.ArquivoServidor));
-            return json.RootElement.GetProperty("empresas")[0].GetProperty("tabelas").GetProperty("clientes/").EnumerateArray()
-                .Where(c => c.GetProperty("id").GetInt32() == id).Select(c => c.GetProperty("nome_fantasia").GetString()).FirstOrDefault();
-        }
-        catch (IOException) { return null; }
-        catch (JsonException) { return null; }
-    }
+    static string NoServidor(Ambiente amb, int id) => amb.NoServidor("clientes/")?
+        .Where(c => c.GetProperty("id").GetInt32() == id).Select(c => c.GetProperty("nome_fantasia").GetString()).FirstOrDefault();
 }
