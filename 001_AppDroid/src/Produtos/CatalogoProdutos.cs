@@ -1513,10 +1513,13 @@ namespace App.Droid.Produtos
                 _categoriaSelecionada = categoriaSelecionada;
                 _controller.CategoriaSelecionada = _categoriaSelecionada;
                 // The category filter is cleared when the picked entry's name is the literal
-                // "Selecionar todas"; any other name filters by that category.
+                // "Selecionar todas"; the "no category" entry (ID -1) keeps only products without
+                // one; any other entry filters by that category.
                 _controller.FiltroCategoriaSelecionado = categoriaSelecionada.Nome == "Selecionar todas"
                     ? FiltroCategoria.Todas
-                    : FiltroCategoria.CategoriasSelecionadas;
+                    : categoriaSelecionada.ID == CatalogoProdutosController.IdFiltroProdutoSemCategoria
+                        ? FiltroCategoria.SemCategoria
+                        : FiltroCategoria.CategoriasSelecionadas;
             }
             else
             {
