@@ -42,8 +42,11 @@ public static class Consultas
         return Results.Text(bloqueada ? "true" : "false", "text/plain");
     }
 
-    /// <summary>The sign-up form's errors by field (never null), and whether the e-mail is taken.</summary>
-    static (JObject erros, bool emailExistente) ValidarCadastro(Armazem armazem, JObject d)
+    /// <summary>
+    /// The sign-up form's errors by field (never null), and whether the e-mail is taken. The first step (validar_cadastro_conta/)
+    /// sends only name, e-mail and password; the company name and phone are checked with the full sign-up.
+    /// </summary>
+    static (JObject erros, bool emailExistente) ValidarCadastro(Armazem armazem, JObject d, bool completo)
     {
         var erros = new JObject();
         void Erro(string campo, string msg) => erros[campo] = new JArray(msg);
@@ -53,18 +56,19 @@ public static class Consultas
         var existente = armazem.Usuarios.Any(u => string.Equals((string)u["email"], email, StringComparison.OrdinalIgnoreCase));
         if (existente) Erro("email", "Já existe uma conta com este e-mail.");
         if (((string)d["senha"] ?? "").Length < 6) Erro("senha", "A senha deve ter no mínimo 6 caracteres.");
+        if (!completo) return (erros, existente);
         if (string.IsNullOrWhiteSpace((string)d["nome_empresa"])) Erro("nome_empresa", "Informe o nome da empresa.");
         if (Regex.Replace((string)d["telefone"] ?? "", @"\D", "").Length < 10) Erro("telefone", "Informe um telefone com DDD.");
         return (erros, existente);
     }
 
-    /// <summary>POST validar_cadastro_conta/ (no auth): {sucesso, email_existente, erros_form_colaborador}.</summary>
+    /// <summary>POST validar_cadastro_conta/ (no auth), the sign-up's first step: {sucesso, email_existente, erros_form_colaborador}.</summary>
     public static async Task<IResult> ValidarConta(HttpContext ctx, Armazem armazem)
     {
         var dados = await Respostas.LerObjeto(ctx) as JObject ?? new JObject();
         lock (armazem.Trava)
         {
-            var (erros, existente) = ValidarCadastro(armazem, dados);
+            var (erros, existente) = ValidarCadastro(armazem, dados, false);
             return Respostas.Json(new JObject { ["sucesso"] = erros.Count == 0, ["email_existente"] = existente, ["erros_form_colaborador"] = erros });
         }
     }
@@ -75,7 +79,7 @@ public static class Consultas
         var d = await Respostas.LerObjeto(ctx) as JObject ?? new JObject();
         lock (armazem.Trava)
         {
-            var (erros, existente) = ValidarCadastro(armazem, d);
+            var (erros, existente) = ValidarCadastro(armazem, d, true);
             var resposta = new JObject { ["sucesso"] = erros.Count == 0, ["email_existente"] = existente, ["erros_form_colaborador"] = erros };
             if (erros.Count > 0) return Respostas.Json(resposta);
 

@@ -143,7 +143,7 @@ public static class Pedidos
                     ["informacoes_adicionais"] = item["ItemInformacoesAdicionais"], ["quantidade_grade_string"] = item["ItemQtdGradeString"],
                     ["grupo_grades"] = item["GrupoGrades"], ["produto_grade_snapshot_id"] = item["ItemProdutoGradeSnapshotID"],
                     ["valor_frete_unitario"] = item["ItemValorFreteUnitario"],
-                    ["regras_item_pedido_json"] = (item["ItemRegrasPromocionaisEPoliticasAplicadas"] ?? new JArray()).ToString(Formatting.None),
+                    ["regras_item_pedido"] = RegrasDoItem(empresa, item, true), ["regras_item_pedido_politicas"] = RegrasDoItem(empresa, item, false),
                     ["produto_codigo"] = produto["codigo"], ["produto_nome"] = produto["nome"], ["produto_preco_tabela"] = produto["preco_tabela"],
                     ["produto_preco_tabela_padrao"] = produto["preco_tabela"], ["produto_comissao"] = produto["comissao"], ["unidade"] = produto["unidade"],
                     ["produto_ipi"] = produto["ipi"], ["produto_tipo_ipi"] = produto["tipo_ipi"], ["produto_peso_bruto"] = produto["peso_bruto"],
@@ -174,6 +174,18 @@ public static class Pedidos
             return Respostas.Json(new JObject { ["id"] = id, ["numero"] = numero });
         }
     }
+
+    /// <summary>
+    /// The item's applied rules as the phone sent them (one list of promotions and policies), split back by the rule's
+    /// policy: those of a promotion (promocao) and the others.
+    /// </summary>
+    static JArray RegrasDoItem(JObject empresa, JObject item, bool promocao) =>
+        new((item["ItemRegrasPromocionaisEPoliticasAplicadas"] as JArray ?? new JArray()).Children<JObject>().Where(r =>
+        {
+            var regra = Armazem.Linha(empresa, "politicas_comerciais/regra/", (int?)r["regra_id"] ?? 0);
+            var politica = Armazem.Linha(empresa, "politicas_comerciais/politica/", (int?)regra?["politica_id"] ?? 0);
+            return ((bool?)politica?["promocao"] ?? false) == promocao;
+        }).Select(r => r.DeepClone()));
 
     static string DataDe(JToken valor) =>
         DateTime.TryParse((string)valor, Inv, DateTimeStyles.None, out var d) ? d.ToString(Armazem.FormatoData, Inv) : null;

@@ -14,6 +14,12 @@ var armazem = new Armazem(Path.GetFullPath(arquivo), Path.Combine(AppContext.Bas
 
 builder.Services.AddSingleton(armazem);
 var app = builder.Build();
+// One line per request: method, path with query, status.
+app.Use(async (ctx, next) =>
+{
+    await next();
+    Console.WriteLine($"{ctx.Request.Method} {ctx.Request.Path}{ctx.Request.QueryString} {ctx.Response.StatusCode}");
+});
 app.UsePathBase("/api");
 app.Logger.LogInformation("Dados em {Arquivo}", Path.GetFullPath(arquivo));
 
