@@ -12,9 +12,11 @@ namespace Aparelho
     static class Program
     {
         const string Uso =
-@"uso: dotnet run --project stubs/Dispositivo -- --dados <pasta> [--api <http://127.0.0.1:5080/api/>] [--local <lat>,<lon>]
+@"uso: dotnet run --project stubs/Dispositivo -- --dados <pasta> [--api <http://127.0.0.1:5080/api/>] [--midia <url>] [--s3 <url>] [--local <lat>,<lon>]
   --dados   pasta de dados do aparelho (arquivos, preferências, banco do app)
   --api     endereço da API (variável URL_DA_API); sem ele vale o do próprio app
+  --midia   endereço das imagens das variações (variável URL_DA_MIDIA), p. ex. https://127.0.0.1:5443/midia/
+  --s3      endereço do S3 dos envios de arquivo (variável URL_DO_S3), p. ex. http://127.0.0.1:5080/
   --local   posição do aparelho (Geolocation), p. ex. -8.05,-34.9";
 
         const string Comandos =
@@ -36,7 +38,7 @@ namespace Aparelho
         static int Main(string[] args)
         {
             Console.OutputEncoding = Encoding.UTF8;
-            string dados = null, api = null, local = null;
+            string dados = null, api = null, midia = null, s3 = null, local = null;
             for (int i = 0; i < args.Length; i++)
             {
                 var valor = i + 1 < args.Length ? args[i + 1] : null;
@@ -44,6 +46,8 @@ namespace Aparelho
                 {
                     case "--dados": dados = valor; i++; break;
                     case "--api": api = valor; i++; break;
+                    case "--midia": midia = valor; i++; break;
+                    case "--s3": s3 = valor; i++; break;
                     case "--local": local = valor; i++; break;
                     case "-h": case "--help": case "--ajuda": Console.WriteLine(Uso + "\n" + Comandos); return 0;
                     default: Console.Error.WriteLine("opção desconhecida: " + args[i] + "\n" + Uso); return 2;
@@ -55,6 +59,8 @@ namespace Aparelho
                 return 2;
             }
             if (api != null) Environment.SetEnvironmentVariable("URL_DA_API", api);
+            if (midia != null) Environment.SetEnvironmentVariable("URL_DA_MIDIA", midia);
+            if (s3 != null) Environment.SetEnvironmentVariable("URL_DO_S3", s3);
             if (local != null)
             {
                 var partes = local.Split(',');

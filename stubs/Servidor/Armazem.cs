@@ -17,7 +17,8 @@ public class Armazem
     public JObject Dados { get; private set; }
     public string PastaArquivos { get; }
 
-    public Armazem(string arquivo, string semente)
+    /// <param name="https">the server's https address, which takes the place of "$https" in the seed; without it the seed's images are left out</param>
+    public Armazem(string arquivo, string semente, string https)
     {
         _arquivo = arquivo;
         PastaArquivos = arquivo + ".arquivos";
@@ -26,7 +27,7 @@ public class Armazem
             Dados = (JObject)Ler(File.ReadAllText(arquivo));
         else
         {
-            Dados = Semear((JObject)Ler(File.ReadAllText(semente)));
+            Dados = Semear((JObject)Ler(File.ReadAllText(semente)), https);
             Salvar();
         }
     }
@@ -35,8 +36,11 @@ public class Armazem
 
     public static string Agora() => DateTime.Now.ToString(FormatoData, CultureInfo.InvariantCulture);
 
-    /// <summary>Resolves "$hoje+N [HH:mm]" values, stamps every row and sets the id sequence past the seeded ids.</summary>
-    static JObject Semear(JObject semente)
+    /// <summary>
+    /// Resolves "$hoje+N [HH:mm]" values, turns each product's "imagens" (addresses starting with "$https") into the
+    /// image rows (url_imagem_produtos/, imagem_produtos/), stamps every row and sets the id sequence past the seeded ids.
+    /// </summary>
+    static JObject Semear(JObject semente, string https)
     {
         var token = new Regex(@"^\$hoje([+-]\d+)?(?: (\d{2}):(\d{2}))?$");
         foreach (var valor in semente.Descendants().OfType<JValue>().Where(v => v.Type == JTokenType.String).ToList())
@@ -48,13 +52,33 @@ public class Armazem
             valor.Value = data.ToString(FormatoData, CultureInfo.InvariantCulture);
         }
         semente.Remove("_comentario");
+        var maiorId = semente.Descendants().OfType<JProperty>().Where(p => p.Name == "id" && p.Value.Type == JTokenType.Integer)
+                             .Select(p => (int)p.Value).DefaultIfEmpty(0).Max();
+        foreach (var empresa in semente["empresas"].Children<JObject>())
+            foreach (var produto in Tabela(empresa, "produtos/").Children<JObject>().Where(p => p["imagens"] != null).ToList())
+            {
+                var imagens = (JArray)produto["imagens"];
+                produto.Remove("imagens");
+                if (https == null) continue;
+                var ordem = 0;
+                foreach (var endereco in imagens.Values<string>())
+                {
+                    var arquivoId = ++maiorId;
+                    Tabela(empresa, "url_imagem_produtos/").Add(new JObject
+                        { ["id"] = arquivoId, ["imagem_url"] = endereco.Replace("$https", https), ["hash"] = "", ["empresa_id"] = empresa["id"] });
+                    Tabela(empresa, "imagem_produtos/").Add(new JObject
+                    {
+                        ["id"] = ++maiorId, ["produto_id"] = produto["id"], ["arquivo_id"] = arquivoId, ["ordem"] = ordem++, ["excluido"] = false,
+                        ["representada_id"] = produto["representada_id"], ["empresa_id"] = empresa["id"],
+                    });
+                }
+                produto["qtde_imagens"] = ordem;
+            }
         var agora = Agora();
         foreach (var empresa in semente["empresas"].Children<JObject>())
             foreach (var tabela in ((JObject)empresa["tabelas"]).Properties())
                 foreach (JObject linha in tabela.Value)
                     linha["ultima_alteracao"] = agora;
-        var maiorId = semente.Descendants().OfType<JProperty>().Where(p => p.Name == "id" && p.Value.Type == JTokenType.Integer)
-                             .Select(p => (int)p.Value).DefaultIfEmpty(0).Max();
         semente["proximo_id"] = Math.Max(1000, maiorId + 1);
         return semente;
     }

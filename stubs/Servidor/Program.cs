@@ -1,7 +1,10 @@
 // Replacement for the app's backend API (a stand-in on 127.0.0.1, not the product's server).
-// dotnet run --project stubs/Servidor -- --urls http://127.0.0.1:5080 [--dados <file>] [--pagina <rows per sync page>]
-// Serves the same paths under /api/ and at the root. Data lives in its own JSON file (default: the
-// system temp folder), seeded from Dados/semente.json on the first start.
+// dotnet run --project stubs/Servidor -- --urls "http://127.0.0.1:5080;https://127.0.0.1:5443" [--certificado <pem> --chave <pem>]
+//   [--dados <file>] [--pagina <rows per sync page>]
+// Serves the same paths under /api/ and at the root, on every address of --urls; an https one takes the certificate
+// and key given (PEM files). Data lives in its own JSON file (default: the system temp folder), seeded from
+// Dados/semente.json on the first start, where "$https" stands for the https address of --urls (the image links).
+using System.Security.Cryptography.X509Certificates;
 using Servidor;
 
 var builder = WebApplication.CreateBuilder(args);
@@ -10,7 +13,12 @@ var arquivo = builder.Configuration["dados"] ?? Path.Combine(Path.GetTempPath(),
 Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(arquivo)));
 if (int.TryParse(builder.Configuration["pagina"], out var tamanhoDaPagina) && tamanhoDaPagina > 0)
     Sincronizacao.TamanhoDaPagina = tamanhoDaPagina;
-var armazem = new Armazem(Path.GetFullPath(arquivo), Path.Combine(AppContext.BaseDirectory, "Dados", "semente.json"));
+var certificado = builder.Configuration["certificado"];
+if (certificado != null)
+    builder.WebHost.ConfigureKestrel(k => k.ConfigureHttpsDefaults(h =>
+        h.ServerCertificate = X509Certificate2.CreateFromPemFile(certificado, builder.Configuration["chave"])));
+var https = (builder.Configuration["urls"] ?? "").Split(';').FirstOrDefault(u => u.StartsWith("https://"))?.TrimEnd('/');
+var armazem = new Armazem(Path.GetFullPath(arquivo), Path.Combine(AppContext.BaseDirectory, "Dados", "semente.json"), https);
 
 builder.Services.AddSingleton(armazem);
 var app = builder.Build();
@@ -21,6 +29,8 @@ app.Use(async (ctx, next) =>
     Console.WriteLine($"{ctx.Request.Method} {ctx.Request.Path}{ctx.Request.QueryString} {ctx.Response.StatusCode}");
 });
 app.UsePathBase("/api");
+// Routing after the base is taken off, so /api/x/ meets x/'s route, not the bucket's /{bucket}/{key}.
+app.UseRouting();
 app.Logger.LogInformation("Dados em {Arquivo}", Path.GetFullPath(arquivo));
 
 // Login checks and sign-up.
@@ -61,5 +71,11 @@ app.MapGet("/files/{nome}", (string nome) =>
     if (!File.Exists(caminho)) return Results.NotFound();
     return Results.File(caminho, nome.EndsWith(".xml") ? "application/xml" : "application/pdf");
 });
+
+// Product and variation images (the app fetches them over https).
+app.MapGet("/midia/{**caminho}", (string caminho) => Arquivos.Midia(caminho));
+
+// The S3 bucket of the uploaded files (path style: the client's ServiceURL is this server's root).
+app.MapPut("/{bucket}/{**chave}", (HttpContext ctx, string bucket, string chave) => Arquivos.GuardarObjeto(ctx, armazem, bucket, chave));
 
 app.Run();

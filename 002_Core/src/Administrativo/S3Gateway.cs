@@ -42,7 +42,12 @@ namespace Core.Administrativo
         /// </summary>
         public async Task FazerUploadAsync(string nomeDoBucket, string arquivoParaEnviar, string caminhoCompletoDoArquivoNoBucket)
         {
-            var amazonS3 = new AmazonS3Client(new BasicAWSCredentials(_apiKey, _accessKey), RegionEndpoint.SAEast1);
+            // An S3 address set on the host (environment variable URL_DO_S3) takes the place of the region's, with
+            // path-style requests (/bucket/key).
+            var urlDoS3 = Environment.GetEnvironmentVariable("URL_DO_S3");
+            var amazonS3 = urlDoS3 == null
+                ? new AmazonS3Client(new BasicAWSCredentials(_apiKey, _accessKey), RegionEndpoint.SAEast1)
+                : new AmazonS3Client(new BasicAWSCredentials(_apiKey, _accessKey), new AmazonS3Config { ServiceURL = urlDoS3, ForcePathStyle = true });
             var transferUtility = new TransferUtility(amazonS3);
             var request = new TransferUtilityUploadRequest();
             request.FilePath = arquivoParaEnviar;

@@ -70,7 +70,8 @@ namespace Core.Produtos.Grades.V3
                     return Imagem;
                 }
 
-                return "https://arquivos.peltaro.com/media/" + Imagem;
+                // A media address set on the host (environment variable URL_DA_MIDIA) takes the place of the fixed one.
+                return (Environment.GetEnvironmentVariable("URL_DA_MIDIA") ?? "https://arquivos.peltaro.com/media/") + Imagem;
             }
         }
 
