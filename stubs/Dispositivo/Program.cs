@@ -18,14 +18,22 @@ namespace Aparelho
   --local   posição do aparelho (Geolocation), p. ex. -8.05,-34.9";
 
         const string Comandos =
-@"comandos (um por linha; <id> é o nome do id, p. ex. btnEntrar ou android:button1; [n] escolhe a n-ésima view com o id, de 0):
-  tocar <id> [n]            toca a view (clique); numa Toolbar, o botão de navegação
-  segurar <id> [n]          toque longo
-  digitar <id> <texto>      põe o texto no campo (DatePicker: aaaa-mm-dd; TimePicker: hh:mm)
-  item <id> <n>             escolhe o item n (de 0) de lista, spinner, recycler, abas ou pager
-  menu <id|título>          escolhe um item de menu (opções, toolbar, gaveta, popup); 'menu home' = botão de voltar da barra
+@"comandos (um por linha). <alvo> é a view:
+    <id>          o nome do id, p. ex. btnEntrar ou android:button1 (o item de menu que abriu um SearchView o nomeia)
+    ""texto""       a view sem id que mostra esse texto (maiúsculas ou não), p. ex. ""NÃO ENVIADOS""
+    ...[n]        a n-ésima (de 0) das views visíveis com esse id ou texto, p. ex. etxt_Preco[1]
+    .../k         a k-ésima (de 0) filha visível dessa view, p. ex. customToggleButtonsArea/1
+  tocar <alvo> [n]          toca a view (clique); numa Toolbar, o botão de navegação
+  segurar <alvo> [n]        toque longo
+  digitar <alvo> <texto>    põe o texto no campo (DatePicker: aaaa-mm-dd; TimePicker: hh:mm; SearchView: QueryTextChange)
+  confirmar <alvo>          tecla de ação do teclado no campo (SearchView: envia a pesquisa, QueryTextSubmit)
+  item <alvo> <n>           escolhe o item n (de 0) de lista, spinner, recycler, abas ou pager
+  tocarnoitem <lista> <n> <alvo>   toca a view <alvo> dentro do item n (de 0) da lista ou recycler
+  menu <id|título>          escolhe um item de menu (opções, toolbar, gaveta, popup); um item de pesquisa abre o seu
+                            SearchView na barra; 'menu home' = botão de voltar da barra
+  codigo [texto]            o código de barras que a próxima leitura da câmera devolve (sem texto: a leitura é cancelada)
   botao <positivo|negativo|neutro|texto>   aperta um botão do diálogo aberto
-  voltar                    tecla voltar
+  voltar                    tecla voltar (com um SearchView aberto na barra, fecha-o)
   tela                      mostra a tela inteira
   esperar [segundos]        roda o aplicativo até ficar ocioso (até 30 s); com segundos, roda esse tempo todo
   sair";
@@ -146,35 +154,47 @@ namespace Aparelho
         /// <summary>What a command does on the UI loop (null when it only runs the loop or shows the screen).</summary>
         static Action Comando(Tela tela, string comando, string resto, ref TimeSpan limite, ref bool pausa)
         {
-            var args = resto.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            // The view named first (an id or a quoted text, see Comandos), then the rest of the line.
+            var (alvo, depois) = Separar(resto);
+            var args = depois.Split(' ', StringSplitOptions.RemoveEmptyEntries);
             string Arg(int i, string nome) => i < args.Length ? args[i] : throw new ErroDeComando($"falta {nome}");
             int Ordem(int i) => i < args.Length ? Numero(args[i]) : 0;
+            string Alvo() => alvo.Length > 0 ? alvo : throw new ErroDeComando("falta <alvo>");
             switch (comando)
             {
                 case "tocar":
                 {
-                    var v = tela.Achar(Arg(0, "<id>"), Ordem(1));
+                    var v = tela.Achar(Alvo(), Ordem(0));
                     if (v is AndroidX.AppCompat.Widget.Toolbar barra) return barra.PerformNavigationClick;
                     return () => Tocar(v);
                 }
                 case "segurar":
                 {
-                    var v = tela.Achar(Arg(0, "<id>"), Ordem(1));
+                    var v = tela.Achar(Alvo(), Ordem(0));
                     return () => v.PerformLongClick();
                 }
                 case "digitar":
-                {
-                    var id = Arg(0, "<id>");
-                    var texto = resto.Length > id.Length ? resto.Substring(id.Length).TrimStart() : "";
-                    var v = tela.Achar(id, 0);
-                    return Digitar(v, texto);
-                }
+                    return Digitar(tela.Achar(Alvo(), 0), depois);
+                case "confirmar":
+                    return Confirmar(tela.Achar(Alvo(), 0));
                 case "item":
-                    return Item(tela.Achar(Arg(0, "<id>"), 0), Numero(Arg(1, "<n>")));
+                    return Item(tela.Achar(Alvo(), 0), Numero(Arg(0, "<n>")));
+                case "tocarnoitem":
+                {
+                    var linha = ItemDaLista(tela.Achar(Alvo(), 0), Numero(Arg(0, "<n>")));
+                    var (dentro, _) = Separar(Separar(depois).Resto);
+                    var v = tela.Achar(dentro.Length > 0 ? dentro : throw new ErroDeComando("falta <alvo> dentro do item"), 0, linha);
+                    return () => Tocar(v);
+                }
+                case "codigo":
+                    ZXing.Mobile.MobileBarcodeScanner.CodigoLido = resto.Length > 0 ? resto : null;
+                    Console.WriteLine(resto.Length > 0 ? $"(a próxima leitura de código devolve {resto})" : "(a próxima leitura de código é cancelada)");
+                    return null;
                 case "menu":
                 {
                     if (resto.Length == 0) throw new ErroDeComando("falta <id|título>");
-                    if (resto == "home" || resto == "android:home") return tela.Subir();
+                    if (resto == "home" || resto == "android:home")
+                        return tela.AcoesExpandidas().FirstOrDefault().Item is IMenuItem aberto ? () => aberto.CollapseActionView() : tela.Subir();
                     var (menu, item) = tela.AcharItemDeMenu(resto);
                     if (!item.IsEnabled) throw new ErroDeComando($"o item '{resto}' está desabilitado");
                     return () =>
@@ -190,6 +210,8 @@ namespace Aparelho
                     return () => v.PerformClick();
                 }
                 case "voltar":
+                    // AppCompat's back press first collapses an action view expanded in the bar.
+                    if (tela.AcoesExpandidas().FirstOrDefault().Item is IMenuItem expandido) return () => expandido.CollapseActionView();
                     Dispositivo.Voltar();
                     return null;
                 case "tela":
@@ -218,6 +240,14 @@ namespace Aparelho
             }
         }
 
+        /// <summary>The first word of a line, or a quoted text with what follows it up to a space; and the rest.</summary>
+        static (string Alvo, string Resto) Separar(string linha)
+        {
+            var inicio = linha.StartsWith("\"") ? Math.Max(linha.IndexOf('"', 1), 0) : 0;
+            var fim = linha.IndexOf(' ', inicio);
+            return fim < 0 ? (linha, "") : (linha.Substring(0, fim), linha.Substring(fim + 1).TrimStart());
+        }
+
         static int Numero(string texto)
             => int.TryParse(texto, NumberStyles.Integer, CultureInfo.InvariantCulture, out var n) && n >= 0 ? n : throw new ErroDeComando($"número inválido '{texto}'");
 
@@ -240,8 +270,42 @@ namespace Aparelho
                         campo.RequestFocus();
                         campo.Text = texto;
                     };
+                case AndroidX.AppCompat.Widget.SearchView busca:
+                    return () => busca.SetQuery(texto, false);
                 default:
                     throw new ErroDeComando($"não dá para digitar num {v.GetType().Name}");
+            }
+        }
+
+        /// <summary>The keyboard's action key in a field: a SearchView submits its query; a text field gets its editor action.</summary>
+        static Action Confirmar(View v)
+        {
+            switch (v)
+            {
+                case AndroidX.AppCompat.Widget.SearchView busca:
+                    return () => busca.SetQuery(busca.Query, true);
+                case TextView campo:
+                {
+                    var acao = campo.ImeOptions & Android.Views.InputMethods.ImeAction.ImeMaskAction;
+                    return () => campo.OnEditorAction(acao == Android.Views.InputMethods.ImeAction.Unspecified ? Android.Views.InputMethods.ImeAction.Done : acao);
+                }
+                default:
+                    throw new ErroDeComando($"{v.GetType().Name} não é um campo");
+            }
+        }
+
+        /// <summary>The view of item n of a list or recycler.</summary>
+        static View ItemDaLista(View v, int n)
+        {
+            switch (v)
+            {
+                case AdapterView lista:
+                    return n < lista.ChildCount ? lista.GetChildAt(n) : throw new ErroDeComando($"a lista mostra {lista.ChildCount} itens");
+                case AndroidX.RecyclerView.Widget.RecyclerView recycler:
+                    return recycler.FindViewHolderForAdapterPosition(n)?.ItemView
+                        ?? throw new ErroDeComando($"a lista tem {recycler.GetAdapter()?.ItemCount ?? 0} itens");
+                default:
+                    throw new ErroDeComando($"{v.GetType().Name} não é uma lista");
             }
         }
 

@@ -1,5 +1,6 @@
 // Part of the device stand-in: the screen as text (the activity or the dialog on top, its visible views with id, type,
-// text and state, list items, menus; new toasts/notifications/intents), and finding what a command names on it.
+// text and state, list items, menus and the action views they expanded; new toasts/notifications/intents), and finding
+// what a command names on it (by id, by text, by place under a parent, inside a list row).
 using Android.App;
 using Android.Host;
 using Android.Views;
@@ -7,6 +8,7 @@ using Android.Widget;
 using AndroidX.RecyclerView.Widget;
 using Google.Android.Material.Tabs;
 using Google.Android.Material.TextField;
+using SearchView = AndroidX.AppCompat.Widget.SearchView;
 using Toolbar = AndroidX.AppCompat.Widget.Toolbar;
 
 namespace Aparelho
@@ -59,6 +61,8 @@ namespace Aparelho
             linhas.Add(cabecalho);
             if (atividade == null) return linhas;
             if (atividade.MenuDeOpcoes is IMenu opcoes && Visiveis(opcoes).Any()) linhas.Add("  menu: " + Itens(opcoes));
+            // An expanded action view (a SearchView opened from its menu item) sits in the toolbar, named by its item.
+            foreach (var (item, vista) in AcoesExpandidas()) Arvore(vista, 2, linhas, Recursos.Nome(item.ItemId));
             Arvore(atividade.Window.DecorView, 1, linhas);
             return linhas;
         }
@@ -70,11 +74,11 @@ namespace Aparelho
         }
 
         /// <summary>Adds the visible views of a tree: those with an id or a text get a line; lists show their items.</summary>
-        void Arvore(View v, int nivel, List<string> linhas)
+        void Arvore(View v, int nivel, List<string> linhas, string nome = null)
         {
             if (v == null || v.Visibility != ViewStates.Visible) return;
             var recuo = new string(' ', nivel * 2);
-            var linha = Linha(v);
+            var linha = Linha(v, nome);
             if (linha != null) linhas.Add(recuo + linha);
             var filhos = linha != null ? nivel + 1 : nivel;
 
@@ -117,9 +121,9 @@ namespace Aparelho
         }
 
         /// <summary>"id Type "text" (dica: ..) (erro: ..) [state]", or null for a view with no id and nothing to read.</summary>
-        static string Linha(View v)
+        static string Linha(View v, string nomeDado = null)
         {
-            var nome = v.Id != View.NoId ? Recursos.Nome(v.Id) : null;
+            var nome = v.Id != View.NoId ? Recursos.Nome(v.Id) : nomeDado;
             var partes = new List<string>();
             string texto = null;
             switch (v)
@@ -137,6 +141,10 @@ namespace Aparelho
                     texto = t.Text;
                     if (!string.IsNullOrEmpty(t.Hint)) partes.Add($"(dica: {Curto(t.Hint)})");
                     if (!string.IsNullOrEmpty(t.Error)) partes.Add($"(erro: {Curto(t.Error)})");
+                    break;
+                case SearchView busca:
+                    texto = busca.Query;
+                    if (!string.IsNullOrEmpty(busca.QueryHint)) partes.Add($"(dica: {Curto(busca.QueryHint)})");
                     break;
                 case DatePicker data:
                     texto = data.DateTime.ToString("yyyy-MM-dd");
@@ -176,7 +184,7 @@ namespace Aparelho
 
             var sb = new System.Text.StringBuilder();
             sb.Append(nome ?? "-").Append(' ').Append(v.GetType().Name);
-            if (texto != null && (texto.Length > 0 || v is EditText)) sb.Append($" \"{Curto(texto)}\"");
+            if (texto != null && (texto.Length > 0 || v is EditText || v is SearchView)) sb.Append($" \"{Curto(texto)}\"");
             foreach (var p in partes) sb.Append(' ').Append(p);
             if (estado.Count > 0) sb.Append(" [").Append(string.Join(", ", estado)).Append(']');
             return sb.ToString();
@@ -256,15 +264,72 @@ namespace Aparelho
             return id != 0 ? id : throw new ErroDeComando($"não há id '{nome}' no aplicativo");
         }
 
-        /// <summary>The n-th visible view (from 0, in tree order) with the id, on the dialog on top or the activity.</summary>
-        public View Achar(string nome, int n)
+        /// <summary>The action views expanded from their menu items (options menu, the visible views' menus), with the items.</summary>
+        public IEnumerable<(IMenuItem Item, View Vista)> AcoesExpandidas()
         {
-            var id = IdDe(nome);
+            if (Dispositivo.DialogoAtual != null || Dispositivo.AtividadeAtual == null) yield break;
+            var menus = new List<IMenu>();
+            if (Dispositivo.AtividadeAtual.MenuDeOpcoes is IMenu opcoes) menus.Add(opcoes);
+            JuntarMenus(Raiz(), menus);
+            foreach (var menu in menus)
+                foreach (var item in Visiveis(menu))
+                    if (item.IsActionViewExpanded && item.ActionView != null) yield return (item, item.ActionView);
+        }
+
+        /// <summary>
+        /// The view a command names (from 0, in tree order, visible views only): <c>id</c> or <c>"texto"</c> (a view showing
+        /// that text, any case), the n-th of them or the [n]-th given after it, then each <c>/k</c> its k-th visible child.
+        /// Looked for in <paramref name="dentro"/> (a list row), else on the dialog on top or the activity and its expanded
+        /// action views (named by their menu item's id).
+        /// </summary>
+        public View Achar(string alvo, int n, View dentro = null)
+        {
             var achadas = new List<View>();
-            Juntar(Raiz(), id, achadas);
-            if (achadas.Count == 0) throw new ErroDeComando($"'{nome}' não está visível nesta tela");
-            if (n >= achadas.Count) throw new ErroDeComando($"há {achadas.Count} views '{nome}' visíveis");
-            return achadas[n];
+            var raizes = dentro != null ? new List<View> { dentro } : new List<View> { Raiz() };
+            string resto, nome;
+            if (alvo.StartsWith("\""))
+            {
+                var fim = alvo.IndexOf('"', 1);
+                if (fim < 0) throw new ErroDeComando("falta a aspa que fecha o texto");
+                nome = alvo.Substring(0, fim + 1);
+                resto = alvo.Substring(fim + 1);
+                foreach (var r in raizes) JuntarPorTexto(r, alvo.Substring(1, fim - 1), achadas, false);
+            }
+            else
+            {
+                var fim = alvo.IndexOfAny(new[] { '[', '/' });
+                nome = fim < 0 ? alvo : alvo.Substring(0, fim);
+                resto = fim < 0 ? "" : alvo.Substring(fim);
+                var id = IdDe(nome);
+                if (dentro == null)
+                    foreach (var (item, vista) in AcoesExpandidas())
+                    {
+                        if (item.ItemId == id) achadas.Add(vista);
+                        Juntar(vista, id, achadas);
+                    }
+                foreach (var r in raizes) Juntar(r, id, achadas);
+            }
+            var indice = System.Text.RegularExpressions.Regex.Match(resto, @"^\[(\d+)\]");
+            if (indice.Success)
+            {
+                n = int.Parse(indice.Groups[1].Value);
+                resto = resto.Substring(indice.Length);
+            }
+            if (achadas.Count == 0) throw new ErroDeComando($"{nome} não está visível " + (dentro != null ? "no item" : "nesta tela"));
+            if (n >= achadas.Count) throw new ErroDeComando($"há {achadas.Count} views {nome} visíveis");
+            var v = achadas[n];
+            var lidos = 0;
+            foreach (System.Text.RegularExpressions.Match passo in System.Text.RegularExpressions.Regex.Matches(resto, @"\G/(\d+)"))
+            {
+                var k = int.Parse(passo.Groups[1].Value);
+                var filhos = v is ViewGroup g ? Enumerable.Range(0, g.ChildCount).Select(g.GetChildAt).Where(f => f.Visibility == ViewStates.Visible).ToList() : new List<View>();
+                if (k >= filhos.Count) throw new ErroDeComando($"{alvo}: a view tem {filhos.Count} filhas visíveis");
+                v = filhos[k];
+                lidos += passo.Length;
+            }
+            resto = resto.Substring(lidos);
+            if (resto.Length > 0) throw new ErroDeComando($"não entendi '{resto}' em '{alvo}' (esperava [n] ou /k)");
+            return v;
         }
 
         static void Juntar(View v, int id, List<View> achadas)
@@ -290,17 +355,18 @@ namespace Aparelho
             }
             var achadas = new List<View>();
             if (id != 0) Juntar(raiz, id, achadas);
-            else JuntarPorTexto(raiz, qual, achadas);
+            else JuntarPorTexto(raiz, qual, achadas, true);
             return achadas.FirstOrDefault(v => v.Enabled) ?? achadas.FirstOrDefault()
                 ?? throw new ErroDeComando($"o diálogo não tem o botão '{qual}'");
         }
 
-        static void JuntarPorTexto(View v, string texto, List<View> achadas)
+        static void JuntarPorTexto(View v, string texto, List<View> achadas, bool soBotoes)
         {
             if (v == null || v.Visibility != ViewStates.Visible) return;
-            if (v is Button b && string.Equals(b.Text?.Trim(), texto.Trim(), StringComparison.OrdinalIgnoreCase)) achadas.Add(v);
+            if (v is TextView t && (!soBotoes || v is Button)
+                && string.Equals(t.Text?.Trim(), texto.Trim(), StringComparison.OrdinalIgnoreCase)) achadas.Add(v);
             if (v is ViewGroup g)
-                for (int i = 0; i < g.ChildCount; i++) JuntarPorTexto(g.GetChildAt(i), texto, achadas);
+                for (int i = 0; i < g.ChildCount; i++) JuntarPorTexto(g.GetChildAt(i), texto, achadas, soBotoes);
         }
 
         /// <summary>

@@ -1,4 +1,4 @@
-// Stand-in for Android.Views.IMenu / IMenuItem / ISubMenu and their listeners (Mono.Android), with the string
+// Stand-in for Android.Views.IMenu / IMenuItem / ISubMenu, ICollapsibleActionView and the menus' listeners (Mono.Android), with the string
 // overloads Xamarin gives as extension methods.
 using System;
 using Android.Graphics.Drawables;
@@ -81,6 +81,13 @@ namespace Android.Views
     {
         bool OnMenuItemActionCollapse(IMenuItem item);
         bool OnMenuItemActionExpand(IMenuItem item);
+    }
+
+    /// <summary>An action view told when its menu item expands or collapses it (SearchView).</summary>
+    public interface ICollapsibleActionView : IJavaObject
+    {
+        void OnActionViewCollapsed();
+        void OnActionViewExpanded();
     }
 
     [Flags]

@@ -1,5 +1,6 @@
 // Stand-in for Android's menu implementation (com.android.internal.view.menu.MenuBuilder / MenuItemImpl): the items of an
-// options, popup or navigation menu, kept in order with their state; PerformIdentifierAction clicks one.
+// options, popup or navigation menu, kept in order with their state; PerformIdentifierAction clicks one, expanding a
+// collapsible action view.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -145,6 +146,7 @@ namespace Android.Views
             if (ActionView == null || IsActionViewExpanded) return false;
             if (_onExpand != null && !_onExpand.OnMenuItemActionExpand(this)) return false;
             IsActionViewExpanded = true;
+            (ActionView as ICollapsibleActionView)?.OnActionViewExpanded();
             return true;
         }
         public bool CollapseActionView()
@@ -152,14 +154,25 @@ namespace Android.Views
             if (!IsActionViewExpanded) return false;
             if (_onExpand != null && !_onExpand.OnMenuItemActionCollapse(this)) return false;
             IsActionViewExpanded = false;
+            (ActionView as ICollapsibleActionView)?.OnActionViewCollapsed();
             return true;
         }
 
-        /// <summary>The item is chosen: its own listener first, then the menu's owner; an intent is started when nothing handled it.</summary>
+        /// <summary>
+        /// The item is chosen: its own listener first, then the menu's owner; an intent is started when nothing handled it.
+        /// An item shown as collapseActionView then expands its action view (MenuBuilder.performItemAction).
+        /// </summary>
         public bool Executar()
         {
             if (!IsEnabled) return false;
             if (IsCheckable) SetChecked(Exclusivo || !Marcado);
+            var feito = Invocar();
+            if ((ShowAsAction & ShowAsAction.CollapseActionView) != 0 && ActionView != null) feito |= ExpandActionView();
+            return feito;
+        }
+
+        bool Invocar()
+        {
             if (_onClick != null && _onClick.OnMenuItemClick(this)) return true;
             if (_menu.Selecionar(this)) return true;
             if (Intent != null) { _menu.Context.StartActivity(Intent); return true; }

@@ -1,5 +1,6 @@
 // Stand-in for AndroidX.AppCompat.Widget.SearchView (androidx.appcompat): keeps the query text and hint; SetQuery raises
-// QueryTextChange (and QueryTextSubmit when submitting); closing clears the query and raises Close.
+// QueryTextChange (and QueryTextSubmit when submitting); closing clears the query and raises Close; as a menu item's
+// collapsible action view it opens when expanded and is cleared and iconified when collapsed.
 using System;
 using Android.Content;
 using Android.Runtime;
@@ -8,7 +9,7 @@ using Android.Views;
 
 namespace AndroidX.AppCompat.Widget
 {
-    public class SearchView : LinearLayoutCompat
+    public class SearchView : LinearLayoutCompat, ICollapsibleActionView
     {
         string consulta = "";
         bool iconificadoPorPadrao = true;
@@ -66,6 +67,16 @@ namespace AndroidX.AppCompat.Widget
             if (args.Handled) return;
             SetQuery("", false);
             if (iconificadoPorPadrao) Iconified = true;
+        }
+
+        /// <summary>Its menu item expands it: the field opens (not iconified).</summary>
+        public void OnActionViewExpanded() => Iconified = false;
+
+        /// <summary>Its menu item collapses it: the query is cleared (QueryTextChange) and it goes back to its icon.</summary>
+        public void OnActionViewCollapsed()
+        {
+            SetQuery("", false);
+            Iconified = true;
         }
 
         public interface IOnQueryTextListener : IJavaObject
