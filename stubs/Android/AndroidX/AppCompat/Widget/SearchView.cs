@@ -12,6 +12,7 @@ namespace AndroidX.AppCompat.Widget
     public class SearchView : LinearLayoutCompat, ICollapsibleActionView
     {
         string consulta = "";
+        string consultaAnterior;   // the query last reported (null before the first change), as mOldQueryText
         bool iconificadoPorPadrao = true;
         IOnQueryTextListener ouvinte;
 
@@ -45,18 +46,24 @@ namespace AndroidX.AppCompat.Widget
         /// <summary>The user types (or the app sets) the query; submit runs the search as the keyboard's search key does.</summary>
         public void SetQuery(string query, bool submit)
         {
-            var novo = query ?? "";
-            if (novo != consulta)
-            {
-                consulta = novo;
-                bool tratado = ouvinte?.OnQueryTextChange(consulta) ?? false;
-                QueryTextChange?.Invoke(this, new QueryTextChangeEventArgs(tratado, consulta));
-            }
+            TextoMudou(query ?? "");
             if (submit && consulta.Length > 0)
             {
                 bool tratado = ouvinte?.OnQueryTextSubmit(consulta) ?? false;
                 QueryTextSubmit?.Invoke(this, new QueryTextSubmitEventArgs(tratado, consulta));
             }
+        }
+
+        /// <summary>The field's text is set: QueryTextChange when it differs from the query last reported.</summary>
+        void TextoMudou(string novo)
+        {
+            consulta = novo;
+            if (novo != consultaAnterior)
+            {
+                bool tratado = ouvinte?.OnQueryTextChange(consulta) ?? false;
+                QueryTextChange?.Invoke(this, new QueryTextChangeEventArgs(tratado, consulta));
+            }
+            consultaAnterior = novo;
         }
 
         /// <summary>The user taps the close (X) button: the query is cleared, and an iconified-by-default view closes.</summary>
@@ -69,8 +76,12 @@ namespace AndroidX.AppCompat.Widget
             if (iconificadoPorPadrao) Iconified = true;
         }
 
-        /// <summary>Its menu item expands it: the field opens (not iconified).</summary>
-        public void OnActionViewExpanded() => Iconified = false;
+        /// <summary>Its menu item expands it: the field is emptied (a first QueryTextChange "") and opens (not iconified).</summary>
+        public void OnActionViewExpanded()
+        {
+            TextoMudou("");
+            Iconified = false;
+        }
 
         /// <summary>Its menu item collapses it: the query is cleared (QueryTextChange) and it goes back to its icon.</summary>
         public void OnActionViewCollapsed()
