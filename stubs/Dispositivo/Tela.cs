@@ -79,6 +79,9 @@ namespace Aparelho
             if (v == null || v.Visibility != ViewStates.Visible) return;
             var recuo = new string(' ', nivel * 2);
             var linha = Linha(v, nome);
+            // A view without an id that takes a click: the path to tap it by (its place under the nearest parent with an id).
+            if (v.Id == View.NoId && nome == null && v.HasOnClickListeners && Caminho(v) is string caminho)
+                linha = (linha ?? $"- {v.GetType().Name}") + $" (tocar {caminho})";
             if (linha != null) linhas.Add(recuo + linha);
             var filhos = linha != null ? nivel + 1 : nivel;
 
@@ -108,6 +111,20 @@ namespace Aparelho
             }
             if (v is ViewGroup g)
                 for (int i = 0; i < g.ChildCount; i++) Arvore(g.GetChildAt(i), filhos, linhas);
+        }
+
+        /// <summary>"id/k/..." for a view under a parent with an id (k: place among the visible children), or null.</summary>
+        static string Caminho(View v)
+        {
+            var passos = new List<int>();
+            for (; v.Parent is ViewGroup pai; v = pai)
+            {
+                passos.Insert(0, Enumerable.Range(0, pai.ChildCount).Select(pai.GetChildAt)
+                    .Where(f => f.Visibility == ViewStates.Visible).ToList().IndexOf(v));
+                if (pai.Id != View.NoId && Recursos.Nome(pai.Id) is string nome && nome != "android:content")
+                    return nome + string.Concat(passos.Select(k => "/" + k));
+            }
+            return null;
         }
 
         /// <summary>A list item on one line: the lines of its visible views, joined.</summary>
