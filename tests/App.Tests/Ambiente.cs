@@ -29,6 +29,8 @@ public sealed class Ambiente : IDisposable
     public string DadosAparelho => Path.Combine(Pasta, "aparelho");
     public string BancoDoApp => Path.Combine(DadosAparelho, "files", "1.db3");
     public string Api { get; private set; }
+    /// <summary>The server's https address for the images (null when no certificate was made, see .ci/run).</summary>
+    public string Midia { get; private set; }
     public HttpClient Http { get; } = new() { Timeout = TimeSpan.FromSeconds(10) };
 
     public Ambiente(TimeSpan limite)
@@ -39,10 +41,11 @@ public sealed class Ambiente : IDisposable
 
     /// <summary>A device against a running server; its data folder starts as a copy of <paramref name="modelo"/>
     /// (a logged-in folder) when given. <paramref name="aoFechar"/> runs once on Dispose.</summary>
-    public Ambiente(TimeSpan limite, string api, string arquivoServidor, string modelo = null, Action aoFechar = null)
+    public Ambiente(TimeSpan limite, string api, string midia, string arquivoServidor, string modelo = null, Action aoFechar = null)
     {
         _prazo = DateTime.UtcNow + limite;
         Api = api;
+        Midia = midia;
         ArquivoServidor = arquivoServidor;
         _aoFechar = aoFechar;
         if (modelo != null) Copiar(new DirectoryInfo(modelo), DadosAparelho);
@@ -84,17 +87,29 @@ public sealed class Ambiente : IDisposable
     }
 
     /// <summary>The server's command line: the one place for its start arguments.</summary>
-    static string ArgumentosDoServidor(int porta, string arquivo) => $"--urls http://127.0.0.1:{porta} --dados \"{arquivo}\"";
+    static string ArgumentosDoServidor(int porta, int portaHttps, string arquivo) => File.Exists(Certificado + "certificado.pem")
+        ? $"--urls \"http://127.0.0.1:{porta};https://127.0.0.1:{portaHttps}\" --certificado {Certificado}certificado.pem --chave {Certificado}chave.pem --dados \"{arquivo}\""
+        : $"--urls http://127.0.0.1:{porta} --dados \"{arquivo}\"";
 
-    /// <summary>Starts the server on a free port and waits until verificar_online/ answers.</summary>
-    public async Task IniciarServidor()
+    /// <summary>Where .ci/run (stubs/Servidor/certificado.sh) leaves the trusted certificate for 127.0.0.1.</summary>
+    const string Certificado = "/tmp/servidor-substituto/";
+
+    static int PortaLivre()
     {
         var l = new TcpListener(IPAddress.Loopback, 0);
         l.Start();
         var porta = ((IPEndPoint)l.LocalEndpoint).Port;
         l.Stop();
+        return porta;
+    }
+
+    /// <summary>Starts the server on a free port and waits until verificar_online/ answers.</summary>
+    public async Task IniciarServidor()
+    {
+        int porta = PortaLivre(), portaHttps = PortaLivre();
         Api = $"http://127.0.0.1:{porta}/api/";
-        Iniciar(Programa("Servidor"), ArgumentosDoServidor(porta, ArquivoServidor), false);
+        if (File.Exists(Certificado + "certificado.pem")) Midia = $"https://127.0.0.1:{portaHttps}/midia/";
+        Iniciar(Programa("Servidor"), ArgumentosDoServidor(porta, portaHttps, ArquivoServidor), false);
         while (true)
         {
             try
@@ -109,7 +124,7 @@ public sealed class Ambiente : IDisposable
 
     /// <summary>Starts the device on the app's data folder, against the server.</summary>
     public void IniciarAparelho() =>
-        _dispositivo = Iniciar(Programa("Dispositivo"), $"--dados \"{DadosAparelho}\" --api {Api}", true);
+        _dispositivo = Iniciar(Programa("Dispositivo"), $"--dados \"{DadosAparelho}\" --api {Api} --s3 {Api[..^4]}" + (Midia != null ? $" --midia {Midia}" : ""), true);
 
     /// <summary>From the welcome screen to the login screen, then the e-mail, the password, and "Entrar".</summary>
     public static string[] Login(string email, string senha) => new[] { "tocar tela_inicial_logar",

@@ -65,7 +65,7 @@ public sealed class ServidorCompartilhado
     {
         var modelo = await _modelos.GetOrAdd(usuario, u => new Lazy<Task<string>>(() => Logar(u))).Value;
         await Vagas.WaitAsync();
-        var amb = new Ambiente(limite ?? TimeSpan.FromMinutes(2), Api, ArquivoServidor, modelo, () => Vagas.Release());
+        var amb = new Ambiente(limite ?? TimeSpan.FromMinutes(2), Api, _servidor.Midia, ArquivoServidor, modelo, () => Vagas.Release());
         amb.IniciarAparelho();
         return amb;
     }
@@ -75,11 +75,13 @@ public sealed class ServidorCompartilhado
     {
         var (email, senha) = Usuarios[usuario];
         await Vagas.WaitAsync();
-        using var amb = new Ambiente(TimeSpan.FromMinutes(2), Api, ArquivoServidor, aoFechar: () => Vagas.Release());
+        using var amb = new Ambiente(TimeSpan.FromMinutes(2), Api, _servidor.Midia, ArquivoServidor, aoFechar: () => Vagas.Release());
         amb.IniciarAparelho();
         await amb.Comandos(Ambiente.Login(email, senha));
-        var tela = await amb.EsperarTela("ListagemPedidos2");
-        if (!tela.StartsWith("== ListagemPedidos2 \"") || tela.Split('\n')[0].Contains(" > diálogo"))
+        // The order list: ListagemPedidos2, or ListagemPedidosActivity for a user with its beta feature (the administrator).
+        bool NaLista() => (amb.UltimaTela.StartsWith("== ListagemPedidos2 \"") || amb.UltimaTela.StartsWith("== ListagemPedidosActivity \""))
+            && !amb.UltimaTela.Split('\n')[0].Contains(" > diálogo");
+        if (!await amb.EsperarAte(NaLista))
             throw new InvalidOperationException($"o login de {email} não chegou à lista de pedidos\n" + amb.Fim);
         await amb.Sair();
         var modelo = Path.Combine(_servidor.Pasta, usuario);
