@@ -77,6 +77,14 @@ namespace Android.App
 
         internal void ExecutarRetomada()
         {
+            // Results that came back while it was away are delivered just before OnResume (after OnRestart/OnStart),
+            // as Android does for apps targeting API 32+.
+            while (resultadosPendentes.Count > 0)
+            {
+                var r = resultadosPendentes[0];
+                resultadosPendentes.RemoveAt(0);
+                OnActivityResult(r.Codigo, r.Resultado, r.Dados);
+            }
             OnResume();
             Estado = "Resumed";
             Window.Anexar(true);
@@ -110,12 +118,30 @@ namespace Android.App
             IsDestroyed = true;
         }
 
-        internal void EntregarResultado(int requestCode, Result resultCode, Intent data) => OnActivityResult(requestCode, resultCode, data);
+        readonly System.Collections.Generic.List<(int Codigo, Result Resultado, Intent Dados)> resultadosPendentes
+            = new System.Collections.Generic.List<(int, Result, Intent)>();
+
+        /// <summary>
+        /// A result for this activity: kept until it comes back (delivered in ExecutarRetomada); an activity never takes
+        /// a result while resumed, so a resumed one is paused, given it and resumed.
+        /// </summary>
+        internal void EntregarResultado(int requestCode, Result resultCode, Intent data)
+        {
+            resultadosPendentes.Add((requestCode, resultCode, data));
+            if (Estado == "Resumed")
+            {
+                ExecutarPausa();
+                ExecutarRetomada();
+            }
+        }
 
         internal void EntregarNovaIntent(Intent intent) => OnNewIntent(intent);
 
         internal Result CodigoDoResultado { get; private set; } = Result.Canceled;
         internal Intent DadosDoResultado { get; private set; }
+
+        /// <summary>The result as it stood when Finish was called: the one the caller gets (later SetResult calls are lost).</summary>
+        internal (Result Codigo, Intent Dados) ResultadoAoFinalizar { get; private set; } = (Result.Canceled, null);
 
         #endregion
 
@@ -286,6 +312,8 @@ namespace Android.App
         {
             if (IsFinishing) return;
             IsFinishing = true;
+            // Android hands the result to the system in finish(): what is set afterwards never reaches the caller.
+            ResultadoAoFinalizar = (CodigoDoResultado, DadosDoResultado);
             Dispositivo.Post(() => Dispositivo.Finalizar(this));
         }
 

@@ -325,7 +325,8 @@ namespace Android.Host
 
         /// <summary>
         /// Finish: takes the activity off the stack; if it was on top the one below comes back (OnRestart/OnStart,
-        /// OnActivityResult with its SetResult when it was started for a result, OnResume); then OnStop/OnDestroy.
+        /// OnActivityResult with the result it had set when Finish was called, when it was started for a result,
+        /// OnResume); then OnStop/OnDestroy.
         /// </summary>
         public static void Finalizar(Activity a)
         {
@@ -342,7 +343,7 @@ namespace Android.Host
 
             var chamador = a.Chamador;
             if (chamador != null && a.CodigoDaRequisicao >= 0 && !chamador.IsDestroyed)
-                chamador.EntregarResultado(a.CodigoDaRequisicao, a.CodigoDoResultado, a.DadosDoResultado);
+                chamador.EntregarResultado(a.CodigoDaRequisicao, a.ResultadoAoFinalizar.Codigo, a.ResultadoAoFinalizar.Dados);
 
             if (noTopo && AtividadeAtual is Activity abaixo && !abaixo.IsFinishing)
             {
