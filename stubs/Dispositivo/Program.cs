@@ -12,10 +12,11 @@ namespace Aparelho
     static class Program
     {
         const string Uso =
-@"uso: dotnet run --project stubs/Dispositivo -- --dados <pasta> [--api <http://127.0.0.1:5080/api/>] [--local <lat>,<lon>]
+@"uso: dotnet run --project stubs/Dispositivo -- --dados <pasta> [--api <http://127.0.0.1:5080/api/>] [--local <lat>,<lon>] [--reiniciado]
   --dados   pasta de dados do aparelho (arquivos, preferências, banco do app)
   --api     endereço da API (variável URL_DA_API); sem ele vale o do próprio app
-  --local   posição do aparelho (Geolocation), p. ex. -8.05,-34.9";
+  --local   posição do aparelho (Geolocation), p. ex. -8.05,-34.9
+  --reiniciado  o aparelho acabou de ligar: o app recebe BOOT_COMPLETED e nenhuma tela abre ('abrir' abre o app)";
 
         const string Comandos =
 @"comandos (um por linha; <id> é o nome do id, p. ex. btnEntrar ou android:button1; [n] escolhe a n-ésima view com o id, de 0):
@@ -28,6 +29,9 @@ namespace Aparelho
   voltar                    tecla voltar
   tela                      mostra a tela inteira
   esperar [segundos]        roda o aplicativo até ficar ocioso (até 30 s); com segundos, roda esse tempo todo
+  notificacao [n]           lista as notificações; com n (de 0), toca nela (abre o que ela indica)
+  abrir                     abre o aplicativo pelo ícone (se não houver tela dele aberta)
+  link <n|texto>            segue o link n (de 0) ou com o texto da página web da tela
   sair";
 
         static readonly TimeSpan limitePadrao = TimeSpan.FromSeconds(10);
@@ -37,6 +41,7 @@ namespace Aparelho
         {
             Console.OutputEncoding = Encoding.UTF8;
             string dados = null, api = null, local = null;
+            var reiniciado = false;
             for (int i = 0; i < args.Length; i++)
             {
                 var valor = i + 1 < args.Length ? args[i + 1] : null;
@@ -45,6 +50,7 @@ namespace Aparelho
                     case "--dados": dados = valor; i++; break;
                     case "--api": api = valor; i++; break;
                     case "--local": local = valor; i++; break;
+                    case "--reiniciado": reiniciado = true; break;
                     case "-h": case "--help": case "--ajuda": Console.WriteLine(Uso + "\n" + Comandos); return 0;
                     default: Console.Error.WriteLine("opção desconhecida: " + args[i] + "\n" + Uso); return 2;
                 }
@@ -77,7 +83,7 @@ namespace Aparelho
             Console.WriteLine($"Dispositivo: dados em {dados}; API {api ?? "(a do aplicativo)"}; local {local ?? "(nenhum)"}. 'ajuda' lista os comandos.");
 
             var tela = new Tela();
-            Rodar(() => Dispositivo.Iniciar(typeof(App.Droid.Resource).Assembly, dados));
+            Rodar(() => Dispositivo.Iniciar(typeof(App.Droid.Resource).Assembly, dados, reiniciado));
             Rodar(() => RodarAteQuieto(tela, limitePadrao));
             tela.Mostrar(true);
 
@@ -194,6 +200,12 @@ namespace Aparelho
                     return null;
                 case "tela":
                     return null;
+                case "notificacao":
+                    return Sistema.Notificacao(resto);
+                case "abrir":
+                    return Dispositivo.AbrirAplicativo;
+                case "link":
+                    return Sistema.Link(resto);
                 case "esperar":
                     pausa = args.Length > 0;
                     limite = TimeSpan.FromSeconds(pausa ? Numero(args[0]) : 30);

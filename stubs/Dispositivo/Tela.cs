@@ -83,6 +83,15 @@ namespace Aparelho
                 case AbsSpinner _:
                 case TabLayout _:
                     return;   // their items are on their line
+                case Android.Webkit.WebView web:
+                {
+                    // The page loaded: its text, then its links numbered for 'link <n>'.
+                    var recuoDaPagina = new string(' ', filhos * 2);
+                    foreach (var l in web.Texto.Split('\n', StringSplitOptions.RemoveEmptyEntries)) linhas.Add(recuoDaPagina + "| " + l);
+                    var links = web.Links;
+                    for (int i = 0; i < links.Count; i++) linhas.Add(recuoDaPagina + $"link #{i} \"{Curto(links[i].Texto)}\" -> {links[i].Url}");
+                    return;
+                }
                 case AdapterView _:
                 case RecyclerView _:
                 {
@@ -137,6 +146,9 @@ namespace Aparelho
                     texto = t.Text;
                     if (!string.IsNullOrEmpty(t.Hint)) partes.Add($"(dica: {Curto(t.Hint)})");
                     if (!string.IsNullOrEmpty(t.Error)) partes.Add($"(erro: {Curto(t.Error)})");
+                    break;
+                case Android.Webkit.WebView web:
+                    if (web.Url != null) partes.Add($"<{web.Url}>");
                     break;
                 case DatePicker data:
                     texto = data.DateTime.ToString("yyyy-MM-dd");

@@ -74,8 +74,10 @@ namespace Android.Host
         /// <summary>
         /// Starts the app as Android does: registers its Resource class, reads its manifest (package, version, theme),
         /// creates its [Application] class and runs OnCreate, then starts the MainLauncher activity; runs the loop until idle.
+        /// Reiniciado: the phone has just booted: the app's process starts for the BOOT_COMPLETED broadcast (its receivers
+        /// get it) and no screen is opened; alarms set before (kept in memory, as Android keeps them until a reboot) are gone.
         /// </summary>
-        public static void Iniciar(Assembly app, string pastaDeDados)
+        public static void Iniciar(Assembly app, string pastaDeDados, bool reiniciado = false)
         {
             threadDaUi = System.Threading.Thread.CurrentThread;
             System.Threading.SynchronizationContext.SetSynchronizationContext(ContextoDeSincronizacao);
@@ -97,13 +99,21 @@ namespace Android.Host
 
             AtividadePrincipal = tipos.FirstOrDefault(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
             Executar(() => Aplicacao.OnCreate());
-            if (AtividadePrincipal != null)
-            {
-                var intent = new Intent(Intent.ActionMain).AddCategory(Intent.CategoryLauncher)
-                    .SetComponent(new ComponentName(Aplicacao, AtividadePrincipal)).AddFlags(ActivityFlags.NewTask);
-                IniciarAtividade(Aplicacao, intent, null);
-            }
+            if (reiniciado) EnviarTransmissao(Aplicacao, new Intent(Intent.ActionBootCompleted));
+            else AbrirAplicativo();
             RodarAteOcioso();
+        }
+
+        /// <summary>
+        /// The app's icon on the launcher: starts the MainLauncher activity in a new task; with the app's task already
+        /// open it only comes to the front (nothing is started).
+        /// </summary>
+        public static void AbrirAplicativo()
+        {
+            if (AtividadePrincipal == null || Atividades.Count > 0) return;
+            var intent = new Intent(Intent.ActionMain).AddCategory(Intent.CategoryLauncher)
+                .SetComponent(new ComponentName(Aplicacao, AtividadePrincipal)).AddFlags(ActivityFlags.NewTask);
+            IniciarAtividade(Aplicacao, intent, null);
         }
 
         static Type[] TiposDe(Assembly a)

@@ -1,6 +1,7 @@
 // Stand-in for Android.Webkit.WebView / WebViewClient / WebSettings (Mono.Android): LoadUrl fetches the page over HTTP
-// (with the extra headers) and keeps its address, title and content; the client hears OnPageStarted / OnPageFinished /
-// OnReceivedError, and a tapped link goes through ShouldOverrideUrlLoading.
+// (with the extra headers) and keeps its address, title and content (LoadData/LoadDataWithBaseURL: the HTML given), with
+// its plain text and links for the device's screen; the client hears OnPageStarted / OnPageFinished / OnReceivedError,
+// and a tapped link goes through ShouldOverrideUrlLoading.
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
@@ -35,6 +36,44 @@ namespace Android.Webkit
         /// <summary>The last page's content as received (HTML).</summary>
         public string Conteudo { get; private set; }
         public WebViewClient WebViewClient => _cliente;
+
+        /// <summary>The page as plain text: tags (scripts and styles with their content) taken out, one line a block.</summary>
+        public string Texto
+        {
+            get
+            {
+                var html = Regex.Replace(Conteudo ?? "", @"<(script|style|head)\b.*?</\1\s*>|<!--.*?-->", " ", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+                html = Regex.Replace(html, @"<\s*(br|/?(p|div|li|ul|ol|tr|table|h[1-6]|section|article|header|footer|nav|title))\b[^>]*>", "\n", RegexOptions.IgnoreCase);
+                var texto = System.Net.WebUtility.HtmlDecode(Regex.Replace(html, "<[^>]*>", " "));
+                var linhas = new List<string>();
+                foreach (var l in texto.Split('\n'))
+                {
+                    var limpa = Regex.Replace(l, @"\s+", " ").Trim();
+                    if (limpa.Length > 0) linhas.Add(limpa);
+                }
+                return string.Join("\n", linhas);
+            }
+        }
+
+        /// <summary>The page's links (a href): their text and address, a relative one resolved against the page's address.</summary>
+        public IReadOnlyList<(string Texto, string Url)> Links
+        {
+            get
+            {
+                var links = new List<(string, string)>();
+                Uri.TryCreate(Url, UriKind.Absolute, out var base_);
+                foreach (Match m in Regex.Matches(Conteudo ?? "", @"<a\b[^>]*?\bhref\s*=\s*(?:""([^""]*)""|'([^']*)'|([^\s>]+))[^>]*>(.*?)</a\s*>", RegexOptions.IgnoreCase | RegexOptions.Singleline))
+                {
+                    var href = System.Net.WebUtility.HtmlDecode(m.Groups[1].Success ? m.Groups[1].Value : m.Groups[2].Success ? m.Groups[2].Value : m.Groups[3].Value).Trim();
+                    if (href.Length == 0 || href.StartsWith("#") || href.StartsWith("javascript:", StringComparison.OrdinalIgnoreCase)) continue;
+                    var relativa = !Regex.IsMatch(href, "^[a-zA-Z][a-zA-Z0-9+.-]*:");
+                    if (relativa && base_ != null && (base_.Scheme == "http" || base_.Scheme == "https") && Uri.TryCreate(base_, href, out var absoluta)) href = absoluta.AbsoluteUri;
+                    var texto = Regex.Replace(System.Net.WebUtility.HtmlDecode(Regex.Replace(m.Groups[4].Value, "<[^>]*>", " ")), @"\s+", " ").Trim();
+                    links.Add((texto, href));
+                }
+                return links;
+            }
+        }
         public WebChromeClient WebChromeClient { get; private set; }
 
         public void SetWebViewClient(WebViewClient client) => _cliente = client ?? new WebViewClient();
