@@ -17,7 +17,8 @@ namespace Aparelho
   --api     endereço da API (variável URL_DA_API); sem ele vale o do próprio app
   --midia   endereço das imagens das variações (variável URL_DA_MIDIA), p. ex. https://127.0.0.1:5443/midia/
   --s3      endereço do S3 dos envios de arquivo (variável URL_DO_S3), p. ex. http://127.0.0.1:5080/
-  --local   posição do aparelho (Geolocation), p. ex. -8.05,-34.9";
+  --local   posição do aparelho (Geolocation), p. ex. -8.05,-34.9
+  --reiniciado  o aparelho acabou de ligar: o app recebe BOOT_COMPLETED e nenhuma tela abre ('abrir' abre o app)";
 
         const string Comandos =
 @"comandos (um por linha). <alvo> é a view:
@@ -38,6 +39,9 @@ namespace Aparelho
   voltar                    tecla voltar (com um SearchView aberto na barra, fecha-o)
   tela                      mostra a tela inteira
   esperar [segundos]        roda o aplicativo até ficar ocioso (até 30 s); com segundos, roda esse tempo todo
+  notificacao [n]           lista as notificações; com n (de 0), toca nela (abre o que ela indica)
+  abrir                     abre o aplicativo pelo ícone (se não houver tela dele aberta)
+  link <n|texto>            segue o link n (de 0) ou com o texto da página web da tela
   sair";
 
         static readonly TimeSpan limitePadrao = TimeSpan.FromSeconds(10);
@@ -47,6 +51,7 @@ namespace Aparelho
         {
             Console.OutputEncoding = Encoding.UTF8;
             string dados = null, api = null, midia = null, s3 = null, local = null;
+            var reiniciado = false;
             for (int i = 0; i < args.Length; i++)
             {
                 var valor = i + 1 < args.Length ? args[i + 1] : null;
@@ -57,6 +62,7 @@ namespace Aparelho
                     case "--midia": midia = valor; i++; break;
                     case "--s3": s3 = valor; i++; break;
                     case "--local": local = valor; i++; break;
+                    case "--reiniciado": reiniciado = true; break;
                     case "-h": case "--help": case "--ajuda": Console.WriteLine(Uso + "\n" + Comandos); return 0;
                     default: Console.Error.WriteLine("opção desconhecida: " + args[i] + "\n" + Uso); return 2;
                 }
@@ -91,7 +97,7 @@ namespace Aparelho
             Console.WriteLine($"Dispositivo: dados em {dados}; API {api ?? "(a do aplicativo)"}; local {local ?? "(nenhum)"}. 'ajuda' lista os comandos.");
 
             var tela = new Tela();
-            Rodar(() => Dispositivo.Iniciar(typeof(App.Droid.Resource).Assembly, dados));
+            Rodar(() => Dispositivo.Iniciar(typeof(App.Droid.Resource).Assembly, dados, reiniciado));
             Rodar(() => RodarAteQuieto(tela, limitePadrao));
             tela.Mostrar(true);
 
@@ -222,6 +228,12 @@ namespace Aparelho
                     return null;
                 case "tela":
                     return null;
+                case "notificacao":
+                    return Sistema.Notificacao(resto);
+                case "abrir":
+                    return Dispositivo.AbrirAplicativo;
+                case "link":
+                    return Sistema.Link(resto);
                 case "esperar":
                     pausa = args.Length > 0;
                     limite = TimeSpan.FromSeconds(pausa ? Numero(args[0]) : 30);
