@@ -33,12 +33,12 @@ using AndroidX.Activity.Result;
 namespace App.Droid.Agenda
 {
   /// <summary>
-  /// Agenda list screen. It implements IViewFor so that ReactiveUI's WhenActivated blocks run while
+  /// Agenda list screen. It implements IViewFor and ICanActivate so that ReactiveUI's WhenActivated blocks run while
   /// the screen is resumed and are disposed when it pauses, using the Activated and Deactivated
   /// streams below.
   /// </summary>
   [Activity(Label = "Agenda")]
-  public class ListagemAgenda : DrawerActivity, IViewFor<ListagemAgendaAndroidViewModel>
+  public class ListagemAgenda : DrawerActivity, IViewFor<ListagemAgendaAndroidViewModel>, ICanActivate
   {
     #region Agendas
 
