@@ -212,7 +212,7 @@ namespace Android.Views
 
         // Common attributes: id, visibility, enabled, clickable, focusable, selected, alpha, tag, padding, minimum size,
         // background, content description; then the widget ones by property name (text, hint, checked, orientation,
-        // gravity, inputType, textSize, max, progress...) and src on image views.
+        // gravity, inputType, textSize, max, progress...) and src and tint on image views.
         static void AplicarAtributos(View view, AtributosXml attrs)
         {
             foreach (var (nome, bruto) in attrs.Pares(NamespaceAndroid).Concat(attrs.Pares(NamespaceApp)))
@@ -248,6 +248,9 @@ namespace Android.Views
                         break;
                     case "src": case "srcCompat":
                         if (bruto.StartsWith("@")) Chamar(view, "SetImageResource", AtributosXml.IdDe(bruto));
+                        break;
+                    case "tint":
+                        if (view is Android.Widget.ImageView imagem) imagem.ImageTintList = Android.Content.Res.ColorStateList.ValueOf(Android.Graphics.Color.ParseColor(valor));
                         break;
                     case "inputType": Definir(view, "InputType", Android.Text.InputTypesXml.DeXml(valor)); break;
                     case "text": case "hint": case "checked": case "orientation": case "gravity": case "textSize":
