@@ -31,7 +31,7 @@ namespace App.Droid.Agenda
     /// survives configuration changes.
     /// </summary>
     [Activity(Label = "Edição de Evento")]
-    public class EdicaoEvento : AppCompatActivity, IViewFor<EdicaoEventoAndroidViewModel>, IActivatableView
+    public class EdicaoEvento : AppCompatActivity, IViewFor<EdicaoEventoAndroidViewModel>, ICanActivate
     {
         private ActivityResultLauncher? _activityResultLauncherListagemClientes;
         
