@@ -173,6 +173,16 @@ public sealed class Ambiente : IDisposable
         return UltimaTela;
     }
 
+    /// <summary>Asserts that the screen becomes the activity's, no dialog on it.</summary>
+    public async Task NaTela(string atividade)
+    {
+        var tela = await EsperarTela(atividade);
+        Xunit.Assert.True(tela.StartsWith("== " + atividade + " \"") && !tela.Split('\n')[0].Contains("diálogo"), $"esperava {atividade}:\n" + Fim);
+    }
+
+    /// <summary>Asserts that the app never stopped (an exception escaping it).</summary>
+    public void SemQuebra() => Xunit.Assert.False(Saida.Contains("o aplicativo parou"), "o aplicativo parou:\n" + Fim);
+
     /// <summary>The end of the output, for failure messages.</summary>
     public string Fim => Saida.Length > 5000 ? "…" + Saida.Substring(Saida.Length - 5000) : Saida;
 

@@ -32,15 +32,6 @@ public class InicioTests
 
     static List<Cliente> ClientesNoAparelho(Ambiente amb) => amb.NoAparelho<Cliente>("select * from vendas_cliente order by id");
 
-    static async Task NaTela(Ambiente amb, string atividade)
-    {
-        var tela = await amb.EsperarTela(atividade);
-        Assert.True(tela.StartsWith("== " + atividade + " \"") && !tela.Split('\n')[0].Contains("diálogo"), $"esperava {atividade}:\n" + amb.Fim);
-    }
-
-    static void SemQuebra(Ambiente amb) =>
-        Assert.False(amb.Saida.Contains("o aplicativo parou"), "o aplicativo parou:\n" + amb.Fim);
-
     [Fact(Timeout = Limite)]
     public async Task PrimeiroLogin_sincroniza_e_mostra_a_lista_de_pedidos()
     {
@@ -50,8 +41,8 @@ public class InicioTests
 
         await amb.Comandos(Login("vendas123"));
 
-        await NaTela(amb, "ListagemPedidos2");
-        SemQuebra(amb);
+        await amb.NaTela("ListagemPedidos2");
+        amb.SemQuebra();
         Assert.Contains(ClientesNoAparelho(amb), c => c.Id == 100 && c.NomeFantasia == "Mercado Central");
         Assert.Equal(4, ClientesNoAparelho(amb).Count);
     }
@@ -73,14 +64,14 @@ public class InicioTests
         Assert.StartsWith("== LoginUsuario", tela);
         Assert.Contains($"inputEmailEditText TextInputEditText \"{Email}\"", tela);
         Assert.False(File.Exists(amb.BancoDoApp) && ClientesNoAparelho(amb).Count > 0, "nada devia ser sincronizado");
-        SemQuebra(amb);
+        amb.SemQuebra();
     }
 
     [Fact(Timeout = Limite)]
     public async Task Sincronizar_do_menu_envia_o_que_mudou_no_aparelho_e_traz_o_que_mudou_no_servidor()
     {
         using var amb = await (await ServidorCompartilhado.Obter("sincronizacao")).Aparelho("vendedor");
-        await NaTela(amb, "ListagemPedidos2");
+        await amb.NaTela("ListagemPedidos2");
 
         // The office renames a customer after the first sync (the server's upload API, as its web app would).
         var put = new HttpRequestMessage(HttpMethod.Put, amb.Api + "clientes/101/")
@@ -97,7 +88,7 @@ public class InicioTests
         await amb.Comandos($"item rv_menu_lista_de_itens {amb.Posicao("\"Clientes\"")}", "tela");
         await amb.Comandos($"item listView {amb.Posicao("\"Mercado Central\"")}", "tocar floatingActionButton",
             "digitar inputNomeFantasia Mercado Centro", "menu botao_salvar", "voltar", "tela");
-        await NaTela(amb, "ListagemClientes");
+        await amb.NaTela("ListagemClientes");
 
         // The side menu's "Sincronizar".
         await amb.Comandos("menu home", "tela");
@@ -106,8 +97,8 @@ public class InicioTests
         bool Chegou() => ClientesNoAparelho(amb).Any(c => c.Id == 101 && c.NomeFantasia == "Empório Novo");
         Assert.True(await amb.EsperarAte(() => Chegou() && NoServidor(amb, 100) == "Mercado Centro"),
             $"servidor: {NoServidor(amb, 100)}; aparelho: {string.Join(", ", ClientesNoAparelho(amb).Select(c => c.NomeFantasia))}\n" + amb.Fim);
-        await NaTela(amb, "ListagemPedidos2");   // a sync that ends well goes back to the orders
-        SemQuebra(amb);
+        await amb.NaTela("ListagemPedidos2");   // a sync that ends well goes back to the orders
+        amb.SemQuebra();
     }
 
     /// <summary>A customer's nome_fantasia in the server's data file (null while it is being rewritten).</summary>
