@@ -1,0 +1,136 @@
+// Issue 12, jobs 1-4 (customers), each walked on the device from the app's start: the list and its search, the
+// customer's detail with its overdue titles, a new customer and its edit on the old form (sales rep) up to the sync,
+// and the administrator's new form (beta) opening on a customer. The new customer is the test's own record; the
+// seed customers are only read.
+using SQLite;
+using Xunit;
+
+namespace App.Tests;
+
+public class ClientesTests : IClassFixture<Compartilhado>
+{
+    const int Limite = 150_000;
+    readonly Compartilhado _fix;
+
+    public ClientesTests(Compartilhado fix) => _fix = fix;
+
+    [Table("vendas_cliente")]
+    class Cliente
+    {
+        [Column("id")] public int Id { get; set; }
+        [Column("razao_social")] public string RazaoSocial { get; set; }
+        [Column("cidade")] public string Cidade { get; set; }
+        [Column("cadastrado_offline")] public bool CadastradoOffline { get; set; }
+    }
+
+    static async Task AbrirClientes(Ambiente amb)
+    {
+        await amb.Comandos("menu home", "tela");
+        await amb.Comandos($"item rv_menu_lista_de_itens {amb.Posicao("\"Clientes\"")}", "tela");
+        await amb.NaTela("ListagemClientes");
+    }
+
+    static async Task Sincronizar(Ambiente amb)
+    {
+        await amb.Comandos("menu home", "tela");
+        await amb.Comandos($"item rv_menu_lista_de_itens {amb.Posicao("\"Sincronizar\"")}", "esperar", "tela");
+    }
+
+    [Fact(Timeout = Limite)]
+    public async Task Lista_mostra_o_bloqueado_e_pesquisa_por_nome_e_por_cnpj()
+    {
+        using var amb = await _fix.Aparelho("vendedor");
+        await AbrirClientes(amb);
+        Assert.Matches("NomeFantasia TextView \"Atacado Norte\"[^\n]*tv_textoChip TextView \"Bloqueado\"[^\n]*\"Motivo: Inadimplência\"", amb.UltimaTela);
+        Assert.DoesNotMatch("\"Mercado Central\"[^\n]*Bloqueado", amb.UltimaTela);
+
+        await amb.Comandos("menu action_search", "digitar action_search mercado", "esperar 1", "tela");
+        Assert.Contains("NomeFantasia TextView \"Mercado Central\"", amb.UltimaTela);
+        Assert.DoesNotContain("\"Empório da Serra\"", amb.UltimaTela);
+
+        await amb.Comandos("digitar action_search 19.131.243", "esperar 1", "tela");
+        Assert.Contains("NomeFantasia TextView \"Empório da Serra\"", amb.UltimaTela);
+        Assert.DoesNotContain("\"Mercado Central\"", amb.UltimaTela);
+        amb.SemQuebra();
+    }
+
+    [Fact(Timeout = Limite)]
+    public async Task Detalhe_do_bloqueado_mostra_as_abas_e_os_titulos_vencidos()
+    {
+        using var amb = await _fix.Aparelho("vendedor");
+        await AbrirClientes(amb);
+        await amb.Comandos($"item listView {amb.Posicao("\"Atacado Norte\"")}", "esperar 1", "tela");
+        await amb.NaTela("DetalheCliente");
+        Assert.Matches("\"Motivo: Inadimplência\" \\| tvTextoInformacoes TextView \"Bloqueado\"", amb.UltimaTela);
+        Assert.Contains("tvTextoInformacoes TextView \"Rede Paraná de Mercados\"", amb.UltimaTela);
+
+        await amb.Comandos($"item rvAbaDados {amb.Posicao("Possui títulos vencidos")}", "tela");
+        Assert.Contains("diálogo", amb.UltimaTela.Split('\n')[0]);
+        Assert.Contains("tvNumeroDocumentoTitulo TextView \"NF 000071\"", amb.UltimaTela);
+        Assert.Contains("tvValorTitulo TextView \"R$ 2.890,00\"", amb.UltimaTela);
+
+        await amb.Comandos("tocar btFecharDialog", "item tabs 1", "item tabs 2", "tela");
+        Assert.Contains("viewpager ViewPager (página 2)", amb.UltimaTela);
+        Assert.Contains("\"Nenhum atendimento realizado\"", amb.UltimaTela);
+        await amb.Comandos("item tabs 3", "tela");
+        Assert.Contains("viewpager ViewPager (página 3)", amb.UltimaTela);
+        amb.SemQuebra();
+    }
+
+    [Fact(Timeout = Limite)]
+    public async Task Novo_cliente_pelo_cnpj_e_edicao_no_formulario_antigo_vao_ao_servidor()
+    {
+        const string Cnpj = "45723174000110", Nome = "Serra Azul Filial A";
+        using var amb = await _fix.Aparelho("vendedor");
+        await AbrirClientes(amb);
+
+        // Saving the empty form: the required field's message.
+        await amb.Comandos("tocar fabNovaTarefa", "menu botao_salvar", "tela");
+        Assert.Contains("inputRazaoSocial EditText \"\" (erro: Este campo é obrigatório.)", amb.UltimaTela);
+
+        // The CNPJ lookup fills the form from the server's registry.
+        await amb.Comandos($"digitar inputCNPJ {Cnpj}", "tocar btBuscarCnpj", "tela");
+        Assert.True(await amb.EsperarAte(() => amb.UltimaTela.Contains("inputRazaoSocial EditText \"Comercial Serra Azul Eireli\"")), amb.Fim);
+        Assert.Contains("inputCidadeCliente EditText \"Joinville\"", amb.UltimaTela);
+        await amb.Comandos($"digitar inputNomeFantasia {Nome}", "digitar textbox[0] compras@serraazul.com.br", "menu botao_salvar", "tela");
+        await amb.NaTela("ListagemClientes");
+        var salvo = amb.NoAparelho<Cliente>("select * from vendas_cliente where cnpj = ?", Cnpj).Single();
+        Assert.Equal(("Comercial Serra Azul Eireli", "Joinville", true), (salvo.RazaoSocial, salvo.Cidade, salvo.CadastradoOffline));
+
+        // Sincronizar sends it (POST): the server gives it an id.
+        await Sincronizar(amb);
+        string NoServidor() => amb.NoServidor("clientes/")?
+            .Where(c => c.GetProperty("nome_fantasia").GetString() == Nome).Select(c => c.GetRawText()).FirstOrDefault();
+        Assert.True(await amb.EsperarAte(() => NoServidor() is { } c && c.Contains("\"compras@serraazul.com.br\"")
+            && !amb.NoAparelho<Cliente>("select * from vendas_cliente where cnpj = ?", Cnpj).Single().CadastradoOffline), amb.Fim);
+
+        // Edit it (note, network picked in the field's drop-down), then Sincronizar again (PUT).
+        await AbrirClientes(amb);
+        await amb.Comandos($"item listView {amb.Posicao(Nome)}", "tocar floatingActionButton",
+            "digitar inputInfoAdicionaisCliente Entrega às terças", "tocar selecionarRedeCampoSelect", "tela");
+        await amb.Comandos($"item selecionarRedeCampoSelect {amb.Posicao("\"Associação Litoral\"")}", "menu botao_salvar", "voltar", "tela");
+        await amb.NaTela("ListagemClientes");
+        await Sincronizar(amb);
+        Assert.True(await amb.EsperarAte(() => NoServidor() is { } c && c.Contains("\"observacao\": \"Entrega às terças\"")
+            && c.Contains("\"rede_id\": 461")), $"servidor: {NoServidor()}\n" + amb.Fim);
+        amb.SemQuebra();
+    }
+
+    [Fact(Timeout = Limite)]
+    public async Task Administrador_abre_o_cliente_no_formulario_novo()
+    {
+        using var amb = await _fix.Aparelho("admin");
+        await amb.Comandos("tela");
+        var inicio = amb.Saida.Length;   // the administrator's order list, under the menu, is another job's (it stops on start)
+        await AbrirClientes(amb);
+        await amb.Comandos($"item listView {amb.Posicao("\"Mercado Central\"")}", "tocar floatingActionButton", "esperar 1", "tela");
+        await amb.NaTela("ClienteActivity");
+        var tela = amb.UltimaTela;
+        Assert.Contains("editText_razaoSocial TextInputEditText \"Mercado Central Ltda\"", tela);
+        Assert.Contains("editText_cpfCnpj TextInputEditText \"33000167000101\"", tela);
+        Assert.Matches("spinner_segmento_principal SelecionadorDeItensView [^\n]*\"Supermercados\"", tela);
+        Assert.Matches("spinner_rede SelecionadorDeItensView [^\n]*\"Rede Paraná de Mercados\"", tela);
+        Assert.Contains("editText_email_cliente TextInputEditText \"compras@mercadocentral.com.br\"", tela);
+        Assert.DoesNotContain("o aplicativo parou", amb.Saida.Substring(inicio));
+    }
+}
