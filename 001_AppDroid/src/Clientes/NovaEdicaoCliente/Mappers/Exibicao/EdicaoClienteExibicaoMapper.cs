@@ -60,7 +60,7 @@ namespace App.Droid.Clientes.NovaEdicaoCliente.Mappers.Exibicao
 			{
 				new ItemSeletor
 				{
-					Id = Resource.Id.spinner_tipoPessoa,
+					Id = Resource.Id.component_tipo_pessoa,
 					Label = "Tipo",
 					Placeholder =
 						modeloEdicaoCliente.FormState.TipoPessoa.ToDescriptionString(),
@@ -119,7 +119,7 @@ namespace App.Droid.Clientes.NovaEdicaoCliente.Mappers.Exibicao
 			{
 				itens.Add(new ItemBotao
 				{
-					Id = Resource.Id.button_completarDadosAutomaticamente,
+					Id = Resource.Id.item_completar_dados,
 					Texto = "Completar dados automaticamente",
 					Habilitado = !string.IsNullOrWhiteSpace(modeloEdicaoCliente.FormState.Documento) && modeloEdicaoCliente.FormState.Documento.Length == TamanhoCNPJ,
 					IndiceAcao = IndiceAcaoEdicaoCliente.Completar
@@ -191,7 +191,7 @@ namespace App.Droid.Clientes.NovaEdicaoCliente.Mappers.Exibicao
 			{
 				itens.Add(new ItemSeletor
 				{
-					Id = Resource.Id.editText_excecaoFiscal,
+					Id = Resource.Id.component_excecao_fiscal,
 					Label = "Exceção Fiscal",
 					Placeholder =
 						modeloEdicaoCliente.FormState.ExcecaoFiscalId.HasValue
@@ -217,7 +217,7 @@ namespace App.Droid.Clientes.NovaEdicaoCliente.Mappers.Exibicao
 				{
 					new ItemSeletor
 					{
-						Id = Resource.Id.spinner_segmento_principal,
+						Id = Resource.Id.component_segmento,
 						Label = "Segmento",
 						Placeholder =
 							modeloEdicaoCliente.FormState.SegmentoId.HasValue
@@ -239,7 +239,7 @@ namespace App.Droid.Clientes.NovaEdicaoCliente.Mappers.Exibicao
 					},
 					new ItemSeletor
 					{
-						Id = Resource.Id.spinner_rede,
+						Id = Resource.Id.component_rede,
 						Label = "Rede",
 						Placeholder =
 							modeloEdicaoCliente.FormState.RedeId.HasValue
@@ -372,7 +372,7 @@ namespace App.Droid.Clientes.NovaEdicaoCliente.Mappers.Exibicao
 
 			itens.Add(new ItemSeletor
 			{
-				Id = Resource.Id.spinner_estadoEndereco,
+				Id = Resource.Id.component_estado,
 				Label = "Estado",
 				Placeholder =
 					!string.IsNullOrEmpty(modeloEdicaoCliente.FormState.Estado)
