@@ -128,9 +128,14 @@ public class ClientesTests : IClassFixture<Compartilhado>
         var tela = amb.UltimaTela;
         Assert.Contains("editText_razaoSocial TextInputEditText \"Mercado Central Ltda\"", tela);
         Assert.Contains("editText_cpfCnpj TextInputEditText \"33000167000101\"", tela);
-        Assert.Matches("spinner_segmento_principal SelecionadorDeItensView [^\n]*\"Supermercados\"", tela);
-        Assert.Matches("spinner_rede SelecionadorDeItensView [^\n]*\"Rede Paraná de Mercados\"", tela);
+        Assert.Matches("component_segmento SelecionadorDeItensView [^\n]*\"Supermercados\"", tela);
+        Assert.Matches("component_rede SelecionadorDeItensView [^\n]*\"Rede Paraná de Mercados\"", tela);
         Assert.Contains("editText_email_cliente TextInputEditText \"compras@mercadocentral.com.br\"", tela);
+
+        // The network selector opens its picker with the customer's network chosen.
+        await amb.Comandos($"tocarnoitem rvLista {amb.Posicao("component_rede")} TIE_text", "esperar 1", "tela");
+        Assert.StartsWith("== ActivityComNavegacaoBase \"Rede\"", amb.UltimaTela);
+        Assert.Matches("RadioButton \"Rede Paraná de Mercados\" \\[[^\n]*marcado", amb.UltimaTela);
         Assert.DoesNotContain("o aplicativo parou", amb.Saida.Substring(inicio));
     }
 }
