@@ -845,6 +845,8 @@ namespace Core.Pedidos.Modelo.Helpers
                 // AlterarItens receives every live item first and then the deletions.
                 itensPedido.AddRange(itensASeremRemovidosDoPedido);
                 pedido.AlterarItens(itensPedido);
+                if (modeloPedido.Itens.Any(i => i.PossuiSaldoFlex))
+                    pedido.TotalSaldoFlex = modeloPedido.TotalSaldoFlex;
 
                 return pedido;
             }
@@ -930,6 +932,8 @@ namespace Core.Pedidos.Modelo.Helpers
 
                 itensPedido.AddRange(itensASeremRemovidosDoPedido);
                 pedido.AlterarItens(itensPedido);
+                if (modeloPedido.Itens.Any(i => i.PossuiSaldoFlex))
+                    pedido.TotalSaldoFlex = modeloPedido.TotalSaldoFlex;
 
 
                 return pedido;
@@ -1005,6 +1009,7 @@ namespace Core.Pedidos.Modelo.Helpers
                 ProdutoPrecoTabelaPadrao = modeloItemPedido.Produto.PrecoTabela,
                 ProdutoUnidade = modeloItemPedido.Produto.Unidade,
                 ProdutoPrecosEspecificos = modeloItemPedido.Produto.PrecosEspecificos,
+                TotalSaldoFlex = modeloItemPedido.PossuiSaldoFlex ? modeloItemPedido.SaldoFlex : null,
             };
 
             var regrasItemPedidoPromocao = new List<RegraItemPedido>();
