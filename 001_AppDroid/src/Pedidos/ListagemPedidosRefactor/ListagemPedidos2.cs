@@ -187,17 +187,6 @@ namespace App.Droid.Pedidos.ListagemPedidosRefactor
             // one.
             if (Sessao.sessao.EmpresaLogada.DataUltimaSincronizacao > _ultimaAtualizacao)
                 _ultimaAtualizacao = Sessao.sessao.EmpresaLogada.DataUltimaSincronizacao;
-        }
-
-        /// <summary>
-        /// Subscriptions are made here and removed in OnStop, so the ViewModel never holds handlers
-        /// of a stopped screen.
-        /// </summary>
-        protected override void OnStart()
-        {
-            base.OnStart();
-            AssinarEventosDaViewModel();
-            CarregarListagemQuandoAbrirATela();
             // AcaoAoAbrirATela is a static one-shot request set by other screens; it is reset to
             // Nenhuma below so it is acted on at most once.
             switch (NavegarParaListagemPedidos.AcaoAoAbrirATela)
@@ -206,7 +195,7 @@ namespace App.Droid.Pedidos.ListagemPedidosRefactor
                     ZerarListagemEApresentarLoading();
                     TaskExceptions.TentarExecutar(ViewModel.ViewModelCore.RecarregarTela()); break;
                 case AcaoAoAbrirATela.AtualizarPedido:
-                    // The id comes from OnActivityResult, which runs before OnStart; zero means no
+                    // The id comes from OnActivityResult, which runs before OnResume; zero means no
                     // order came back, and it is reset so the same order is not reloaded on the
                     // next start.
                     if (_pedidoEditadoId != 0)
@@ -218,6 +207,17 @@ namespace App.Droid.Pedidos.ListagemPedidosRefactor
                     break;
             }
             NavegarParaListagemPedidos.AcaoAoAbrirATela = AcaoAoAbrirATela.Nenhuma;
+        }
+
+        /// <summary>
+        /// Subscriptions are made here and removed in OnStop, so the ViewModel never holds handlers
+        /// of a stopped screen.
+        /// </summary>
+        protected override void OnStart()
+        {
+            base.OnStart();
+            AssinarEventosDaViewModel();
+            CarregarListagemQuandoAbrirATela();
         }
 
         private void CarregarListagemQuandoAbrirATela()
