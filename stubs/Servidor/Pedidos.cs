@@ -230,7 +230,7 @@ public static class Pedidos
             $"Cliente: {m["cliente"]?["razao_social"]} ({m["cliente"]?["nome_fantasia"]})  CNPJ/CPF: {m["cliente"]?["cnpj"]}",
             $"Endereço: {m["cliente"]?["rua"]}, {m["cliente"]?["numero"]} - {m["cliente"]?["bairro"]} - {m["cliente"]?["cidade"]}/{m["cliente"]?["sigla_estado"]}",
             $"Vendedor: {m["criador"]}   Contato: {m["contato_nome"]}   Tipo: {m["tipo_pedido"]}",
-            $"Condição de pagamento: {m["condicao_pagamento"]}   Transportadora: {m["transportadora"]?["nome"]}",
+            $"Condição de pagamento: {m["condicao_pagamento"]}   Transportadora: {(m["transportadora"] as JObject)?["nome"]}",
             "",
             "Código      Produto                                  Qtde      Preço     Subtotal",
         };
