@@ -30,7 +30,7 @@ namespace Aparelho
   segurar <alvo> [n]        toque longo
   digitar <alvo> <texto>    põe o texto no campo (DatePicker: aaaa-mm-dd; TimePicker: hh:mm; SearchView: QueryTextChange)
   confirmar <alvo>          tecla de ação do teclado no campo (SearchView: envia a pesquisa, QueryTextSubmit)
-  item <alvo> <n>           escolhe o item n (de 0) de lista, spinner, recycler, abas ou pager
+  item <alvo> <n>           escolhe o item n (de 0) de lista, spinner, recycler, abas, pager ou sugestões de um AutoCompleteTextView
   tocarnoitem <lista> <n> <alvo>   toca a view <alvo> dentro do item n (de 0) da lista ou recycler
   menu <id|título>          escolhe um item de menu (opções, toolbar, gaveta, popup); um item de pesquisa abre o seu
                             SearchView na barra; 'menu home' = botão de voltar da barra
@@ -352,6 +352,10 @@ namespace Aparelho
                     return () => pager.CurrentItem = n;
                 case AndroidX.ViewPager2.Widget.ViewPager2 pager2:
                     return () => pager2.CurrentItem = n;
+                case AutoCompleteTextView campo when campo.Adapter != null:
+                    // its drop-down list: the row tapped as a person picks a suggestion
+                    if (n >= campo.Adapter.Count) throw new ErroDeComando($"a lista de sugestões tem {campo.Adapter.Count} itens");
+                    return () => { campo.ShowDropDown(); campo.ListSelection = n; campo.PerformCompletion(); };
                 default:
                     throw new ErroDeComando($"{v.GetType().Name} não tem itens");
             }
