@@ -355,6 +355,10 @@ namespace Aparelho
                     return () => pager.CurrentItem = n;
                 case AndroidX.ViewPager2.Widget.ViewPager2 pager2:
                     return () => pager2.CurrentItem = n;
+                case AutoCompleteTextView campo when campo.Adapter != null:
+                    // its drop-down list: the row tapped as a person picks a suggestion
+                    if (n >= campo.Adapter.Count) throw new ErroDeComando($"a lista de sugestões tem {campo.Adapter.Count} itens");
+                    return () => { campo.ShowDropDown(); campo.ListSelection = n; campo.PerformCompletion(); };
                 default:
                     throw new ErroDeComando($"{v.GetType().Name} não tem itens");
             }
