@@ -84,6 +84,8 @@ namespace Android.Host
             MarcarThreadDaUi();
             // ReactiveUI's main thread scheduler (ObserveOn(RxApp.MainThreadScheduler)) is the UI loop, as on Android.
             ReactiveUI.RxApp.MainThreadScheduler = new System.Reactive.Concurrency.SynchronizationContextScheduler(ContextoDeSincronizacao, false);
+            // ReactiveUI's Android widget observation (a Bind to a TextView's Text hears TextChanged), as its Android build registers.
+            Splat.Locator.CurrentMutable.Register(() => new Widget.ObservacaoDeWidgets(), typeof(ReactiveUI.ICreatesObservableForProperty));
             AssemblyDoApp = app;
             PastaDeDados = pastaDeDados;
             var tipos = TiposDe(app);
