@@ -30,7 +30,7 @@ namespace Aparelho
   segurar <alvo> [n]        toque longo
   digitar <alvo> <texto>    põe o texto no campo (DatePicker: aaaa-mm-dd; TimePicker: hh:mm; SearchView: QueryTextChange)
   confirmar <alvo>          tecla de ação do teclado no campo (SearchView: envia a pesquisa, QueryTextSubmit)
-  item <alvo> <n>           escolhe o item n (de 0) de lista, spinner, recycler, abas ou pager
+  item <alvo> <n>           escolhe o item n (de 0) de lista, spinner, recycler, abas, pager ou das sugestões abertas de um campo
   tocarnoitem <lista> <n> <alvo>   toca a view <alvo> dentro do item n (de 0) da lista ou recycler
   menu <id|título>          escolhe um item de menu (opções, toolbar, gaveta, popup); um item de pesquisa abre o seu
                             SearchView na barra; 'menu home' = botão de voltar da barra
@@ -343,6 +343,9 @@ namespace Aparelho
                     if (holder == null) throw new ErroDeComando($"a lista tem {recycler.GetAdapter()?.ItemCount ?? 0} itens");
                     return () => holder.ItemView.PerformClick();
                 }
+                case AutoCompleteTextView sugestoes when sugestoes.IsPopupShowing && sugestoes.ListaSuspensa is ListView suspensa:
+                    if (n >= suspensa.Count) throw new ErroDeComando($"a lista de sugestões tem {suspensa.Count} itens");
+                    return () => suspensa.PerformItemClick(suspensa.GetChildAt(n), n, suspensa.GetItemIdAtPosition(n));
                 case Google.Android.Material.Tabs.TabLayout abas:
                 {
                     var aba = abas.GetTabAt(n) ?? throw new ErroDeComando($"há {abas.TabCount} abas");

@@ -99,6 +99,9 @@ namespace Aparelho
                     for (int i = 0; i < links.Count; i++) linhas.Add(recuoDaPagina + $"link #{i} \"{Curto(links[i].Texto)}\" -> {links[i].Url}");
                     return;
                 }
+                case AutoCompleteTextView sugestoes when sugestoes.IsPopupShowing && sugestoes.ListaSuspensa != null:
+                    Arvore(sugestoes.ListaSuspensa, filhos, linhas);   // its drop-down list, under it
+                    return;
                 case AdapterView _:
                 case RecyclerView _:
                 {
