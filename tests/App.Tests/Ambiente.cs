@@ -122,9 +122,10 @@ public sealed class Ambiente : IDisposable
         }
     }
 
-    /// <summary>Starts the device on the app's data folder, against the server.</summary>
-    public void IniciarAparelho() =>
-        _dispositivo = Iniciar(Programa("Dispositivo"), $"--dados \"{DadosAparelho}\" --api {Api} --s3 {Api[..^4]}" + (Midia != null ? $" --midia {Midia}" : ""), true);
+    /// <summary>Starts the device on the app's data folder, against the server; <paramref name="opcoes"/> are more of its
+    /// options (`--local lat,lon`, `--reiniciado`).</summary>
+    public void IniciarAparelho(string opcoes = null) =>
+        _dispositivo = Iniciar(Programa("Dispositivo"), $"--dados \"{DadosAparelho}\" --api {Api} --s3 {Api[..^4]}" + (Midia != null ? $" --midia {Midia}" : "") + (opcoes != null ? " " + opcoes : ""), true);
 
     /// <summary>From the welcome screen to the login screen, then the e-mail, the password, and "Entrar".</summary>
     public static string[] Login(string email, string senha) => new[] { "tocar tela_inicial_logar",

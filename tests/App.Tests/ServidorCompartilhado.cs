@@ -61,12 +61,12 @@ public sealed class ServidorCompartilhado
 
     /// <summary>A device started on a fresh copy of the user's logged-in data folder ("vendedor" or "admin"), on its
     /// list of orders; dispose it at the end of the test.</summary>
-    public async Task<Ambiente> Aparelho(string usuario, TimeSpan? limite = null)
+    public async Task<Ambiente> Aparelho(string usuario, TimeSpan? limite = null, string opcoes = null)
     {
         var modelo = await _modelos.GetOrAdd(usuario, u => new Lazy<Task<string>>(() => Logar(u))).Value;
         await Vagas.WaitAsync();
         var amb = new Ambiente(limite ?? TimeSpan.FromMinutes(2), Api, _servidor.Midia, ArquivoServidor, modelo, () => Vagas.Release());
-        amb.IniciarAparelho();
+        amb.IniciarAparelho(opcoes);
         return amb;
     }
 
@@ -99,7 +99,7 @@ public sealed class Compartilhado : IAsyncLifetime
     public async Task InitializeAsync() => _servidor = await ServidorCompartilhado.Obter();
     public Task DisposeAsync() => Task.CompletedTask;
 
-    public Task<Ambiente> Aparelho(string usuario, TimeSpan? limite = null) => _servidor.Aparelho(usuario, limite);
+    public Task<Ambiente> Aparelho(string usuario, TimeSpan? limite = null, string opcoes = null) => _servidor.Aparelho(usuario, limite, opcoes);
 }
 
 /// <summary>xunit's own test framework, with ServidorCompartilhado.Encerrar once every test of the assembly has run.</summary>
