@@ -86,8 +86,8 @@ public class AgendaTests : IClassFixture<Compartilhado>
         await amb.NaTela("EdicaoEvento");
     }
 
-    // Jobs 1 and 7: the seed's events under their days (today's, the route's weekly ones, the recurrence's), the overdue
-    // button adds the overdue one, the filter's "Último mês" leaves the list empty, the done tab shows its list.
+    // Jobs 1 and 7: the seed's events under their days (today's, the route's weekly ones, the recurrence's), the
+    // filter's "Último mês" leaves the list empty, the overdue button brings the overdue one, the done tab shows its list.
     [Fact(Timeout = Limite)]
     public async Task Lista_mostra_os_eventos_por_periodo_os_atrasados_e_a_aba_de_realizados()
     {
@@ -98,11 +98,11 @@ public class AgendaTests : IClassFixture<Compartilhado>
         Assert.Matches("#\\d+ [^\\n]*\"Roteiro Centro\"[^\\n]*\"Mercado Central\"", tela);
         Assert.DoesNotContain("\"Atacado Norte\"", tela);
 
+        await amb.Comandos("menu action_filtro_agenda", "tocar \"Último mês\"", "menu action_apply_filter_db", "esperar", "tela");
+        Assert.True(await amb.EsperarAte(() => amb.UltimaTela.Contains("\"Nenhum evento programado\"")), amb.Fim);
+
         await amb.Comandos("tocar button_inadimplencia", "esperar", "tela");
         Assert.Matches("#0 [^\\n]*\"Atacado Norte\"[^\\n]*\"Atrasado", amb.UltimaTela);
-
-        await amb.Comandos("menu action_filtro_agenda", "tocar \"Último mês\"", "menu action_apply_filter_db", "esperar", "tela");
-        Assert.Contains("\"Nenhum evento programado\"", amb.UltimaTela);
 
         await amb.Comandos("item tablayout_agenda_listagens 1", "esperar", "tela");
         Assert.Contains("*1 \"Realizados\"", amb.UltimaTela);
@@ -241,7 +241,8 @@ public class AgendaTests : IClassFixture<Compartilhado>
         var atendimento = Assert.Single(amb.NoAparelho<Atendimento>("select * from clientes_atendimento where id = ?", checkIn.AtendimentoId));
         Assert.Equal((101, 181), (atendimento.ClienteId, atendimento.EventoId.Value));
 
-        await amb.Comandos("voltar", "esperar", "tela");
+        await amb.Comandos("voltar", "esperar", "voltar", "esperar", "tela");
+        await amb.NaTela("ListagemAgenda");
         await Sincronizar(amb);
         Assert.True(await amb.EsperarAte(() => amb.NoAparelho<CheckIn>().Single().AtendimentoId >= 1000
             && NoServidor(amb, "clientes/checkins-checkouts/", "atendimento_id", amb.NoAparelho<CheckIn>().Single().AtendimentoId.ToString()) != null), amb.Fim);
