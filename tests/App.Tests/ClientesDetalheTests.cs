@@ -115,9 +115,9 @@ public class ClientesDetalheTests
         await amb.Comandos($"item rvAbaDados {amb.Posicao("Limites de crédito")}");
         await amb.NaTela("LimiteCreditoActivity");
 
-        // Seed: a limit of 500,00 and no open orders, so all of it is available.
+        // Seed: a limit of 500,00 and one order online (10 x 5,20), so 448,00 is available.
         var tela = amb.UltimaTela;
-        Assert.Contains("tvLabel TextView \"Limite disponível\" | tvTexto TextView \"R$ 500,00\"", tela);
+        Assert.Contains("tvLabel TextView \"Limite disponível\" | tvTexto TextView \"R$ 448,00\"", tela);
         Assert.Contains("tvLabel TextView \"Limite total\" | tvTexto TextView \"R$ 500,00\"", tela);
         Assert.Contains("tvNomeFantasia TextView \"Empório da Serra\"", tela);
         amb.SemQuebra();

@@ -74,6 +74,9 @@ public class PedidosTests : IClassFixture<Compartilhado>
         await amb.Comandos("tocar fabNovaTarefa", "tocar \"Selecione o cliente\"", "tela");
         await amb.Comandos($"item listView {amb.Posicao(MercadoCentral)}", "menu acao_menu_salvar", "esperar", "tela");
         await amb.NaTela("ListagemPedidosActivity");
+        // A new order leaves the list as it was (EdicaoPedido asks it for no refresh); the next opening shows it.
+        await amb.Comandos("voltar", "abrir", "esperar", "tela");
+        await amb.NaTela("ListagemPedidosActivity");
         Assert.Contains("Chip \"1\"", amb.UltimaTela);   // the unsent badge
 
         await amb.Comandos("tocar \"NÃO ENVIADOS\"", "esperar 1", "tela");
