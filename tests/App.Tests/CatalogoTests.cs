@@ -39,15 +39,6 @@ public class CatalogoTests : IClassFixture<Compartilhado>
         [Column("id")] public int Id { get; set; }
     }
 
-    /// <summary>The administrator's start screen (ListagemPedidosActivity, the new order list), where a sync also ends,
-    /// stops in its OnCreate (frame_container) until the order-list job mends it; any other stop fails the test.</summary>
-    static void SemQuebraForaDaListaDePedidos(Ambiente amb)
-    {
-        var outras = amb.Saida.Split("!!! o aplicativo parou").Skip(1).Select(p => p[..Math.Min(p.Length, 2000)])
-            .Where(p => !p.Contains("ListagemPedidosActivity.OnCreate") && !p.Contains("LifecycleRegistry.Sincronizar"));
-        Assert.True(!outras.Any(), "o aplicativo parou:\n" + amb.Fim);
-    }
-
     /// <summary>Side menu > Clientes > Mercado Central > "Criar pedido" > Produtos: the new order's catalogue.</summary>
     static async Task AbrirCatalogoDeUmNovoPedido(Ambiente amb)
     {
@@ -114,7 +105,7 @@ public class CatalogoTests : IClassFixture<Compartilhado>
             await amb.Comandos("menu catalogo_salvar", "esperar 1", "tela");
             await amb.NaTela("EdicaoPedido");
             Assert.Contains(amb.NoAparelho<Item>("select * from pedidos_itempedido"), i => i.ProdutoId == 205 && i.Quantidade == 2);
-            if (usuario == "admin") SemQuebraForaDaListaDePedidos(amb); else amb.SemQuebra();
+            amb.SemQuebra();
         }
     }
 
@@ -159,7 +150,7 @@ public class CatalogoTests : IClassFixture<Compartilhado>
             await amb.NaTela("DetalheImagens");
             Assert.Contains("pgr_imagens CustomViewPager (página 0)", amb.UltimaTela);
         }
-        SemQuebraForaDaListaDePedidos(amb);
+        amb.SemQuebra();
     }
 
     [Fact(Timeout = Limite)]
@@ -181,15 +172,13 @@ public class CatalogoTests : IClassFixture<Compartilhado>
             && p.GetProperty("tabela_id").GetInt32() == 40).Select(p => (decimal?)p.GetProperty("preco").GetDecimal()).FirstOrDefault();
         Assert.True(await amb.EsperarAte(() => Id() != null && Preco() == 11.90m), "produto não chegou ao servidor\n" + amb.Fim);
 
-        // The sync ends on the order list, which stops (see SemQuebraForaDaListaDePedidos): the launcher icon again.
-        await amb.Comandos("abrir", "esperar 1");
         await AbrirDoMenu(amb, "Produtos");
         await amb.Comandos($"item recyclerViewProdutos {amb.Posicao($"\"{codigo}\"")}", "menu BtnEditar", "digitar etxt_Preco[1] 10,90",
             "menu botao_salvar", "voltar", "tela");
         await amb.NaTela("ListagemDeProduto");
         await AbrirDoMenu(amb, "Sincronizar");
         Assert.True(await amb.EsperarAte(() => Preco() == 10.90m), $"preço no servidor: {Preco()}\n" + amb.Fim);
-        SemQuebraForaDaListaDePedidos(amb);
+        amb.SemQuebra();
     }
 
     [Fact(Timeout = Limite)]

@@ -121,7 +121,6 @@ public class ClientesTests : IClassFixture<Compartilhado>
     {
         using var amb = await _fix.Aparelho("admin");
         await amb.Comandos("tela");
-        var inicio = amb.Saida.Length;   // the administrator's order list, under the menu, is another job's (it stops on start)
         await AbrirClientes(amb);
         await amb.Comandos($"item listView {amb.Posicao("\"Mercado Central\"")}", "tocar floatingActionButton", "esperar 1", "tela");
         await amb.NaTela("ClienteActivity");
@@ -136,6 +135,6 @@ public class ClientesTests : IClassFixture<Compartilhado>
         await amb.Comandos($"tocarnoitem rvLista {amb.Posicao("component_rede")} TIE_text", "esperar 1", "tela");
         Assert.StartsWith("== ActivityComNavegacaoBase \"Rede\"", amb.UltimaTela);
         Assert.Matches("RadioButton \"Rede Paraná de Mercados\" \\[[^\n]*marcado", amb.UltimaTela);
-        Assert.DoesNotContain("o aplicativo parou", amb.Saida.Substring(inicio));
+        amb.SemQuebra();
     }
 }
