@@ -215,8 +215,8 @@ public class ContaTests : IClassFixture<Compartilhado>
         await amb.NaTela("ListagemPedidos2");
         Assert.True(await amb.EsperarAte(() => amb.UltimaTela.Contains("trial \"5 dias para o fim do seu período de testes\"")), amb.Fim);
 
-        await amb.Comandos("menu home", "tela");
-        await amb.Comandos($"item rv_menu_lista_de_itens {amb.Posicao("\"Gostei do teste, quero pagar!\"")}", "esperar", "tela");
+        // The toolbar notice opens the plan's alert screen.
+        await amb.Comandos("menu trial", "esperar", "tela");
         Assert.True(await amb.EsperarAte(() => amb.UltimaTela.StartsWith("== AlertaDeVencimentoActivity ==")), amb.Fim);   // no title
         Assert.Contains("diasRestantesTextView TextView \"5\"", amb.UltimaTela);
         Assert.Contains("tituloSeuPlanoVence TextView \"Seu plano vence em 5 dias\"", amb.UltimaTela);

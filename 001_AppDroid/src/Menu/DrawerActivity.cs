@@ -542,7 +542,7 @@ namespace App.Droid.Menu
                         _drawerLayout.OpenDrawer(GravityCompat.Start);
                     }
                     break;
-                case Resource.Id.alertaPlanosEPagamentosMenuItem:
+                case Resource.Id.trial:
                     AbrirActivityPlanosEPagamentos();
                     break;
             }
