@@ -349,8 +349,8 @@ namespace App.Droid.Clientes
                 }
                 CustomDialog dialog = new CustomDialog(this, TipoDialog.SimNao, string.Empty,
                 "Para cadastrar endereços adicionais você deve salvar o novo cliente");
-                dialog.FindViewById<Button>(Resource.Id.negativo).Text = "Cancelar";
-                dialog.FindViewById<Button>(Resource.Id.positivo).Text = "Salvar e continuar";
+                dialog.FindViewById<Button>(Resource.Id.btnDialogNao).Text = "Cancelar";
+                dialog.FindViewById<Button>(Resource.Id.btnDialogSim).Text = "Salvar e continuar";
                 dialog.Show();
                 dialog.BotaoClicado += (botao) =>
                 {
