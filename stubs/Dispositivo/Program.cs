@@ -343,9 +343,15 @@ namespace Aparelho
                     if (holder == null) throw new ErroDeComando($"a lista tem {recycler.GetAdapter()?.ItemCount ?? 0} itens");
                     return () => holder.ItemView.PerformClick();
                 }
-                case AutoCompleteTextView sugestoes when sugestoes.IsPopupShowing && sugestoes.ListaSuspensa is ListView suspensa:
-                    if (n >= suspensa.Count) throw new ErroDeComando($"a lista de sugestões tem {suspensa.Count} itens");
-                    return () => suspensa.PerformItemClick(suspensa.GetChildAt(n), n, suspensa.GetItemIdAtPosition(n));
+                case AutoCompleteTextView campo when campo.Adapter != null:
+                    // its drop-down list (opened first if it isn't showing): the row tapped as a person picks a suggestion
+                    if (n >= campo.Adapter.Count) throw new ErroDeComando($"a lista de sugestões tem {campo.Adapter.Count} itens");
+                    return () =>
+                    {
+                        if (!campo.IsPopupShowing) campo.ShowDropDown();
+                        var suspensa = campo.ListaSuspensa;
+                        suspensa.PerformItemClick(suspensa.GetChildAt(n), n, suspensa.GetItemIdAtPosition(n));
+                    };
                 case Google.Android.Material.Tabs.TabLayout abas:
                 {
                     var aba = abas.GetTabAt(n) ?? throw new ErroDeComando($"há {abas.TabCount} abas");
@@ -355,10 +361,6 @@ namespace Aparelho
                     return () => pager.CurrentItem = n;
                 case AndroidX.ViewPager2.Widget.ViewPager2 pager2:
                     return () => pager2.CurrentItem = n;
-                case AutoCompleteTextView campo when campo.Adapter != null:
-                    // its drop-down list: the row tapped as a person picks a suggestion
-                    if (n >= campo.Adapter.Count) throw new ErroDeComando($"a lista de sugestões tem {campo.Adapter.Count} itens");
-                    return () => { campo.ShowDropDown(); campo.ListSelection = n; campo.PerformCompletion(); };
                 default:
                     throw new ErroDeComando($"{v.GetType().Name} não tem itens");
             }
