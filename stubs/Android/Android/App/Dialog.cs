@@ -87,7 +87,7 @@ namespace Android.App
             IsShowing = true;
             cancelado = false;
             Window.Anexar(true);
-            Dispositivo.MostrarDialogo(this);
+            Dispositivo.MostrarDialogo(this, contexto);
             Dispositivo.Post(() =>
             {
                 aoMostrar?.OnShow(this);

@@ -248,10 +248,17 @@ namespace Android.Host
 
         #region Dialogs
 
-        /// <summary>The dialog on top (Dialog, AlertDialog, DialogFragment's dialog...), or null.</summary>
+        /// <summary>
+        /// The dialog on top of the activity on top (Dialog, AlertDialog, DialogFragment's dialog...), or null. A dialog
+        /// belongs to the window of its activity: one shown by an activity that another covers stays behind it.
+        /// </summary>
         public static object DialogoAtual
         {
-            get { lock (dialogos) return dialogos.LastOrDefault(); }
+            get
+            {
+                var topo = AtividadeAtual;
+                lock (dialogos) return dialogos.LastOrDefault(d => donos[d] == null || donos[d] == topo);
+            }
         }
 
         public static IReadOnlyList<object> Dialogos
@@ -259,18 +266,28 @@ namespace Android.Host
             get { lock (dialogos) return dialogos.ToList(); }
         }
 
-        public static void MostrarDialogo(object d)
+        static readonly Dictionary<object, Activity> donos = new Dictionary<object, Activity>();
+
+        /// <summary>Shows a dialog over the activity of its context (the one on top if the context is no activity's).</summary>
+        public static void MostrarDialogo(object d, Context contexto = null)
         {
+            while (contexto is ContextWrapper w && !(contexto is Activity)) contexto = w.BaseContext;
+            var dono = contexto as Activity ?? AtividadeAtual;
             lock (dialogos)
             {
                 dialogos.Remove(d);
                 dialogos.Add(d);
+                donos[d] = dono;
             }
         }
 
         public static void FecharDialogo(object d)
         {
-            lock (dialogos) dialogos.Remove(d);
+            lock (dialogos)
+            {
+                dialogos.Remove(d);
+                donos.Remove(d);
+            }
         }
 
         #endregion

@@ -61,7 +61,7 @@ namespace Android.Widget
             if (IsShowing || ContentView == null) return;
             Ancora = ancora;
             IsShowing = true;
-            Android.Host.Dispositivo.MostrarDialogo(this);
+            Android.Host.Dispositivo.MostrarDialogo(this, ancora?.Context);
             ContentView.AnexarAJanela(true);
         }
 

@@ -42,7 +42,7 @@ namespace AndroidX.AppCompat.Widget
         {
             if (Mostrando) return;
             Mostrando = true;
-            Android.Host.Dispositivo.MostrarDialogo(this);
+            Android.Host.Dispositivo.MostrarDialogo(this, contexto);
         }
 
         public void Dismiss()
