@@ -155,23 +155,29 @@ public class PedidosTests : IClassFixture<Compartilhado>
         await amb.NaTela("EdicaoItemPedido");
         await amb.Comandos("menu botao_salvar", "tela");
 
-        // AVE-01 (variation grid): size M too, then P • Preto and M • Vermelho: 2; M • Preto: 4; back up to the item.
-        await amb.Comandos($"tocarnoitem listagem {amb.Posicao("AVE-01")} gradeNome", "tocar \"M\"", "tela");
+        // AVE-01 (variation grid): sizes M and G too, then P • Preto and M • Vermelho: 2; M • Preto: 4; the other three: 1;
+        // back up to the item, which lists 5 of the 6 and "Ver mais" (ItensDeGradeAdicionadosActivity) all of them.
+        await amb.Comandos($"tocarnoitem listagem {amb.Posicao("AVE-01")} gradeNome", "tocar \"M\"", "tocar \"G\"", "tela");
         await amb.NaTela("EdicaoGradeV3Activity");
         await amb.Comandos($"item informacoesDaGradeAdapter {amb.Posicao("P • Preto")}", $"item informacoesDaGradeAdapter {amb.Posicao("M • Vermelho")}",
             "digitar quantidadeGrade 2", "tocar botaoConfirmarGrade", $"item informacoesDaGradeAdapter {amb.Posicao("M • Preto")}",
-            "digitar quantidadeGrade 4", "tocar botaoConfirmarGrade", "esperar 1", "menu home", "tela");
-        Assert.Contains("quantidadeGrade TextView \"8 UN\"", amb.UltimaTela);
-        await amb.Comandos("menu botao_salvar", "menu catalogo_salvar", "esperar", "menu acao_menu_salvar", "esperar", "tela");
+            "digitar quantidadeGrade 4", "tocar botaoConfirmarGrade", $"item informacoesDaGradeAdapter {amb.Posicao("P • Vermelho")}",
+            $"item informacoesDaGradeAdapter {amb.Posicao("G • Preto")}", $"item informacoesDaGradeAdapter {amb.Posicao("G • Vermelho")}",
+            "digitar quantidadeGrade 1", "tocar botaoConfirmarGrade", "esperar 1", "menu home", "tela");
+        Assert.Contains("quantidadeGrade TextView \"11 UN\"", amb.UltimaTela);
+        await amb.Comandos("tocar edicao_item_botao_painel_grade_ver_mais", "tela");
+        await amb.NaTela("ItensDeGradeAdicionadosActivity");
+        Assert.Contains("#5 item_nome TextView \"G • Vermelho\" | item_preco TextView \"R$ 39,90\" | item_quantidade TextView \"1\"", amb.UltimaTela);
+        await amb.Comandos("voltar", "menu botao_salvar", "menu catalogo_salvar", "esperar", "menu acao_menu_salvar", "esperar", "tela");
         await amb.NaTela("ListagemPedidos2");
 
         var itens = Itens(amb);
         var camiseta = Assert.Single(itens, i => i.Codigo == "CAM-01");
         Assert.Equal(11m, camiseta.Quantidade);
         Assert.Equal("230#232:3|230#233:3|230#234:0|231#232:0|231#233:0|231#234:5|", camiseta.Grade);
-        Assert.Equal(new[] { ("AVE-01-M-PR", 4m), ("AVE-01-M-VE", 2m), ("AVE-01-P-PR", 2m) },
+        Assert.Equal(new[] { ("AVE-01-G-PR", 1m), ("AVE-01-G-VE", 1m), ("AVE-01-M-PR", 4m), ("AVE-01-M-VE", 2m), ("AVE-01-P-PR", 2m), ("AVE-01-P-VE", 1m) },
             itens.Where(i => i.AgregadorId == 220).Select(i => (i.Codigo, i.Quantidade)).OrderBy(i => i.Codigo));
-        Assert.Equal(29.9m * 11 + 39.9m * 8, Assert.Single(amb.NoAparelho<Pedido>("select * from pedidos_pedido")).Total);
+        Assert.Equal(29.9m * 11 + 39.9m * 11, Assert.Single(amb.NoAparelho<Pedido>("select * from pedidos_pedido")).Total);
         amb.SemQuebra();
     }
 }
