@@ -19,8 +19,7 @@ public class AgendaTests : IClassFixture<Compartilhado>
     {
         var amb = await aparelho;
         await amb.NaTela("ListagemPedidos2");
-        await amb.Comandos("menu home", "tela");
-        await amb.Comandos($"item rv_menu_lista_de_itens {amb.Posicao("\"Agenda\"")}", "esperar", "tela");
+        await amb.DoMenu("Agenda");
         await amb.NaTela("ListagemAgenda");
         return amb;
     }
@@ -29,11 +28,7 @@ public class AgendaTests : IClassFixture<Compartilhado>
     static async Task<Ambiente> NaAgendaPropria(string opcoes = null) =>
         await NaAgenda((await ServidorCompartilhado.Obter("agenda")).Aparelho("vendedor", opcoes: opcoes));
 
-    static async Task Sincronizar(Ambiente amb)
-    {
-        await amb.Comandos("menu home", "tela");
-        await amb.Comandos($"item rv_menu_lista_de_itens {amb.Posicao("\"Sincronizar\"")}", "esperar", "tela");
-    }
+    static Task Sincronizar(Ambiente amb) => amb.DoMenu("Sincronizar");
 
     [Table("agenda_evento")]
     class Evento
@@ -202,8 +197,7 @@ public class AgendaTests : IClassFixture<Compartilhado>
         Assert.Matches("recyclerViewListaAgenda RecyclerView\\n\\s+#0 [^\\n]*\"Quitanda do João\"[^\\n]*\"Cliente sem estoque para comprar\"", amb.UltimaTela);
 
         // A visit of the customer's own: Clientes > Mercado Central > Registrar Atendimento > Salvar.
-        await amb.Comandos("menu home", "tela");
-        await amb.Comandos($"item rv_menu_lista_de_itens {amb.Posicao("\"Clientes\"")}", "esperar", "tela");
+        await amb.DoMenu("Clientes");
         await amb.Comandos($"item listView {amb.Posicao("\"Mercado Central\"")}", "esperar", "tocar registrarAtendimentoView", "esperar", "tela");
         await amb.NaTela("EdicaoAtendimento");
         await amb.Comandos("digitar detalhes/0 Conferiu o estoque", "menu menu_salvar", "esperar", "tela");
@@ -253,15 +247,15 @@ public class AgendaTests : IClassFixture<Compartilhado>
     }
 
     // Job 6: the reminder comes an hour before the event (NotificacoesDaAgenda), set when the event is saved and only
-    // while that is more than an hour away; an event 61 minutes ahead is due within a minute. After a reboot the boot
+    // while that is more than an hour away; an event 62 minutes ahead is due within two. After a reboot the boot
     // receiver sets it again, AlarmReceiver shows the notification, and a tap opens what its PendingIntent names
     // (LaunchScreen, which goes on to the order list).
-    [Fact(Timeout = 200_000)]
+    [Fact(Timeout = 260_000)]
     public async Task Lembrete_do_evento_notifica_depois_de_reiniciar_e_o_toque_abre_o_app()
     {
         if (DateTime.Now.Second > 30) await Task.Delay((61 - DateTime.Now.Second) * 1000);
-        using var amb = await NaAgenda(_fix.Aparelho("vendedor", TimeSpan.FromSeconds(190)));
-        var quando = DateTime.Now.AddMinutes(61);
+        using var amb = await NaAgenda(_fix.Aparelho("vendedor", TimeSpan.FromSeconds(250)));
+        var quando = DateTime.Now.AddMinutes(62);
         quando = quando.Date.AddHours(quando.Hour).AddMinutes(quando.Minute);
 
         await amb.Comandos("tocar fabNovaTarefa", "esperar", "tela");
@@ -271,9 +265,10 @@ public class AgendaTests : IClassFixture<Compartilhado>
         await amb.NaTela("ListagemAgenda");
         await amb.Sair();
 
+        var reinicio = amb.Saida.Length;   // the notification must come from the alarm the boot receiver sets again
         amb.IniciarAparelho("--reiniciado");
         var aviso = $"Visitar Atacado Norte às {quando:HH:mm}";
-        Assert.True(await amb.EsperarAte(() => amb.Saida.Contains("» Notificação: Peltaro — Atividades pendentes [" + aviso)), amb.Fim);
+        Assert.True(await amb.EsperarAte(() => amb.Saida[reinicio..].Contains("» Notificação: Peltaro — Atividades pendentes [" + aviso)), amb.Fim);
         await amb.Comandos("notificacao 0", "esperar", "tela");
         await amb.NaTela("ListagemPedidos2");
         amb.SemQuebra();

@@ -174,6 +174,13 @@ public sealed class Ambiente : IDisposable
         return UltimaTela;
     }
 
+    /// <summary>Opens the side menu (the bar's home button) and picks the item with that title, then waits.</summary>
+    public async Task DoMenu(string titulo)
+    {
+        await Comandos("menu home", "tela");
+        await Comandos($"item rv_menu_lista_de_itens {Posicao($"\"{titulo}\"")}", "esperar", "tela");
+    }
+
     /// <summary>Asserts that the screen becomes the activity's, no dialog on it.</summary>
     public async Task NaTela(string atividade)
     {

@@ -47,11 +47,7 @@ public class CatalogoTests : IClassFixture<Compartilhado>
         await amb.NaTela("CatalogoProdutos");
     }
 
-    static async Task AbrirDoMenu(Ambiente amb, string titulo)
-    {
-        await amb.Comandos("menu home", "tela");
-        await amb.Comandos($"item rv_menu_lista_de_itens {amb.Posicao($"\"{titulo}\"")}", "esperar 1", "tela");
-    }
+    static Task AbrirDoMenu(Ambiente amb, string titulo) => amb.DoMenu(titulo);
 
     [Fact(Timeout = Limite)]
     public async Task Representadas_abrem_os_produtos_da_escolhida_e_a_pesquisa_filtra()

@@ -25,16 +25,11 @@ public class ClientesTests : IClassFixture<Compartilhado>
 
     static async Task AbrirClientes(Ambiente amb)
     {
-        await amb.Comandos("menu home", "tela");
-        await amb.Comandos($"item rv_menu_lista_de_itens {amb.Posicao("\"Clientes\"")}", "tela");
+        await amb.DoMenu("Clientes");
         await amb.NaTela("ListagemClientes");
     }
 
-    static async Task Sincronizar(Ambiente amb)
-    {
-        await amb.Comandos("menu home", "tela");
-        await amb.Comandos($"item rv_menu_lista_de_itens {amb.Posicao("\"Sincronizar\"")}", "esperar", "tela");
-    }
+    static Task Sincronizar(Ambiente amb) => amb.DoMenu("Sincronizar");
 
     [Fact(Timeout = Limite)]
     public async Task Lista_mostra_o_bloqueado_e_pesquisa_por_nome_e_por_cnpj()

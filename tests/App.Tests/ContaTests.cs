@@ -88,8 +88,7 @@ public class ContaTests : IClassFixture<Compartilhado>
         string[] Tocar(string alvo, int vezes) => Enumerable.Repeat("tocar " + alvo, vezes).ToArray();
         async Task AbrirOpcoes()
         {
-            await amb.Comandos("menu home", "tela");
-            await amb.Comandos($"item rv_menu_lista_de_itens {amb.Posicao("\"Opções\"")}", "tela");
+            await amb.DoMenu("Opções");
             await amb.NaTela("Opcoes");
         }
 
@@ -152,8 +151,7 @@ public class ContaTests : IClassFixture<Compartilhado>
     {
         using var amb = await (await ServidorCompartilhado.Obter("conta")).Aparelho("vendedor");
         await EnviarPedido(amb, 3);
-        await amb.Comandos("menu home", "tela");
-        await amb.Comandos($"item rv_menu_lista_de_itens {amb.Posicao("\"Relatórios e comissões\"")}", "tela");
+        await amb.DoMenu("Relatórios e comissões");
         await amb.NaTela("Relatorios");
         var tela = amb.UltimaTela;
         await amb.Comandos($"item relatorioRecyclerView {amb.Posicao("\"Relatório de vendas\"")}",

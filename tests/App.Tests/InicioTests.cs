@@ -84,15 +84,13 @@ public class InicioTests
         (await amb.Http.SendAsync(put)).EnsureSuccessStatusCode();
 
         // The rep renames another one on the phone: side menu > Clientes > the customer > edit > save, back to the list.
-        await amb.Comandos("menu home", "tela");
-        await amb.Comandos($"item rv_menu_lista_de_itens {amb.Posicao("\"Clientes\"")}", "tela");
+        await amb.DoMenu("Clientes");
         await amb.Comandos($"item listView {amb.Posicao("\"Mercado Central\"")}", "tocar floatingActionButton",
             "digitar inputNomeFantasia Mercado Centro", "menu botao_salvar", "voltar", "tela");
         await amb.NaTela("ListagemClientes");
 
         // The side menu's "Sincronizar".
-        await amb.Comandos("menu home", "tela");
-        await amb.Comandos($"item rv_menu_lista_de_itens {amb.Posicao("\"Sincronizar\"")}", "esperar", "tela");
+        await amb.DoMenu("Sincronizar");
 
         bool Chegou() => ClientesNoAparelho(amb).Any(c => c.Id == 101 && c.NomeFantasia == "Empório Novo");
         Assert.True(await amb.EsperarAte(() => Chegou() && NoServidor(amb, 100) == "Mercado Centro"),
