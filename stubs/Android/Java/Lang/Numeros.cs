@@ -3,16 +3,11 @@ using System;
 
 namespace Java.Lang
 {
-    public abstract class Number : Object, IConvertible
+    /// <summary>A boxed value: Xamarin's boxes are IConvertible, so Convert.ToBoolean(obj), Convert.ToInt32(obj)... read it.</summary>
+    public abstract class Caixa : Object, IConvertible
     {
-        public abstract int IntValue();
-        public abstract long LongValue();
-        public abstract double DoubleValue();
-        public virtual float FloatValue() => (float)DoubleValue();
+        protected abstract IConvertible V { get; }
 
-        IConvertible V => this is Integer ? IntValue() : this is Long ? LongValue() : this is Float ? FloatValue() : (IConvertible)DoubleValue();
-
-        // Xamarin's boxes are IConvertible: Convert.ToBoolean(obj), Convert.ToInt32(obj)... read the boxed value.
         TypeCode IConvertible.GetTypeCode() => V.GetTypeCode();
         bool IConvertible.ToBoolean(IFormatProvider p) => V.ToBoolean(p);
         byte IConvertible.ToByte(IFormatProvider p) => V.ToByte(p);
@@ -30,6 +25,16 @@ namespace Java.Lang
         ushort IConvertible.ToUInt16(IFormatProvider p) => V.ToUInt16(p);
         uint IConvertible.ToUInt32(IFormatProvider p) => V.ToUInt32(p);
         ulong IConvertible.ToUInt64(IFormatProvider p) => V.ToUInt64(p);
+    }
+
+    public abstract class Number : Caixa
+    {
+        public abstract int IntValue();
+        public abstract long LongValue();
+        public abstract double DoubleValue();
+        public virtual float FloatValue() => (float)DoubleValue();
+
+        protected override IConvertible V => this is Integer ? IntValue() : this is Long ? LongValue() : this is Float ? FloatValue() : (IConvertible)DoubleValue();
     }
 
     public sealed class Integer : Number
@@ -85,29 +90,10 @@ namespace Java.Lang
         public override int GetHashCode() => valor.GetHashCode();
     }
 
-    public sealed class Boolean : Object, IConvertible
+    public sealed class Boolean : Caixa
     {
         readonly bool valor;
-        IConvertible V => valor;
-
-        // Xamarin's boxes are IConvertible: Convert.ToBoolean(obj), Convert.ToInt32(obj)... read the boxed value.
-        TypeCode IConvertible.GetTypeCode() => V.GetTypeCode();
-        bool IConvertible.ToBoolean(IFormatProvider p) => V.ToBoolean(p);
-        byte IConvertible.ToByte(IFormatProvider p) => V.ToByte(p);
-        char IConvertible.ToChar(IFormatProvider p) => V.ToChar(p);
-        DateTime IConvertible.ToDateTime(IFormatProvider p) => V.ToDateTime(p);
-        decimal IConvertible.ToDecimal(IFormatProvider p) => V.ToDecimal(p);
-        double IConvertible.ToDouble(IFormatProvider p) => V.ToDouble(p);
-        short IConvertible.ToInt16(IFormatProvider p) => V.ToInt16(p);
-        int IConvertible.ToInt32(IFormatProvider p) => V.ToInt32(p);
-        long IConvertible.ToInt64(IFormatProvider p) => V.ToInt64(p);
-        sbyte IConvertible.ToSByte(IFormatProvider p) => V.ToSByte(p);
-        float IConvertible.ToSingle(IFormatProvider p) => V.ToSingle(p);
-        string IConvertible.ToString(IFormatProvider p) => V.ToString(p);
-        object IConvertible.ToType(Type t, IFormatProvider p) => V.ToType(t, p);
-        ushort IConvertible.ToUInt16(IFormatProvider p) => V.ToUInt16(p);
-        uint IConvertible.ToUInt32(IFormatProvider p) => V.ToUInt32(p);
-        ulong IConvertible.ToUInt64(IFormatProvider p) => V.ToUInt64(p);
+        protected override IConvertible V => valor;
 
         public Boolean(bool valor) { this.valor = valor; }
         public static Boolean True { get; } = new Boolean(true);
