@@ -1,7 +1,7 @@
 // Account, options, reports and news, as a user walks them on the device: sign-up, the company choice at login,
 // Opções (sandbox, internal settings, problem report, logout), Relatórios and the indicators, Novidades, the expiry
-// alert, a blocked company or user, and the links handed to other apps. Tests that log in fresh or change what the
-// server decides run on a server of their own.
+// alert, a blocked company or user, the update item of an outdated app, and the links handed to other apps. Tests
+// that log in fresh or change what the server decides run on a server of their own.
 using System.Globalization;
 using System.Net.Http.Headers;
 using System.Text;
@@ -267,6 +267,28 @@ public class ContaTests : IClassFixture<Compartilhado>
         Directory.CreateDirectory(para);
         foreach (var f in Directory.GetFiles(de)) File.Copy(f, Path.Combine(para, Path.GetFileName(f)));
         foreach (var d in Directory.GetDirectories(de)) Copiar(d, Path.Combine(para, Path.GetFileName(d)));
+    }
+
+    [Fact(Timeout = Limite)]
+    public async Task Versao_minima_acima_da_do_aparelho_mostra_a_recomendada_e_atualizar_abre_a_loja()
+    {
+        // The office asks for version 2 at least and recommends 3; the phone runs 1 (the manifest's).
+        var dados = JsonNode.Parse(File.ReadAllText((await ServidorCompartilhado.Obter()).ArquivoServidor));
+        var versao = dados["empresas"][0]["tabelas"]["controle-versao-mobile/"][0];
+        versao["android_versao_minima"] = "2";
+        versao["android_versao_recomendada"] = "3";
+        using var amb = new Ambiente(TimeSpan.FromMilliseconds(Limite - 10_000));
+        File.WriteAllText(amb.ArquivoServidor, dados.ToJsonString());
+        await amb.IniciarServidor();
+        amb.IniciarAparelho();
+        await amb.Comandos(Ambiente.Login("vendedor@exemplo.com.br", "vendas123"));
+        await amb.NaTela("ListagemPedidos2");
+
+        await amb.Comandos("menu home", "tela");
+        Assert.Contains("item_menu_lista_titulo TextView \"Atualizar aplicativo\" | item_menu_lista_descricao TextView \"3\"", amb.UltimaTela);
+        await amb.Comandos($"item rv_menu_lista_de_itens {amb.Posicao("\"Atualizar aplicativo\"")}", "esperar");
+        Assert.Contains("» [Loja] abrir market://details?id=app.droid", amb.Saida);
+        amb.SemQuebra();
     }
 
     [Fact(Timeout = Limite)]

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using Android.Content;
 using AndroidX.AppCompat.App;
 using AndroidX.Core.View;
 using AndroidX.DrawerLayout.Widget;
@@ -31,7 +32,6 @@ namespace App.Droid.Menu.Refactory
         /// Starts closed each time the menu is built.
         /// </summary>
         private bool _exibeEmpresas = false;
-        private string _urlAtualizacaoDoApp;
 
         public MenuAplicativoRefactory(
             AppCompatActivity activity,
@@ -175,9 +175,9 @@ namespace App.Droid.Menu.Refactory
             SincronizacaoFragment.ApresentarModoLogarESincronizar(_activity, colaborador);
         }
 
-        public void ConfigurarAtualizarApp(bool deveAtualizarOApp, string urlGooglePlay)
+        public void ConfigurarAtualizarApp(bool deveAtualizarOApp, string versaoRecomendada)
         {
-            _urlAtualizacaoDoApp = urlGooglePlay;
+            _menuListView.AtualizarDescricao(Resource.Id.item_menu_atualizar_aplicativo, versaoRecomendada);
             _menuListView.ExibirOuOcultarItems(Resource.Id.item_menu_atualizar_aplicativo, deveAtualizarOApp);
         }
 
@@ -188,11 +188,15 @@ namespace App.Droid.Menu.Refactory
 
         private void AbrirAtualizacaoDoApp()
         {
-            if (string.IsNullOrWhiteSpace(_urlAtualizacaoDoApp))
-                return;
-
             _drawerLayout?.CloseDrawer(GravityCompat.Start);
-            _activity.StartActivity(UtilsAndroid.CriarAberturaUrl(_urlAtualizacaoDoApp));
+            try
+            {
+                _activity.StartActivity(UtilsAndroid.CriarAberturaUrl("market://details?id=" + _activity.PackageName));
+            }
+            catch (ActivityNotFoundException)
+            {
+                _activity.StartActivity(UtilsAndroid.CriarAberturaUrl("https://play.google.com/store/apps/details?id=" + _activity.PackageName));
+            }
         }
     }
 }
