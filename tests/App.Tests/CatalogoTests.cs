@@ -155,6 +155,7 @@ public class CatalogoTests : IClassFixture<Compartilhado>
         using var amb = await fix.Aparelho("admin");
         var codigo = "CHA-" + Random.Shared.Next(1000, 9999);
         await AbrirDoMenu(amb, "Produtos");
+        Assert.Single(Regex.Matches(amb.UltimaTela, "fabNovaTarefa FloatingActionButton"));
         await amb.Comandos("tocar fabNovaTarefa", "menu botao_salvar", "tela");
         Assert.Contains("etxtNome EditText \"\" (erro: Este campo é obrigatório.)", amb.UltimaTela);
 
