@@ -85,7 +85,7 @@ public static class Pedidos
                     return Recusa("ProdutosSemEstoqueNecessarioException", "Há produtos sem estoque suficiente para o pedido.", new JObject { ["produtos_sem_estoque"] = semEstoque });
             }
 
-            var total = itens.Sum(i => Dec(i["ItemQuantidade"]) * Dec(i["ItemPrecoFinal"]));
+            var total = itens.Sum(i => TotalDoItem(i, produtos[i])) + Dec(p["ValorFrete"]);
             var condicao = Armazem.Linha(empresa, "condicoes_pagamento/", (int?)p["CondicaoPagamentoID"] ?? 0);
             var limite = empresa["limites_credito"]?.Children<JObject>().FirstOrDefault(l => (int)l["cliente_id"] == (int)cliente["id"]);
             if (status == Concluido && condicao != null && ((bool?)condicao["considerar_limite_credito"] ?? false) && limite != null)
@@ -138,6 +138,7 @@ public static class Pedidos
                 {
                     ["id"] = armazem.NovoId(), ["pedido_id"] = id, ["empresa_id"] = conta.EmpresaId, ["ordem"] = ordem++, ["excluido"] = false,
                     ["produto_id"] = produto["id"], ["quantidade"] = Dec(item["ItemQuantidade"]), ["preco_final"] = Dec(item["ItemPrecoFinal"]),
+                    ["descontos_integracao"] = string.Join("|", (item["ItemListaDescontos"] as JArray ?? new JArray()).Select(d => Dec(d).ToString("G29", Inv))),
                     ["cotacao_moeda"] = Dec(item["ItemCotacaoMoeda"]), ["tabela_preco_id"] = (int?)item["ItemTabelaPrecoId"] ?? 0,
                     ["st"] = item["ItemST"], ["configuracao_icms_st_id"] = item["ItemConfiguracaoICMSSTID"],
                     ["informacoes_adicionais"] = item["ItemInformacoesAdicionais"], ["quantidade_grade_string"] = item["ItemQtdGradeString"],
@@ -173,6 +174,18 @@ public static class Pedidos
             armazem.Salvar();
             return Respostas.Json(new JObject { ["id"] = id, ["numero"] = numero });
         }
+    }
+
+    /// <summary>
+    /// The item's total as the phone works it out: the price plus the unit IPI (an amount for type "V", else a percentage
+    /// of the price) plus the ST (a percentage of price, IPI and unit freight), times the quantity, rounded to cents.
+    /// </summary>
+    static decimal TotalDoItem(JObject item, JObject produto)
+    {
+        var preco = Dec(item["ItemPrecoFinal"]);
+        var ipi = (string)produto["tipo_ipi"] == "V" ? Dec(produto["ipi"]) : preco * Dec(produto["ipi"]) / 100;
+        var st = (preco + ipi + Dec(item["ItemValorFreteUnitario"])) * Dec(item["ItemST"]) / 100;
+        return Math.Round((preco + ipi + st) * Dec(item["ItemQuantidade"]), 2, MidpointRounding.AwayFromZero);
     }
 
     /// <summary>

@@ -72,13 +72,18 @@ public class PedidosEnvioTests : IClassFixture<Compartilhado>
     [Fact]
     public async Task Orcamento_Pedido_EnviarOnline_E_EnviarTodos_NumeradosPeloServidor()
     {
-        using var amb = await fix.Aparelho("vendedor", TimeSpan.FromMinutes(3));
-        // a budget saved, reopened, made an order and sent online from its menu
-        await amb.Comandos(NovoPedido(0).Append("menu acao_menu_salvar").Append("tela").ToArray());
+        using var amb = await fix.Aparelho("vendedor", TimeSpan.FromMinutes(4));
+        // a budget of Café torrado 500 g (IPI 5%, ST 8.5%) saved, reopened, given the rep's 3%, made an order and sent
+        // online from its menu: 18.90, policy 5% -> 17.96, rep 3% -> 17.42; with IPI and ST 17.42 x 1.05 x 1.085 = 19.85
+        await amb.Comandos(NovoPedido(4).Append("menu acao_menu_salvar").Append("tela").ToArray());
         await amb.Comandos($"item list_view {amb.Posicao("\"Orçamento\"")}");
         await Condicao(amb, "À vista");
+        await amb.Comandos("tocar edicaoPedidosEditarDescontoEAcrescimosButton", "tocar descontosDoVendedor", "digitar valor 3", "menu salvar");
         await amb.Comandos("menu acao_menu_gerar_pedido", "botao positivo", "menu acao_menu_enviar_online");
         await amb.NaTela("ModoVisualizacaoPedido");
+        const string Total = "tv_valor_total_pedido TextView \"19,85\"", Preco = "ValorTotalItemPedido TextView \"R$ 17,42\"";
+        Assert.Contains(Total, amb.UltimaTela);
+        Assert.Contains(Preco, amb.UltimaTela);
         await amb.Comandos("voltar");
         // two more orders left unsent, then "Enviar todos" from the NÃO ENVIADOS tab
         for (var i = 0; i < 2; i++)
@@ -102,6 +107,17 @@ public class PedidosEnvioTests : IClassFixture<Compartilhado>
             Assert.Equal(online.GetProperty("numero").GetInt32(), p.NumeroOnline);
         }
         Assert.Equal(3, noAparelho.Select(p => p.NumeroOnline).Distinct().Count());
+
+        // the next sync brings the first order back from the server as it was sent: same total and item price
+        var enviado = noAparelho.MinBy(p => p.Id);
+        await amb.DoMenu("Sincronizar");
+        Assert.True(await amb.EsperarAte(() => amb.NoAparelho<Pedido>("select * from pedidos_pedidoonline where id = ?", enviado.IdOnline).Count == 1), amb.Fim);
+        await amb.Comandos("tocar \"TODOS\"", "esperar 1", "tela");
+        Assert.Matches($"Pedido #{enviado.NumeroOnline}\"[^\n]*Valor TextView \"19,85\"", amb.UltimaTela);
+        await amb.Comandos($"item list_view {amb.Posicao($"Pedido #{enviado.NumeroOnline}\"")}", "esperar", "tela");
+        await amb.NaTela("ModoVisualizacaoPedido");
+        Assert.Contains(Total, amb.UltimaTela);
+        Assert.Contains(Preco, amb.UltimaTela);
         amb.SemQuebra();
     }
 
