@@ -52,6 +52,7 @@ namespace Android.OS
         {
             public ValorDoBundle(object valor) { Valor = valor; }
             public object Valor { get; }
+            public override Java.Lang.Class Class => Java.Lang.Class.FromType(Valor.GetType());
             public override string ToString() => Valor is System.Collections.IEnumerable e && !(Valor is string)
                 ? "[" + string.Join(", ", e.Cast<object>()) + "]" : Valor.ToString();
         }

@@ -1,4 +1,4 @@
-// Stand-in for Java.Lang.Class (Mono.Android): the Java class of a managed type, named after it.
+// Stand-in for Java.Lang.Class (Mono.Android): the Java class of a managed type, named after it (an int[]'s canonical name as Java's).
 using System;
 
 namespace Java.Lang
@@ -12,7 +12,7 @@ namespace Java.Lang
 
         public string Name => Tipo.FullName;
         public string SimpleName => Tipo.Name;
-        public string CanonicalName => Tipo.FullName;
+        public string CanonicalName => Tipo == typeof(int[]) ? "int[]" : Tipo.FullName;
 
         public static Class FromType(Type type) => new Class(type ?? throw new ArgumentNullException(nameof(type)));
 

@@ -25,7 +25,7 @@ namespace Java.Lang
 
         public bool IsDisposed { get; private set; }
 
-        public Class Class => Class.FromType(GetType());
+        public virtual Class Class => Class.FromType(GetType());
 
         public void Dispose()
         {
