@@ -38,7 +38,7 @@ namespace Aparelho
   botao <positivo|negativo|neutro|texto>   aperta um botão do diálogo aberto
   voltar                    tecla voltar (com um SearchView aberto na barra, fecha-o)
   tela                      mostra a tela inteira
-  esperar [segundos]        roda o aplicativo até ficar ocioso (até 30 s); com segundos, roda esse tempo todo
+  esperar [segundos]        roda o aplicativo até ficar ocioso (até 30 s); com segundos, roda esse tempo todo e depois até ficar ocioso
   notificacao [n]           lista as notificações; com n (de 0), toca nela (abre o que ela indica)
   abrir                     abre o aplicativo pelo ícone (se não houver tela dele aberta)
   link <n|texto>            segue o link n (de 0) ou com o texto da página web da tela
@@ -126,8 +126,9 @@ namespace Aparelho
                     Console.WriteLine("? " + e.Message);
                     continue;
                 }
-                // A pause (esperar <s>) keeps the loop going the whole time, for work the app runs off the loop to come back.
-                Rodar(() => { if (pausa) Dispositivo.RodarAte(() => false, limite); else RodarAteQuieto(tela, limite); });
+                // A pause (esperar <s>) keeps the loop going the whole time, for work the app runs off the loop to come back;
+                // then, as after any command, until idle.
+                Rodar(() => { if (pausa) Dispositivo.RodarAte(() => false, limite); RodarAteQuieto(tela, pausa ? limitePadrao : limite); });
                 tela.Mostrar(comando == "tela");
             }
             return quebrou ? 1 : 0;
@@ -235,8 +236,8 @@ namespace Aparelho
                 case "link":
                     return Sistema.Link(resto);
                 case "esperar":
-                    pausa = args.Length > 0;
-                    limite = TimeSpan.FromSeconds(pausa ? Numero(args[0]) : 30);
+                    pausa = alvo.Length > 0;
+                    limite = TimeSpan.FromSeconds(pausa ? Numero(alvo) : 30);
                     return null;
                 default:
                     throw new ErroDeComando($"comando desconhecido '{comando}' ('ajuda' lista os comandos)");
