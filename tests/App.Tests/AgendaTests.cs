@@ -196,13 +196,15 @@ public class AgendaTests : IClassFixture<Compartilhado>
         await amb.Comandos("voltar", "esperar", "item tablayout_agenda_listagens 1", "esperar", "tela");
         Assert.Matches("recyclerViewListaAgenda RecyclerView\\n\\s+#0 [^\\n]*\"Quitanda do João\"[^\\n]*\"Cliente sem estoque para comprar\"", amb.UltimaTela);
 
-        // A visit of the customer's own: Clientes > Mercado Central > Registrar Atendimento > Salvar.
+        // A visit of the customer's own: Clientes > Mercado Central > Registrar Atendimento > Salvar; its Atendimentos tab
+        // lists that visit alone, not the Quitanda's.
         await amb.DoMenu("Clientes");
         await amb.Comandos($"item listView {amb.Posicao("\"Mercado Central\"")}", "esperar", "tocar registrarAtendimentoView", "esperar", "tela");
         await amb.NaTela("EdicaoAtendimento");
         await amb.Comandos("digitar detalhes/0 Conferiu o estoque", "menu menu_salvar", "esperar", "tela");
         await amb.NaTela("DetalheCliente");
         Assert.Contains("*2 \"Atendimentos\"", amb.UltimaTela);
+        Assert.Matches("recyclerViewListaAgenda RecyclerView\\n\\s+#0 [^\\n]*\"Conferiu o estoque\"\\n(?!\\s+#1 )", amb.UltimaTela);
         var visita = Assert.Single(amb.NoAparelho<Atendimento>("select * from clientes_atendimento where cliente_id = 100"));
         Assert.Equal("Conferiu o estoque", visita.Descricao);
 
