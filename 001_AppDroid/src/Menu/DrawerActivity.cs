@@ -404,7 +404,7 @@ namespace App.Droid.Menu
             AbrirTelaDoItemSelecionado(route);
         }
 
-        private void AbrirPlayStore()
+        internal void AbrirPlayStore()
         {
             try
             {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Android.Content;
 using AndroidX.AppCompat.App;
 using AndroidX.Core.View;
 using AndroidX.DrawerLayout.Widget;
@@ -189,14 +188,7 @@ namespace App.Droid.Menu.Refactory
         private void AbrirAtualizacaoDoApp()
         {
             _drawerLayout?.CloseDrawer(GravityCompat.Start);
-            try
-            {
-                _activity.StartActivity(UtilsAndroid.CriarAberturaUrl("market://details?id=" + _activity.PackageName));
-            }
-            catch (ActivityNotFoundException)
-            {
-                _activity.StartActivity(UtilsAndroid.CriarAberturaUrl("https://play.google.com/store/apps/details?id=" + _activity.PackageName));
-            }
+            ((DrawerActivity)_activity).AbrirPlayStore();
         }
     }
 }
