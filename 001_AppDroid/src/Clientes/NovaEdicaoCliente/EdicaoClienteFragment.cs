@@ -7,6 +7,7 @@ using AndroidX.Lifecycle;
 using AndroidX.Navigation;
 using AndroidX.RecyclerView.Widget;
 using App.Droid.Clientes.NovaEdicaoCliente.Models;
+using App.Droid.Clientes.NovaEdicaoCliente.Mappers.Gravacao;
 using App.Droid.Clientes.NovaEdicaoCliente.Seletores;
 using App.Droid.Extensions;
 using App.Droid.Utils;
@@ -418,10 +419,9 @@ namespace App.Droid.Clientes.NovaEdicaoCliente
         
         private void SalvarRegistro()
         {
-            _adapter.RecuperarItens().ForEach(it =>
-            {
-                Android.Util.Log.Debug(">>>", it.Texto ?? string.Empty);
-            });
+            var formState = _adapter.RecuperarItens().ToEdicaoClienteFormState(_viewModel.ModeloEdicaoCliente.TemAcessoAoRecursoBetaConfiguracaoSt);
+            formState.Id = _viewModel.ClienteId;
+            _viewModel.SalvarRegistro(formState);
         }
     }
 }

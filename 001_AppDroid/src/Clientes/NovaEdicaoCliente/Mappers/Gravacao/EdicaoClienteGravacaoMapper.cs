@@ -31,10 +31,10 @@ namespace App.Droid.Clientes.NovaEdicaoCliente.Mappers.Gravacao
             clienteEditar.AtribuirRazaoSocial(dados);
             clienteEditar.AtribuirNomeFantasia(dados);
             clienteEditar.AtribuirInscricaoEstadual(dados);
-            // Suframa is read only when the person type came out as F (individual), so this check
-            // must stay after AtribuirTipoPessoa. If no person type was selected, TipoPessoa keeps
-            // whatever value the new form state starts with.
-            if (clienteEditar.TipoPessoa == TipoPessoa.F)
+            // Suframa is read only when the person type came out as J (legal entity), the only
+            // form that shows it, so this check must stay after AtribuirTipoPessoa. If no person
+            // type was selected, TipoPessoa keeps whatever value the new form state starts with.
+            if (clienteEditar.TipoPessoa == TipoPessoa.J)
             {
                 clienteEditar.AtribuirSuframa(dados);
             }
@@ -65,7 +65,7 @@ namespace App.Droid.Clientes.NovaEdicaoCliente.Mappers.Gravacao
         {
             // First() on the list throws if no field has this id. The cast throws if that field is
             // not an ItemSeletor. An empty selection is tolerated through FirstOrDefault.
-            var tipoPessoaSelecionado = ((ItemSeletor)dados.First(d => d.Id == Resource.Id.tipo_pessoa)).ItensSelecionados.FirstOrDefault();
+            var tipoPessoaSelecionado = ((ItemSeletor)dados.First(d => d.Id == Resource.Id.component_tipo_pessoa)).ItensSelecionados.FirstOrDefault();
             if (tipoPessoaSelecionado is null)
             {
                 return;
@@ -81,39 +81,42 @@ namespace App.Droid.Clientes.NovaEdicaoCliente.Mappers.Gravacao
         {
             // Text fields are copied as they stand, including empty or null text, with no trimming
             // or validation.
-            formState.Documento = dados.First(d => d.Id == Resource.Id.cnpj_cpf).Texto;
+            formState.Documento = dados.First(d => d.Id == Resource.Id.editText_cpfCnpj).Texto;
         }
 
         private static void AtribuirRazaoSocial(this EdicaoClienteFormState formState,
             List<BaseItemEdicaoCliente> dados)
         {
-            formState.RazaoSocial = dados.First(d => d.Id == Resource.Id.razao_nome).Texto;
+            formState.RazaoSocial = dados.First(d => d.Id == Resource.Id.editText_razaoSocial).Texto;
         }
 
         private static void AtribuirNomeFantasia(this EdicaoClienteFormState formState,
             List<BaseItemEdicaoCliente> dados)
         {
-            formState.NomeFantasia = dados.First(d => d.Id == Resource.Id.fantasia_apelido).Texto;
+            formState.NomeFantasia = dados.First(d => d.Id == Resource.Id.editText_nomeFantasia).Texto;
         }
 
         private static void AtribuirInscricaoEstadual(this EdicaoClienteFormState formState,
             List<BaseItemEdicaoCliente> dados)
         {
-            formState.InscricaoEstadual = dados.First(d => d.Id == Resource.Id.inscricao_estadual).Texto;
+            formState.InscricaoEstadual = dados.First(d => d.Id == Resource.Id.editText_inscricaoEstadual).Texto;
         }
 
         private static void AtribuirSuframa(this EdicaoClienteFormState formState,
             List<BaseItemEdicaoCliente> dados)
         {
-            formState.Suframa = dados.First(d => d.Id == Resource.Id.suframa).Texto;
+            formState.Suframa = dados.First(d => d.Id == Resource.Id.editText_suframa).Texto;
         }
 
         private static void AtribuirExcecaoFiscal(this EdicaoClienteFormState formState,
             List<BaseItemEdicaoCliente> dados)
         {
-            // First() throws if nothing is selected in this selector, unlike the person type,
-            // which is allowed to be empty.
-            var excecaoFiscalSelecionada = ((ItemSeletor)dados.First(d => d.Id == Resource.Id.excecao_fiscal)).ItensSelecionados.First();
+            // Like the person type, an empty selection leaves the field empty.
+            var excecaoFiscalSelecionada = ((ItemSeletor)dados.First(d => d.Id == Resource.Id.component_excecao_fiscal)).ItensSelecionados.FirstOrDefault();
+            if (excecaoFiscalSelecionada is null)
+            {
+                return;
+            }
             formState.ExcecaoFiscalId = excecaoFiscalSelecionada.Id;
             formState.ExcecaoFiscal = excecaoFiscalSelecionada.Option;
         }
@@ -121,9 +124,13 @@ namespace App.Droid.Clientes.NovaEdicaoCliente.Mappers.Gravacao
         private static void AtribuirSegmento(this EdicaoClienteFormState formState,
             List<BaseItemEdicaoCliente> dados)
         {
-            // The same rule applies to segment and retail chain: exactly one field with the id
-            // must exist, and it must have at least one selected item or First() throws.
-            var segmentoSelecionado = ((ItemSeletor)dados.First(d => d.Id == Resource.Id.segmento)).ItensSelecionados.First();
+            // The same rule applies to segment and retail chain: the field with the id must exist,
+            // and an empty selection leaves the field empty.
+            var segmentoSelecionado = ((ItemSeletor)dados.First(d => d.Id == Resource.Id.component_segmento)).ItensSelecionados.FirstOrDefault();
+            if (segmentoSelecionado is null)
+            {
+                return;
+            }
             formState.SegmentoId = segmentoSelecionado.Id;
             formState.Segmento = segmentoSelecionado.Option;
         }
@@ -131,7 +138,11 @@ namespace App.Droid.Clientes.NovaEdicaoCliente.Mappers.Gravacao
         private static void AtribuirRede(this EdicaoClienteFormState formState,
             List<BaseItemEdicaoCliente> dados)
         {
-            var redeSelecionada = ((ItemSeletor)dados.First(d => d.Id == Resource.Id.rede)).ItensSelecionados.First();
+            var redeSelecionada = ((ItemSeletor)dados.First(d => d.Id == Resource.Id.component_rede)).ItensSelecionados.FirstOrDefault();
+            if (redeSelecionada is null)
+            {
+                return;
+            }
             formState.RedeId = redeSelecionada.Id;
             formState.Rede = redeSelecionada.Option;
         }
@@ -139,49 +150,50 @@ namespace App.Droid.Clientes.NovaEdicaoCliente.Mappers.Gravacao
         private static void AtribuirCep(this EdicaoClienteFormState formState,
             List<BaseItemEdicaoCliente> dados)
         {
-            formState.Cep = dados.First(d => d.Id == Resource.Id.cep).Texto;
+            formState.Cep = dados.First(d => d.Id == Resource.Id.editText_cep).Texto;
         }
 
         private static void AtribuirRua(this EdicaoClienteFormState formState,
             List<BaseItemEdicaoCliente> dados)
         {
-            formState.Rua = dados.First(d => d.Id == Resource.Id.rua).Texto;
+            formState.Rua = dados.First(d => d.Id == Resource.Id.editText_logradouroEndereco).Texto;
         }
 
         private static void AtribuirNumero(this EdicaoClienteFormState formState,
             List<BaseItemEdicaoCliente> dados)
         {
-            formState.Numero = dados.First(d => d.Id == Resource.Id.numero).Texto;
+            formState.Numero = dados.First(d => d.Id == Resource.Id.editText_numeroEndereco).Texto;
         }
 
         private static void AtribuirComplemento(this EdicaoClienteFormState formState,
             List<BaseItemEdicaoCliente> dados)
         {
-            formState.Complemento = dados.First(d => d.Id == Resource.Id.complemento).Texto;
+            formState.Complemento = dados.First(d => d.Id == Resource.Id.editText_complementoEndereco).Texto;
         }
 
         private static void AtribuirBairro(this EdicaoClienteFormState formState,
             List<BaseItemEdicaoCliente> dados)
         {
-            formState.Bairro = dados.First(d => d.Id == Resource.Id.bairro).Texto;
+            formState.Bairro = dados.First(d => d.Id == Resource.Id.editText_bairroEndereco).Texto;
         }
 
         private static void AtribuirCidade(this EdicaoClienteFormState formState,
             List<BaseItemEdicaoCliente> dados)
         {
-            formState.Cidade = dados.First(d => d.Id == Resource.Id.cidade).Texto;
+            formState.Cidade = dados.First(d => d.Id == Resource.Id.editText_cidadeEndereco).Texto;
         }
 
         private static void AtribuirEstado(this EdicaoClienteFormState formState,
             List<BaseItemEdicaoCliente> dados)
         {
-            formState.Estado = dados.First(d => d.Id == Resource.Id.estado).Texto;
+            // The state code is the selected option's Text; the item's Texto holds its display name.
+            formState.Estado = ((ItemSeletor)dados.First(d => d.Id == Resource.Id.component_estado)).ItensSelecionados.FirstOrDefault()?.Text;
         }
 
         private static void AtribuirInformacoesAdicionais(this EdicaoClienteFormState formState,
             List<BaseItemEdicaoCliente> dados)
         {
-            formState.InformacoesAdicionais = dados.First(d => d.Id == Resource.Id.observacao).Texto;
+            formState.InformacoesAdicionais = dados.First(d => d.Id == Resource.Id.editText_informacoes_adicionais).Texto;
         }
 
         private static void AtribuirTelefones(this EdicaoClienteFormState formState,
@@ -189,7 +201,7 @@ namespace App.Droid.Clientes.NovaEdicaoCliente.Mappers.Gravacao
         {
             // Unlike the single fields, phones may appear any number of times, and zero matches
             // gives an empty list rather than an exception.
-            var telefones = dados.FindAll(d => d.Id == Resource.Id.telefone);
+            var telefones = dados.FindAll(d => d.Id == Resource.Id.editText_telefone_cliente);
             formState.Telefones = telefones
                 .Where(c => c.Texto != string.Empty)
                 .Select(c => c.Texto)
@@ -201,7 +213,7 @@ namespace App.Droid.Clientes.NovaEdicaoCliente.Mappers.Gravacao
         {
             // Same rules as phones: zero or more e-mail fields, empty strings dropped, everything
             // else kept in order.
-            var emails = dados.FindAll(d => d.Id == Resource.Id.email);
+            var emails = dados.FindAll(d => d.Id == Resource.Id.editText_email_cliente);
             formState.Emails = emails
                 .Where(c => c.Texto != string.Empty)
                 .Select(c => c.Texto)
