@@ -1,7 +1,7 @@
 // Issue 12, jobs 1-4 (customers), each walked on the device from the app's start: the list and its search, the
 // customer's detail with its overdue titles, a new customer and its edit on the old form (sales rep) up to the sync,
-// and the administrator's new form (beta) opening on a customer. The new customer is the test's own record; the
-// seed customers are only read.
+// and the same on the administrator's new form (beta). The new customers are the tests' own records; the seed
+// customers are only read.
 using SQLite;
 using Xunit;
 
@@ -112,24 +112,43 @@ public class ClientesTests : IClassFixture<Compartilhado>
     }
 
     [Fact(Timeout = Limite)]
-    public async Task Administrador_abre_o_cliente_no_formulario_novo()
+    public async Task Novo_cliente_e_edicao_no_formulario_novo_vao_ao_servidor()
     {
+        const string Cnpj = "60842157000196", Nome = "Padaria Aurora Ltda";
         using var amb = await _fix.Aparelho("admin");
-        await amb.Comandos("tela");
         await AbrirClientes(amb);
-        await amb.Comandos($"item listView {amb.Posicao("\"Mercado Central\"")}", "tocar floatingActionButton", "esperar 1", "tela");
-        await amb.NaTela("ClienteActivity");
-        var tela = amb.UltimaTela;
-        Assert.Contains("editText_razaoSocial TextInputEditText \"Mercado Central Ltda\"", tela);
-        Assert.Contains("editText_cpfCnpj TextInputEditText \"33000167000101\"", tela);
-        Assert.Matches("component_segmento SelecionadorDeItensView [^\n]*\"Supermercados\"", tela);
-        Assert.Matches("component_rede SelecionadorDeItensView [^\n]*\"Rede Paraná de Mercados\"", tela);
-        Assert.Contains("editText_email_cliente TextInputEditText \"compras@mercadocentral.com.br\"", tela);
 
-        // The network selector opens its picker with the customer's network chosen.
-        await amb.Comandos($"tocarnoitem rvLista {amb.Posicao("component_rede")} TIE_text", "esperar 1", "tela");
-        Assert.StartsWith("== ActivityComNavegacaoBase \"Rede\"", amb.UltimaTela);
-        Assert.Matches("RadioButton \"Rede Paraná de Mercados\" \\[[^\n]*marcado", amb.UltimaTela);
+        // A new customer in the administrator's form: name, CNPJ, a phone, an e-mail, a segment picked, no network.
+        await amb.Comandos("tocar fabNovaTarefa", "esperar 1", "tela");
+        await amb.NaTela("ClienteActivity");
+        await amb.Comandos($"digitar editText_cpfCnpj {Cnpj}", $"digitar editText_razaoSocial {Nome}",
+            "digitar editText_telefone_cliente (47) 3322-1100", "digitar editText_email_cliente contato@aurora.com.br",
+            $"tocarnoitem rvLista {amb.Posicao("component_segmento")} TIE_text", "esperar 1", "tela");
+        await amb.Comandos($"tocarnoitem rv_lista_dados {amb.Posicao("\"Empórios e delicatessens\"")} radioButton_itemListaSelecionarFiltrar_selecao",
+            "esperar 1", "menu Salvar", "esperar 1", "tela");
+        await amb.NaTela("ListagemClientes");
+        Assert.Contains($"NomeFantasia TextView \"{Nome}\"", amb.UltimaTela);
+
+        // Sincronizar sends it (POST).
+        await Sincronizar(amb);
+        string NoServidor() => amb.NoServidor("clientes/")?
+            .Where(c => c.GetProperty("cnpj").GetString() == Cnpj).Select(c => c.GetRawText()).SingleOrDefault();
+        Assert.True(await amb.EsperarAte(() => NoServidor() is { } c && c.Contains("\"segmento_id\": 451") && c.Contains("\"rede_id\": null")
+            && c.Contains("\"contato@aurora.com.br\"") && c.Contains("\"(47) 3322-1100\"")
+            && !amb.NoAparelho<Cliente>("select * from vendas_cliente where cnpj = ?", Cnpj).Single().CadastradoOffline), amb.Fim);
+        var id = amb.NoAparelho<Cliente>("select * from vendas_cliente where cnpj = ?", Cnpj).Single().Id;
+
+        // Edited in the same form, it keeps its id and shows the change on reopening; Sincronizar sends it (PUT).
+        await AbrirClientes(amb);
+        await amb.Comandos($"item listView {amb.Posicao(Nome)}", "tocar floatingActionButton", "esperar 1",
+            "digitar editText_informacoes_adicionais Entregar somente pela tarde", "menu Salvar", "tocar floatingActionButton", "esperar 1", "tela");
+        Assert.Contains("editText_informacoes_adicionais TextInputEditText \"Entregar somente pela tarde\"", amb.UltimaTela);
+        Assert.Equal(id, amb.NoAparelho<Cliente>("select * from vendas_cliente where cnpj = ?", Cnpj).Single().Id);
+        await amb.Comandos("voltar", "voltar", "tela");
+        await amb.NaTela("ListagemClientes");
+        await Sincronizar(amb);
+        Assert.True(await amb.EsperarAte(() => NoServidor() is { } c && c.Contains($"\"id\": {id},")
+            && c.Contains("\"observacao\": \"Entregar somente pela tarde\"")), $"servidor: {NoServidor()}\n" + amb.Fim);
         amb.SemQuebra();
     }
 }
