@@ -178,18 +178,12 @@ namespace AndroidX.RecyclerView.Widget
             adaptador?.OnViewRecycled(h);
         }
 
-        /// <summary>Lays the items out now on the UI thread (or soon from another thread), through the layout manager.</summary>
+        /// <summary>Asks for a layout (requestLayout): the items are laid out once, through the layout manager, on the UI loop's next turn, after every change notified until then.</summary>
         internal void Relayout()
         {
-            if (gerenciador == null || adaptador == null) return;
-            if (!Android.Host.Dispositivo.EhThreadDaUi)
-            {
-                if (layoutAgendado) return;
-                layoutAgendado = true;
-                Android.Host.Dispositivo.Post(() => { layoutAgendado = false; Relayout(); });
-                return;
-            }
-            gerenciador.OnLayoutChildren(new Recycler(this), new State(this));
+            if (gerenciador == null || adaptador == null || layoutAgendado) return;
+            layoutAgendado = true;
+            Android.Host.Dispositivo.Post(() => { layoutAgendado = false; gerenciador?.OnLayoutChildren(new Recycler(this), new State(this)); });
         }
 
         /// <summary>The layout itself: every position gets a holder of its view type, bound if new or changed, as a child in order.</summary>
