@@ -67,7 +67,7 @@ namespace AndroidX.RecyclerView.Widget
                 holder.AdaptadorVinculado = this;
                 holder.PosicaoNoAdaptador = position;
                 if (idsEstaveis) holder.ItemId = GetItemId(position);
-                OnBindViewHolder(holder, position, new List<Java.Lang.Object>());
+                OnBindViewHolder(holder, position, holder.Cargas ?? new List<Java.Lang.Object>());
             }
 
             public void RegisterAdapterDataObserver(AdapterDataObserver observer)
@@ -117,6 +117,8 @@ namespace AndroidX.RecyclerView.Widget
             internal int Posicao { get; set; } = NoPosition;
             internal Adapter AdaptadorVinculado { get; set; }
             internal int PosicaoNoAdaptador { get; set; } = NoPosition;
+            /// <summary>The payloads of the changes it is to be rebound with; null: bound in full.</summary>
+            internal List<Java.Lang.Object> Cargas { get; set; }
 
             public int LayoutPosition => Posicao;
             public int AbsoluteAdapterPosition => Posicao;

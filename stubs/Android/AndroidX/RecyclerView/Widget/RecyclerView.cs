@@ -261,18 +261,24 @@ namespace AndroidX.RecyclerView.Widget
 
             public override void OnChanged()
             {
-                foreach (var h in rv.holders.Where(h => h != null)) rv.aVincular.Add(h);
+                foreach (var h in rv.holders.Where(h => h != null)) { rv.aVincular.Add(h); h.Cargas = null; }
                 rv.Relayout();
             }
 
-            public override void OnItemRangeChanged(int positionStart, int itemCount)
+            public override void OnItemRangeChanged(int positionStart, int itemCount) => OnItemRangeChanged(positionStart, itemCount, null);
+
+            // A holder is rebound with the payloads of its changes since its last bind; a change without one binds it in full.
+            public override void OnItemRangeChanged(int positionStart, int itemCount, Java.Lang.Object payload)
             {
                 for (int i = positionStart; i < positionStart + itemCount && i < rv.holders.Count; i++)
-                    if (rv.holders[i] != null) rv.aVincular.Add(rv.holders[i]);
+                {
+                    var h = rv.holders[i];
+                    if (h == null) continue;
+                    if (rv.aVincular.Add(h)) h.Cargas = new List<Java.Lang.Object>();
+                    if (payload == null) h.Cargas = null; else h.Cargas?.Add(payload);
+                }
                 rv.Relayout();
             }
-
-            public override void OnItemRangeChanged(int positionStart, int itemCount, Java.Lang.Object payload) => OnItemRangeChanged(positionStart, itemCount);
 
             public override void OnItemRangeInserted(int positionStart, int itemCount)
             {
