@@ -3,6 +3,7 @@
 // phone's location; the reminder's alarm and notification, again after a reboot; each checked in the phone's database,
 // on the screen and, after the side menu's Sincronizar, in the server's data. Tests that change the seed's events run on
 // a server of their own ("agenda"); the others on the shared one.
+using System.Text.RegularExpressions;
 using SQLite;
 using Xunit;
 
@@ -81,8 +82,18 @@ public class AgendaTests : IClassFixture<Compartilhado>
         await amb.NaTela("EdicaoEvento");
     }
 
-    // Jobs 1 and 7: the seed's events under their days (today's, the route's weekly ones, the recurrence's), the
-    // filter's "Último mês" leaves the list empty, the overdue button brings the overdue one, the done tab shows its list.
+    /// <summary>The rows of the scheduled list, without their numbers; none repeats the one above it (each event once).</summary>
+    static List<string> Programados(Ambiente amb)
+    {
+        var linhas = Regex.Matches(amb.UltimaTela, @"#\d+ ([^\n]*itemProgramadoAgenda_cardView[^\n]*)").Select(m => m.Groups[1].Value).ToList();
+        Assert.True(linhas.Zip(linhas.Skip(1)).All(p => p.First != p.Second), "linha repetida:\n" + amb.Fim);
+        return linhas;
+    }
+
+    // Jobs 1 and 7: the seed's events under their days (today's, the route's weekly ones, the recurrence's); the filter
+    // by the route lists its events once each; a custom period (tomorrow to three days ahead) the two events in it, and a
+    // tap on a row opens its event; "Último mês" leaves the list empty, the overdue button brings the overdue one, the
+    // done tab shows its list.
     [Fact(Timeout = Limite)]
     public async Task Lista_mostra_os_eventos_por_periodo_os_atrasados_e_a_aba_de_realizados()
     {
@@ -92,6 +103,23 @@ public class AgendaTests : IClassFixture<Compartilhado>
         Assert.Matches("#\\d+ [^\\n]*\"às 15:00\"[^\\n]*\"Quitanda do João\"", tela);
         Assert.Matches("#\\d+ [^\\n]*\"Roteiro Centro\"[^\\n]*\"Mercado Central\"", tela);
         Assert.DoesNotContain("\"Atacado Norte\"", tela);
+
+        await amb.Comandos("menu action_filtro_agenda", "tocar roteiro/1", "item roteiro/1 1", "menu action_apply_filter_db", "esperar", "tela");
+        var roteiro = Programados(amb);
+        Assert.True(roteiro.Count >= 2 && roteiro.All(l => l.Contains("\"Roteiro Centro\"")), amb.Fim);
+
+        await amb.Comandos("menu action_filtro_agenda", "tocar reset_filter_button",
+            "tocar inputFiltrarPorData/0", $"digitar android:custom/0 {DateTime.Today.AddDays(1):yyyy-MM-dd}", "botao OK",
+            "tocar inputFiltrarAteData/0", $"digitar android:custom/0 {DateTime.Today.AddDays(3):yyyy-MM-dd}", "botao OK",
+            "menu action_apply_filter_db", "esperar", "tela");
+        var periodo = Programados(amb);
+        Assert.Single(periodo, l => Regex.IsMatch(l, "\"às 09:00\".*\"Mercado Central\""));
+        Assert.Single(periodo, l => Regex.IsMatch(l, "\"às 14:30\".*\"Empório da Serra\""));
+        await amb.Comandos($"tocarnoitem listview_agenda_programados {amb.Posicao("\"às 09:00\"")} itemProgramadoAgenda_cardView", "esperar", "tela");
+        await amb.NaTela("DetalheAgenda");
+        Assert.Contains("\"Visita mensal ao Mercado Central\"", amb.UltimaTela);
+        await amb.Comandos("voltar", "esperar", "tela");
+        await amb.NaTela("ListagemAgenda");
 
         await amb.Comandos("menu action_filtro_agenda", "tocar \"Último mês\"", "menu action_apply_filter_db", "esperar", "tela");
         Assert.True(await amb.EsperarAte(() => amb.UltimaTela.Contains("\"Nenhum evento programado\"")), amb.Fim);
