@@ -178,18 +178,12 @@ namespace AndroidX.RecyclerView.Widget
             adaptador?.OnViewRecycled(h);
         }
 
-        /// <summary>Lays the items out now on the UI thread (or soon from another thread), through the layout manager.</summary>
+        /// <summary>Asks for a layout (requestLayout): the items are laid out once, through the layout manager, on the UI loop's next turn, after every change notified until then.</summary>
         internal void Relayout()
         {
-            if (gerenciador == null || adaptador == null) return;
-            if (!Android.Host.Dispositivo.EhThreadDaUi)
-            {
-                if (layoutAgendado) return;
-                layoutAgendado = true;
-                Android.Host.Dispositivo.Post(() => { layoutAgendado = false; Relayout(); });
-                return;
-            }
-            gerenciador.OnLayoutChildren(new Recycler(this), new State(this));
+            if (gerenciador == null || adaptador == null || layoutAgendado) return;
+            layoutAgendado = true;
+            Android.Host.Dispositivo.Post(() => { layoutAgendado = false; gerenciador?.OnLayoutChildren(new Recycler(this), new State(this)); });
         }
 
         /// <summary>The layout itself: every position gets a holder of its view type, bound if new or changed, as a child in order.</summary>
@@ -267,18 +261,24 @@ namespace AndroidX.RecyclerView.Widget
 
             public override void OnChanged()
             {
-                foreach (var h in rv.holders.Where(h => h != null)) rv.aVincular.Add(h);
+                foreach (var h in rv.holders.Where(h => h != null)) { rv.aVincular.Add(h); h.Cargas = null; }
                 rv.Relayout();
             }
 
-            public override void OnItemRangeChanged(int positionStart, int itemCount)
+            public override void OnItemRangeChanged(int positionStart, int itemCount) => OnItemRangeChanged(positionStart, itemCount, null);
+
+            // A holder is rebound with the payloads of its changes since its last bind; a change without one binds it in full.
+            public override void OnItemRangeChanged(int positionStart, int itemCount, Java.Lang.Object payload)
             {
                 for (int i = positionStart; i < positionStart + itemCount && i < rv.holders.Count; i++)
-                    if (rv.holders[i] != null) rv.aVincular.Add(rv.holders[i]);
+                {
+                    var h = rv.holders[i];
+                    if (h == null) continue;
+                    if (rv.aVincular.Add(h)) h.Cargas = new List<Java.Lang.Object>();
+                    if (payload == null) h.Cargas = null; else h.Cargas?.Add(payload);
+                }
                 rv.Relayout();
             }
-
-            public override void OnItemRangeChanged(int positionStart, int itemCount, Java.Lang.Object payload) => OnItemRangeChanged(positionStart, itemCount);
 
             public override void OnItemRangeInserted(int positionStart, int itemCount)
             {
