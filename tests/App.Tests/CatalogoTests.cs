@@ -135,6 +135,7 @@ public class CatalogoTests : IClassFixture<Compartilhado>
         Assert.Contains("TxvIpi TextView \"5%\"", tela);
         Assert.Contains("TxvSt TextView \"8,5%\"", tela);
         Assert.Contains("TxvEstoque TextView \"120\"", tela);
+        Assert.DoesNotContain("\"Ver mais\"", tela);   // a product without variations
 
         if (amb.Midia != null)   // the seed's images exist only with the server's https address
         {
@@ -145,7 +146,14 @@ public class CatalogoTests : IClassFixture<Compartilhado>
             await amb.Comandos("tocar painel_da_imagem", "esperar 1", "tela");
             await amb.NaTela("DetalheImagens");
             Assert.Contains("pgr_imagens CustomViewPager (página 0)", amb.UltimaTela);
+            await amb.Comandos("voltar");
         }
+
+        // AVE-01 draws five of its six variations; "Ver mais" lists them all.
+        await amb.Comandos("voltar", "tela");
+        await amb.Comandos($"item recyclerViewProdutos {amb.Posicao("\"AVE-01\"")}", "esperar 1", "tocar BtnGradeV3VerMais", "tela");
+        await amb.NaTela("VerMaisProdutosGradeV3Activity");
+        Assert.Equal(6, Regex.Matches(amb.UltimaTela, "txvCodigo TextView \"AVE-01-").Count);
         amb.SemQuebra();
     }
 
