@@ -70,10 +70,17 @@ public class PedidosTests : IClassFixture<Compartilhado>
         await amb.NaTela("ListagemPedidosActivity");
         Assert.Contains("\"NÃO ENVIADOS\"", amb.UltimaTela);
 
-        // A quote for Mercado Central, saved without sending.
-        await amb.Comandos("tocar fabNovaTarefa", "tocar \"Selecione o cliente\"", "tela");
-        await amb.Comandos($"item listView {amb.Posicao(MercadoCentral)}", "menu acao_menu_salvar", "esperar", "tela");
+        // The custom-field selectors (beta) show on every opening of a new quote: two left, then the third, for
+        // Mercado Central with "Período de entrega" Tarde, saved without sending.
+        for (var i = 0; i < 3; i++)
+        {
+            await amb.Comandos(i > 0 ? "voltar" : "tela", "tocar fabNovaTarefa", "tela");
+            Assert.Contains("(dica: Período de entrega)", amb.UltimaTela);
+        }
+        await amb.Comandos("tocar \"Selecione o cliente\"", "tela");
+        await amb.Comandos($"item listView {amb.Posicao(MercadoCentral)}", "tocar TIE_text[0]", "tocar \"Tarde\"", "menu acao_menu_salvar", "esperar", "tela");
         await amb.NaTela("ListagemPedidosActivity");
+        Assert.Contains(amb.NoAparelho<CampoCustom>("select * from pedidos_campocustompedido"), c => c.CampoId == 198 && c.ItemListaId == 178);
         // A new order leaves the list as it was (EdicaoPedido asks it for no refresh); the next opening shows it.
         await amb.Comandos("voltar", "abrir", "esperar", "tela");
         await amb.NaTela("ListagemPedidosActivity");

@@ -215,10 +215,6 @@ namespace App.Droid.Pedidos
             _deviceContext = new AndroidDeviceContext(this);
             _fragmentDispatcher = new FragmentDispatcher(this, SupportFragmentManager, Resource.Id.frameLayoutStackFragmentApp);
             Lifecycle.AddObserver(_fragmentDispatcher);
-            if (_exibirNovosSeletoresCamposExtras)
-            {
-                _viewModel.Seletores.ConfigurarCamposExtras(registro);
-            }
         }
 
         protected override void OnStart()
@@ -3068,6 +3064,10 @@ namespace App.Droid.Pedidos
             TaskExceptions.TentarExecutar(AppTask.Run(() =>
             {
                 CarregarBetas();
+                if (_exibirNovosSeletoresCamposExtras)
+                {
+                    _viewModel.Seletores.ConfigurarCamposExtras(registro);
+                }
                 ConfigurarCampos();
                 CarregarDados(registro);
                 RunOnUiThread(() =>
