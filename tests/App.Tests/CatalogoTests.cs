@@ -139,8 +139,9 @@ public class CatalogoTests : IClassFixture<Compartilhado>
 
         if (amb.Midia != null)   // the seed's images exist only with the server's https address
         {
-            var arquivos = amb.NoAparelho<Arquivo>("select a.id from representadas_arquivoimagemproduto a join representadas_imagemproduto i " +
-                "on i.arquivo_id = a.id where i.produto_id = ? and a.download_concluido = 1", 200);
+            List<Arquivo> arquivos = null;
+            await amb.EsperarAte(() => (arquivos = amb.NoAparelho<Arquivo>("select a.id from representadas_arquivoimagemproduto a join " +
+                "representadas_imagemproduto i on i.arquivo_id = a.id where i.produto_id = ? and a.download_concluido = 1", 200)).Count > 0);
             Assert.Single(arquivos);
             Assert.True(File.Exists(Path.Combine(amb.DadosAparelho, "files", "Imagens", "1", arquivos[0].Id + ".png")), "imagem não baixada");
             await amb.Comandos("tocar painel_da_imagem", "esperar 1", "tela");
