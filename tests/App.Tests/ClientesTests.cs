@@ -2,6 +2,7 @@
 // customer's detail with its overdue titles, a new customer and its edit on the old form (sales rep) up to the sync,
 // and the same on the administrator's new form (beta). The new customers are the tests' own records; the seed
 // customers are only read.
+using System.Text.RegularExpressions;
 using SQLite;
 using Xunit;
 
@@ -138,10 +139,14 @@ public class ClientesTests : IClassFixture<Compartilhado>
             && !amb.NoAparelho<Cliente>("select * from vendas_cliente where cnpj = ?", Cnpj).Single().CadastradoOffline), amb.Fim);
         var id = amb.NoAparelho<Cliente>("select * from vendas_cliente where cnpj = ?", Cnpj).Single().Id;
 
-        // Edited in the same form, it keeps its id and shows the change on reopening; Sincronizar sends it (PUT).
+        // Edited in the same form (its CNPJ typed again, a tap on the lookup runs it once: one card), it keeps its id and
+        // shows the change on reopening; Sincronizar sends it (PUT).
         await AbrirClientes(amb);
         await amb.Comandos($"item listView {amb.Posicao(Nome)}", "tocar floatingActionButton", "esperar 1",
-            "digitar editText_informacoes_adicionais Entregar somente pela tarde", "menu Salvar", "tocar floatingActionButton", "esperar 1", "tela");
+            "digitar editText_informacoes_adicionais Entregar somente pela tarde", $"digitar editText_cpfCnpj {Cnpj}", "tela");
+        await amb.Comandos($"tocarnoitem rvLista {amb.Posicao("item_completar_dados")} text_acao", "esperar 1", "tela");
+        Assert.Single(Regex.Matches(amb.UltimaTela, "tv_info_message_card_mensagem"));
+        await amb.Comandos("menu Salvar", "tocar floatingActionButton", "esperar 1", "tela");
         Assert.Contains("editText_informacoes_adicionais TextInputEditText \"Entregar somente pela tarde\"", amb.UltimaTela);
         Assert.Equal(id, amb.NoAparelho<Cliente>("select * from vendas_cliente where cnpj = ?", Cnpj).Single().Id);
         await amb.Comandos("voltar", "voltar", "tela");
