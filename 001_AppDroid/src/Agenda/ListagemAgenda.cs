@@ -292,7 +292,7 @@ namespace App.Droid.Agenda
 
       fab.SupportBackgroundTintList = ColorService.ObterColorStateList(this, Resource.Color.background_toolbar);
 
-      fab.SetImageDrawable(ImageUtils.DrawableMaker(fab, Resource.Drawable.ic_baseline_delete, Android.Graphics.Color.White));
+      fab.SetImageDrawable(ImageUtils.DrawableMaker(fab, Resource.Drawable.ic_add, Android.Graphics.Color.White));
     }
 
     private IDisposable BindNavegarParaDetalhe()
