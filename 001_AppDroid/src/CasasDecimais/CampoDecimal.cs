@@ -85,7 +85,7 @@ public class CampoDecimal : Java.Lang.Object, ITextWatcher, INoCopySpan
             // The cursor always moves to the end, whatever position the edit had.
             _editText.SetSelection(novoTexto.Length);
         }
-        catch (Exception ex)
+        catch (System.Exception ex)
         {
             var erro = new CampoDecimalException("Falha ao aplicar máscara decimal", ex);
             DevLogGateway.LogarErro(erro);
@@ -105,6 +105,11 @@ public class CampoDecimal : Java.Lang.Object, ITextWatcher, INoCopySpan
         }
 
         public CampoDecimalException(string mensagem) : base(mensagem)
+        {
+        }
+
+        public CampoDecimalException(string mensagem, System.Exception innerException) : base(mensagem,
+            innerException)
         {
         }
     }
