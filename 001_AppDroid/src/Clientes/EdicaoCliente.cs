@@ -559,8 +559,14 @@ namespace App.Droid.Clientes
                 : cliente.AnoFundacao.ToString();
 
             var emails = cliente.Emails.Select(x => x.Email_);
+            RemoverValidacoesPorTipo(typeof(ValidacaoEmail));
+            _painelEmails.Post(() => _painelEmails.RemoveAllViews());
+            _emails.Clear();
             AdicionarCamposDeEmail(emails);
             var telefones = cliente.Telefones.Select(x => x.Numero);
+            RemoverValidacoesPorTipo(typeof(ValidacaoTelefone));
+            _painelTelefones.Post(() => _painelTelefones.RemoveAllViews());
+            _telefones.Clear();
             AdicionarCamposDeTelefone(telefones);
 
             // This must run after the email fields are added, because it looks up their validation
