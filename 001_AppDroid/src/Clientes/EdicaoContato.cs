@@ -17,7 +17,7 @@ namespace App.Droid.Clientes
     /// The activity is not recreated on keyboard or orientation changes, so the dynamically added
     /// e-mail and phone fields and their typed text are kept.
     /// </summary>
-    [Activity(Label = "EdicaoContato", ConfigurationChanges = Android.Content.PM.ConfigChanges.KeyboardHidden | Android.Content.PM.ConfigChanges.Orientation)]
+    [Activity(Label = "EdicaoContato", ConfigurationChanges = Android.Content.PM.ConfigChanges.KeyboardHidden | Android.Content.PM.ConfigChanges.Orientation | Android.Content.PM.ConfigChanges.ScreenSize)]
     public class EdicaoContato : EdicaoActivity<Contato>
     {
         private EditText _nome;
