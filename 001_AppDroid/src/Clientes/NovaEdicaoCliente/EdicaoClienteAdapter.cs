@@ -154,7 +154,7 @@ namespace App.Droid.Clientes.NovaEdicaoCliente
             else
             {
                 _items.AddRange(dados);
-                NotifyItemRangeInserted(_items.Count - 1, dados.Count - 1);
+                NotifyItemRangeInserted(_items.Count - dados.Count, dados.Count);
             }
         }
 
@@ -201,7 +201,7 @@ namespace App.Droid.Clientes.NovaEdicaoCliente
 
             var quantidadeItemExcluir = dados.Count - 1;
             _items.RemoveRange(_items.Count - quantidadeItemExcluir, quantidadeItemExcluir);
-            NotifyItemRangeRemoved(_items.Count - 1, quantidadeItemExcluir);
+            NotifyItemRangeRemoved(_items.Count, quantidadeItemExcluir);
         }
 
         /// <summary>
