@@ -261,13 +261,13 @@ namespace App.Droid.Clientes.NovaEdicaoCliente
                         // A successful lookup changes nothing on screen.
                         case UiState.SucessoComDados<RetornoConsultarClientePorCnpjNaReceita> sucesso:
                             break;
-                        // A lookup that returned an error message and a generic or connection
-                        // failure both show the same notice card.
+                        // A lookup that returned an error message shows that message in the
+                        // notice card; a generic or connection failure shows its own message.
                         case UiState.ErroComDados<RetornoConsultarClientePorCnpjNaReceita> erroCnpj:
-                            ExibirMensagemInformativa();
+                            ExibirMensagemInformativa(erroCnpj.Dados.Mensagem);
                             break;
                         case UiState.Erro erro:
-                            ExibirMensagemInformativa();
+                            Toast.MakeText(RequireActivity(), erro.Mensagem, ToastLength.Short).Show();
                             break;
                     }
                 }));
@@ -386,7 +386,9 @@ namespace App.Droid.Clientes.NovaEdicaoCliente
             // Connectivity is checked here and passed in, so the view model can report a
             // connection error without reaching the network.
             var possi = _conexaoInternet.PossuiConexaoInternet();
-            TaskExceptions.TentarExecutar(_viewModel.ConsultarCnpjNaReceita(possi, "11.222.333/0001-81"));
+            var documento = _adapter.RecuperarItens().OfType<ItemCampoTexto>()
+                .FirstOrDefault(i => i.Id == Resource.Id.editText_cpfCnpj)?.Texto;
+            TaskExceptions.TentarExecutar(_viewModel.ConsultarCnpjNaReceita(possi, documento));
         }
         
         private void ConfigurarBotaoCompletarDadosAutomaticamente(EditText campo)
@@ -402,7 +404,7 @@ namespace App.Droid.Clientes.NovaEdicaoCliente
             _adapter.AtualizarItem(itemBotao);
         }
 
-        private void ExibirMensagemInformativa()
+        private void ExibirMensagemInformativa(string mensagem)
         {
             // The notice is placed next to the auto-complete button item, so with no such item
             // shown, nothing is added.
@@ -412,7 +414,7 @@ namespace App.Droid.Clientes.NovaEdicaoCliente
             var itemMensagem = new ItemInfoMessageCard
             {
                 Id = Resource.Id.item_mensagem,
-                Texto = "Este documento já está cadastrado no sistema para: {0}"
+                Texto = mensagem
             };
             _adapter.AdicionarItem(itemCnpj, itemMensagem);
         }
