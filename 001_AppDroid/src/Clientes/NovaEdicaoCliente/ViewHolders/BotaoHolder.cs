@@ -15,10 +15,16 @@ namespace App.Droid.Clientes.NovaEdicaoCliente.ViewHolders
     {
         private readonly BotaoPeltaro _botaoPeltaro;
         private readonly Action<IndiceAcaoEdicaoCliente, View>? _viewClick;
+        private ItemBotao? _botaoAtual;
         private BotaoHolder(View itemView, Action<IndiceAcaoEdicaoCliente, View> viewClick) : base(itemView)
         {
             this._botaoPeltaro = itemView.FindViewById<BotaoPeltaro>(Resource.Id.componenteBotaoConfigurado)!;
             this._viewClick = viewClick;
+            this._botaoPeltaro.OnButtonClickListener += (_, _) =>
+            {
+                if (_botaoAtual != null)
+                    _viewClick?.Invoke(_botaoAtual.IndiceAcao, _botaoPeltaro);
+            };
         }
 
         public static BotaoHolder Criar(ViewGroup parent, Action<IndiceAcaoEdicaoCliente, View> viewClick)
@@ -37,12 +43,8 @@ namespace App.Droid.Clientes.NovaEdicaoCliente.ViewHolders
             // Gives the button the item's id so the fragment can identify it by id.
             _botaoPeltaro.Id = data.Id;
             _botaoPeltaro.ConfigurarBotao(botao.Texto, botao.Habilitado);
-            // The handler is added each time the holder is bound, so a recycled holder gathers
-            // handlers and one click fires once per bind.
-            _botaoPeltaro.OnButtonClickListener += (_, _) =>
-            {
-                _viewClick?.Invoke(botao.IndiceAcao, _botaoPeltaro);
-            };
+            // The click handler is added once in the constructor and reports the currently bound item.
+            _botaoAtual = botao;
         }
 
         /// <summary>
