@@ -45,10 +45,14 @@ namespace App.Droid.Clientes.NovaEdicaoCliente.ViewHolders
             
             _cdData.AdicionarFloatLabel(_campo.Label);
             
-            // An empty Texto leaves the view's current text in place rather than clearing it.
+            // An empty Texto clears the view's current text.
             if (!string.IsNullOrEmpty(_campo.Texto))
             {
                 _cdData.Text = _campo.Texto;
+            }
+            else
+            {
+                _cdData.Text = string.Empty;
             }
         }
 
