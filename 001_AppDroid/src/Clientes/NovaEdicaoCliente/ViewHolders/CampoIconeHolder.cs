@@ -45,10 +45,14 @@ namespace App.Droid.Clientes.NovaEdicaoCliente.ViewHolders
             _ciIcone.AdicionarFloatLabel(_campo.Label);
             _ciIcone.ConfigurarInputType(_campo.InputType);
 
-            // Empty text is not written, so the view keeps whatever it already shows.
+            // Empty text clears the view, so a recycled row does not show the previous item's text.
             if (!string.IsNullOrEmpty(_campo.Texto))
             {
                 _ciIcone.Text = _campo.Texto;
+            }
+            else
+            {
+                _ciIcone.Text = string.Empty;
             }
 
             // Icone holds a drawable resource id. A null value skips the icon call.
