@@ -45,6 +45,9 @@ namespace App.Droid.Clientes.NovaEdicaoCliente.ViewHolders
         {
             _campo = (ItemCampoTexto)data;
             _ctTexto.TieCampoTexto.Id = data.Id;
+
+            if (string.IsNullOrEmpty(_campo.Texto))
+                _ctTexto.Text = string.Empty;
             
             AtribuirValoresAoCampo(_campo);
             
