@@ -20,6 +20,8 @@ namespace App.Droid.Clientes.NovaEdicaoCliente.ViewHolders
     {
         private readonly SelecionadorDeItensView _siSeletor;
         private readonly Action<IndiceAcaoEdicaoCliente, View> _viewClick;
+        private ItemSeletor _seletor;
+        private bool _eventosConfigurados;
 
         private SeletorHolder(View itemView, Action<IndiceAcaoEdicaoCliente, View> viewClick) : base(itemView)
         {
@@ -60,21 +62,25 @@ namespace App.Droid.Clientes.NovaEdicaoCliente.ViewHolders
                 _siSeletor.AdicionarClasseConfiguracaoSeletor(configuracaoSeletor);
             }
             
-            // Handlers capture this specific item instance.
-            _siSeletor.OnSelectorClickListener += (_, _) => _viewClick(seletor.IndiceAcao, _siSeletor);
+            // Handlers act on the item currently bound to this holder.
+            _seletor = seletor;
+            if (_eventosConfigurados)
+                return;
+            _eventosConfigurados = true;
+            _siSeletor.OnSelectorClickListener += (_, _) => _viewClick(_seletor.IndiceAcao, _siSeletor);
             _siSeletor.OnItemSelectedListener += (_, args) =>
             {
                 // Texto copies the view's description so it matches the current selection when the
                 // row is rebound.
-                seletor.ItensSelecionados = args;
-                seletor.Texto = _siSeletor.Descricao;
+                _seletor.ItensSelecionados = args;
+                _seletor.Texto = _siSeletor.Descricao;
             };
             _siSeletor.AoLimparClickListener += (_, _) =>
             {
                 // Clearing gives the item a new empty list and then reports IndiceAcaoLimpar.
-                seletor.ItensSelecionados = new List<OptionModel>();
-                seletor.Texto = _siSeletor.Descricao;
-                _viewClick(seletor.IndiceAcaoLimpar, _siSeletor);
+                _seletor.ItensSelecionados = new List<OptionModel>();
+                _seletor.Texto = _siSeletor.Descricao;
+                _viewClick(_seletor.IndiceAcaoLimpar, _siSeletor);
             };
         }
     }
