@@ -110,7 +110,7 @@ namespace App.Droid.Indicadores
                         sendIntent.SetType("text/plain");
                         sendIntent.SetPackage("com.whatsapp");
 
-                        var text = System.Web.HttpUtility.ParseQueryString(request.Url.Query).Get("text");
+                        var text = System.Web.HttpUtility.ParseQueryString(request.Url.EncodedQuery).Get("text");
                         sendIntent.PutExtra(Intent.ExtraText, text);
 
                         view.Context.StartActivity(sendIntent);

@@ -28,6 +28,7 @@ namespace Android.Net
         public abstract int Port { get; }
         public abstract string Path { get; }
         public abstract string Query { get; }
+        public abstract string EncodedQuery { get; }
         public abstract string Fragment { get; }
         public abstract IList<string> PathSegments { get; }
         public string LastPathSegment => PathSegments.LastOrDefault();
@@ -36,7 +37,7 @@ namespace Android.Net
 
         public string GetQueryParameter(string key)
         {
-            var query = Query;
+            var query = EncodedQuery;
             if (query == null) return null;
             foreach (var par in query.Split('&'))
             {
@@ -122,7 +123,8 @@ namespace Android.Net
                 }
             }
             public override string Path => FimDoEsquema >= 0 && !texto.Substring(FimDoEsquema + 1).StartsWith("/") ? null : System.Uri.UnescapeDataString(Partes.Caminho);
-            public override string Query => Partes.Consulta;
+            public override string Query => Partes.Consulta == null ? null : System.Uri.UnescapeDataString(Partes.Consulta);
+            public override string EncodedQuery => Partes.Consulta;
             public override string Fragment => Partes.Fragmento;
             public override IList<string> PathSegments => (Path ?? "").Split('/', StringSplitOptions.RemoveEmptyEntries).ToList();
             public override string ToString() => texto;
