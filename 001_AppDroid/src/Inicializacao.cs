@@ -333,6 +333,7 @@ namespace App.Droid
         {
             base.OnResume();
             _aplicativoEstaEmPause = false;
+            InicializarListagemDePedidosESincronizacao();
         }
 
         private void ConfigurarObservers()
