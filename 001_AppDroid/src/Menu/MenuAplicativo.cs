@@ -260,7 +260,7 @@ namespace App.Droid.Menu
 
                 // The previous highlight is cleared only when it was a regular item. Company
                 // entries never received the highlight colors.
-                if (_ultimoItemSelecionado.TipoItem == TipoItemMenu.Item)
+                if (_ultimoItemSelecionado.TipoItem == TipoItemMenu.Item && _ultimoItemSelecionado.MenuItem != null)
                     DesselecionarMenu(_ultimoItemSelecionado.MenuItem);
 
                 SelecionarMenu(item);
@@ -338,6 +338,7 @@ namespace App.Droid.Menu
             {
                 item.SetChecked(true);
                 SelecionarMenu(item);
+                _ultimoItemSelecionado = new ItemSelecionadoMenu(id, TipoItemMenu.Item, item);
             }
         }
 
