@@ -225,7 +225,7 @@ namespace App.Droid.Pedidos.DescontosEAcrescimosEmLote
             _mensagemAdicionandoOuSubstituindoDesconto.Text = this.ObterStringDoResource(Resource.String.substituir_descontos_por_pedido);
 
         private void AtribuirMensagemDeAdicionandoDescontos() =>
-            _mensagemAdicionandoOuSubstituindoDesconto.Text = this.ObterStringDoResource(Resource.String.substituir_acrescimo_por_pedido);
+            _mensagemAdicionandoOuSubstituindoDesconto.Text = this.ObterStringDoResource(Resource.String.descontos_por_pedido);
 
         private void AdicionarBotoesQuandoVendedorPodeEditarDescontosEAcrescimos()
         {
