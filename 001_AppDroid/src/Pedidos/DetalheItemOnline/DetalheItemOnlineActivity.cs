@@ -11,7 +11,7 @@ namespace App.Droid.Pedidos.DetalheItemOnline
     /// fragment keeps its views and state on rotation.
     /// </summary>
     [Activity(Label = "Detalhe Item Online",
-        ConfigurationChanges = ConfigChanges.Orientation | ConfigChanges.KeyboardHidden)]
+        ConfigurationChanges = ConfigChanges.Orientation | ConfigChanges.ScreenSize | ConfigChanges.KeyboardHidden)]
     public class DetalheItemOnlineActivity : AppCompatActivity
     {
         /// <summary>
