@@ -66,6 +66,7 @@ namespace App.Droid.Pedidos.DetalheItemOnline
         private View _vProdutoInfo;
         private ImageView _ivRentabilidade;
         private BotaoPeltaro _btmVerMais;
+        private readonly List<View> _viewsAdicionadas = new List<View>();
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
@@ -128,13 +129,15 @@ namespace App.Droid.Pedidos.DetalheItemOnline
             {
                 switch (state)
                 {
-                    // The error view is not hidden here or on success, so it stays visible after a
-                    // retry until something else hides it.
+                    // The error view is hidden here and on success, so it does not stay visible
+                    // after a retry.
                     case UiState.Carregando _:
+                        _evErro.ExibirView(false);
                         ConfigurarLayoutCarregamento();
                         _scrollView.ExibirView(false);
                         break;
                     case UiState.Sucesso _:
+                        _evErro.ExibirView(false);
                         _cvCarregamento.ExibirView(false);
                         _scrollView.ExibirView(true);
                         break;
@@ -152,8 +155,8 @@ namespace App.Droid.Pedidos.DetalheItemOnline
                {
                    return;
                }
-               // Each new item also adds grade, quantity and discount rows again, since those are
-               // appended to their panels without clearing them.
+               // Grade, quantity and discount rows added for a previous item are removed before
+               // the new item's rows are appended.
                RequireActivity().Title = item.TituloTela;
 
                ConfigurarViews(item);
@@ -186,6 +189,7 @@ namespace App.Droid.Pedidos.DetalheItemOnline
                 _ivRentabilidade.SetImageResource(item.Rentabilidade.ObterIconeRentabilidade());
             }
 
+            RemoverViewsAdicionadas();
             ExibirDesconto(item.DescontoDaPromocao, _llPainelDescontosPromocao);
             ExibirDesconto(item.DescontoDaPolitica, _llPainelDescontosPolitica);
 
@@ -233,6 +237,7 @@ namespace App.Droid.Pedidos.DetalheItemOnline
                 tvPainelNomePromocao.Text = item.DescontoLabel;
                 tvPainelValorPromocao.Text = item.DescontoValor;
                 painelDeDescontos.AddView(linearLayoutPromocoes);
+                _viewsAdicionadas.Add(linearLayoutPromocoes);
             }
         }
 
@@ -276,6 +281,7 @@ namespace App.Droid.Pedidos.DetalheItemOnline
             tvQuantidade.SetTextColor(RequireActivity().ObterCor(Resource.Color.SunsetOrange));
 
             _llEspacoQuantidade.AddView(linearLayoutQuantidade);
+            _viewsAdicionadas.Add(linearLayoutQuantidade);
         }
 
         private void CriarItemGrade(DetalheItemOnlineModel item)
@@ -307,6 +313,7 @@ namespace App.Droid.Pedidos.DetalheItemOnline
                 }
 
                 _llEspacoQuantidade.AddView(linearLayoutGrade);
+                _viewsAdicionadas.Add(linearLayoutGrade);
             }
         }
 
@@ -324,6 +331,15 @@ namespace App.Droid.Pedidos.DetalheItemOnline
             _evErro.ConfigurarIcone(erro.Icone);
             _evErro.ConfigurarTitulo(erro.Titulo);
             _evErro.ExibirView(true);
+        }
+
+        private void RemoverViewsAdicionadas()
+        {
+            foreach (var view in _viewsAdicionadas)
+            {
+                (view.Parent as ViewGroup)?.RemoveView(view);
+            }
+            _viewsAdicionadas.Clear();
         }
 
         private void CarregarDadosViewModel()
