@@ -237,7 +237,7 @@ namespace App.Droid.Pedidos
                     // A texture replaces the plain colour. Anything up to the first comma, such as
                     // a data-URI header, is dropped. With no comma, IndexOf gives -1, so the whole
                     // string is decoded.
-                    if (cor.ImagemTexturaBase64 != string.Empty)
+                    if (!string.IsNullOrEmpty(cor.ImagemTexturaBase64))
                     {
 
                         string testeTextura = cor.ImagemTexturaBase64.Substring(cor.ImagemTexturaBase64.IndexOf(",") + 1);
