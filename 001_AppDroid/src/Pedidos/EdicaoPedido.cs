@@ -925,6 +925,7 @@ namespace App.Droid.Pedidos
             if (pedido.ID == 0)
             {
                 pedido = PedidoService.CriarPedidoSemSalvar();
+                registro = pedido;
             }
             // The order list is told whether it has to refresh, but only when no other screen has
             // asked it for anything yet. A new unsaved order needs no refresh.
