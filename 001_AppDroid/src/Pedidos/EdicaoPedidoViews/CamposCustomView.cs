@@ -207,9 +207,10 @@ namespace App.Droid.Pedidos.EdicaoPedidoViews
 
         public void RecarregarDoBanco(Core.Pedidos.Pedido pedido)
         {
-            // Replaces the list without the type filter, so later loops may meet types with no
-            // populator and throw KeyNotFoundException.
-            _camposCustomPedido = CampoCustomPedido.Buscar(pedido);
+            // Replaces the list with the same type filter as ConfigurarCampos, so later loops only
+            // meet types that have populators.
+            _camposCustomPedido = CampoCustomPedido.Buscar(pedido)
+                .Where(c => _gerarCampoCustomFactories.ContainsKey(CampoCustomEntity.ObterTipo(c.Key.Tipo)));
         }
 
         public View ObterView(CampoCustom campoCustom)
