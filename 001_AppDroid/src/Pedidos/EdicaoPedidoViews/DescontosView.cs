@@ -28,11 +28,11 @@ namespace App.Droid.Pedidos.EdicaoPedidoViews
         private View _viewExtraDeDescontoEAcrescimo;
         
         
-        private readonly PermiteAdicionarAcrescimoUseCase _permiteAdicionarAcrescimoUseCase;
+        private PermiteAdicionarAcrescimoUseCase _permiteAdicionarAcrescimoUseCase;
         private readonly VerificarLimiteDeDescontoZeradoUsecase _verificarLimiteDeDescontoZeradoUsecase;
 
         /// <summary>
-        /// The surcharge use case is built only when an order is available at construction; without
+        /// The surcharge use case is built from the current order whenever an order is available; without
         /// it, surcharges are treated as not allowed.
         /// </summary>
         private DescontosView(Activity activity, Action<Intent> launcher, Button botaoDescontosEAcrescimosEAcrescimos, Func<Core.Pedidos.Pedido> obterPedido, Func<Representada> obterRepresentada)
@@ -53,6 +53,10 @@ namespace App.Droid.Pedidos.EdicaoPedidoViews
 
         private async Task<bool> VendedorPodeDarAcrescimoAsync()
         {
+            var pedidoAtual = _obterPedido?.Invoke();
+            if (pedidoAtual != null)
+                _permiteAdicionarAcrescimoUseCase = PermiteAdicionarAcrescimoUsecaseFactory.Make(pedidoAtual.RepresentadaID, Sessao.sessao.ColaboradorId, Sessao.sessao.EmpresaLogada.ID);
+
             if (_permiteAdicionarAcrescimoUseCase is null) 
                 return false;
             
