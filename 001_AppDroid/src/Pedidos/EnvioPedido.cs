@@ -85,9 +85,9 @@ namespace App.Droid.Pedidos
             var linearLayout = FindViewById<LinearLayout>(Resource.Id.emailPainelSugestoes);
             var email = new Email { Email_ = colaborador.Email };
             var checkBox = AdicionarEmailComoSugestao(linearLayout, email);
-            // The salesperson's address is pre-checked only when both conditions hold. In every
-            // other case it is offered unchecked.
-            if (_pedido.ID == 1 && _pedido.OnlineID == 0)
+            // The salesperson's address is pre-checked only when the order has no OnlineID yet. In
+            // every other case it is offered unchecked.
+            if (_pedido.OnlineID == 0)
             {
                 checkBox.Checked = true;
             }
@@ -206,7 +206,7 @@ namespace App.Droid.Pedidos
         /// <summary>Envia o email.</summary>
         private void EnviarEmail()
         {
-            // Orientation stays locked while validating and starting the send. MostrarErro also
+            // Orientation stays locked from validation until the send's result arrives. MostrarErro also
             // releases it when the result reports an error.
             this.BloquearOrientacao();
 
@@ -234,8 +234,11 @@ namespace App.Droid.Pedidos
                                                   DevLogGateway.LogarErro
                                               ).EnviarPedidoEmail(emails, assunto, mensagem, assinatura, MostrarErro, Sucesso));
             }
-            this.LiberarOrientacao();
-            _botaoEnviar.SetEnabled(true);
+            else
+            {
+                this.LiberarOrientacao();
+                _botaoEnviar.SetEnabled(true);
+            }
         }
 
         /// <summary>Mostra o erro retornado pela sincronização.</summary>
@@ -323,6 +326,8 @@ namespace App.Droid.Pedidos
         /// <param name="resultado">Resultado do envio do email.</param>
         private void Sucesso(ResultadoEnvioEmail resultado)
         {
+            this.LiberarOrientacao();
+            _botaoEnviar.SetEnabled(true);
             MostrarResultadoEnvio(resultado);
         }
 
