@@ -299,6 +299,8 @@ namespace App.Droid.Pedidos.GradeV3
         {
             if (_tecladoService != null)
             {
+                _tecladoService.AoAbrir += AoAbrirTeclado;
+                _tecladoService.AoFechar += AoFecharTeclado;
                 return;
             }
 
