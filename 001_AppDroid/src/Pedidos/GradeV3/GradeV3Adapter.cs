@@ -27,6 +27,8 @@ namespace App.Droid.Pedidos.GradeV3
         private readonly IEdicaoDeItemV3 _edicaoDeItemV3;
         private EventHandler _eventoSelecionarTodos;
         private EventHandler _eventoLimparSelecao;
+        private readonly Dictionary<GradeV3ViewHolder, (EventHandler selecionarTodos, EventHandler limparSelecao)> _eventosPorViewHolder =
+            new Dictionary<GradeV3ViewHolder, (EventHandler selecionarTodos, EventHandler limparSelecao)>();
         private List<ModeloItemPedido> _itensAdicionados;
         private List<ModeloProduto> _modeloProdutos;
         private ModeloPedido _modeloPedido;
@@ -197,11 +199,13 @@ namespace App.Droid.Pedidos.GradeV3
         private void ConfigurarEventosDeVariacao(GradeV3ViewHolder variacaoViewHolder, ItemGradeV3 variacao)
         {
             // The previous handlers are removed before new ones are made. Without this, rebinding
-            // would stack handlers and one tap would fire several times. The handler fields are
-            // shared by the whole adapter, so only the handler from the most recent bind is
-            // tracked for removal.
-            variacaoViewHolder.BotaoSelecionarTodos.Click -= _eventoSelecionarTodos;
-            variacaoViewHolder.BotaoLimparSelecao.Click -= _eventoLimparSelecao;
+            // would stack handlers and one tap would fire several times. The handlers are tracked
+            // per view holder, so each holder removes the ones it last received.
+            if (_eventosPorViewHolder.TryGetValue(variacaoViewHolder, out var eventosAnteriores))
+            {
+                variacaoViewHolder.BotaoSelecionarTodos.Click -= eventosAnteriores.selecionarTodos;
+                variacaoViewHolder.BotaoLimparSelecao.Click -= eventosAnteriores.limparSelecao;
+            }
 
             _eventoSelecionarTodos = (_, _) =>
             {
@@ -215,6 +219,7 @@ namespace App.Droid.Pedidos.GradeV3
 
             variacaoViewHolder.BotaoSelecionarTodos.Click += _eventoSelecionarTodos;
             variacaoViewHolder.BotaoLimparSelecao.Click += _eventoLimparSelecao;
+            _eventosPorViewHolder[variacaoViewHolder] = (_eventoSelecionarTodos, _eventoLimparSelecao);
         }
 
         private void AtualizarViewsDoRodape(int position, GradeV3RodapeViewHolder gradeV3RodapeViewHolder)
@@ -279,6 +284,8 @@ namespace App.Droid.Pedidos.GradeV3
                     clienteSuframa: _itemAgregador._clienteSuframa,
                     categoriaId: _itemAgregador.CategoriaId
                 ).itemPedido;
+
+                _itensAdicionados.Add(item);
             }
 
 
