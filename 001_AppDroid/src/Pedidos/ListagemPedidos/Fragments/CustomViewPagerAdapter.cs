@@ -19,8 +19,8 @@ namespace App.Droid.Pedidos.ListagemPedidos.Fragments
 
         private List<PedidosListaFragment> BuscarFragments()
         {
-            // Fragments are created once and reused, so CreateFragment returns the same instance
-            // for a position on later calls.
+            // The list holds one fragment per position; CreateFragment replaces the entry for a
+            // position with a new instance on each call.
             if (_fragments.None())
             {
                 // The number of instances here must match NumeroDeAbas, or CreateFragment will
@@ -38,7 +38,9 @@ namespace App.Droid.Pedidos.ListagemPedidos.Fragments
 
         public override Fragment CreateFragment(int position)
         {
-            return BuscarFragments()[position];
+            var fragment = PedidosListaFragment.NovaInstancia();
+            BuscarFragments()[position] = fragment;
+            return fragment;
         }
     }
 }
