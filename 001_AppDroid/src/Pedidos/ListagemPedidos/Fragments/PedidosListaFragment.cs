@@ -153,23 +153,23 @@ namespace App.Droid.Pedidos.ListagemPedidos.Fragments
 
         private void ConfigurarObservers()
         {
-            // Observers are bound to the activity lifecycle rather than the fragment view, so they
-            // stay registered while the activity lives.
-            _viewModel.CoordinatorLayout.Observe(RequireActivity(), LiveDataObserverFactory.CreateLiveDataHolderObserver<View>(view =>
+            // Observers are bound to the fragment view lifecycle, so they are removed when the
+            // view is destroyed.
+            _viewModel.CoordinatorLayout.Observe(ViewLifecycleOwner, LiveDataObserverFactory.CreateLiveDataHolderObserver<View>(view =>
             {
                 // A null view in the holder means there is no layout to populate yet.
                 if (view == null) return;
                 AdicionarLayoutDinamicamente(view);
             }));
 
-            _viewModel.ApresentarLoading.Observe(RequireActivity(), LiveDataObserverFactory.CreateBooleanObserver(exibir =>
+            _viewModel.ApresentarLoading.Observe(ViewLifecycleOwner, LiveDataObserverFactory.CreateBooleanObserver(exibir =>
             {
                 if (!exibir)
                     return;
                 ZerarListagemEApresentarLoading();
             }));
 
-            _viewModel.Pedidos.Observe(RequireActivity(), LiveDataObserverFactory.CreateLiveDataHolderObserver<List<PedidoUi>>(pedidos =>
+            _viewModel.Pedidos.Observe(ViewLifecycleOwner, LiveDataObserverFactory.CreateLiveDataHolderObserver<List<PedidoUi>>(pedidos =>
             {
                 _adapter.SubmitList(pedidos);
             }));
