@@ -27,7 +27,7 @@ namespace App.Droid.Pedidos.ListagemPedidos
     /// </summary>
     [Android.App.ActivityAttribute(
         Label = "Pedidos",
-        ConfigurationChanges = ConfigChanges.KeyboardHidden | ConfigChanges.Orientation)
+        ConfigurationChanges = ConfigChanges.KeyboardHidden | ConfigChanges.Orientation | ConfigChanges.ScreenSize)
     ]
     public class ListagemPedidosActivity : Menu.DrawerActivity
     {
