@@ -115,7 +115,7 @@ namespace App.Droid.Pedidos.ListagemPedidosRefactor
 
         private void ConfigurarObservers()
         {
-            ViewModel.AbrirCatalogoAposAbrirPedido.Observe(this,
+            ViewModel.AbrirCatalogoAposAbrirPedido.Observe(ViewLifecycleOwner,
                 LiveDataObserverFactory.CreateBooleanObserver(abrirCatalogo =>
                 {
                     // Without a launcher the editor result could not be received, so the catalog
