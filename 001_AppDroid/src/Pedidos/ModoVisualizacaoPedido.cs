@@ -115,6 +115,11 @@ namespace App.Droid.Pedidos
             // also loads the beta flags and the order model that the fragment and the item-detail
             // navigation use later.
             CarregarDados();
+            if (_pedido == null)
+            {
+                Finish();
+                return;
+            }
 
             ViewModel = ViewModelProviderFactoryGetViewModel.ObterViewModel<ModoVisualizacaoPedidoAndroidViewModel>(this, () => new ModoVisualizacaoPedidoAndroidViewModel());
 
@@ -203,13 +208,13 @@ namespace App.Droid.Pedidos
             int registroId = Intent.GetIntExtra("RegistroID", 0);
             _pedido = Pedido.BuscarPedidoPorID(registroId);
 
-            // A missing order is only logged with its id here. Execution does not stop at this
-            // check.
+            // A missing order is logged with its id here, and loading stops at this check.
             if (_pedido == null)
             {
                 var exception = new NullReferenceException("ModoVisualizacaoPedido - _pedido está nulo - CarregarDados");
                 var customProperties = new Dictionary<string, string> { { "RegistroID", registroId.ToString() } };
                 DevLogGateway.LogarErro(exception, customProperties);
+                return;
             }
 
             // The order's company is always set to the logged-in company before the PDF, model and
@@ -220,6 +225,7 @@ namespace App.Droid.Pedidos
             // after the permission prompt.
             _pdfDoPedido = PdfDoPedidoFactory.Make(this, PdfRequestCode);
             CarregarBetas();
+            _possuiAcessoAoSaldoFlex = PossuiAcessoAoSaldoFlexUseCaseFactory.Make().Executar(_pedido);
             CarregarModeloPedido();
         }
 
