@@ -85,10 +85,16 @@ namespace App.Droid.Pedidos
         {
             _contentView.FindViewById<TextView>(Resource.Id.tv_valor_total_pedido).Text = _modeloPedido.ValorTotalFormatadoSemMoeda;
             DeterminarRentabilidadeDoPedido();
-            _painelCabecalho = _contentView.FindViewById<View>(Resource.Id.detalhe_resumo_pedido);
+            var painelCabecalho = _contentView.FindViewById<View>(Resource.Id.detalhe_resumo_pedido);
+            if (object.Equals(painelCabecalho, _painelCabecalho))
+            {
+                EsconderSombraDoPainel();
+                return;
+            }
+            _painelCabecalho = painelCabecalho;
 
-            // Each configuration pass adds another handler here; two handlers would toggle twice
-            // and cancel out, so this method must run once per content view.
+            // A handler is added only when the header view is new; two handlers would toggle
+            // twice and cancel out.
             _painelCabecalho.Click += (sender, args) =>
             {
                 // Intermediate states such as dragging or settling are ignored, so a tap
