@@ -38,7 +38,7 @@ namespace App.Droid.Pedidos
             ResumoItem
         }
 
-        private readonly Dictionary<int, EventHandler> _eventosBotaoVermais = new Dictionary<int, EventHandler>();
+        private readonly Dictionary<ResumoItensPedidoViewHolder, EventHandler> _eventosBotaoVermais = new Dictionary<ResumoItensPedidoViewHolder, EventHandler>();
         private readonly Context _context;
         private readonly int? _pedidoConfiguracaoRentabilidadeId;
         private readonly Action<ItemPedido> _actionItemClicado;
@@ -126,14 +126,14 @@ namespace App.Droid.Pedidos
 
         private void ConfigurarImpostos(InformacoesGeraisViewHolder informacoesGeraisViewHolder, decimal valorDeImpostos)
         {
-            // A tax total of exactly zero hides the tax panel. Nothing here shows the panel again
-            // for a non-zero value.
+            // A tax total of exactly zero hides the tax panel. A non-zero value shows it again.
             if (valorDeImpostos == decimal.Zero)
             {
                 informacoesGeraisViewHolder.PainelTotalEmImpostos.Visibility = ViewStates.Gone;
                 return;
             }
 
+            informacoesGeraisViewHolder.PainelTotalEmImpostos.Visibility = ViewStates.Visible;
             informacoesGeraisViewHolder.TotalEmImpostos.Text = Core.CasasDecimais.CamposDoPedido.TotalDoPedido.ApresentarComMoeda(valorDeImpostos);
         }
 
@@ -147,6 +147,7 @@ namespace App.Droid.Pedidos
                 return;
             }
 
+            informacoesGeraisViewHolder.PainelValorDoFrete.Visibility = ViewStates.Visible;
             informacoesGeraisViewHolder.ValorDoFrete.Text = Core.CasasDecimais.CamposDoPedido.ValorFrete.ApresentarComMoeda(valorFrete);
         }
 
@@ -336,8 +337,8 @@ namespace App.Droid.Pedidos
         }
 
         /// <summary>
-        /// Handlers are kept per adapter position so that rebinding the same position first
-        /// detaches the handler added earlier. Without this, one tap would open the activity
+        /// Handlers are kept per view holder so that rebinding a holder first detaches the
+        /// handler added to it earlier. Without this, one tap would open the activity
         /// several times.
         /// </summary>
         private void ConfigurarEventoBotaoVerMais(
@@ -346,13 +347,10 @@ namespace App.Droid.Pedidos
             Core.Pedidos.Modelo.ItemPedido.ModeloItemPedido modeloItemPedido
         )
         {
-            if (_eventosBotaoVermais.ContainsKey(position))
-            {
-                viewHolder.BotaoPainelGradeVerMais.Click -= _eventosBotaoVermais[position];
-                _eventosBotaoVermais.Remove(position);
-            }
+            if (_eventosBotaoVermais.TryGetValue(viewHolder, out var eventoAnterior))
+                viewHolder.BotaoPainelGradeVerMais.Click -= eventoAnterior;
 
-            _eventosBotaoVermais.Add(position, (object _, EventArgs _) =>
+            _eventosBotaoVermais[viewHolder] = (object _, EventArgs _) =>
             {
                 var intent = new Intent(_context, typeof(GradeV3.ItensDeGradeAdicionados.ItensDeGradeAdicionadosActivity));
 
@@ -364,9 +362,9 @@ namespace App.Droid.Pedidos
                 ItensDeGradeAdicionadosActivity.ModeloItensPedido = _modeloPedido.ItensDeGrade(modeloItemPedido.GrupoGrade).ToList();
 
                 _context.StartActivity(intent);
-            });
+            };
 
-            viewHolder.BotaoPainelGradeVerMais.Click += _eventosBotaoVermais[position];
+            viewHolder.BotaoPainelGradeVerMais.Click += _eventosBotaoVermais[viewHolder];
         }
 
         private static bool DeveExibirBotaoVerMaisDosItensDeGrade(int quantidadeTotal, int quantidadeDeItensVisiveis)
@@ -491,6 +489,7 @@ namespace App.Droid.Pedidos
             // The key is known to exist here, because the method returned earlier for products not
             // in the map.
             _produtosBloqueadosPorEstoqueZerado.TryGetValue(produtoId, out var quantidadeEstoque);
+            estoqueQtdView.Visibility = ViewStates.Visible;
 
             if (quantidadeEstoque <= 0)
             {
