@@ -65,10 +65,9 @@ namespace App.Droid.Politicas.DescontosEmLote
             // rules back into the caller's list.
             string GerarJsonDaPoliticaSemAsOutrasRegras()
             {
-                // regras is the same list object as politica.Regras, not a copy, so clearing
-                // politica.Regras also clears regras and the restoring loop below adds nothing
-                // back.
-                var regras = politica.Regras;
+                // regras is a copy of politica.Regras, so the restoring loop below puts the
+                // original rules back after politica.Regras is cleared.
+                var regras = politica.Regras.ToList();
                 politica.Regras.Clear();
                 politica.Regras.Add(regra);
                 var json = JsonConvert.SerializeObject(politica);
