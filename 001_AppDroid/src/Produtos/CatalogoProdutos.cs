@@ -347,9 +347,9 @@ namespace App.Droid.Produtos
         private async Task ApresentarDialogDetalhesSaldoFlexCatalogoPedidoAsync()
         {
             var viewState = await AppTask.Run(() => ObterDetalhesSaldoFlexPedidoUseCase.Executar(_controller.ObterPedidoParaCalcularSaldoFlex()));
-            // The dialog is shown only if the activity is still at least Created after the
-            // background work, so a finished activity does not try to show it.
-            if (!Lifecycle.CurrentState.IsAtLeast(AndroidX.Lifecycle.Lifecycle.State.Created)) return;
+            // The dialog is shown only if the activity is still at least Started after the
+            // background work, so a stopped or finished activity does not try to show it.
+            if (!Lifecycle.CurrentState.IsAtLeast(AndroidX.Lifecycle.Lifecycle.State.Started)) return;
             DialogDetalhesSaldoFlexPedido.Make(viewState).Show(SupportFragmentManager, null);
         }
 
@@ -1621,7 +1621,7 @@ namespace App.Droid.Produtos
             DesassinarEventoDePoliticasAtualizadas();
             EstaSendoDestruida = true;
             ControllerLimparCache();
-            _controller?.Dispose();
+            if (!IsChangingConfigurations) _controller?.Dispose();
             base.OnDestroy();
         }
 
