@@ -461,6 +461,9 @@ namespace App.Droid.Produtos
 
                     _catalogoActivity.RunOnUiThread(() =>
                     {
+                        if (viewHolder.ProdutoId != produto.ID)
+                            return;
+
                         ImagemService
                             .Make(_catalogoActivity)
                             .Carregar(task.Result)
