@@ -38,9 +38,9 @@ namespace App.Droid.Produtos
         private readonly CategoriaViewStruct _opcaoProdutosSemCategoria;
 
         /// <summary>
-        /// Parameterless constructor leaves all fields null.
+        /// Parameterless constructor starts with an empty category tree.
         /// </summary>
-        public CategoriasFiltroCatalogoFragment() { }
+        public CategoriasFiltroCatalogoFragment() : this(new List<CategoriaViewStruct>()) { }
 
         public CategoriasFiltroCatalogoFragment(List<CategoriaViewStruct> arvoreCompletaCategoria, CategoriaViewStruct categoriaSelecionadaPeloUsuario = null)
         {
