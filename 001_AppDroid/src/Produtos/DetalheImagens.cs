@@ -29,12 +29,6 @@ namespace App.Droid.Produtos
 
         protected override void OnCreate(Bundle? bundle)
         {
-            // The product and images are loaded before base.OnCreate. This still runs when the
-            // session check below fails.
-            _produto = MobileBD.bd.GetItem<Produto>(Intent.GetIntExtra("ProdutoID", 0));
-            _imagens = ProdutoGatewaySQLiteFactory.Make(Sessao.sessao.EmpresaLogada.ID).BuscarImagens(_produto.ID, false)
-                                                  .ToList();
-
             base.OnCreate(bundle);
             SetContentView(Resource.Layout.detalhe_imagens);
 
@@ -42,6 +36,11 @@ namespace App.Droid.Produtos
             {
                 return;
             }
+
+            // The product and images are loaded only after the session check passes.
+            _produto = MobileBD.bd.GetItem<Produto>(Intent.GetIntExtra("ProdutoID", 0));
+            _imagens = ProdutoGatewaySQLiteFactory.Make(Sessao.sessao.EmpresaLogada.ID).BuscarImagens(_produto.ID, false)
+                                                  .ToList();
 
             var painelSair = FindViewById<LinearLayout>(Resource.Id.painel_sair);
             painelSair.Click -= BotaoSairClicado;
@@ -77,7 +76,11 @@ namespace App.Droid.Produtos
         private async void PainelCompartilharClicado(object sender, EventArgs e)
         {
             // Shares the image at the pager's current position. The list has no images if the
-            // product has none, so this index must exist.
+            // product has none, so that case is skipped.
+            if (_imagens.Count == 0)
+            {
+                return;
+            }
             await ShareService.ShareImagemProdutoAsync(this, _imagens[_pager.CurrentItem]);
         }
 
