@@ -197,7 +197,7 @@ namespace App.Droid.Produtos
 
             produto.IPI = CamposDoProduto.AliquotaIpi.Arredondar(_ipi.Text);
 
-            produto.ST = CamposDoProduto.AliquotaIpi.Arredondar(campoAliquotaSt.Text);
+            produto.ST = CamposDoProduto.St.Arredondar(campoAliquotaSt.Text);
 
             produto.Unidade = _unidade.Text.Trim();
             produto.Observacao = _infoAdicionais.Text.Trim();
