@@ -7,7 +7,7 @@ using Core.Infraestrutura.Utils;
 namespace App.Droid.Produtos
 {
     /// <summary>
-    /// Grid layout manager that defers layout to the next frame and swallows exceptions thrown
+    /// Grid layout manager that swallows exceptions thrown
     /// while laying out children.
     /// </summary>
     internal class GridLayoutManagerQueAguentaBugDoAndroidEmDevicesSamsung : GridLayoutManager
@@ -30,9 +30,7 @@ namespace App.Droid.Produtos
 
         public override void OnLayoutChildren(RecyclerView.Recycler recycler, RecyclerView.State state)
         {
-            // Layout runs posted rather than inline; the two-argument constructor leaves the view
-            // null, so this override needs the three-argument one.
-            _recycleView.Post(() =>
+            // Layout runs inline, within the recycler's layout pass.
             {
                 try
                 {
@@ -49,7 +47,7 @@ namespace App.Droid.Produtos
                 {
                     DevLogGateway.LogarErro(ex);
                 }
-            });
+            }
         }
     }
 }
