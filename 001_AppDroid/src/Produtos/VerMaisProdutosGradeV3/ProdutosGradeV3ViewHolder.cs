@@ -41,6 +41,7 @@ namespace App.Droid.Produtos.VerMaisProdutosGradeV3
         private readonly LinearLayout _painelGradeV3Detalhes;
         private readonly ImageButton _btnExpandir;
         private readonly View _pgbGradeV3;
+        private int _versaoDoBind;
 
         public ProdutosGradeV3ViewHolder(View itemView, bool controlaEstoque, List<ITabelaPreco> tabelaPrecos) : base(itemView)
         {
@@ -61,6 +62,7 @@ namespace App.Droid.Produtos.VerMaisProdutosGradeV3
         /// </summary>
         public async Task AtualizarDados(IProduto produto, Dictionary<int, bool> detalhesVisiveis)
         {
+            int versao = ++_versaoDoBind;
             _txvNome.Text = produto.NomeGrade;
             _txvCodigo.Text = produto.Codigo;
 
@@ -69,6 +71,10 @@ namespace App.Droid.Produtos.VerMaisProdutosGradeV3
             _btnExpandir.Rotation = 0;
 
             string path = await ObterCaminhoDaImagemDoProduto.ExecutarAsync(produto.ID);
+            if (versao != _versaoDoBind)
+            {
+                return;
+            }
             if (!string.IsNullOrWhiteSpace(path))
             {
                 ImagemService.Make(_itemView.Context)
@@ -81,6 +87,10 @@ namespace App.Droid.Produtos.VerMaisProdutosGradeV3
             }
 
             await ConfigurarVisibilidadeInicialDosDetalhes(produto, detalhesVisiveis);
+            if (versao != _versaoDoBind)
+            {
+                return;
+            }
             ConfigurarEventosDeExpandir(produto, detalhesVisiveis);
         }
 
@@ -143,6 +153,7 @@ namespace App.Droid.Produtos.VerMaisProdutosGradeV3
         /// </summary>
         private async Task CarregarInformacoes(IProduto produto)
         {
+            int versao = _versaoDoBind;
             _pgbGradeV3.Visibility = ViewStates.Visible;
 
             _btnExpandir.Rotation = 180;
@@ -170,6 +181,11 @@ namespace App.Droid.Produtos.VerMaisProdutosGradeV3
 
             _pgbGradeV3.Visibility = ViewStates.Gone;
 
+            // A rebind during the load owns the panel now.
+            if (versao != _versaoDoBind)
+            {
+                return;
+            }
             _painelGradeV3Detalhes.Visibility = ViewStates.Visible;
         }
 
@@ -204,7 +220,12 @@ namespace App.Droid.Produtos.VerMaisProdutosGradeV3
 
         private async Task AdicionarTabelasDePreco(IProduto produto)
         {
+            int versao = _versaoDoBind;
             var tabelaPrecoCalculadas = await ObterTabelasDePrecoCalculadas(produto);
+            if (versao != _versaoDoBind)
+            {
+                return;
+            }
 
             // Rows follow the order of _tabelaPrecos. Every table ID is filled by
             // ObterTabelasDePrecoCalculadas, so the lookup below finds all of them.
