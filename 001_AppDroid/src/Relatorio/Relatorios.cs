@@ -171,10 +171,10 @@ namespace App.Droid.Relatorio
             holder_.NomeItem.Text = _itensRelatorio.ElementAt(position).NomeItem;
             holder_.IconeItem.SetImageDrawable(_itensRelatorio.ElementAt(position).IconeItem);
 
-            // A handler is added on every bind, so a recycled view adds one more handler each time
-            // it is bound.
+            // The handler from the previous bind is removed before the new one is added.
             holder_.ItemView.Tag = position;
-            holder_.ItemView.Click += async (sender, args) => {
+            if (holder_.Clique != null) holder_.ItemView.Click -= holder_.Clique;
+            holder_.Clique = async (sender, args) => {
                 // Position 0 is the item opened inside the app.
                 if (position == 0)
                 {
@@ -197,6 +197,7 @@ namespace App.Droid.Relatorio
                 }
 
             };
+            holder_.ItemView.Click += holder_.Clique;
         }
 
         /// <summary>
@@ -216,6 +217,7 @@ namespace App.Droid.Relatorio
     {
         public readonly TextView NomeItem;
         public readonly AndroidX.AppCompat.Widget.AppCompatImageView IconeItem;
+        internal EventHandler Clique;
 
         public RelatorioViewHolder(View view) : base(view)
         {
