@@ -144,7 +144,7 @@ namespace App.Droid.Showcase
                     lps.Height = (int)(metricScale * 70);
                     lps.Width = ViewGroup.LayoutParams.WrapContent;
                     mEndButton.LayoutParameters = lps;
-                    mEndButton.Text = mOptions.buttonText != null ? mOptions.buttonText : this.Resources.GetString(2131951995);
+                    mEndButton.Text = !string.IsNullOrEmpty(mOptions.buttonText) ? mOptions.buttonText : this.Resources.GetString(2131951995);
                     // Keeps a handler set through OverrideButtonClick from being replaced by the
                     // default hide handler.
                     if (!hasCustomClickListener)
@@ -381,16 +381,16 @@ namespace App.Droid.Showcase
                     break;
                 case "bottom":
                     xPos = 10 * metricScale;
-                    yPos = voidedArea.Bottom - 16 * metricScale;
+                    yPos = voidedArea.Bottom + 16 * metricScale;
                     maxWidth = canvasW - 48 * metricScale;
                     break;
                 case "left":
                     xPos = 10 * metricScale;
                     yPos = canvasH / 3;
-                    maxWidth = voidedArea.Left + 16 * metricScale;
+                    maxWidth = voidedArea.Left - 16 * metricScale;
                     break;
                 case "right":
-                    xPos = voidedArea.Right - 16 * metricScale;
+                    xPos = voidedArea.Right + 16 * metricScale;
                     yPos = canvasH / 3;
                     maxWidth = canvasW - voidedArea.Right - 16 * metricScale;
                     break;
