@@ -50,9 +50,10 @@ namespace App.Droid.Utils {
             bw.DoWork += doWorkHandler;
             bw.RunWorkerCompleted += delegate (object sender, RunWorkerCompletedEventArgs ev) {
                 try {
-                    // Release and Dismiss share one try, so if Release throws, Dismiss is skipped;
-                    // Dispose in finally still runs.
-                    wl.Release();
+                    // Release runs only while the lock is held (a failed Acquire leaves it unheld),
+                    // so Dismiss is not skipped; Dispose in finally still runs.
+                    if (wl.IsHeld)
+                        wl.Release();
                     dialog.Dismiss();
                 } catch (System.Exception ex) {
                     DevLogGateway.LogarErro(ex);
