@@ -137,11 +137,12 @@ namespace App.Droid.Utils.Componentes
         }
 
         /// <summary>
-        /// The TextView's Enabled is set here, but the colour picked in ConfigurarTema reads the
-        /// _enabled field, which this method does not assign.
+        /// The TextView's Enabled is set here, along with the _enabled field that the colour
+        /// picked in ConfigurarTema reads.
         /// </summary>
         public void ConfigurarEnabled(bool enabled)
         {
+            _enabled = enabled;
             _tvAcao.Enabled = enabled;
             ConfigurarTema(_tema);
         }
@@ -152,6 +153,7 @@ namespace App.Droid.Utils.Componentes
         /// </summary>
         public void ConfigurarTema(TemaBotaoPeltaro tema)
         {
+            _tema = tema;
             int shapeId;
             int colorId;
             switch (tema)
