@@ -68,16 +68,17 @@ namespace App.Droid.Utils.Componentes.CampoTexto
             var hoje = DateTime.Today;
 
             // Starts the calendar at the current field value. The text must match dd/MM/yyyy
-            // exactly, or ParseExact throws.
-            if (!string.IsNullOrWhiteSpace(campoData.Text))
+            // exactly, or the calendar starts at today.
+            if (!string.IsNullOrWhiteSpace(campoData.Text)
+                && DateTime.TryParseExact(campoData.Text, "dd/MM/yyyy", Thread.CurrentThread.CurrentCulture, System.Globalization.DateTimeStyles.None, out var dataAtual))
             {
-                hoje = DateTime.ParseExact(campoData.Text, "dd/MM/yyyy", Thread.CurrentThread.CurrentCulture);
+                hoje = dataAtual;
             }
             
             DatePickerDialog calendarioDialog = new DatePickerDialog(Context, 
                 (_, e) => 
                 {
-                    // Written in the same format that ParseExact reads, so reopening the calendar
+                    // Written in the same format that TryParseExact reads, so reopening the calendar
                     // shows the chosen date.
                     campoData.Text = e.Date.ToString("dd/MM/yyyy");
                     EsconderErro();
