@@ -188,9 +188,8 @@ namespace App.Droid.Utils.Componentes.CampoTexto
         }
 
         /// <summary>
-        /// ConfigurarMascara adds a new ClearTextWatcher each time, plus a mask watcher for masked
-        /// types. Calling this more than once keeps the old watchers too, so several masks run
-        /// together.
+        /// ConfigurarMascara rebuilds the default watchers each time, so only the mask of the
+        /// current type runs.
         /// </summary>
         public void ConfigurarInputType(CampoTextoInputType inputType)
         {
@@ -219,13 +218,14 @@ namespace App.Droid.Utils.Componentes.CampoTexto
         }
 
         /// <summary>
-        /// Adds to CombineWatcher.Combine instead of replacing, so watchers from earlier calls stay
-        /// in the list.
+        /// Replaces the watchers in CombineWatcher.Combine, so watchers from earlier calls are
+        /// dropped.
         /// </summary>
         protected void ConfigurarMascara()
         {
             string hint = string.Empty;
             
+            this.CombineWatcher.Combine.Clear();
             this.CombineWatcher.Combine.Add(new ClearTextWatcher(_tilCampoTexto));
             
             InputTypes inputTypes;
@@ -293,13 +293,16 @@ namespace App.Droid.Utils.Componentes.CampoTexto
             // When EventoPadraoDesabilitado comes from XML as true, no watcher is attached, so
             // masks and the clear button never react until AddTextChangedListener is called.
             if (!EventoPadraoDesabilitado)
+            {
+                (TieCampoTexto as TextView)!.RemoveTextChangedListener(CombineWatcher);
                 AddTextChangedListener();
+            }
         }
         
         public virtual void OnClick(View v)
         {
-            // Only acts when the clicked view has this id; any other view passed in is ignored.
-            if (v.Id == Resource.Id.et_campoTextoComBotaoLimpar_etPesquisa)
+            // Only acts when the clicked view has one of these ids; any other view passed in is ignored.
+            if (v.Id == Resource.Id.et_campoTextoComBotaoLimpar_etPesquisa || v.Id == Resource.Id.text_input_end_icon)
             {
                 this.Limpar();
             }

@@ -26,6 +26,7 @@ namespace Google.Android.Material.TextField
 
         ICharSequence _erro;
         View.IOnClickListener _cliqueNoIconeDoFim;
+        View _iconeDoFim;
         int _modoDoIconeDoFim = EndIconNone;
 
         protected TextInputLayout(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
@@ -156,11 +157,11 @@ namespace Google.Android.Material.TextField
         public void SetEndIconOnClickListener(View.IOnClickListener endIconOnClickListener) => _cliqueNoIconeDoFim = endIconOnClickListener;
         public string EndIconContentDescription { get; set; }
 
-        /// <summary>The device taps the end icon: its click listener, else the mode's own action (clear the text, show or hide the password).</summary>
+        /// <summary>The device taps the end icon: its click listener (given the icon's view, id text_input_end_icon), else the mode's own action (clear the text, show or hide the password).</summary>
         public void ClicarNoIconeDoFim()
         {
             if (!EndIconVisible) return;
-            if (_cliqueNoIconeDoFim != null) { _cliqueNoIconeDoFim.OnClick(this); return; }
+            if (_cliqueNoIconeDoFim != null) { _cliqueNoIconeDoFim.OnClick(_iconeDoFim ??= new ImageButton(Context) { Id = global::Android.Host.Recursos.Id("id", "text_input_end_icon") }); return; }
             if (EditText == null) return;
             if (_modoDoIconeDoFim == EndIconClearText) EditText.Text = "";
             else if (_modoDoIconeDoFim == EndIconPasswordToggle) SenhaVisivel = !SenhaVisivel;
