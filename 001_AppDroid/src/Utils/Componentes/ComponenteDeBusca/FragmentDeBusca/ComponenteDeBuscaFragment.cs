@@ -52,7 +52,7 @@ namespace App.Droid.Utils.Componentes.ComponenteDeBusca.FragmentDeBusca
                 // SeletorConfiguracaoBase path.
                 var classeConsulta = JsonConvert.DeserializeObject<EdicaoPedidoConfigurarSeletores>(consultarOpcoes);
 
-                var isNull = classeConsulta._registro == null;
+                var isNull = classeConsulta?._registro == null;
                 if (classeConsulta != null && !isNull)
                 {
                     _viewModel.AtribuirConsulta(classeConsulta);
@@ -84,6 +84,12 @@ namespace App.Droid.Utils.Componentes.ComponenteDeBusca.FragmentDeBusca
             InicializarViews(view);
             ConfigurarViews();
             ConfigurarObserver();
+        }
+
+        public override void OnDestroyView()
+        {
+            _baseViewModel.ExecutarSalvar -= Salvar;
+            base.OnDestroyView();
         }
 
         private void InicializarViews(View view)
