@@ -166,7 +166,7 @@ namespace App.Droid.Utils.Componentes.ComponenteDeBusca.FragmentDeBusca
             if (JaExistemItensSelecionados())
             {
                 _sections[OptionState.Selecionado] = new List<OptionModel>();
-                _sections[OptionState.NaoSelecionado] = _todosOsItens;
+                _sections[OptionState.NaoSelecionado] = new List<OptionModel>(_todosOsItens);
             }
         }
 
