@@ -104,7 +104,7 @@ namespace App.Droid.Utils.Componentes.ComponenteDeBusca
                 Descricao = typedArray.GetString(R.Styleable.SelecionadorDeItemView_descricao);
                 _hint = typedArray.GetString(R.Styleable.SelecionadorDeItemView_hint);
                 _endImage = typedArray.GetInt(R.Styleable.SelecionadorDeItemView_endImage, R.Drawable.ic_chevron_right);
-                _startImage = typedArray.GetInt(R.Styleable.SelecionadorDeItemView_endImage, 0);
+                _startImage = typedArray.GetInt(R.Styleable.SelecionadorDeItemView_startImage, 0);
                 typedArray.Recycle();
             }
             ConfigurarView(context);
