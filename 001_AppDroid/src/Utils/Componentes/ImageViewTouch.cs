@@ -63,8 +63,7 @@ namespace App.Droid.Utils.Componentes
 		{
 			_pager = pager;
 			_detalheImagens = detalheImagens;
-			// Only this constructor sets _pager; the others reach sharedConstructing with it null
-			// and would fail at the pager access.
+			// Only this constructor sets _pager; the others reach sharedConstructing with it null.
 			sharedConstructing(context);
 		}
 
@@ -81,7 +80,10 @@ namespace App.Droid.Utils.Componentes
 		private void sharedConstructing(Context context)
 		{
 			Clickable = true;
-			_pager._swipeEnabled = true;
+			if (_pager != null)
+			{
+				_pager._swipeEnabled = true;
+			}
 			this.context = context;
 			mScaleDetector = new ScaleGestureDetector(context, new ScaleListener(this));
 			matrix = new Matrix();
