@@ -67,6 +67,11 @@ public class UserView : ConstraintLayout
 
         AdicionarImagem(_src);
 
+        if (_srcDrawable != null)
+        {
+            AdicionarImagem(_srcDrawable);
+        }
+
         _container = FindViewById<ConstraintLayout>(Resource.Id.cl_user_view_container);
 
         // Transparent means not set, so the layout's own background is kept.
