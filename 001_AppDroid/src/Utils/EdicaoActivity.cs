@@ -424,7 +424,7 @@ namespace App.Droid.Utils
                 // Walks up at most 10 parents looking for the direct child of the form panel,
                 // since only that child's Top is relative to the scrolled content; if none is
                 // found, top stays 0 and the view scrolls to the top.
-                while (tentativas < 10)
+                while (item != null && tentativas < 10)
                 {
                     if (item.Parent as LinearLayout == _painelCadastro)
                     {
@@ -473,7 +473,7 @@ namespace App.Droid.Utils
             // Only the labels added for non-EditText fields are removed here; errors set on
             // EditText.Error are replaced by the next validation, not cleared.
             foreach (var erro in _errosValidacao)
-                ((erro.Parent as ViewGroup)).RemoveView(erro);
+                (erro.Parent as ViewGroup)?.RemoveView(erro);
 
             _errosValidacao.Clear();
         }
