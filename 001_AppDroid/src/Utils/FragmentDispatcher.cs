@@ -34,7 +34,11 @@ namespace App.Droid.Utils
         private void Resume()
         {
             if (_fragmentosPendentes.Any())
-                ExibirFragmento(_fragmentosPendentes.Last());
+            {
+                var fragmento = _fragmentosPendentes.Last();
+                _fragmentosPendentes.Clear();
+                ExibirFragmento(fragmento);
+            }
         }
 
         /// <summary>
