@@ -67,9 +67,9 @@ public static class ImageUtils
 
     public static Drawable DrawableMaker(ImageView img, int idIcone, Color cor)
     {
-        // Wrapping lets the tint apply on older API levels without changing the shared resource
-        // drawable directly.
-        var icon = DrawableCompat.Wrap(ResourcesCompat.GetDrawable(img.Context.Resources, idIcone, null));
+        // Mutating keeps the tint off the shared resource state; wrapping lets the tint apply on
+        // older API levels.
+        var icon = DrawableCompat.Wrap(ResourcesCompat.GetDrawable(img.Context.Resources, idIcone, null)?.Mutate());
 
         DrawableCompat.SetTint(
             icon,
