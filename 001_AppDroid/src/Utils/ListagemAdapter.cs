@@ -161,12 +161,23 @@ namespace App.Droid.Utils {
 				} else if (item.ID != _highlightIDtemp && _coresOriginais != null) {
 					itemView.SetBackgroundColor(_backgroungOriginal);
 					foreach (var text in _coresOriginais.Keys) {
-						text.SetTextColor(_coresOriginais[text]);
+						if (PertenceA(text, itemView)) {
+							text.SetTextColor(_coresOriginais[text]);
+						}
 					}
 				}
 			}
 
 			return itemView;
+		}
+
+		private static bool PertenceA(View view, View raiz) {
+			for (var atual = view; atual != null; atual = atual.Parent as View) {
+				if (atual.Equals(raiz)) {
+					return true;
+				}
+			}
+			return false;
 		}
 
 		private void DefinirTextColor(Dictionary<TextView, Android.Content.Res.ColorStateList> coresOrignais, ViewGroup view, Color cor) {
