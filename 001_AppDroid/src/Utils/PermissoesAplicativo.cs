@@ -43,9 +43,9 @@ namespace App.Droid.Utils
 
 		public bool PossuiPermissaoDeNotificacoes()
 		{
-			// Notification permission only exists from API 33, so API 32 (S) and below is reported
+			// Notification permission only exists from API 33, so API 32 (S_V2) and below is reported
 			// as granted.
-			return _apiAndroidDoDispositivo <= BuildVersionCodes.S ? true : PossuiPermissao(Manifest.Permission.PostNotifications);
+			return _apiAndroidDoDispositivo < BuildVersionCodes.Tiramisu ? true : PossuiPermissao(Manifest.Permission.PostNotifications);
 		}
 
 		public void SolicitarPermissaoDeNotificacoes(int requestCodeParaCicloDeVida)
