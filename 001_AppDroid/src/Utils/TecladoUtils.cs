@@ -23,7 +23,7 @@ namespace App.Droid.Utils
         {
             view.RequestFocus();
             InputMethodManager imm = (InputMethodManager)activity.GetSystemService(Activity.InputMethodService);
-            imm.ToggleSoftInputFromWindow(view.ApplicationWindowToken, ShowSoftInputFlags.Forced, HideSoftInputFlags.None);
+            imm.ShowSoftInput(view, ShowFlags.Forced);
         }
 
         /// <summary>
