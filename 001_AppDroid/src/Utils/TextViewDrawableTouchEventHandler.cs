@@ -43,10 +43,9 @@ namespace App.Droid.Utils
 
         private static bool ZonaClicavelDoDrawableDaDireita(View.TouchEventArgs e, EditText view, Drawable drawable)
         {
-            // Compares the screen X of the touch with the view's Right edge, which is relative to
-            // its parent; the two only agree when the parent starts at the screen's left edge.
-            var yClique = e.Event.RawX;
-            var xDrawableEsquerda = view.Right - drawable.Bounds.Width();
+            // Compares the X of the touch with the view's width, both relative to the view itself.
+            var yClique = e.Event.GetX();
+            var xDrawableEsquerda = view.Width - drawable.Bounds.Width();
             
             return yClique >= xDrawableEsquerda;
         }
