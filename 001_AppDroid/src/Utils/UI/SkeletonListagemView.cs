@@ -44,6 +44,7 @@ public sealed class SkeletonListagemView
             Root.AddView(viewGroup);
         }
 
+        Root.Alpha = 1f;
         Root.Visibility = ViewStates.Visible;
         Root.BringToFront();
     }
