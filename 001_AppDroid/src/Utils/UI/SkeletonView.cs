@@ -34,8 +34,8 @@ public sealed class SkeletonView
     }
     
     /// <summary>
-    /// Fades to alpha 0 over 100 ms, then hides. Alpha is not reset, so Apresentar afterwards shows
-    /// a transparent view.
+    /// Fades to alpha 0 over 100 ms, then hides. Alpha is reset to 1 once hidden, so Apresentar afterwards shows
+    /// an opaque view.
     /// </summary>
     public async Task DispensarComAnimacaoAsync()
     {
@@ -46,7 +46,7 @@ public sealed class SkeletonView
             .SetDuration(100)
             .WithEndAction(
                 new Java.Lang.Runnable(
-                    delegate { Root.Visibility = ViewStates.Gone; taskSource.SetResult(Unit.Default); }
+                    delegate { Root.Visibility = ViewStates.Gone; Root.Alpha = 1f; taskSource.SetResult(Unit.Default); }
                 )
             );
 
