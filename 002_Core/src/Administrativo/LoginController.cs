@@ -262,8 +262,8 @@ namespace Core.Administrativo
 		private async Task VerificarLoginColaborador(string email, string senha, Action<bool> cbReiniciarAplicativo, Action cbFinalizarAtualizacaoSenha, Action<ResultadoSincronizacao> cbErro)
 		{
 			// When the collaborator is not yet in the local database, a full sync is run and this
-			// check repeats through ResultadoSincronizarInicial; repeated failures to find the
-			// email keep looping.
+			// check repeats through ResultadoSincronizarInicial; if the email is still not found
+			// after a successful sync, the error callback runs.
 			if (GravarColaboradorLogado(email, senha))
 			{
 				// Read before IniciarSessao reloads the session; 0 means no user was in session.
@@ -291,6 +291,13 @@ namespace Core.Administrativo
 			else
 			{
 				var resultadoSincronizacao = await SincronizarDados(Formatacao.CodificarEmailSenha(email, senha));
+				if (resultadoSincronizacao.Status == StatusSincronizacao.Sucesso && !GravarColaboradorLogado(email, senha))
+				{
+					Sessao.sessao.ReiniciarSessao();
+					// The sync's own message tells of success, so the error carries one of its own.
+					cbErro(new ResultadoSincronizacao(StatusSincronizacao.ErroLogin, "E-mail ou senha incorretos"));
+					return;
+				}
 				await ResultadoSincronizarInicial(email, senha, resultadoSincronizacao, cbReiniciarAplicativo, cbFinalizarAtualizacaoSenha, cbErro);
 			}
 		}
