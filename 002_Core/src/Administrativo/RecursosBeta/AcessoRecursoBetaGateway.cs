@@ -20,14 +20,13 @@ namespace Core.Administrativo.RecursosBeta
         }
 
         /// <summary>
-        /// The result is cached by method name and feature name only; the company ID is not part of
-        /// the key, so a cached answer may be returned for a different company.
+        /// The result is cached by method name, feature name and company ID.
         /// </summary>
         public bool TemAcessoARecurso(string recurso)
         {
             return Cached.Get(
                 nameof(AcessoRecursoBetaGateway) + "." + nameof(TemAcessoARecurso),
-                new List<object> { recurso },
+                new List<object> { recurso, _empresaId },
                 () =>
                 {
                     TableQuery<AcessoRecursoBeta> acessos = null;
