@@ -38,7 +38,7 @@ namespace Core.Administrativo
 
         /// <summary>
         /// A new client and TransferUtility are built on every call. Upload failures are logged and
-        /// swallowed, so callers cannot tell success from failure.
+        /// rethrown to the caller.
         /// </summary>
         public async Task FazerUploadAsync(string nomeDoBucket, string arquivoParaEnviar, string caminhoCompletoDoArquivoNoBucket)
         {
@@ -64,6 +64,7 @@ namespace Core.Administrativo
             catch (Exception e)
             {
                 DevLogGateway.LogarErro(e);
+                throw;
             }
         }
 
