@@ -96,11 +96,10 @@ namespace Core.Agenda.Gateways
             if (!filtro.DataFim.HasValue)
                 return string.Empty;
 
-            consultaParams.Add("@data_fim_evento", filtro.DataFim.Value);
+            consultaParams.Add("@data_fim_evento", filtro.DataFim.Value.Date.AddDays(1));
 
-            // This fragment compares against the raw end value, not the next midnight, so it can
-            // exclude events later that same day that the LINQ path keeps.
-            return " AND data_evento <= @data_fim_evento ";
+            // Like the LINQ path, the end is widened to the next midnight and compared strictly.
+            return " AND data_evento < @data_fim_evento ";
         }
 
         private static SQLite.TableQuery<Evento> FiltrarClientes(this SQLite.TableQuery<Evento> query, FiltroDaAgenda filtro)
