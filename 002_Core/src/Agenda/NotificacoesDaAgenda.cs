@@ -69,12 +69,12 @@ namespace Core.Agenda
         }
 
         /// <summary>
-        /// An all-day activity can still be notified until 09:00 of the current day; a timed one
+        /// An all-day activity can still be notified until 09:00 of its own day; a timed one
         /// only while more than one hour remains, e.g. an event at 14:00 checked at 12:59 passes,
         /// at 13:00 it does not.
         /// </summary>
         public bool NaoPassouDaHoraDaNotificacao(Evento evento) => EventoEhDiaInteiro(evento) ?
-                _obterDiaEHoraAtual().Hour < 9 :
+                _obterDiaEHoraAtual() < evento.DataEvento.AddHours(9) :
                 (evento.DataEvento.Subtract(_obterDiaEHoraAtual()).TotalHours > 1);
 
         /// <summary>
