@@ -197,8 +197,7 @@ namespace Core.Agenda.UI.EdicaoEvento
         }
 
         /// <summary>
-        /// Clonar does not pass Editavel, so every clone has Editavel false whatever the source
-        /// held.
+        /// Clonar keeps Editavel as the source held it.
         /// </summary>
         public EdicaoEventoViewState Clonar(
             int? id = null,
@@ -214,7 +213,8 @@ namespace Core.Agenda.UI.EdicaoEvento
                 horario ?? Horario,
                 tipo ?? Tipo,
                 detalhes ?? Detalhes,
-                responsavel ?? Responsavel);
+                responsavel ?? Responsavel,
+                Editavel);
 
             return clonedViewState;
         }
