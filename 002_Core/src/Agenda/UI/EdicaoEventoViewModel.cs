@@ -23,6 +23,7 @@ namespace Core.Agenda.UI
     {
         private int _id;
         private bool _voltar;
+        private bool _editavel;
 
         public BarraDeTituloViewModel BarraDeTitulo { get; } = new BarraDeTituloViewModel();
         public CampoEdicaoDataViewModel Data { get; } = new CampoEdicaoDataViewModel("Data", DateTime.Today);
@@ -59,7 +60,7 @@ namespace Core.Agenda.UI
         public bool EhEdicao => Id != 0;
         public CampoEdicaoSelecaoClienteViewModel Cliente { get; }
         public bool Voltar { get => _voltar; private set => this.RaiseAndSetIfChanged(ref _voltar, value); }
-        public bool Editavel { get; private set; }
+        public bool Editavel { get => _editavel; private set => this.RaiseAndSetIfChanged(ref _editavel, value); }
         public ReactiveCommand<Unit, Unit> SalvarCommand { get; }
         public ReactiveCommand<Unit, Unit> ExcluirCommand { get; }
         public ReactiveCommand<int, Unit> SelecionarClienteCommand { get; }
