@@ -266,6 +266,8 @@ namespace Core.Agenda.UI
             try
             {
                 await EdicaoResultadoAtendimentoController.SalvarAsync(viewState, EhFluxoDeRegistrarMotivoDoCancelamento);
+                // Set only on success, signalling the view to navigate back.
+                Voltar = true;
             }
             catch (Exception e)
             {
@@ -278,9 +280,9 @@ namespace Core.Agenda.UI
                         { nameof(AtendimentoId), viewState.AtendimentoId.ToString() },
                         { nameof(EhFluxoDeRegistrarMotivoDoCancelamento), EhFluxoDeRegistrarMotivoDoCancelamento.ToString() }
                     });
+                // The screen stays open and tells the user the change was not saved.
+                MensagemDeConfirmacao = "Não foi possível salvar. Tente novamente.";
             }
-            // Set on both success and logged failure, signalling the view to navigate back.
-            Voltar = true;
         }
     }
 }
