@@ -444,7 +444,7 @@ namespace Core.Agenda.UI
             // A full page means more events may exist after the last one, so route stops are cut
             // at that date to avoid showing stops beyond the loaded range; e.g. a 50th event on
             // the 10th limits stops to the 10th.
-            if (programados.Count == NumeroDeItensPorPagina)
+            if (programados.Count == Math.Max(NumeroDeItensPorPagina, _itensProgramados.Count))
                 filtroParaConsultaDeEventosEmDiaOuFuturosClonado.DataFim = programados.Last().Sumario.Horario.Date;
 
             // Remembered so the next page requests route stops starting from where this load
