@@ -38,8 +38,9 @@ namespace Core.Categorias
             var idsDosPais = ObterIdsDasCategoriasPaiQueOClienteNaoPossuiAcesso(categoriasAcessiveis);
             if (idsDosPais.None()) return categoriasAcessiveis;
 
-            // Parents absent from all categories are dropped, which stops the recursion.
-            var categoriasPais = todasAsCategorias.Where(a => idsDosPais.Contains(a.ID));
+            // Parents absent from all categories are dropped; when none can be added, the recursion stops.
+            var categoriasPais = todasAsCategorias.Where(a => idsDosPais.Contains(a.ID)).ToList();
+            if (!categoriasPais.Any()) return categoriasAcessiveis;
             return IncluirCategoriasPais(todasAsCategorias, categoriasAcessiveis.Concat(categoriasPais).ToList());
         }
 
