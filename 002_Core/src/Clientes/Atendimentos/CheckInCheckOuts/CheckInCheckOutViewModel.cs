@@ -329,6 +329,13 @@ namespace Core.Clientes.Atendimentos.CheckInCheckOuts
                     _eventoEmCheckInId = await _controller.ObterEventoIdDoCheckInCheckOut(_checkInAtivoId);
                     _atendimentoEmCheckInId = await _controller.ObterAtendimentoIdAsync(_checkInAtivoId);
                 }
+                else
+                {
+                    _checkInAtivoId = 0;
+                    _clienteEmCheckInId = null;
+                    _eventoEmCheckInId = null;
+                    _atendimentoEmCheckInId = null;
+                }
 
                 IsCheckedIn = possuiCheckInEmAberto;
             }
