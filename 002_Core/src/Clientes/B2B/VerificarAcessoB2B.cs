@@ -10,8 +10,8 @@ namespace Core.Clientes.B2B
     public static class VerificarAcessoB2B
     {
         /// <summary>
-        /// Returns Fracasso when the company has no active setting, Sucesso when the request
-        /// completes, and ErroConexao when anything throws.
+        /// Returns Fracasso when the company has no active setting or the API answers 404, Sucesso
+        /// when the request completes, and ErroConexao when anything else throws.
         /// </summary>
         public static async Task<ResultadoAcessoB2B> Executar(int clienteID)
         {
@@ -33,6 +33,10 @@ namespace Core.Clientes.B2B
                 // Set here because the response JSON does not carry the status.
                 resultado.Status = StatusAcessoB2B.Sucesso;
                 return resultado;
+            }
+            catch (FlurlHttpException e) when ((int?)e.Call?.Response?.StatusCode == 404)
+            {
+                return new ResultadoAcessoB2B { Status = StatusAcessoB2B.Fracasso };
             }
             catch (Exception e)
             {
