@@ -8,8 +8,7 @@ using System.Linq;
 namespace Core.Clientes.Redes
 {
     /// <summary>
-    /// Network queries are scoped to the company given at construction, except
-    /// ObterRedesParaSeletor.
+    /// Network queries are scoped to the company given at construction.
     /// </summary>
     public class RedeDeClientesGatewaySQLite : IRedeDeClientesGateway
     {
@@ -42,16 +41,19 @@ namespace Core.Clientes.Redes
         }
 
 		/// <summary>
-		/// Unlike the other methods, this one does not filter by company; every live network in the
-		/// table is returned.
+		/// Like the other methods, this one filters by company; every live network of the company
+		/// is returned.
 		/// </summary>
 		public List<ItemSeletorDTO> ObterRedesParaSeletor()
 		{
-			return MobileBD.bd.database.Query<ItemSeletorDTO>(@"SELECT id,
+			var colunaEmpresa = MobileBD.bd.database.GetMapping(typeof(RedeDeClientes))
+				.FindColumnWithPropertyName(nameof(RedeDeClientes.EmpresaId)).Name;
+			return MobileBD.bd.database.Query<ItemSeletorDTO>($@"SELECT id,
                                         nome
                                    FROM rede_de_clientes
                                   WHERE excluido = ?
-                               ORDER BY nome", false);
+                                    AND {colunaEmpresa} = ?
+                               ORDER BY nome", false, _empresaID);
 		}
 	}
 
