@@ -68,9 +68,9 @@ namespace Core.Colaboradores
             // can read fields without a null check.
             if (LogarErroSeColaboradorIdForZero(idColaborador, nameof(BuscarPorId))) return new Colaborador();
 
-            // The cache key holds only the ID, not the account, so a cached entry can be returned
-            // to a gateway built for a different account.
-            Colaborador colaborador = Cached.Get(ChaveDoCacheObterPorId, new List<object> { idColaborador }, () => Obter(c => c.ID == idColaborador && c.EmpresaID == _empresaID), null);
+            // The cache key holds both the ID and the account, so a cached entry is only returned
+            // to a gateway built for the same account.
+            Colaborador colaborador = Cached.Get(ChaveDoCacheObterPorId, new List<object> { idColaborador, _empresaID }, () => Obter(c => c.ID == idColaborador && c.EmpresaID == _empresaID), null);
             if (colaborador == null)
             {
                 DevLogGateway.LogarErro(new Exception("Colaborador nulo ao chamar método BuscarPorId de ColaboradorGatewaySQLite"));
