@@ -13,11 +13,13 @@ namespace Core.Colaboradores.Equipes
         public EquipeColaborador() { }
 
         /// <summary>
-        /// Copies only EquipeID; every other field keeps its default.
+        /// Copies EquipeID, ColaboradorID and Responsavel; every other field keeps its default.
         /// </summary>
         public EquipeColaborador(IColaboradorEquipe colaboradorEquipe)
         {
             EquipeID = colaboradorEquipe.EquipeID;
+            ColaboradorID = colaboradorEquipe.ColaboradorID;
+            Responsavel = colaboradorEquipe.Responsavel;
         }
 
         [Column("equipe_id")]
