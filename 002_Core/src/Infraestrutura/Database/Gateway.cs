@@ -27,7 +27,7 @@ namespace Core.Infraestrutura.Database
         public virtual SQLiteConnection ObterConexao()
         {
             // Subclasses override this to point the same logic at another database; every query
-            // here goes through it, except the two Deletar methods.
+            // here goes through it.
             return MobileBD.bd.database;
         }
 
@@ -206,10 +206,14 @@ namespace Core.Infraestrutura.Database
             // The next ID is max(id)+1, e.g. rows 1, 2 and 7 give 8; an empty table gives 1.
             // Running this inside the lock keeps two saves of the same T from getting the same ID.
             var sql = $"select ifnull(max(id),0) as ID from {tabela.Name}";
-            var idNovo = ObterConexao().ExecuteScalar<int>(sql) + 1;
+            int idNovo;
+            lock(Gateway<T>._locker)
+            {
+                idNovo = ObterConexao().ExecuteScalar<int>(sql) + 1;
 
-            model.ID = idNovo;
-            ObterConexao().Insert(model);
+                model.ID = idNovo;
+                ObterConexao().Insert(model);
+            }
 
             // Children run after the parent insert so they can be linked to the ID just assigned.
             SalvarModelsAninhados(model);
@@ -227,15 +231,13 @@ namespace Core.Infraestrutura.Database
         private void PersistirModel<T>(T model) where T : IModel
         {
             // Falls back to an insert when a nonzero ID has no stored row.
-            if (ObterPorID(model.ID) != null)
-            {
-                ObterConexao().Update(model);
-            }
-            else
+            if (ObterConexao().Update(model) == 0)
             {
                 ObterConexao().Insert(model);
             }
         }
+
+        private static Type TipoDoGateway() => typeof(Gateway<T>);
 
         private void SalvarModelsAninhados<T>(T model) where T : class, IModel, new()
         {
@@ -253,7 +255,7 @@ namespace Core.Infraestrutura.Database
 
                 // Each child is saved through SalvarNoBanco built for its own type, so it gets the
                 // same timestamp, ID assignment and nested saving.
-                var método = typeof(Gateway<T>).GetMethod("SalvarNoBanco", BindingFlags.Instance | BindingFlags.NonPublic);
+                var método = TipoDoGateway().GetMethod("SalvarNoBanco", BindingFlags.Instance | BindingFlags.NonPublic);
                 método = método.MakeGenericMethod(attr.Model);
 
                 var valor = prop.GetValue(model, null) as System.Collections.IEnumerable;
@@ -339,7 +341,7 @@ namespace Core.Infraestrutura.Database
                 }
 
                 // IDs are integers joined into the SQL, e.g. "IN (3,5,9)".
-                MobileBD.bd.database.Execute($"DELETE FROM {tabela.Name} WHERE {pk.Name} IN ({ids})");
+                ObterConexao().Execute($"DELETE FROM {tabela.Name} WHERE {pk.Name} IN ({ids})");
 
                 // Reports the latest UltimaAlteracao among the deleted rows against a fresh
                 // instance of the child type.
@@ -352,7 +354,10 @@ namespace Core.Infraestrutura.Database
             var tabela = (TableAttribute) Attribute.GetCustomAttribute(tipo, typeof(TableAttribute));
 
             // Unlike the private overload, this records no change time.
-            MobileBD.bd.database.Execute($"DELETE FROM {tabela.Name} WHERE id = ?", id);
+            lock(_locker)
+            {
+                ObterConexao().Execute($"DELETE FROM {tabela.Name} WHERE id = ?", id);
+            }
         }
     }
 }
