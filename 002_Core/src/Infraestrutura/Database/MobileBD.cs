@@ -98,6 +98,19 @@ namespace Core.Infraestrutura.Database
         readonly static object _obterConexaoCacheadaLock = new object();
         private SQLiteConnection ObterConexaoCacheada(string nomeDatabase)
         {
+            // A cached connection is returned without taking locker, so callers holding other
+            // locks do not wait on it.
+            lock (_obterConexaoCacheadaLock)
+            {
+                if (_databases.ContainsKey(nomeDatabase))
+                {
+                    return _databases[nomeDatabase];
+                }
+            }
+
+            // Opening takes locker before the cache lock, the same order as CriarTabelas inside
+            // it and as callers that already hold locker.
+            lock (locker)
             lock (_obterConexaoCacheadaLock)
             {
                 // The cache is checked before the name is validated; a blank name is never added,
