@@ -109,8 +109,8 @@ namespace Core.Infraestrutura
                     try
                     {
                         // Reading Result throws for cancelled or faulted tasks; the empty catch
-                        // drops those, and a null result from cancellation is skipped.
-                        if (result.Result != null)
+                        // drops those, and results of cancelled searches are skipped.
+                        if (result.Result != null && !cancellationSource.IsCancellationRequested)
                         {
                             _registrosAtuais = result.Result.ToList();
                             cbAtualizarListagem(_registrosAtuais, pesquisa);
@@ -120,13 +120,13 @@ namespace Core.Infraestrutura
                 });
             });
 
-            // Only text searches cancel earlier ones and are tracked; full loads are never
-            // cancelled.
+            // Every search cancels earlier text searches; only text searches are tracked, so full
+            // loads are never cancelled.
+            foreach (var pesquisaPendente in _pesquisasAtivas.Keys)
+                _pesquisasAtivas[pesquisaPendente].Cancel();
+            _pesquisasAtivas.Clear();
             if (!string.IsNullOrWhiteSpace(pesquisa))
             {
-                foreach (var pesquisaPendente in _pesquisasAtivas.Keys)
-                    _pesquisasAtivas[pesquisaPendente].Cancel();
-                _pesquisasAtivas.Clear();
                 _pesquisasAtivas[task] = cancellationSource;
             }
 
