@@ -55,7 +55,7 @@ namespace Core.Infraestrutura.PreferenciasDoUsuario
 
             // Parsed with the invariant culture to match the round-trip "O" format used when
             // saving.
-            if (DateTime.TryParse(preferencia.Valor, CultureInfo.InvariantCulture, DateTimeStyles.None, out var result))
+            if (DateTime.TryParse(preferencia.Valor, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out var result))
             {
                 return result;
             }
