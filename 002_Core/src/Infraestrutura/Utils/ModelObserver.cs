@@ -22,7 +22,7 @@ namespace Core.Infraestrutura.Utils
             var timestamp = DateTime.Now;
 
             if (!_timestamps.TryGetValue(type, out timestamp))
-                _timestamps[type] = timestamp;
+                _timestamps[type] = timestamp = DateTime.Now;
 
             return timestamp;
         }
