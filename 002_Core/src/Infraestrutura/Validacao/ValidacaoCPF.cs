@@ -16,8 +16,8 @@ namespace Core.Infraestrutura.Validacao
                 return null;
 
             // Only 11-digit strings made entirely of digits pass; the dots and dashes were
-            // stripped above, but a leading sign is still accepted by TryParse.
-            if (cpfTexto.Length != 11 || !long.TryParse(cpfTexto, out numero))
+            // stripped above, and TryParse accepts no sign or whitespace here.
+            if (cpfTexto.Length != 11 || !long.TryParse(cpfTexto, System.Globalization.NumberStyles.None, null, out numero))
                 return new ErroValidacao("Informe um CPF válido.");
 
             // A number with one digit repeated, e.g. 111.111.111-11, passes the check-digit
