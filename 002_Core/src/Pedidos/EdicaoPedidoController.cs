@@ -136,10 +136,18 @@ namespace Core.Pedidos
             // runs keep updating this dialog.
             Sincronizacao.SincronizadorBase.ProgressoSincronizacao += progressoSincronizacaoHelper.ComunicarProgressoSincronizacao;
 
-            Core.Sincronizacao.ResultadoSincronizacao resultadoSincronizacao = await sincronizador.EnviarPedidoEmail(_pedido, emails, assunto, mensagemEmail, assinatura);
-            // Short pause so the last progress message is visible before the dialog closes.
-            await System.Threading.Tasks.Task.Delay(500);
-            _context.FecharDialogProgresso();
+            Core.Sincronizacao.ResultadoSincronizacao resultadoSincronizacao;
+            try
+            {
+                resultadoSincronizacao = await sincronizador.EnviarPedidoEmail(_pedido, emails, assunto, mensagemEmail, assinatura);
+                // Short pause so the last progress message is visible before the dialog closes.
+                await System.Threading.Tasks.Task.Delay(500);
+            }
+            finally
+            {
+                _context.FecharDialogProgresso();
+                Sincronizacao.SincronizadorBase.ProgressoSincronizacao -= progressoSincronizacaoHelper.ComunicarProgressoSincronizacao;
+            }
 
             if (resultadoSincronizacao.Status == Sincronizacao.StatusSincronizacao.Sucesso)
             {
@@ -151,10 +159,6 @@ namespace Core.Pedidos
             {
                 cbErro(resultadoSincronizacao);
             }
-
-            // Not reached if sending or a callback throws, which leaves the handler attached and
-            // the dialog open.
-            Sincronizacao.SincronizadorBase.ProgressoSincronizacao -= progressoSincronizacaoHelper.ComunicarProgressoSincronizacao;
         }
 
         public bool NaoPermiteDuplicarItensNoPedido()
