@@ -1114,6 +1114,14 @@ namespace Core.Pedidos
                 GrupoGrades = GrupoGrades,
                 ProdutoAgregadorId = ProdutoAgregadorId,
                 ProdutoPrecoTabelaPadrao = ProdutoPrecoTabelaPadrao,
+                DescontoCupomItemPedido = DescontoCupomItemPedido,
+                ProdutoAgregadorNome = ProdutoAgregadorNome,
+                ProdutoAgregadorCodigo = ProdutoAgregadorCodigo,
+                ProdutoAgregadorImagemPrincipal = ProdutoAgregadorImagemPrincipal,
+                ProdutoNomeGrade = ProdutoNomeGrade,
+                ProdutoTipo = ProdutoTipo,
+                ProdutoImagemPrincipal = ProdutoImagemPrincipal,
+                ProdutoPrecosEspecificos = ProdutoPrecosEspecificos,
             };
         }
         #endregion
