@@ -42,7 +42,8 @@ namespace Core.Pedidos.ListagemPedidos
         /// </summary>
         private readonly CancellationTokenSource _viewModelToken = new CancellationTokenSource();
         /// <summary>
-        /// Replaced on every list load, so a newer search or page cancels the one still running.
+        /// Replaced by every search, which cancels the search or page still running, and again when a
+        /// search finishes, so a page begun on the old list is dropped.
         /// </summary>
         private CancellationTokenSource _listagemToken = new CancellationTokenSource();
         private bool _visibilidadeDoBotaoDeEnviarTodosOsPedidos;
@@ -199,6 +200,7 @@ namespace Core.Pedidos.ListagemPedidos
         public async Task EnviarTodosPedidosOfflineAsync(EnviarTodosPedidosOfflinePresenter presenter, INavegarParaTelaDeLoginPresenter loginPresenter)
         {
             var enviarPedidos = EnviarPedidos.Make();
+            var dialogDeProgressoAberto = false;
 
             try
             {
@@ -212,6 +214,7 @@ namespace Core.Pedidos.ListagemPedidos
                 var enviandoPedido = 0;
 
                 presenter.IniciarDialogProgresso();
+                dialogDeProgressoAberto = true;
                 // Short pauses around the progress dialog give it time to open, and later to
                 // close, before more UI is shown.
                 await Task.Delay(500);
@@ -229,6 +232,7 @@ namespace Core.Pedidos.ListagemPedidos
                 }
 
                 await presenter.FecharDialogProgressoAsync();
+                dialogDeProgressoAberto = false;
                 await Task.Delay(750);
 
                 // The list and counts are reloaded before the summary, so the screen already shows
@@ -277,6 +281,7 @@ namespace Core.Pedidos.ListagemPedidos
             catch (Exception ex)
             {
                 DevLogGateway.LogarErro(ex);
+                if (dialogDeProgressoAberto) await presenter.FecharDialogProgressoAsync();
                 await presenter.ApresentarFalhaGenericaAsync();
             }
         }
@@ -289,7 +294,7 @@ namespace Core.Pedidos.ListagemPedidos
                 // nothing here.
                 if (Pedidos.None()) return;
 
-                var token = ObterTokenDeCancelamentoDaListagem();
+                var token = _listagemToken.Token;
                 var pedidosUi = new List<PedidoUi>();
                 // Keyset paging: the next page starts after the last emission date, the lowest
                 // offline ID and the last online number already shown. int.MaxValue means there is
@@ -382,6 +387,7 @@ namespace Core.Pedidos.ListagemPedidos
                 // search leaves the old list in place.
                 if (Pedidos.Any()) Pedidos.Clear();
                 AdicionarPedidos(pedidosUi);
+                ObterTokenDeCancelamentoDaListagem();
             }, token);
 
             PedidosAtualizado?.Invoke(Pedidos);
