@@ -677,9 +677,9 @@ namespace Core.Pedidos.Modelo.ItemPedido
         private decimal ObterDescontoUnitario(decimal precoLiquido, decimal precoTabela)
         {
             // For a manual price the whole gap between table and net price counts against the flex
-            // balance. It is converted to reais through PrecoEmReal.
+            // balance. It is converted to reais by the caller, like the other branch.
             if (TevePrecoAlteradoManualmente)
-                return PrecoEmReal.Executar(precoTabela - precoLiquido, CotacaoMoeda, Moeda);
+                return precoTabela - precoLiquido;
 
             var descontoDePromocaoApenas = DescontoEntity.CalcularPercentualDeDescontoTotal(
                 DescontosDePromocao.Select(x => x.DescontoAplicado));
@@ -1515,12 +1515,12 @@ namespace Core.Pedidos.Modelo.ItemPedido
             {
                 var desconto = _descontosDePolitica[index];
 
-                // The shared array is written in place before the copy is made. The 'with' copy
-                // and this instance hold the same array reference, so both see the changed
-                // discount.
-                _descontosDePolitica[index] = desconto.AlterarDescontoAplicado(descontoAplicado);
+                // The array is cloned before the change, so this instance keeps its own
+                // discounts and only the 'with' copy sees the changed discount.
+                var descontosDePolitica = (Desconto[])_descontosDePolitica.Clone();
+                descontosDePolitica[index] = desconto.AlterarDescontoAplicado(descontoAplicado);
 
-                var outro = this with { _descontosDePolitica = _descontosDePolitica };
+                var outro = this with { _descontosDePolitica = descontosDePolitica };
 
                 return outro;
             }
