@@ -9,11 +9,10 @@ public record ModeloTabelaPreco(
     string? Nome = "Tabela Padrão")
 {
     private const int IDTabelaPrecoPadrao = 0;
-    private TipoPrecoTabela? _tipoPrecoTabela;
     /// <summary>
-    /// Cached on first read; later changes via with-copies recompute.
+    /// Derived on each read; with-copies reflect their own Id and Tipo.
     /// </summary>
-    public TipoPrecoTabela TipoPrecoTabela => _tipoPrecoTabela ??= ObterTipoPrecoTabela();
+    public TipoPrecoTabela TipoPrecoTabela => ObterTipoPrecoTabela();
 
     private TipoPrecoTabela ObterTipoPrecoTabela()
     {
