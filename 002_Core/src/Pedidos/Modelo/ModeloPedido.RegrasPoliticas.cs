@@ -394,15 +394,10 @@ namespace Core.Pedidos.Modelo
         
         private ModeloPedido AplicarDescontoDePoliticasESugestoes(ModeloPedido pedido, Dictionary<ModeloItemPedido, List<Desconto>> descontosDosItens, Dictionary<int, List<Desconto>> regrasSugeriveis)
         {
-            // Grouping by Id guards against two item instances with the same id, such as several
-            // new items sharing an id. Only the first group's discounts are used.
-            var dicionarioDescontosDosItens = descontosDosItens
-                .GroupBy(desconto => desconto.Key.Id)
-                .ToDictionary(grupo => grupo.Key, grupo => grupo.First().Value);
-
+            // Discounts are applied per item instance, so two items sharing an id each keep their own.
             var itensPedido = pedido._itens.Select(item =>
             {
-                if (dicionarioDescontosDosItens.TryGetValue(item.Id, out var descontosAplicados))
+                if (descontosDosItens.TryGetValue(item, out var descontosAplicados))
                 {
                     var descontos = item._descontosDePolitica.Concat(descontosAplicados).ToArray();
                     item = item.AlterarDescontosDePolitica(descontos);
