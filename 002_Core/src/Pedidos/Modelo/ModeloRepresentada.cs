@@ -9,7 +9,7 @@ namespace Core.Pedidos.Modelo
 
         private string _nome;
         /// <summary>
-        /// Computed on first read and cached; fields are readonly so the cache cannot go stale.
+        /// Computed at construction and cached; fields are readonly so the cache cannot go stale.
         /// </summary>
         public string Nome => _nome ?? (_nome = PreencherNome());
 
@@ -30,6 +30,7 @@ namespace Core.Pedidos.Modelo
             RazaoSocial = razaoSocial;
             NomeFantasia = nomeFantasia;
             ControlarEstoque = controlarEstoque;
+            _nome = PreencherNome();
         }
     }
 }
