@@ -107,5 +107,20 @@ namespace Core.Pedidos.Modelo
         {
             return VersaoGrade != VersaoGrade.Nenhuma;
         }
+
+        public virtual bool Equals(Quantidade other)
+        {
+            return (object)this == other
+                || (other is not null
+                    && EqualityContract == other.EqualityContract
+                    && QuantidadeUnica == other.QuantidadeUnica
+                    && ReferenceEquals(QuantidadeGrade, other.QuantidadeGrade)
+                    && VersaoGrade == other.VersaoGrade);
+        }
+
+        public override int GetHashCode()
+        {
+            return HashCode.Combine(EqualityContract, QuantidadeUnica, QuantidadeGrade, VersaoGrade);
+        }
     }
 }
