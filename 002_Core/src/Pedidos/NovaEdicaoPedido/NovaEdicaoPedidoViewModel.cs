@@ -70,13 +70,14 @@ namespace Core.Pedidos.NovaEdicaoPedido
             List<SelecaoItem> transportadoras = null;
 
             // All gateway and use-case calls run inside this one background block. They write only
-            // to locals, and nothing here touches a property or raises an event.
+            // to locals and the supplier field, and nothing here touches a property or raises an event.
             await AppTask.Run(
                 () =>
                 {
                     representadaEhVisivel = _possuiRepresentadaUseCase.Executar();
 
                     representada = _representadaGateway.ObterRepresentadaPadrao();
+                    _representada = representada;
 
                     listaDeCondicoesDePagamento = InicializarListaDeCondicoesDePagamento();
 
