@@ -1664,7 +1664,7 @@ namespace Core.Pedidos
 			{
 				dateTime = pedidoOnline.DataEmissao;
 			}
-			if (pedido != null && pedido.DataEmissao > dateTime)
+			if (pedido != null && (pedidoOnline == null || pedido.DataEmissao > dateTime))
 			{
 				dateTime = pedido.DataEmissao;
 			}
