@@ -384,21 +384,23 @@ namespace Core.Pedidos
         }
 
         /// <summary>
-        /// Both bounds are inclusive on date and exclusive on id, so rows sharing the last date are
-        /// not repeated.
+        /// Earlier emission dates are taken whole; on the last date only lower ids follow, so rows
+        /// sharing the last date are not repeated.
         /// </summary>
         private string ObterSqlParaPaginarPedidosOffline(DateTime data, int ultimoId, ICollection<object> argumentos)
         {
             argumentos.Add(data);
+            argumentos.Add(data);
             argumentos.Add(ultimoId);
-            return $" AND p.data_emissao <= ? AND p.id < ? ";
+            return $" AND (p.data_emissao < ? OR (p.data_emissao = ? AND p.id < ?)) ";
         }
 
         private string ObterSqlParaPaginarPedidosOnline(DateTime data, int ultimoId, ICollection<object> argumentos)
         {
             argumentos.Add(data);
+            argumentos.Add(data);
             argumentos.Add(ultimoId);
-            return $" AND p.data_emissao <= ? AND p.numero < ? ";
+            return $" AND (p.data_emissao < ? OR (p.data_emissao = ? AND p.numero < ?)) ";
         }
 
         /// <summary>
