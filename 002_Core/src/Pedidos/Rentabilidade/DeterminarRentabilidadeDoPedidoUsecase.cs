@@ -103,7 +103,14 @@ namespace Core.Pedidos.Rentabilidade
 
         private bool VerificarConfiguracaoAtiva(int configuracaoID)
         {
-            configuracao = configuracaoRentabilidadeGateway.ObterPorID(configuracaoID);
+            try
+            {
+                configuracao = configuracaoRentabilidadeGateway.ObterPorID(configuracaoID);
+            }
+            catch (ConfiguracaoRentabilidadeInexistenteException)
+            {
+                return false;
+            }
             return new ConfiguracaoRentabilidadeEntity(configuracao).IsAtiva();
         }
     }
