@@ -31,6 +31,8 @@ namespace Core.PoliticasComerciais.DescontosEmLote
             // Obtém a lista de itens e seus descontos aplicados antes de limpar a lista de regras dos itens por que preciso deles para calcular o preço do item (que é usado para calcular o total do pedido)
             var descontosDosItens = ObtemRegrasDosItensECalculaPrecoFinalDeTodosOsDescontos(pedido);
 
+            _regrasAvaliadas.Clear();
+
             if (politicas.None())
                 return (pedido, _regrasAvaliadas);
 
