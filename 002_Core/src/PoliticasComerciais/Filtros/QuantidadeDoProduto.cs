@@ -67,7 +67,8 @@ namespace Core.PoliticasComerciais.Filtros
             // Junta os dois dicionarios em um dicionario só
             // ref https://stackoverflow.com/a/1490610,
             return itensSemAgrupador.Concat(itensComAgrupador)
-                .ToDictionary(a => a.Key, a => a.Value);
+                .GroupBy(a => a.Key)
+                .ToDictionary(g => g.Key, g => g.Sum(a => a.Value));
         }
     }
 }
