@@ -92,8 +92,11 @@ namespace Core.PoliticasComerciais {
                     dicionarioDePoliticasDeDescontos[politica.PoliticaId] = politica;
                 }
 
-                // A policy with no rules comes back with a null escalonamento_json. That row still
-                // goes through this step and adds a rule.
+                // A policy with no rules comes back with a null escalonamento_json. That row only
+                // registers the policy and adds no rule.
+                if (politicaDesnormalizadaDoBanco.EscalonamentoJson == null) {
+                    continue;
+                }
                 var escalonamentoPolitica = JsonConvert.DeserializeObject<EscalonamentoPolitica>(politicaDesnormalizadaDoBanco.EscalonamentoJson);
                 Filtro filtro = ParseFiltro.ParseJsonToFiltro(politicaDesnormalizadaDoBanco.FiltroJson, politica.RepresentadaId);
 
