@@ -1361,7 +1361,7 @@ namespace Core.Produtos
             if (PermiteDuplicarItensNoPedido())
                 return;
 
-            var itensRemovidosDoCatalogo = ObterItensRemovidosDoCatalogo();
+            var itensRemovidosDoCatalogo = ObterItensRemovidosDoCatalogo().ToList();
             foreach (var itemRemovidoDoCatalogo in itensRemovidosDoCatalogo)
             {
                 // Removed from the database and then from the in-memory list.
