@@ -149,7 +149,7 @@ namespace Core.Produtos.Grades
                 GradesKey k2 = (GradesKey)o;
 
 				if (k1.Cor == null && k2.Cor == null)
-					return k1.Tamanho.ID == k2.Tamanho.ID;
+					return k1.Tamanho == null ? k2.Tamanho == null : k1.Tamanho.ID == k2.Tamanho.ID;
 				else if (k1.Tamanho == null && k2.Tamanho == null)
 					return k1.Cor.ID == k2.Cor.ID;
 				else
@@ -164,7 +164,7 @@ namespace Core.Produtos.Grades
 		public override int GetHashCode()
 		{
 			// Consistent with Equals: keys with equal part IDs produce equal hashes.
-			if (Cor == null) return Tamanho.ID;
+			if (Cor == null) return Tamanho?.ID ?? 0;
 			else if (Tamanho == null) return Cor.ID;
 			else return Cor.ID ^ Tamanho.ID;
 		}
