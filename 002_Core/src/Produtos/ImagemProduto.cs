@@ -31,8 +31,8 @@ namespace Core.Produtos
 
         /// <summary>
         /// Product ids are joined straight into the IN list, so an empty sequence produces "IN ()".
-        /// Because of LIMIT 1, the query returns at most one image for the whole set, not one per
-        /// product. The representada argument is not used in the query.
+        /// Returns each product's first image that is not deleted, by "ordem", as the single-product
+        /// query does. The representada argument is not used in the query.
         /// </summary>
         public static IEnumerable<ImagemDTO> BuscarImagensProduto(Representada representada, IEnumerable<Produto> produtos)
         {
@@ -46,7 +46,8 @@ namespace Core.Produtos
                       AND imagem.produto_id IN (" + string.Join(",", produtos.Select(p => p.ID)) + @")  
                       AND imagem.empresa_id = ? 
                     ORDER BY imagem.ordem, imagem.ultima_alteracao DESC 
-                    LIMIT 1", false, Sessao.sessao.EmpresaLogada.ID);
+                    ", false, Sessao.sessao.EmpresaLogada.ID)
+                .GroupBy(imagem => imagem.ProdutoId).Select(imagens => imagens.First());
         }
 
         /// <summary>
