@@ -147,7 +147,7 @@ namespace Core.Produtos
             switch (ordenacao)
             {
                 case OrdenacaoDeProdutos.PorCodigoENomeDoProduto: return " ORDER BY prioridade, p.nome_pesquisavel";
-                default: return " ORDER BY c.id";
+                default: return " ORDER BY p.id";
             }
         }
 
