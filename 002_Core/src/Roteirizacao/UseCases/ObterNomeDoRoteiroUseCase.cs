@@ -23,6 +23,7 @@ namespace Core.Roteirizacao.UseCases
             if (itemRealizado.Entidade == (int)ItemRealizadoEntidade.Evento)
             {
                 Evento evento = AgendaService.ObterEvento(itemRealizado.Id);
+                if (evento == null) return string.Empty;
                 return Executar(evento.RecorrenciaId);
             }
 
