@@ -45,8 +45,8 @@ namespace Core.Sincronizacao
                 // wait about 9 seconds of back-off before failing.
                 var response = await Policy
                                      .Handle<Exception>()
-                                     .WaitAndRetry(3, i => TimeSpan.FromSeconds(3))
-                                     .Execute(async () => await requisicao.GetResponse());
+                                     .WaitAndRetryAsync(3, i => TimeSpan.FromSeconds(3))
+                                     .ExecuteAsync(async () => await requisicao.GetResponse());
 
                 // The stream is disposed when the method returns, so the parser must fully read it
                 // before returning.
