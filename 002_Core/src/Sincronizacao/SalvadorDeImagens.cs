@@ -50,10 +50,11 @@ namespace Core.Sincronizacao
             var sucesso = true;
             var throttler = new SemaphoreSlim(NumeroMaximoDeConexoes);
             var imagensSalvasComSucesso = new List<ArquivoImagemProduto>();
+            var travaResultados = new object();
             var client = new FlurlClient();
 
-            // The lambdas run at the same time and update sucesso, the counter and the List, none
-            // of which are protected by a lock.
+            // The lambdas run at the same time and update sucesso, the counter and the List, so
+            // these are updated under a lock.
             await Task.WhenAll(imagensComDownloadPendente.Select(async (arquivoImagemProduto) =>
             {
                 try
@@ -70,13 +71,19 @@ namespace Core.Sincronizacao
                     // Only changes the object in memory. The database is updated once, in a single
                     // batch after all downloads finish.
                     arquivoImagemProduto.DownloadConcluido = 1;
-                    imagensSalvasComSucesso.Add(arquivoImagemProduto);
+                    lock (travaResultados)
+                    {
+                        imagensSalvasComSucesso.Add(arquivoImagemProduto);
+                    }
                     SincronizacaoLog.SalvouImagemNoDispositivo(arquivoImagemProduto);
                 }
                 catch (Exception exception)
                 {
-                    sucesso = false;
-                    quantidadeDeImagensComErro++;
+                    lock (travaResultados)
+                    {
+                        sucesso = false;
+                        quantidadeDeImagensComErro++;
+                    }
                     LogarExcecao(exception, arquivoImagemProduto);
                 }
                 finally
