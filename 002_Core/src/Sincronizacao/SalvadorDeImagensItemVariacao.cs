@@ -30,10 +30,10 @@ namespace Core.Sincronizacao
             stopWatch.Start();
             SincronizacaoLog.ComecouASalvarImagens();
 
-            await SalvadorDeRegistrosDaAPI.Salvar<ItemVariacao>(modelSincronizacao, dadosBaixados, gateway);
+            var registrosSalvos = await SalvadorDeRegistrosDaAPI.Salvar<ItemVariacao>(modelSincronizacao, dadosBaixados, gateway);
 
             // Skips variations with no image URL, as well as those already downloaded.
-            return await BaixarImagens(MobileBD.bd.database.Table<ItemVariacao>().Where(i => i.Imagem != null && i.Imagem != string.Empty && i.DownloadConcluido == false).ToList(), stopWatch);
+            return await BaixarImagens(MobileBD.bd.database.Table<ItemVariacao>().Where(i => i.Imagem != null && i.Imagem != string.Empty && i.DownloadConcluido == false).ToList(), stopWatch) && registrosSalvos;
         }
 
         private static async Task<bool> BaixarImagens(ICollection<ItemVariacao> imagensComDownloadPendente, Stopwatch timer)
@@ -64,7 +64,10 @@ namespace Core.Sincronizacao
                     // After this, Imagem holds the local path instead of what it held before, and
                     // the next query sees it as done.
                     arquivoImagemItemVariacao.Imagem = pathImagem;
-                    imagensSalvasComSucesso.Add(arquivoImagemItemVariacao);
+                    lock (imagensSalvasComSucesso)
+                    {
+                        imagensSalvasComSucesso.Add(arquivoImagemItemVariacao);
+                    }
 
                     SincronizacaoLog.SalvouImagemNoDispositivo(arquivoImagemItemVariacao);
                 }
