@@ -38,6 +38,8 @@ namespace Core.Sincronizacao.UI
         /// </summary>
         private readonly Dictionary<ModelSincronizacaoGrupo, ProgressoDaEntidade> _progressoDasEntidades = new Dictionary<ModelSincronizacaoGrupo, ProgressoDaEntidade>();
 
+        private bool _preparacaoEmAndamento;
+
         public event EventHandler<EntidadeEventArgs> AoIniciarSincronizacaoDaEntidade;
         public event EventHandler<EntidadeEventArgs> AoFinalizarSincronizacaoComSucessoDaEntidade;
         public event EventHandler<EntidadeEventArgs> AoFinalizarSincronizacaoComErroDaEntidade;
@@ -88,6 +90,12 @@ namespace Core.Sincronizacao.UI
 
             // The first model of a group creates its entry, and each further model adds one to the
             // pending count. For example, three models in a group give Pendentes = 3.
+            if (!_preparacaoEmAndamento)
+            {
+                _progressoDasEntidades.Clear();
+                _preparacaoEmAndamento = true;
+            }
+
             if (GrupoNaoEstaContidoNasEntidadesGerenciadas(e.Model))
             {
                 _progressoDasEntidades[modelGrupo] = new ProgressoDaEntidade(modelGrupo);
@@ -98,6 +106,7 @@ namespace Core.Sincronizacao.UI
 
         public void ExecutarIniciarSincronizacao(object sender, ModelSincronizacaoEventArgs e)
         {
+            _preparacaoEmAndamento = false;
             var modelGrupo = e.Model.Grupo;
 
             if (GrupoNaoEstaContidoNasEntidadesGerenciadas(e.Model)) return;
@@ -147,6 +156,7 @@ namespace Core.Sincronizacao.UI
 
         public void NotificarSincronizacaoIniciada()
         {
+            _preparacaoEmAndamento = false;
             // Raises a start event for every enum value, not only for the tracked groups.
             var grupos = ((ModelSincronizacaoGrupo[]) Enum.GetValues(typeof(ModelSincronizacaoGrupo))).ToList();
             grupos.ForEach(InvocarAoIniciarSincronizacaoDaEntidade);
@@ -164,6 +174,8 @@ namespace Core.Sincronizacao.UI
                 var grupos = ObterGruposEmExecucao();
                 grupos.ForEach(InvocarAoFinalizarSincronizacaoComErroDaEntidade);
             }
+
+            _preparacaoEmAndamento = false;
         }
 
         private List<ModelSincronizacaoGrupo> ObterGruposEmExecucao()
