@@ -156,4 +156,28 @@ public class ClientesTests : IClassFixture<Compartilhado>
             && c.Contains("\"observacao\": \"Entregar somente pela tarde\"")), $"servidor: {NoServidor()}\n" + amb.Fim);
         amb.SemQuebra();
     }
+
+    [Fact(Timeout = Limite)]
+    public async Task Voltar_do_endereco_de_entrega_nao_repete_os_emails_e_telefones_no_formulario_antigo()
+    {
+        using var amb = await _fix.Aparelho("vendedor");
+        await AbrirClientes(amb);
+        await amb.Comandos($"item listView {amb.Posicao("\"Empório da Serra\"")}", "tocar floatingActionButton", "esperar 1",
+            "tocar btEnderecoEntrega", "esperar 1", "voltar", "esperar 1", "tela");
+        await amb.NaTela("EdicaoCliente");
+        Assert.Single(Regex.Matches(amb.UltimaTela, "textbox EditText \"emporio@serra.com.br\""));
+        Assert.Single(Regex.Matches(amb.UltimaTela, "textbox EditText \"\\(41\\) 3282-2000\""));
+        amb.SemQuebra();
+    }
+
+    [Fact(Timeout = Limite)]
+    public async Task Completar_dados_no_formulario_novo_consulta_o_cnpj_do_cliente_e_mostra_a_resposta()
+    {
+        using var amb = await _fix.Aparelho("admin");
+        await AbrirClientes(amb);
+        await amb.Comandos($"item listView {amb.Posicao("\"Mercado Central\"")}", "tocar floatingActionButton", "esperar 1", "tela");
+        await amb.Comandos($"tocarnoitem rvLista {amb.Posicao("item_completar_dados")} text_acao", "esperar 1", "tela");
+        Assert.Contains("tv_info_message_card_mensagem TextView \"O CNPJ não foi encontrado na Receita Federal.", amb.UltimaTela);
+        amb.SemQuebra();
+    }
 }
