@@ -217,7 +217,7 @@ namespace App.Droid.Pedidos
                 }
 
                 //Imagem Textura
-                if (cor.ImagemTexturaBase64 != string.Empty)
+                if (!string.IsNullOrEmpty(cor.ImagemTexturaBase64))
                 {
                     // Everything up to the first comma is dropped to strip a data-URI prefix. If
                     // there is no comma, IndexOf returns -1, so the whole string is decoded.
