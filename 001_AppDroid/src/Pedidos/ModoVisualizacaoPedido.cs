@@ -66,7 +66,7 @@ namespace App.Droid.Pedidos
     /// Rotation and keyboard changes are declared as handled, so the activity is not recreated on
     /// them and OnCreate does not run again.
     /// </summary>
-    [Activity(Label = "EdicaoPedido", ConfigurationChanges = ConfigChanges.Orientation | ConfigChanges.KeyboardHidden)]
+    [Activity(Label = "EdicaoPedido", ConfigurationChanges = ConfigChanges.Orientation | ConfigChanges.ScreenSize | ConfigChanges.KeyboardHidden)]
     public class ModoVisualizacaoPedido : AppCompatActivity
     {
         private const int PdfRequestCode = 2;
