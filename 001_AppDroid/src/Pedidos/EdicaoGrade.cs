@@ -26,7 +26,7 @@ namespace App.Droid.Pedidos
     /// Orientation and keyboard changes do not recreate the activity, so the selection state kept
     /// in fields and view tags survives a rotation.
     /// </summary>
-    [Activity(Label = "EdicaoGrade", ConfigurationChanges = Android.Content.PM.ConfigChanges.Orientation | Android.Content.PM.ConfigChanges.KeyboardHidden)]
+    [Activity(Label = "EdicaoGrade", ConfigurationChanges = Android.Content.PM.ConfigChanges.Orientation | Android.Content.PM.ConfigChanges.ScreenSize | Android.Content.PM.ConfigChanges.KeyboardHidden)]
     public class EdicaoGrade : Utils.EdicaoActivity<ItemPedido>
     {
         /// <summary>
