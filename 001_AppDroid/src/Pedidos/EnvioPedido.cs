@@ -23,7 +23,7 @@ using Core.Sincronizacao;
 
 namespace App.Droid.Pedidos
 {
-    [Activity(Label = "Enviar Email", ConfigurationChanges = ConfigChanges.KeyboardHidden | ConfigChanges.Orientation)]
+    [Activity(Label = "Enviar Email", ConfigurationChanges = ConfigChanges.KeyboardHidden | ConfigChanges.Orientation | ConfigChanges.ScreenSize)]
     public class EnvioPedido : EdicaoActivity<Pedido>
     {
         private Pedido _pedido;
