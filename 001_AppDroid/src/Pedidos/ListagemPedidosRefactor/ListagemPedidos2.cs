@@ -42,7 +42,7 @@ namespace App.Droid.Pedidos.ListagemPedidosRefactor
     /// Orientation and keyboard changes are handled in place, so the activity is not recreated on
     /// rotation and its fields such as the edited order id and the search text survive.
     /// </summary>
-    [Activity(ConfigurationChanges = ConfigChanges.Orientation | ConfigChanges.KeyboardHidden, Label = "Pedidos")]
+    [Activity(ConfigurationChanges = ConfigChanges.Orientation | ConfigChanges.ScreenSize | ConfigChanges.KeyboardHidden, Label = "Pedidos")]
     public class ListagemPedidos2 : DrawerActivity
     {
         private const int IndicadoresIconItemId = 1192;
