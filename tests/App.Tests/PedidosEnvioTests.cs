@@ -146,6 +146,18 @@ public class PedidosEnvioTests : IClassFixture<Compartilhado>
         amb.SemQuebra();
     }
 
+    [Fact]
+    public async Task Email_DeUmPedidoNaoEnviado_VemComOEmailDoVendedorMarcado()
+    {
+        using var amb = await fix.Aparelho("vendedor");
+        // a first quote saved, then the second (id 2, not sent) by e-mail: the rep's own address comes checked
+        await amb.Comandos(NovoPedido(0).Append("menu acao_menu_salvar").ToArray());
+        await amb.Comandos(NovoPedido(0).Append("menu acao_menu_enviar_email").Append("tela").ToArray());
+        await amb.NaTela("EnvioPedido");
+        Assert.Contains("CheckBox \"vendedor@exemplo.com.br\" [marcado]", amb.UltimaTela);
+        amb.SemQuebra();
+    }
+
     static List<JsonElement> EmailsEnviados(Ambiente amb)
     {
         using var json = JsonDocument.Parse(File.ReadAllText(amb.ArquivoServidor));
