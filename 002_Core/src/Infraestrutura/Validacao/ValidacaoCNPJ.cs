@@ -24,10 +24,9 @@ namespace Core.Infraestrutura.Validacao
                 return null;
             }
 
-            // long.TryParse allows a sign, so "+" followed by 13 digits passes this check; the
-            // digit parsing below would then throw.
+            // Only 14 digits pass; TryParse accepts no sign or whitespace here.
             if (dadosComRetiradaDeCaracteresEspeciais.Length != 14 || !long.TryParse(dadosComRetiradaDeCaracteresEspeciais,
-                    out cnpj))
+                    System.Globalization.NumberStyles.None, null, out cnpj))
             {
                 return new ErroValidacao("Informe um CNPJ válido.");
             }
