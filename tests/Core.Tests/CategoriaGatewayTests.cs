@@ -63,5 +63,22 @@ namespace Core.Tests
             Assert.Equal(new[] { "Ferramentas" }, Nomes(categorias));
             Assert.Empty(CategoriaGatewaySQLiteFactory.Make(OutraConta).ObterTodasAsCategoriasVinculadasAoPedido(pedido));
         }
+
+        // The catalogue's category list when a parent category was deleted and its child was not: the child is listed,
+        // without its parent.
+        [Fact]
+        public void ListaDeCategorias_ComPaiExcluido_ListaAFilha()
+        {
+            const int representada = 30;
+            Inserir(601, "Frios", representada, excluido: true);
+            Inserir(602, "Queijos", representada, pai: 601);
+            Inserir(603, "Massas", representada);
+            var gateway = CategoriaGatewaySQLiteFactory.Make(Conta);
+
+            var categorias = new ListarCategoriasUsecase(new ObterCategoriasQueOClientePossuiAcessoUsecase(gateway, null), gateway)
+                .Executar("O", 0, representada);
+
+            Assert.Equal(new[] { "Massas", "Queijos" }, Nomes(categorias));
+        }
     }
 }
