@@ -34,5 +34,20 @@ namespace Core.Tests
             Assert.Equal(10m, item.Quantidade);
             Assert.Equal($"{Chave(azul, p)}:5|{Chave(branco, g)}:5|", item.QuantidadeGradeString);
         }
+
+        [Fact]
+        public void ProximaPaginaDaListagem_TrazOPedidoDeDataAnteriorComIdMaior()
+        {
+            var hoje = DateTime.Today;
+            // Newest first: id 10 today, id 5 yesterday, then id 20 two days ago (typed with an older date).
+            foreach (var (id, dias) in new[] { (10, 0), (5, 1), (20, 2) })
+                MobileBD.bd.database.Insert(new Pedido { ID = id, EmpresaID = BancoDeTestes.EmpresaId, CriadorID = 7, Status = ((int)StatusDoPedido.Concluido).ToString(), DataEmissao = hoje.AddDays(-dias) });
+
+            var primeira = Pedido.BuscarProximaPagina(FiltroPedidos.Todos, "", 2, DateTime.MaxValue, int.MaxValue, int.MaxValue).ToList();
+            Assert.Equal(new[] { 10, 5 }, primeira.Select(p => p.ID));
+            // The next page starts after the last one shown (yesterday, id 5).
+            var segunda = Pedido.BuscarProximaPagina(FiltroPedidos.Todos, "", 2, primeira[1].DataEmissao, 5, int.MaxValue).ToList();
+            Assert.Equal(new[] { 20 }, segunda.Select(p => p.ID));
+        }
     }
 }

@@ -38,5 +38,13 @@ namespace Core.Tests
             // Without the flex feature nothing is set, as AtribuirValorSaldoFlexNosItemsEPedidoUseCase does.
             Assert.Null(Item(false, 10).ConverterDoModeloParaItemPedido(BancoDeTestes.EmpresaId, new SemImagem()).TotalSaldoFlex);
         }
+
+        [Fact]
+        public void PrecoManualEmMoedaEstrangeira_ConverteOSaldoFlexUmaVezPelaCotacao()
+        {
+            // 18.90 typed down to 15.90 on 10 units at a rate of 5: 30.00 in the currency, 150.00 in reais.
+            var item = Item(true, 10) with { _descontosVendedor = Array.Empty<decimal>(), _precoFinal = 15.90m, Moeda = "1", _cotacaoMoeda = 5 };
+            Assert.Equal(-150.00m, item.SaldoFlex);
+        }
     }
 }
