@@ -30,11 +30,11 @@ namespace Core.Sincronizacao
             SincronizacaoLog.ComecouASalvarImagens();
 
             // Salvar a estrutura que indica de qual arquivo a imagem se refere
-            await SalvadorDeRegistrosDaAPI.Salvar<ArquivoImagemProduto>(modelSincronizacao, dadosBaixados, gateway);
+            var registrosSalvos = await SalvadorDeRegistrosDaAPI.Salvar<ArquivoImagemProduto>(modelSincronizacao, dadosBaixados, gateway);
             
             // Looks at the whole table, not just this batch, so images that failed in an earlier
             // run are tried again.
-            return await BaixarImagens(MobileBD.bd.database.Table<ArquivoImagemProduto>().Where(a => a.DownloadConcluido == 0).ToList(), stopWatch);
+            return await BaixarImagens(MobileBD.bd.database.Table<ArquivoImagemProduto>().Where(a => a.DownloadConcluido == 0).ToList(), stopWatch) && registrosSalvos;
         }
 
         /// <summary>
