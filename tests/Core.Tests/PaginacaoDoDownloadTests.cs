@@ -1,6 +1,7 @@
 using Core.Clientes;
 using Core.Infraestrutura.Database;
 using Core.Sincronizacao;
+using Core.Sincronizacao.UI;
 using Xunit;
 
 namespace Core.Tests
@@ -22,6 +23,29 @@ namespace Core.Tests
 
             Assert.True(resultado.Status == StatusSincronizacao.Sucesso, $"{resultado.Status}: {resultado.Mensagem}");
             Assert.Equal(new[] { 100, 101, 102, 103 }, MobileBD.bd.database.Table<Cliente>().OrderBy(c => c.ID).ToList().Select(c => c.ID));
+        }
+
+        [Fact]
+        public void TentarNovamente_AposUmaFalha_OGrupoTerminaComSucesso()
+        {
+            // The sync screen keeps one EntidadesViewModel across attempts ("Tentar novamente").
+            var entidades = new EntidadesViewModel();
+            var clientes = new ModelSincronizacao { Grupo = ModelSincronizacaoGrupo.Cliente };
+            var resultados = new List<string>();
+            entidades.AoFinalizarSincronizacaoComSucessoDaEntidade += (s, e) => resultados.Add("sucesso");
+            entidades.AoFinalizarSincronizacaoComErroDaEntidade += (s, e) => resultados.Add("erro");
+
+            entidades.NotificarSincronizacaoIniciada();
+            entidades.ExecutarPrepararSincronizacao(this, clientes);
+            entidades.ExecutarIniciarSincronizacao(this, clientes);
+            entidades.ExecutarFinalizarSincronizacaoComErro(this, clientes);
+
+            entidades.NotificarSincronizacaoIniciada();
+            entidades.ExecutarPrepararSincronizacao(this, clientes);
+            entidades.ExecutarIniciarSincronizacao(this, clientes);
+            entidades.ExecutarFinalizarSincronizacaoComSucesso(this, clientes);
+
+            Assert.Equal(new[] { "erro", "sucesso" }, resultados);
         }
     }
 }

@@ -1,6 +1,9 @@
+using Core.Infraestrutura.Database;
+using Core.Pedidos;
 using Core.Pedidos.Modelo;
 using Core.Pedidos.Modelo.Helpers;
 using Core.Pedidos.Modelo.ItemPedido;
+using Core.PoliticasComerciais;
 using Core.Produtos.Imagens;
 using Xunit;
 
@@ -45,6 +48,25 @@ namespace Core.Tests
             // 18.90 typed down to 15.90 on 10 units at a rate of 5: 30.00 in the currency, 150.00 in reais.
             var item = Item(true, 10) with { _descontosVendedor = Array.Empty<decimal>(), _precoFinal = 15.90m, Moeda = "1", _cotacaoMoeda = 5 };
             Assert.Equal(-150.00m, item.SaldoFlex);
+        }
+
+        [Fact]
+        public void PoliticasDoPedido_UmaPoliticaAindaSemRegras_CarregaAsDuas()
+        {
+            var bd = MobileBD.bd.database;
+            Politica Politica(int id) => new() { ID = id, Nome = "Política " + id, EmpresaID = BancoDeTestes.EmpresaId, RepresentadaID = 10,
+                Ativo = true, DataInicial = DateTime.Today.AddDays(-1), DataFinal = DateTime.Today.AddDays(30) };
+            bd.Insert(Politica(9080));
+            bd.Insert(Politica(9081));
+            bd.Insert(new Regra { ID = 9082, PoliticaID = 9081, EmpresaID = BancoDeTestes.EmpresaId, Editavel = true,
+                FiltroJson = "{\"tipo\":\"Produto\",\"parametros\":{\"ids\":[200,201]}}",
+                EscalonamentoJson = "{\"desconto_maximo\":10.0,\"desconto_sugerido\":5.0}" });
+
+            var politicas = new PoliticaDeDescontosGatewaySQLite().ObterPoliticasAssociadasAoPedido(new Pedido { PoliticaPedido = new List<int> { 9080, 9081 } });
+
+            Assert.Equal(new[] { 9080, 9081 }, politicas.Select(p => p.PoliticaId));
+            Assert.Empty(politicas[0].Regras);
+            Assert.Equal(10.0m, Assert.Single(politicas[1].Regras).DescontoMaximo);
         }
     }
 }
