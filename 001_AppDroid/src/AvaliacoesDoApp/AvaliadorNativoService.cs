@@ -71,7 +71,7 @@ public class OnCompleteListener : Java.Lang.Object, IOnCompleteListener
             {
                 LaunchReview(task);
             }
-            catch (Exception ex)
+            catch (System.Exception ex)
             {
                 DevLogGateway.LogarErro(ex);
             }
