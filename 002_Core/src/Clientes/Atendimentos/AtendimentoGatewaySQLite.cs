@@ -165,9 +165,9 @@ LIMIT {paginacao.Tamanho} OFFSET {paginacao.Indice}
         private static TableQuery<Atendimento> FiltrarDataFim(this TableQuery<Atendimento> query, FiltroDaAgenda filtro)
         {
             if (filtro.DataFim == null) return query;
-            // This version compares directly with DataFim and does not add a day as the SQL
-            // version does.
-            return query.Where(e => e.DataFim <= filtro.DataFim);
+            // Like the SQL version, the end is widened to the next midnight and compared strictly.
+            var dataFim = filtro.DataFim.Value.Date.AddDays(1);
+            return query.Where(e => e.DataFim < dataFim);
         }
 
         private static TableQuery<Atendimento> FiltrarClientes(this TableQuery<Atendimento> query, FiltroDaAgenda filtro)
