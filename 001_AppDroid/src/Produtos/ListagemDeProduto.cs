@@ -137,9 +137,9 @@ namespace App.Droid.Produtos
                 var inflater = (LayoutInflater)GetSystemService(LayoutInflaterService);
                 var contentView = inflater.Inflate(Resource.Layout.activity_lista_produtos, null);
                 contentView.FindViewById<Toolbar>(Resource.Id.toolbar).Visibility = ViewStates.Gone;
-                // The button is looked up on the activity's own layout, not on the inflated
-                // content, because it belongs to the outer view.
-                FindViewById<FloatingActionButton>(Resource.Id.fabAddProduto).Visibility = ViewStates.Gone;
+                // The button is looked up on the inflated content, because that content is not
+                // attached to the activity yet.
+                contentView.FindViewById<FloatingActionButton>(Resource.Id.fabAddProduto).Visibility = ViewStates.Gone;
                 FindViewById<Android.Widget.FrameLayout>(Resource.Id.contentFrame).AddView(contentView);
             }
         }
