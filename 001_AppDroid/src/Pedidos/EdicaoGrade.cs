@@ -26,7 +26,7 @@ namespace App.Droid.Pedidos
     /// Orientation and keyboard changes do not recreate the activity, so the selection state kept
     /// in fields and view tags survives a rotation.
     /// </summary>
-    [Activity(Label = "EdicaoGrade", ConfigurationChanges = Android.Content.PM.ConfigChanges.Orientation | Android.Content.PM.ConfigChanges.KeyboardHidden)]
+    [Activity(Label = "EdicaoGrade", ConfigurationChanges = Android.Content.PM.ConfigChanges.Orientation | Android.Content.PM.ConfigChanges.ScreenSize | Android.Content.PM.ConfigChanges.KeyboardHidden)]
     public class EdicaoGrade : Utils.EdicaoActivity<ItemPedido>
     {
         /// <summary>
@@ -237,7 +237,7 @@ namespace App.Droid.Pedidos
                     // A texture replaces the plain colour. Anything up to the first comma, such as
                     // a data-URI header, is dropped. With no comma, IndexOf gives -1, so the whole
                     // string is decoded.
-                    if (cor.ImagemTexturaBase64 != string.Empty)
+                    if (!string.IsNullOrEmpty(cor.ImagemTexturaBase64))
                     {
 
                         string testeTextura = cor.ImagemTexturaBase64.Substring(cor.ImagemTexturaBase64.IndexOf(",") + 1);
