@@ -90,7 +90,7 @@ public class AgendaTests : IClassFixture<Compartilhado>
         return linhas;
     }
 
-    // Jobs 1 and 7: the seed's events under their days (today's, the route's weekly ones, the recurrence's); the filter
+    // The seed's events under their days (today's, the route's weekly ones, the recurrence's); the filter
     // by the route lists its events once each; a custom period (tomorrow to three days ahead) the two events in it, and a
     // tap on a row opens its event; "Último mês" leaves the list empty, the overdue button brings the overdue one, the
     // done tab shows its list.
@@ -133,7 +133,7 @@ public class AgendaTests : IClassFixture<Compartilhado>
         amb.SemQuebra();
     }
 
-    // Jobs 2 and 8: a new event for a customer, with date, time and details (the form has no required field: saved with
+    // A new event for a customer, with date, time and details (the form has no required field: saved with
     // the defaults too), in agenda_evento and the list; Sincronizar sends it (POST) and the phone gets the server's id.
     [Fact(Timeout = Limite)]
     public async Task Novo_evento_fica_no_aparelho_na_lista_e_sobe_com_o_id_do_servidor()
@@ -164,7 +164,7 @@ public class AgendaTests : IClassFixture<Compartilhado>
         amb.SemQuebra();
     }
 
-    // Jobs 3 and 8: the detail's edit button changes the time and details of the seed's event 181 (shown on the detail);
+    // The detail's edit button changes the time and details of the seed's event 181 (shown on the detail);
     // the list's popup deletes event 180; Sincronizar sends both (PUT).
     [Fact(Timeout = Limite)]
     public async Task Detalhe_edita_e_a_lista_exclui_e_as_mudancas_sobem()
@@ -199,7 +199,7 @@ public class AgendaTests : IClassFixture<Compartilhado>
         amb.SemQuebra();
     }
 
-    // Jobs 4 and 8: the customer's "Registrar Atendimento" saves a visit (its Atendimentos tab); the detail's "Apenas
+    // The customer's "Registrar Atendimento" saves a visit (its Atendimentos tab); the detail's "Apenas
     // marcar como realizado" opens the result screen: a result and a note, the event done, shown in the list's
     // Realizados tab; Sincronizar sends the visits (POST) and the event (PUT).
     [Fact(Timeout = Limite)]
@@ -246,7 +246,7 @@ public class AgendaTests : IClassFixture<Compartilhado>
         amb.SemQuebra();
     }
 
-    // Jobs 5 and 8: with the phone at a place (--local), the event detail's "Fazer check-in" saves the check-in with
+    // With the phone at a place (--local), the event detail's "Fazer check-in" saves the check-in with
     // that place and starts the visit, then shows the customer; Sincronizar sends both with the server's ids.
     [Fact(Timeout = Limite)]
     public async Task Check_in_do_evento_guarda_o_local_do_aparelho_e_sobe()
@@ -276,7 +276,7 @@ public class AgendaTests : IClassFixture<Compartilhado>
         amb.SemQuebra();
     }
 
-    // Job 6: the reminder comes an hour before the event (NotificacoesDaAgenda), set when the event is saved and only
+    // The reminder comes an hour before the event (NotificacoesDaAgenda), set when the event is saved and only
     // while that is more than an hour away; an event 62 minutes ahead is due within two. After a reboot the boot
     // receiver sets it again, AlarmReceiver shows the notification, and a tap opens what its PendingIntent names
     // (LaunchScreen, which goes on to the order list).

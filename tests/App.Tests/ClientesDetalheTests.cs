@@ -1,4 +1,4 @@
-// Issue 12, jobs 5-10: from a customer's detail (Clientes, the customer), on the device from the app's start: contacts,
+// From a customer's detail (Clientes, the customer), on the device from the app's start: contacts,
 // additional addresses, credit limit, invoices, B2B access, and a new order / a visit for that customer. The results
 // are read where they land: the phone's database, the server's data, the screen. These tests change seed customers
 // (contacts, addresses, a B2B access), so they run on a server of their own ("clientes-detalhe").

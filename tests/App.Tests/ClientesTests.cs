@@ -1,4 +1,4 @@
-// Issue 12, jobs 1-4 (customers), each walked on the device from the app's start: the list and its search, the
+// The customers' jobs, each walked on the device from the app's start: the list and its search, the
 // customer's detail with its overdue titles, a new customer and its edit on the old form (sales rep) up to the sync,
 // and the same on the administrator's new form (beta). The new customers are the tests' own records; the seed
 // customers are only read.

@@ -1,4 +1,4 @@
-// Issue 14, jobs 1-4, as a rep walks them on the device from the app's start: the order lists (tabs, search, the
+// The order jobs, as a rep walks them on the device from the app's start: the order lists (tabs, search, the
 // unsent badge), a new order and its edit, items from the catalogue with their totals, and grid items (colour/size
 // grid and variation grid). Orders are made on the phone only (never sent), so the shared server is only read.
 using SQLite;

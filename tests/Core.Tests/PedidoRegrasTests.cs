@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Core.Tests
 {
-    /// <summary>The colour/size grid quantities of an order item (issue 14, job 4), as the older grid screen keeps them.</summary>
+    /// <summary>The colour/size grid quantities of an order item, as the older grid screen keeps them.</summary>
     [Collection("Banco")]
     public class PedidoRegrasTests
     {
