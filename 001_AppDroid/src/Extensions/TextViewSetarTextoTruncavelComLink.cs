@@ -63,7 +63,7 @@ namespace App.Droid.Extensions
                         // the event.
                         if (action == MotionEventActions.Up)
                         {
-                            ((ClickableSpan)link.First()).OnClick(widget);
+                            link.First().OnClick(widget);
                         }
                         else if (action == MotionEventActions.Down)
                         {

@@ -311,7 +311,7 @@ namespace App.Droid.Pedidos
 
                 for (int i = 0; i < _tabelaGrade.ChildCount; i++)
                 {
-                    LinearLayout linhaTabela = (LinearLayout)((LinearLayout)_tabelaGrade.GetChildAt(i)).FindViewById<LinearLayout>(Resource.Id.linha_celula);
+                    LinearLayout linhaTabela = ((LinearLayout)_tabelaGrade.GetChildAt(i)).FindViewById<LinearLayout>(Resource.Id.linha_celula);
                     for (int j = 0; j < linhaTabela.ChildCount; j++)
                     {
                         LinearLayout celula = (LinearLayout)linhaTabela.GetChildAt(j);
@@ -332,7 +332,7 @@ namespace App.Droid.Pedidos
             // The header's Tag is its position in _cores, which matches the child index in
             // _tabelaGrade, because both are built by walking _cores in the same order.
             int indiceLinha = (int)((LinearLayout)sender).Tag;
-            LinearLayout linhaTabela = (LinearLayout)((LinearLayout)_tabelaGrade.GetChildAt(indiceLinha)).FindViewById<LinearLayout>(Resource.Id.linha_celula);
+            LinearLayout linhaTabela = ((LinearLayout)_tabelaGrade.GetChildAt(indiceLinha)).FindViewById<LinearLayout>(Resource.Id.linha_celula);
 
             // Tapping the same row header again, while it is still the selection, adds one step to
             // every cell in it. Tapping a different row replaces the selection.
@@ -365,7 +365,7 @@ namespace App.Droid.Pedidos
                 LimparCelulasSelecionadas();
                 for (int i = 0; i < _tabelaGrade.ChildCount; i++)
                 {
-                    LinearLayout celula = (LinearLayout)((LinearLayout)((LinearLayout)_tabelaGrade.GetChildAt(i)).FindViewById<LinearLayout>(Resource.Id.linha_celula)).GetChildAt(indiceColuna);
+                    LinearLayout celula = (LinearLayout)((LinearLayout)_tabelaGrade.GetChildAt(i)).FindViewById<LinearLayout>(Resource.Id.linha_celula).GetChildAt(indiceColuna);
                     celula.SetBackgroundColor(Android.Graphics.Color.LightGoldenrodYellow);
                     _selecionados.Add(celula);
                 }
@@ -412,7 +412,7 @@ namespace App.Droid.Pedidos
             View celula;
             foreach (LinearLayout item in _selecionados)
             {
-                celula = (View)item;
+                celula = item;
                 chaveGradeQuantia = (CombinacaoGradesWrapper)celula.Tag;
                 celula.SetBackgroundColor(Android.Graphics.Color.White);
                 chaveGradeQuantia.Selected = false;
@@ -469,7 +469,7 @@ namespace App.Droid.Pedidos
 
             foreach (LinearLayout item in _selecionados)
             {
-                celula = (View)item;
+                celula = item;
                 chaveGradeQuantia = (CombinacaoGradesWrapper)celula.Tag;
                 txt = celula.FindViewById<TextView>(Resource.Id.quantidade);
 
@@ -503,7 +503,7 @@ namespace App.Droid.Pedidos
 
             foreach (LinearLayout item in _selecionados)
             {
-                celula = (View)item;
+                celula = item;
                 chaveGradeQuantia = (CombinacaoGradesWrapper)celula.Tag;
                 txt = celula.FindViewById<TextView>(Resource.Id.quantidade);
 
@@ -529,7 +529,7 @@ namespace App.Droid.Pedidos
 
             foreach (LinearLayout item in _selecionados)
             {
-                celula = (View)item;
+                celula = item;
                 chaveGradeQuantia = (CombinacaoGradesWrapper)celula.Tag;
                 txt = celula.FindViewById<TextView>(Resource.Id.quantidade);
 
@@ -554,7 +554,7 @@ namespace App.Droid.Pedidos
 
             foreach (LinearLayout item in _selecionados)
             {
-                celula = (View)item;
+                celula = item;
                 chaveGradeQuantia = (CombinacaoGradesWrapper)celula.Tag;
                 txt = celula.FindViewById<TextView>(Resource.Id.quantidade);
 
@@ -580,7 +580,7 @@ namespace App.Droid.Pedidos
             String val;
             foreach (LinearLayout item in _selecionados)
             {
-                celula = (View)item;
+                celula = item;
                 chaveGradeQuantia = (CombinacaoGradesWrapper)celula.Tag;
                 txt = celula.FindViewById<TextView>(Resource.Id.quantidade);
                 int casasDecimaisPreco = Sessao.sessao.EmpresaLogada.CasasDecimaisQuantidade;

@@ -44,7 +44,7 @@ namespace App.Droid.Produtos
         {
             base.OnBindSectionHeader(viewHolder, section, position);
             
-            var ivHelpVenda360 = ((View)viewHolder.Root).FindViewById<ImageView>(Resource.Id.iv_help_venda360);
+            var ivHelpVenda360 = viewHolder.Root.FindViewById<ImageView>(Resource.Id.iv_help_venda360);
             // Only the header at position 0, the first section, shows the help icon. Headers are
             // recycled, so every other position must hide it explicitly.
             ivHelpVenda360.Visibility = position == 0 ? ViewStates.Visible : ViewStates.Gone;

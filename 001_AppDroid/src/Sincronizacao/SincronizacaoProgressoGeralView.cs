@@ -8,7 +8,6 @@ using AndroidX.Interpolator.View.Animation;
 using Core.Infraestrutura.Utils;
 using Core.Sincronizacao.UI;
 using Java.Sql;
-using Object = Java.Lang.Object;
 using ProgressBar = Android.Widget.ProgressBar;
 using Stream = System.IO.Stream;
 using TextView = Android.Widget.TextView;
@@ -95,7 +94,7 @@ namespace App.Droid.Sincronizacao
 
             // Animates from the bar's current value to the new one over 500 ms. A new value during
             // an animation starts another animator, and both run together.
-            var animacaoProgress = ObjectAnimator.OfInt((Object) _progresso, propriedadeProgress, progress);
+            var animacaoProgress = ObjectAnimator.OfInt(_progresso, propriedadeProgress, progress);
             animacaoProgress.SetDuration(duracao);
             animacaoProgress.SetInterpolator(new LinearOutSlowInInterpolator());
             animacaoProgress.Start();

@@ -133,7 +133,7 @@ public class EdicaoActivityCampoDataHoraHelper
         {
             campoHora.Text = Formatacao.Hora(e.HourOfDay, e.Minute);
             campoHora.ClearError();
-        }, (int)time.Hours, time.Minutes, true);
+        }, time.Hours, time.Minutes, true);
 
         timePickerDialog.SetButton(-3, "Limpar", (sender, e) =>
         {

@@ -21,7 +21,7 @@ namespace App.Droid.Utils.UI
 
         public Object Create(Class javaClass)
         {
-            return (Object)_creator();
+            return _creator();
         }
     }
 }

@@ -35,7 +35,7 @@ namespace Core.PoliticasComerciais.Filtros
         public override FiltroAvaliado Avaliar(IItemPedido item)
         {
             // The logged-in collaborator is passed along only for presentation.
-            return new UsuarioAvaliado(this, EhSatisfeitoPor(item), _usuariosIds, _colaboradorLogado) as FiltroAvaliado;
+            return new UsuarioAvaliado(this, EhSatisfeitoPor(item), _usuariosIds, _colaboradorLogado);
         }
     }
 }

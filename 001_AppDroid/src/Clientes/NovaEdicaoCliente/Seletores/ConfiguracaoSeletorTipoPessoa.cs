@@ -27,11 +27,11 @@ namespace App.Droid.Clientes.NovaEdicaoCliente.Seletores
         {
             return new()
             {
-                new OptionModel((int)TipoPessoa.F.BuscarIndice(), TipoPessoa.F.ToDescriptionString(), ItensSelecionados.Any(it => it.Id == TipoPessoa.F.BuscarIndice() && it.IsSelected), true)
+                new OptionModel(TipoPessoa.F.BuscarIndice(), TipoPessoa.F.ToDescriptionString(), ItensSelecionados.Any(it => it.Id == TipoPessoa.F.BuscarIndice() && it.IsSelected), true)
                 {
                     Text = TipoPessoa.F.ToString()
                 },
-                new OptionModel((int)TipoPessoa.J.BuscarIndice(), TipoPessoa.J.ToDescriptionString(), ItensSelecionados.Any(it => it.Id == TipoPessoa.J.BuscarIndice() && it.IsSelected), true)
+                new OptionModel(TipoPessoa.J.BuscarIndice(), TipoPessoa.J.ToDescriptionString(), ItensSelecionados.Any(it => it.Id == TipoPessoa.J.BuscarIndice() && it.IsSelected), true)
                 {
                     Text = TipoPessoa.J.ToString()
                 },
@@ -68,7 +68,7 @@ namespace App.Droid.Clientes.NovaEdicaoCliente.Seletores
         /// </summary>
         public static OptionModel ValorInicial()
         {
-            return new OptionModel((int)TipoPessoa.J.BuscarIndice(), TipoPessoa.J.ToDescriptionString(), true, false)
+            return new OptionModel(TipoPessoa.J.BuscarIndice(), TipoPessoa.J.ToDescriptionString(), true, false)
             {
                 Text = TipoPessoa.J.ToString()
             };
