@@ -639,9 +639,9 @@ namespace Core.Pedidos
 						}
 						else
 						{
-							decimal num = Pedido.ObtemPrecoDeTabelaDoItemDuplicado(item, itemCatalogo.ItemPedido.TabelaPrecoID, produto);
-							itemCatalogo.ItemPedido.ProdutoPrecoTabela = num;
-							itemCatalogo.ItemPedido.PrecoFinal = num;
+							decimal precoDeTabela = Pedido.ObtemPrecoDeTabelaDoItemDuplicado(item, itemCatalogo.ItemPedido.TabelaPrecoID, produto);
+							itemCatalogo.ItemPedido.ProdutoPrecoTabela = precoDeTabela;
+							itemCatalogo.ItemPedido.PrecoFinal = precoDeTabela;
 						}
 						// ST is recalculated from the source order and item, overwriting the ST
 						// copied a few lines above.
@@ -659,12 +659,12 @@ namespace Core.Pedidos
 			// minimum, or if the customer no longer has access to it.
 			if (this.CondicaoPagamentoID > 0)
 			{
-				CondicaoPagamento item3 = MobileBD.bd.GetItem<CondicaoPagamento>(this.CondicaoPagamentoID);
-				if (item3 != null)
+				CondicaoPagamento condicaoPagamento = MobileBD.bd.GetItem<CondicaoPagamento>(this.CondicaoPagamentoID);
+				if (condicaoPagamento != null)
 				{
-					bool flag = VerificarValorMinimoCondicaoDePagamentoUsecaseFactory.Make().Executar(pedido.TotalEmProdutos(), item3.ValorMinimo);
-					bool flag2 = ClientePossuiAcessoACondicaoDePagamentoFactory.Make(pedido.EmpresaID, Sessao.sessao.EmpresaLogada.Plano).Executar(pedido.CondicaoPagamentoID, pedido.RepresentadaID, pedido.ClienteID);
-					if (!flag || !flag2 || item3.Excluido)
+					bool valorMinimoAtingido = VerificarValorMinimoCondicaoDePagamentoUsecaseFactory.Make().Executar(pedido.TotalEmProdutos(), condicaoPagamento.ValorMinimo);
+					bool clientePossuiAcesso = ClientePossuiAcessoACondicaoDePagamentoFactory.Make(pedido.EmpresaID, Sessao.sessao.EmpresaLogada.Plano).Executar(pedido.CondicaoPagamentoID, pedido.RepresentadaID, pedido.ClienteID);
+					if (!valorMinimoAtingido || !clientePossuiAcesso || condicaoPagamento.Excluido)
 					{
 						Pedido.RemoverCondicaoDePagamentoDoPedido(pedido);
 					}
@@ -704,8 +704,7 @@ namespace Core.Pedidos
 
 		private bool ClientePossuiAcessoACategoriaDoProduto(int? categoriaIdDoProduto, List<int> idsDasCategoriasQueOClientePossuiAcesso)
 		{
-			int? num = categoriaIdDoProduto;
-			return num.GetValueOrDefault() == 0 || idsDasCategoriasQueOClientePossuiAcesso.Contains(categoriaIdDoProduto.Value);
+			return categoriaIdDoProduto.GetValueOrDefault() == 0 || idsDasCategoriasQueOClientePossuiAcesso.Contains(categoriaIdDoProduto.Value);
 		}
 
 		/// <summary>
@@ -1199,13 +1198,13 @@ namespace Core.Pedidos
 
 		private void InserirOuAtualizarPorItemPedidoId(IItemPedido itemPedido)
 		{
-			int num = this.Itens.IndexOf(this.Itens.Find((ItemPedido item) => item.ID == itemPedido.ID));
-			if (num == -1)
+			int indice = this.Itens.IndexOf(this.Itens.Find((ItemPedido item) => item.ID == itemPedido.ID));
+			if (indice == -1)
 			{
 				this.Itens.Insert(0, (ItemPedido)itemPedido);
 				return;
 			}
-			this.Itens[num] = (ItemPedido)itemPedido;
+			this.Itens[indice] = (ItemPedido)itemPedido;
 		}
 
 		public void AtualizarItemParaValidacaoSemGravarNoBancoDeDados(IItemPedido itemPedido)
@@ -1225,15 +1224,15 @@ namespace Core.Pedidos
 		/// </summary>
 		private void InserirOuAtualizarPorProdutoId(IItemPedido itemPedido)
 		{
-			int num = this.Itens.IndexOf(this.Itens.Find((ItemPedido item) => item.ProdutoID == itemPedido.ProdutoID));
-			if (num == -1)
+			int indice = this.Itens.IndexOf(this.Itens.Find((ItemPedido item) => item.ProdutoID == itemPedido.ProdutoID));
+			if (indice == -1)
 			{
 				this.Itens.Insert(0, (ItemPedido)itemPedido);
 				return;
 			}
-			if (this.Itens[num].ID == itemPedido.ID)
+			if (this.Itens[indice].ID == itemPedido.ID)
 			{
-				this.Itens[num] = (ItemPedido)itemPedido;
+				this.Itens[indice] = (ItemPedido)itemPedido;
 				return;
 			}
 			this.Itens.Insert(0, (ItemPedido)itemPedido);
@@ -1263,8 +1262,8 @@ namespace Core.Pedidos
 				}
 				else
 				{
-					TabelaPreco item2 = MobileBD.bd.GetItem<TabelaPreco>(item.ItemPedido.TabelaPrecoID);
-					item.ItemPedido.ProdutoPrecoTabela = item2.BuscarPrecoProduto(item.Produto);
+					TabelaPreco tabelaPreco = MobileBD.bd.GetItem<TabelaPreco>(item.ItemPedido.TabelaPrecoID);
+					item.ItemPedido.ProdutoPrecoTabela = tabelaPreco.BuscarPrecoProduto(item.Produto);
 				}
 				item.ItemPedido.ProdutoComissao = item.Produto.Comissao;
 				item.ItemPedido.ProdutoUnidade = item.Produto.Unidade;
@@ -1310,8 +1309,8 @@ namespace Core.Pedidos
 			}
 			else
 			{
-				TabelaPreco item2 = MobileBD.bd.GetItem<TabelaPreco>(item.ItemPedido.TabelaPrecoID);
-				item.ItemPedido.ProdutoPrecoTabela = item2.BuscarPrecoProduto(item.Produto);
+				TabelaPreco tabelaPreco = MobileBD.bd.GetItem<TabelaPreco>(item.ItemPedido.TabelaPrecoID);
+				item.ItemPedido.ProdutoPrecoTabela = tabelaPreco.BuscarPrecoProduto(item.Produto);
 			}
 			item.ItemPedido.ProdutoComissao = item.Produto.Comissao;
 			item.ItemPedido.ProdutoUnidade = item.Produto.Unidade;
@@ -1589,12 +1588,12 @@ namespace Core.Pedidos
 			{
 				return this.Total;
 			}
-			decimal num = 0m;
+			decimal total = 0m;
 			foreach (ItemPedido itemPedido in this.Itens)
 			{
-				num += itemPedido.SubtotalSemDesconto;
+				total += itemPedido.SubtotalSemDesconto;
 			}
-			return num;
+			return total;
 		}
 
 		public decimal TotalDesconto()
@@ -1623,8 +1622,7 @@ namespace Core.Pedidos
 				if (st != null)
 				{
 					st = itemPedido.ST;
-					decimal num = 0m;
-					if (st.GetValueOrDefault() > num & st != null)
+					if (st.GetValueOrDefault() > 0m & st != null)
 					{
 						return true;
 					}
@@ -1641,8 +1639,7 @@ namespace Core.Pedidos
 				if (produtoIPI != null)
 				{
 					produtoIPI = itemPedido.ProdutoIPI;
-					decimal num = 0m;
-					if (produtoIPI.GetValueOrDefault() > num & produtoIPI != null)
+					if (produtoIPI.GetValueOrDefault() > 0m & produtoIPI != null)
 					{
 						return true;
 					}
@@ -1680,9 +1677,9 @@ namespace Core.Pedidos
 			List<ItemPedido> list = new List<ItemPedido>();
 			foreach (ItemPedido itemPedido in this.Itens.ToList<ItemPedido>())
 			{
-				ItemPedido itemPedido2 = (ItemPedido)itemPedido.Clone();
-                itemPedido2.Pedido = (IPedido)pedido;
-				list.Add(itemPedido2);
+				ItemPedido copia = (ItemPedido)itemPedido.Clone();
+                copia.Pedido = pedido;
+				list.Add(copia);
 			}
 			pedido.Itens.AddRange(list);
 			return pedido;
