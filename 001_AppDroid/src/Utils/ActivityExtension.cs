@@ -95,9 +95,7 @@ namespace App.Droid.Utils {
         }
 
         public static void LimparErrosValidacao(this Activity activity) {
-            // This is the numeric value of Android.Resource.Id.Content.
-            const int ID_CONTENT_VIEW = 16908290;
-            var root = activity.FindViewById<View>(ID_CONTENT_VIEW);
+            var root = activity.FindViewById<View>(global::Android.Resource.Id.Content);
             View textView = null;
             // FindViewWithTag returns one view per call, so the loop repeats until no tagged error
             // view remains.
