@@ -107,7 +107,7 @@ namespace App.Droid.Utils
             // An id of 0 or less, including a missing extra, means a new record built with new
             // T(); only a positive id loads from the database, so the delete button is hidden for
             // new records.
-            var id = (int)Intent.GetIntExtra(ChaveParametroRegistroId, 0);
+            var id = Intent.GetIntExtra(ChaveParametroRegistroId, 0);
             registro = id > 0 ? MobileBD.bd.GetItem<T>(id) : new T();
 
             _botaoExcluir = FindViewById(Resource.Id.botaoExcluir) as Button;

@@ -387,8 +387,8 @@ namespace App.Droid.Utils.Componentes
 				// is 100px on each side horizontally.
 				float redundantYSpace = viewHeight - scale * drawableIntrinsicHeight;
 				float redundantXSpace = viewWidth - scale * drawableIntrinsicWidth;
-				redundantYSpace /= (float) 2;
-				redundantXSpace /= (float) 2;
+				redundantYSpace /= 2;
+				redundantXSpace /= 2;
 
 				matrix.PostTranslate(redundantXSpace, redundantYSpace);
 

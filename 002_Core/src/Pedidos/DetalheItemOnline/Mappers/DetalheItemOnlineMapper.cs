@@ -77,7 +77,7 @@ namespace Core.Pedidos.DetalheItemOnline.Mappers
                {
                   Nome = item.ProdutoNome,
                   TipoRentabilidade = item.Produto.PrecosEspecificos
-                     ? (RentabilidadeEnum) item.Rentabilidade
+                     ? item.Rentabilidade
                      : RentabilidadeEnum.NaoExibir,
                   Preco = item.PrecoLiquidoFormatadoComMoeda,
                   Quantidade = item.QuantidadeFormatada,
