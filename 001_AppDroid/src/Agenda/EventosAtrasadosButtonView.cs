@@ -114,6 +114,11 @@ namespace App.Droid.Agenda
                 this.WhenAnyValue(view => view.Visibility)
                     .BindTo(Divider, view => view.Visibility));
 
+            // Attaching the click listener makes the button clickable, so it comes before the
+            // Clickable binding, which then has the last word.
+            disposable.Add(
+                Button.Events().Click.Subscribe(_ => { ViewModel!.NotificarClique(); }));
+
             // Only Clickable is bound, so a disabled button keeps its look but ignores taps.
             disposable.Add(
                 this.OneWayBind(ViewModel,
@@ -124,9 +129,6 @@ namespace App.Droid.Agenda
                 this.OneWayBind(ViewModel,
                     model => model.Texto,
                     view => view.Button.Text));
-
-            disposable.Add(
-                Button.Events().Click.Subscribe(_ => { ViewModel!.NotificarClique(); }));
 
             return disposable;
         }
