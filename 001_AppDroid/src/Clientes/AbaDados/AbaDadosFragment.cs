@@ -115,14 +115,17 @@ namespace App.Droid.Clientes.AbaDados
                     switch (state)
                     {
                         case UiState.Carregando:
+                            _evErro.ExibirView(estaVisivel: false);
                             ConfigurarLayoutCarregamento();
                             _rvAbaDados.ExibirView(estaVisivel: false);
                             break;
                         case UiState.Sucesso:
+                            _evErro.ExibirView(estaVisivel: false);
                             _cvCarregamento.ExibirView(estaVisivel: false);
                             _rvAbaDados.ExibirView();
                             break;
-                        // The error view is only ever shown, never hidden, by these branches.
+                        // An error replayed to a recreated fragment is hidden again by the loading
+                        // and success branches.
                         case UiState.Erro erro:
                             _cvCarregamento.ExibirView(estaVisivel: false);
                             _rvAbaDados.ExibirView(estaVisivel: false);
