@@ -96,7 +96,9 @@ namespace App.Droid.Clientes
             // 5 is anything but 4, so EdicaoContato shows its edit title.
             intent.PutExtra("modoEdicao", 5);
 
-            _activityResultLauncherEdicaoContato.Launch(intent);
+            // A fragment the system rebuilt through the parameterless constructor has no launcher
+            // of its own, so the host's is used.
+            (_activityResultLauncherEdicaoContato ?? ((DetalheCliente)RequireActivity()).ActivityResultLauncherEdicaoContato).Launch(intent);
         }
 
         /// <summary>

@@ -59,6 +59,7 @@ public class DetalheCliente : AppCompatActivity, AndroidX.ViewPager.Widget.ViewP
     private int _clienteId;
     private Core.Clientes.Cliente _cliente;
     public Core.Clientes.Cliente Cliente => _cliente;
+    public ActivityResultLauncher ActivityResultLauncherEdicaoContato => _activityResultLauncherEdicaoContato;
 
     private Fragment _dadosClienteFragment;
     private ContatoClienteFragment _contatoClienteFragment;
