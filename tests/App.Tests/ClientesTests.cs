@@ -22,6 +22,7 @@ public class ClientesTests : IClassFixture<Compartilhado>
         [Column("razao_social")] public string RazaoSocial { get; set; }
         [Column("cidade")] public string Cidade { get; set; }
         [Column("cadastrado_offline")] public bool CadastradoOffline { get; set; }
+        [Column("suframa")] public string Suframa { get; set; }
     }
 
     static async Task AbrirClientes(Ambiente amb)
@@ -154,6 +155,20 @@ public class ClientesTests : IClassFixture<Compartilhado>
         await Sincronizar(amb);
         Assert.True(await amb.EsperarAte(() => NoServidor() is { } c && c.Contains($"\"id\": {id},")
             && c.Contains("\"observacao\": \"Entregar somente pela tarde\"")), $"servidor: {NoServidor()}\n" + amb.Fim);
+        amb.SemQuebra();
+    }
+
+    // A company (type J, the only one whose form shows SUFRAMA) keeps the SUFRAMA typed in the new form.
+    [Fact(Timeout = Limite)]
+    public async Task Suframa_da_pessoa_juridica_fica_no_cliente_do_formulario_novo()
+    {
+        const string Cnpj = "11222333000181";
+        using var amb = await _fix.Aparelho("admin");
+        await AbrirClientes(amb);
+        await amb.Comandos("tocar fabNovaTarefa", "esperar 1", $"digitar editText_cpfCnpj {Cnpj}",
+            "digitar editText_razaoSocial Distribuidora Manaus Ltda", "digitar editText_suframa 200123456", "menu Salvar", "esperar 1", "tela");
+        await amb.NaTela("ListagemClientes");
+        Assert.Equal("200123456", amb.NoAparelho<Cliente>("select * from vendas_cliente where cnpj = ?", Cnpj).Single().Suframa);
         amb.SemQuebra();
     }
 
