@@ -148,6 +148,20 @@ public class PedidosTests : IClassFixture<Compartilhado>
     }
 
     [Fact(Timeout = Limite)]
+    public async Task Quantidade_do_item_em_digitacao_nao_e_reescrita_pela_tela()
+    {
+        using var amb = await fix.Aparelho("vendedor");
+        await NovoPedidoDoVendedor(amb);
+        await amb.Comandos("tocar botaoProdutos", "tela");
+        await amb.NaTela("CatalogoProdutos");
+
+        // "10," on the way to "10,5": the refresh finds the same 10 and leaves the typed text (and the caret) alone.
+        await amb.Comandos($"tocarnoitem listagem {amb.Posicao("CAF-500")} layoutPrincipal", "digitar inputTextQuantidade1 10,", "tela");
+        Assert.Contains("inputTextQuantidade1 EditText \"10,\"", amb.UltimaTela);
+        amb.SemQuebra();
+    }
+
+    [Fact(Timeout = Limite)]
     public async Task Grades_cor_e_tamanho_e_de_variacoes_levam_as_quantidades_ao_pedido()
     {
         using var amb = await fix.Aparelho("vendedor");

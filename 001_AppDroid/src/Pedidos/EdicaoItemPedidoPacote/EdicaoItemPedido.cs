@@ -2170,7 +2170,7 @@ namespace App.Droid.Pedidos.EdicaoItemPedidoPacote
             else
             {
                 return !decimal.TryParse(string.IsNullOrEmpty(textoCampoQuantidade) ? "0" : textoCampoQuantidade, out var decimalValue)
-                    || decimalValue != -_modeloPedido.QuantidadeCalculadaDoItem(_modeloItemPedido);
+                    || decimalValue != _modeloPedido.QuantidadeCalculadaDoItem(_modeloItemPedido);
             }
         }
 
