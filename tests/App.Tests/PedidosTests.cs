@@ -1,6 +1,7 @@
 // The order jobs, as a rep walks them on the device from the app's start: the order lists (tabs, search, the
 // unsent badge), a new order and its edit, items from the catalogue with their totals, and grid items (colour/size
 // grid and variation grid). Orders are made on the phone only (never sent), so the shared server is only read.
+using System.Text.Json.Nodes;
 using SQLite;
 using Xunit;
 
@@ -158,6 +159,30 @@ public class PedidosTests : IClassFixture<Compartilhado>
         // "10," on the way to "10,5": the refresh finds the same 10 and leaves the typed text (and the caret) alone.
         await amb.Comandos($"tocarnoitem listagem {amb.Posicao("CAF-500")} layoutPrincipal", "digitar inputTextQuantidade1 10,", "tela");
         Assert.Contains("inputTextQuantidade1 EditText \"10,\"", amb.UltimaTela);
+        amb.SemQuebra();
+    }
+
+    [Fact(Timeout = Limite)]
+    public async Task Desconto_de_politica_editado_vai_a_sua_regra_quando_os_ids_comecam_igual()
+    {
+        // The policy's second rule (12% from 10 units) renumbered 711, an id that starts with the first rule's 71.
+        var dados = JsonNode.Parse(File.ReadAllText((await ServidorCompartilhado.Obter()).ArquivoServidor));
+        dados["empresas"][0]["tabelas"]["politicas_comerciais/regra/"][1]["id"] = 711;
+        using var amb = new Ambiente(TimeSpan.FromMilliseconds(Limite - 10_000));
+        File.WriteAllText(amb.ArquivoServidor, dados.ToJsonString());
+        await amb.IniciarServidor();
+        amb.IniciarAparelho();
+        await amb.Comandos(Ambiente.Login("vendedor@exemplo.com.br", "vendas123"));
+        await NovoPedidoDoVendedor(amb);
+        await amb.Comandos("tocar botaoProdutos", "tela");
+        await amb.NaTela("CatalogoProdutos");
+
+        // CAF-500 × 10: 18.90, 5% (rule 71) then 12% (rule 711) -> 15.80; rule 711 down to 10% (its field,
+        // the last of six: seller discounts, increases, the policy's two) -> 16.16.
+        await amb.Comandos($"tocarnoitem listagem {amb.Posicao("CAF-500")} layoutPrincipal", "digitar inputTextQuantidade1 10", "tela");
+        Assert.Contains("precoFinalDoProduto TextView \"R$ 15,80\"", amb.UltimaTela);
+        await amb.Comandos("digitar campoConteudo[5] 10", "tela");
+        Assert.Contains("precoFinalDoProduto TextView \"R$ 16,16\"", amb.UltimaTela);
         amb.SemQuebra();
     }
 

@@ -1314,8 +1314,8 @@ namespace App.Droid.Pedidos.EdicaoItemPedidoPacote
             {
                 Desconto regraConsolidada = descontosDePolitica.ElementAt(index);
                 // The key combines rule and product, and the same format is rebuilt in
-                // ObterIndiceParaAdicionarOCampo and LimparCamposDeDescontoDaPolitica. All three
-                // must stay in step.
+                // ObterIndiceParaAdicionarOCampo, LimparCamposDeDescontoDaPolitica and
+                // ObterDescontoPoliticasDaTelaSeAlterado. All four must stay in step.
                 string chave = regraConsolidada.RegraId + "_" + _produto.ID;
                 if (!_camposDescontoDaPolitica.Any(politica => politica.Key == chave))
                 {
@@ -2856,9 +2856,9 @@ namespace App.Droid.Pedidos.EdicaoItemPedidoPacote
 
             foreach (var campoDeDesconto in _camposDescontoDaPolitica)
             {
-                // The field key starts with the rule ID, because it is built as rule ID,
-                // underscore, product ID.
-                var descontoPolitica = _modeloItemPedido.DescontosDePolitica.FirstOrDefault(descontoDePolitica => campoDeDesconto.Key.StartsWith(descontoDePolitica.RegraId.ToString()));
+                // The field key is rule ID, underscore, product ID, as CriarCamposDeDescontoDaPolitica
+                // builds it.
+                var descontoPolitica = _modeloItemPedido.DescontosDePolitica.FirstOrDefault(descontoDePolitica => campoDeDesconto.Key == descontoDePolitica.RegraId + "_" + _produto.ID);
                 // Fields whose rule is no longer in the model are left out of the returned list.
                 if (descontoPolitica.RegraId != default)
                 {
