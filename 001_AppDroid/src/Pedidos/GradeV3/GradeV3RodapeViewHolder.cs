@@ -5,6 +5,7 @@ namespace App.Droid.Pedidos.GradeV3
     using Android.Widget;
     using AndroidX.RecyclerView.Widget;
     using Core.Infraestrutura;
+    using Core.Infraestrutura.Utils;
     using Core.Pedidos.ViewModels;
 
     /// <summary>
@@ -47,12 +48,20 @@ namespace App.Droid.Pedidos.GradeV3
 
         /// <summary>
         /// The success message is shown only after the removal task completes. An exception from
-        /// the awaited call escapes this async void handler and the message is skipped.
+        /// the awaited call is only logged, as the clear-selection handler does, and the message
+        /// is skipped.
         /// </summary>
         private async void AoRemoverQuantidadeDeProdutosSelecionados(object sender, EventArgs e)
         {
-            await _edicaoGradeViewModel.RemoverQuantidadeDosSelecionados();
-            _exibirMensagemGradeV3Presenter.Executar("Quantidade atualizada", TipoDaMensagem.MensagemDeSucesso);
+            try
+            {
+                await _edicaoGradeViewModel.RemoverQuantidadeDosSelecionados();
+                _exibirMensagemGradeV3Presenter.Executar("Quantidade atualizada", TipoDaMensagem.MensagemDeSucesso);
+            }
+            catch (Exception ex)
+            {
+                DevLogGateway.LogarErro(ex);
+            }
         }
 
         private void LimparSelecaoDosProdutos(object sender, EventArgs e)
