@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Android.Content;
+using AndroidX.Activity.Result;
 using AndroidX.Fragment.App;
 using AndroidX.ViewPager2.Adapter;
 using Core.Infraestrutura;
@@ -12,9 +13,11 @@ namespace App.Droid.Pedidos.ListagemPedidos.Fragments
         private const int NumeroDeAbas = 2;
 
         private List<PedidosListaFragment> _fragments = new List<PedidosListaFragment>();
+        private readonly ActivityResultLauncher _activityResultLauncherEdicaoPedido;
 
-        public CustomViewPagerAdapter(Fragment currentFragment) : base(currentFragment)
+        public CustomViewPagerAdapter(Fragment currentFragment, ActivityResultLauncher activityResultLauncherEdicaoPedido) : base(currentFragment)
         {
+            _activityResultLauncherEdicaoPedido = activityResultLauncherEdicaoPedido;
         }
 
         private List<PedidosListaFragment> BuscarFragments()
@@ -38,7 +41,7 @@ namespace App.Droid.Pedidos.ListagemPedidos.Fragments
 
         public override Fragment CreateFragment(int position)
         {
-            var fragment = PedidosListaFragment.NovaInstancia();
+            var fragment = PedidosListaFragment.NovaInstancia(_activityResultLauncherEdicaoPedido);
             BuscarFragments()[position] = fragment;
             return fragment;
         }
