@@ -12,12 +12,13 @@ namespace Aparelho
     static class Program
     {
         const string Uso =
-@"uso: dotnet run --project stubs/Dispositivo -- --dados <pasta> [--api <http://127.0.0.1:5080/api/>] [--midia <url>] [--s3 <url>] [--local <lat>,<lon>]
+@"uso: dotnet run --project stubs/Dispositivo -- --dados <pasta> [--api <http://127.0.0.1:5080/api/>] [--midia <url>] [--s3 <url>] [--local <lat>,<lon>] [--sem <app>]
   --dados   pasta de dados do aparelho (arquivos, preferências, banco do app)
   --api     endereço da API (variável URL_DA_API); sem ele vale o do próprio app
   --midia   endereço das imagens das variações (variável URL_DA_MIDIA), p. ex. https://127.0.0.1:5443/midia/
   --s3      endereço do S3 dos envios de arquivo (variável URL_DO_S3), p. ex. http://127.0.0.1:5080/
   --local   posição do aparelho (Geolocation), p. ex. -8.05,-34.9
+  --sem     um dos outros aplicativos do aparelho que ele não tem, pelo nome, p. ex. ""Leitor de PDF""
   --reiniciado  o aparelho acabou de ligar: o app recebe BOOT_COMPLETED e nenhuma tela abre ('abrir' abre o app)";
 
         const string Comandos =
@@ -62,6 +63,7 @@ namespace Aparelho
                     case "--midia": midia = valor; i++; break;
                     case "--s3": s3 = valor; i++; break;
                     case "--local": local = valor; i++; break;
+                    case "--sem": Dispositivo.AplicativosExternos.RemoveAll(a => a.Nome == valor); i++; break;
                     case "--reiniciado": reiniciado = true; break;
                     case "-h": case "--help": case "--ajuda": Console.WriteLine(Uso + "\n" + Comandos); return 0;
                     default: Console.Error.WriteLine("opção desconhecida: " + args[i] + "\n" + Uso); return 2;

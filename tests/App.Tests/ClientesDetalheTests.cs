@@ -147,6 +147,23 @@ public class ClientesDetalheTests
     }
 
     [Fact(Timeout = Limite)]
+    public async Task Nota_fiscal_sem_leitor_de_pdf_oferece_a_loja_no_botao_sim()
+    {
+        using var amb = await (await ServidorCompartilhado.Obter("clientes-detalhe")).Aparelho("admin", opcoes: "--sem \"Leitor de PDF\"");
+        await amb.NaTela("ListagemPedidosActivity");
+        await AbrirCliente(amb, "Mercado Central");
+        await amb.Comandos($"item rvAbaDados {amb.Posicao("Notas Fiscais")}");
+        await amb.NaTela("NotaFiscalActivity");
+        Assert.True(await amb.EsperarAte(() => amb.UltimaTela.Contains("000117")), amb.Fim);
+        await amb.Comandos($"tocarnoitem rv_notasFiscais {amb.Posicao("000117")} text_acao");
+        Assert.True(await amb.EsperarAte(() => amb.UltimaTela.Contains("Nenhum leitor encontrado!")), amb.Fim);
+
+        await amb.Comandos("tocar btnDialogSim");
+        Assert.Contains("» [Loja] abrir market://details?id=", amb.Saida);
+        amb.SemQuebra();
+    }
+
+    [Fact(Timeout = Limite)]
     public async Task Acesso_b2b_criado_para_os_emails_marcados_e_enviado_pelo_whatsapp()
     {
         using var amb = await Aparelho("vendedor");

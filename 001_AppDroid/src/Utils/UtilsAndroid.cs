@@ -191,13 +191,13 @@ namespace App.Droid.Utils
             {
                 switch (botao)
                 {
-                    // The Sim button was relabelled "Abrir Play Store" and Nao "Fechar", yet Sim
-                    // only closes the dialog and Nao opens the store.
-                    case TipoBotao.Sim:
+                    // As the labels above say, Sim (confirm) opens the store and Nao (cancel) only
+                    // closes the dialog.
+                    case TipoBotao.Nao:
                         dialogLeitorPdf.Dismiss();
                         break;
 
-                    case TipoBotao.Nao:
+                    case TipoBotao.Sim:
                         try
                         {
                             // Tries the Play Store app first and falls back to the web page when
