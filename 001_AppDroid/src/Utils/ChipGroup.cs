@@ -28,15 +28,15 @@ namespace App.Droid.Utils
             _flow.SetVerticalGap(8);
             _flow.SetHorizontalGap(8);
 
+            // The flow is added first: ApplyTo only reaches children of the layout, and the clone
+            // takes the flow's width and height from its layout params.
+            chipGroup.AddView(_flow);
             var constraintSet = new ConstraintSet();
             constraintSet.Clone(chipGroup);
             constraintSet.Connect(_flow.Id, ConstraintSet.Start, ConstraintSet.ParentId, ConstraintSet.Start);
             constraintSet.Connect(_flow.Id, ConstraintSet.End, ConstraintSet.ParentId, ConstraintSet.End);
             constraintSet.Connect(_flow.Id, ConstraintSet.Top, ConstraintSet.ParentId, ConstraintSet.Top);
-            // The constraints are applied before the flow is added; the set refers to it only by
-            // its generated id.
             constraintSet.ApplyTo(chipGroup);
-            chipGroup.AddView(_flow);
         }
 
         public void AdicionarChip(string text, LayoutInflater inflater)
