@@ -59,12 +59,13 @@ namespace App.Droid.Utils
         public static bool EstaUsandoTablet(Context context)
         {
             var displayMetricts = context.Resources.DisplayMetrics;
-            // Pixels over dpi gives inches, so a device counts as a tablet when either side is
-            // over 5.5 inches; for example 1600 px at 240 dpi gives 6.67.
-            var asHeight = displayMetricts.HeightPixels / displayMetricts.Ydpi;
-            var asWidth = displayMetricts.WidthPixels / displayMetricts.Xdpi;
+            // Pixels over density gives dp, so a device counts as a tablet when its shorter side
+            // is at least 600 dp, Android's smallest width for a 7" tablet; a tall phone's long
+            // side does not count. For example 1080 px at density 2.75 gives 392.7.
+            var asHeight = displayMetricts.HeightPixels / displayMetricts.Density;
+            var asWidth = displayMetricts.WidthPixels / displayMetricts.Density;
 
-            return asHeight > 5.5 || asWidth > 5.5;
+            return Math.Min(asHeight, asWidth) >= 600;
         }
 
         public static void AdicionarMensagemNoRodape(Context context, Android.Widget.ListView listView, string mensagem)
