@@ -265,12 +265,14 @@ namespace App.Droid.Utils.Componentes.ComponenteDeBusca
         }
 
         /// <summary>
-        /// Passing false leaves any existing error shown.
+        /// Passing false hides any error shown.
         /// </summary>
         public void ExibirOuEsconderErro(bool value, string resultadoMensagem = null)
         {
             if (value)
                 _edtTextInputLayout.Error = resultadoMensagem ?? "Campo obrigatório";
+            else
+                _edtTextInputLayout.Error = null;
         }
 
         public void OnActivityResultSeletor(Intent intent, Result result)
