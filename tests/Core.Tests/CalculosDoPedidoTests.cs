@@ -5,7 +5,10 @@ using Core.Infraestrutura.Utils;
 using Core.Pedidos;
 using Core.Pedidos.Calculos;
 using Core.Pedidos.Calculos.Descontos;
+using Core.Pedidos.Modelo;
+using Core.Pedidos.Modelo.ItemPedido;
 using Core.Impostos.Calculos;
+using Core.Produtos;
 using Xunit;
 
 namespace Core.Tests
@@ -123,5 +126,35 @@ namespace Core.Tests
         {
             Assert.Equal(esperado, ValorUnitarioDeIpi.Executar(precoLiquido, ipi, tipo));
         }
+
+        // The order model (ModeloPedido): every change returns a new order and leaves the one it came from as it was.
+        [Fact]
+        public void ModeloNovoFrete_DeixaOFreteDosItensDoPedidoAnterior()
+        {
+            // 30 and 10 in products, freight 10: 2.50 a unit on each; freight 20 gives 5.00, on the new order only.
+            var pedido = PedidoDoModelo(10, DoCliente, ItemDoModelo(1, 3), ItemDoModelo(2, 1));
+            var comNovoFrete = pedido.AlterarValorDoFrete(20);
+
+            Assert.Equal(new[] { 2.5m, 2.5m }, pedido.Itens.Select(i => i.ValorFreteUnitario));
+            Assert.Equal(new[] { 5m, 5m }, comNovoFrete.Itens.Select(i => i.ValorFreteUnitario));
+        }
+
+        static readonly ModeloEndereco DoCliente = new(null, "1000", "Rua XV de Novembro", null, "PR", "80020-310", "Curitiba", "Centro");
+
+        static ModeloItemPedido ItemDoModelo(int id, decimal quantidade, decimal ipi = 0, string grupoGrade = null) => new(
+            id: id, pedidoId: 1,
+            produto: new ModeloProduto(200 + id, "P" + id, "Produto " + id, "UN", 1, true, null, ipi, "P", 0, null, null, null, 10, 100, "S", null, false, "",
+                grupoGrade == null ? VersaoGrade.Nenhuma : VersaoGrade.GradeV3),
+            tabelaPreco: new ModeloTabelaPreco(40, "P", null, null, 10, "Tabela Sul 2026"), cotacaoMoeda: 1, quantidade: new Quantidade(quantidade),
+            descontosEAcrescimosDoVendedor: [], descontosDePromocao: [], descontosDePolitica: [], grupoGradeIds: [],
+            moeda: "0", precoLiquidoCalculado: null, ipi: ipi, tipoIpi: "P", valorFreteUnitario: 0,
+            temAcessoAoRecursoDeSaldoFlex: false, informacoesAdicionais: "", ordem: id, precoMinimo: null,
+            temAcessoAoBetaDeCasasDecimais: false, temAcessoAoRecursoDeConfiguracaoST: false, aliquotaST: 0,
+            produtoGradeSnapshotId: null, grupoGrade: grupoGrade, configuracaoRentabilidade: null,
+            codigoDoProdutoAgregador: "P" + id, nomeDoProdutoAgregador: null);
+
+        static ModeloPedido PedidoDoModelo(decimal? frete, ModeloEndereco entrega, params ModeloItemPedido[] itens) => new(1,
+            new ModeloCliente(100, "Mercado Central Ltda", "Mercado Central", "PR", "J", null, null, DoCliente), itens, null, 50, 7,
+            new ModeloRepresentada(10, "Fábrica Modelo", "Fábrica Modelo"), BancoDeTestes.EmpresaId, frete, null, false, "0", entrega, 0);
     }
 }

@@ -328,13 +328,12 @@ namespace Core.Pedidos.Modelo
         }
 
         /// <summary>
-        /// Writes back into the same array it reads (itensAtualizados is _itens, not a copy). The
-        /// caller's array is therefore mutated in place, and any other order sharing that array
-        /// sees the new freight values.
+        /// Writes into a shallow copy of _itens, so the caller's array, which other orders may
+        /// share, keeps its freight values.
         /// </summary>
         private ModeloItemPedido[] ObterItensAtualizadosComValorFreteUnitario()
         {
-            var itensAtualizados = _itens;
+            var itensAtualizados = _itens.Clone() as ModeloItemPedido[];
 
             for (var i = 0; i < _itens.Length; i++)
             {
