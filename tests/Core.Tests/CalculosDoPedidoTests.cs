@@ -139,6 +139,17 @@ namespace Core.Tests
             Assert.Equal(new[] { 5m, 5m }, comNovoFrete.Itens.Select(i => i.ValorFreteUnitario));
         }
 
+        [Fact]
+        public void ModeloItemAtualizado_DeixaOItemDoPedidoAnterior()
+        {
+            var pedido = PedidoDoModelo(null, DoCliente, ItemDoModelo(1, 3));
+            var item = pedido.Itens[0];
+            var (atualizado, _) = pedido.AdicionarOuAtualizarItem(1, item.Produto, item.ProdutoId, item.TabelaPreco, 1, new Quantidade(5), [], [], [],
+                "0", null, 0, "P", false, "", 1, null, false, 0, null, null, "P1", null);
+
+            Assert.Equal((3m, 5m), (pedido.Itens[0].QuantidadeCalculada, atualizado.Itens[0].QuantidadeCalculada));
+        }
+
         static readonly ModeloEndereco DoCliente = new(null, "1000", "Rua XV de Novembro", null, "PR", "80020-310", "Curitiba", "Centro");
 
         static ModeloItemPedido ItemDoModelo(int id, decimal quantidade, decimal ipi = 0, string grupoGrade = null) => new(

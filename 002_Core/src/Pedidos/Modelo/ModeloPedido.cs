@@ -615,11 +615,11 @@ namespace Core.Pedidos.Modelo
                 configuracaoIcmsSt: configuracaoIcmsSt, clienteSuframa: clienteSuframa,
                 categoriaId: categoriaId);
 
-            // Writes into this instance's own _itens, so this order is mutated too, and its
-            // memoised totals become stale. The new order then shares the same array.
-            _itens[indice] = itemAtualizado;
+            // Writes into a shallow copy, so this order's items stay as they were.
+            var itensAtualizados = _itens.Clone() as ModeloItemPedido[];
+            itensAtualizados[indice] = itemAtualizado;
 
-            var pedidoAtualizado = new ModeloPedido(Id, Cliente, _itens, _politicas, CondicaoPagamentoId, CriadorId, Representada, EmpresaId, ValorFrete, IdsDasTags, _temAcessoAoBetaDeCasasDecimais, _status, EnderecoEntrega, TransportadoraId, ConfiguracaoRentabilidade);
+            var pedidoAtualizado = new ModeloPedido(Id, Cliente, itensAtualizados, _politicas, CondicaoPagamentoId, CriadorId, Representada, EmpresaId, ValorFrete, IdsDasTags, _temAcessoAoBetaDeCasasDecimais, _status, EnderecoEntrega, TransportadoraId, ConfiguracaoRentabilidade);
             // Policies are reprocessed on the new order, so the returned item may carry different
             // policy discounts than the one just built.
             pedidoAtualizado = ProcessarPoliticas(pedidoAtualizado);
@@ -802,7 +802,7 @@ namespace Core.Pedidos.Modelo
         internal (ModeloPedido, ModeloItemPedido) AlterarItemNoModeloDoPedido(int indice, ModeloItemPedido itemPedido)
         {
             // Clone makes a shallow copy of the array, so this order's item slots are not
-            // overwritten, unlike AtualizarItem.
+            // overwritten.
             var itensAtualizados = _itens.Clone() as ModeloItemPedido[];
             itensAtualizados[indice] = itemPedido;
             var pedidoAtualizado = new ModeloPedido(Id, Cliente, itensAtualizados, _politicas, CondicaoPagamentoId, CriadorId, Representada, EmpresaId, ValorFrete, IdsDasTags, _temAcessoAoBetaDeCasasDecimais, _status, EnderecoEntrega, TransportadoraId, ConfiguracaoRentabilidade);
