@@ -150,6 +150,15 @@ namespace Core.Tests
             Assert.Equal((3m, 5m), (pedido.Itens[0].QuantidadeCalculada, atualizado.Itens[0].QuantidadeCalculada));
         }
 
+        [Fact]
+        public void ModeloNovoClienteComSuframa_TiraOIpiSoDoPedidoNovo()
+        {
+            var pedido = PedidoDoModelo(null, DoCliente, ItemDoModelo(1, 3, ipi: 5));
+            var comSuframa = pedido.AlterarCliente(pedido.Cliente with { Id = 101, Suframa = "200400401" });
+
+            Assert.Equal((5m, 0m), (pedido.Itens[0].Ipi, comSuframa.Itens[0].Ipi));
+        }
+
         static readonly ModeloEndereco DoCliente = new(null, "1000", "Rua XV de Novembro", null, "PR", "80020-310", "Curitiba", "Centro");
 
         static ModeloItemPedido ItemDoModelo(int id, decimal quantidade, decimal ipi = 0, string grupoGrade = null) => new(

@@ -939,18 +939,20 @@ namespace Core.Pedidos.Modelo
         }
 
         /// <summary>
-        /// This mutates _itens in place, so the current order's items change too. IPI is set to 0
-        /// for Suframa clients and to the product's IPI otherwise.
+        /// The items are rewritten in a copy, so the current order's items stay as they were. IPI
+        /// is set to 0 for Suframa clients and to the product's IPI otherwise.
         /// </summary>
         public ModeloPedido AlterarCliente(ModeloCliente cliente)
         {
-            for (int i = 0; i < _itens.Length; i++)
+            var itensAtualizados = Itens.ToArray();
+
+            for (int i = 0; i < itensAtualizados.Length; i++)
             {
-                var item = _itens[i];
-                _itens[i] = item with {_ipi = cliente.PossuiSuframa ? 0 : item.Produto.Ipi.GetValueOrDefault(0)};
+                var item = itensAtualizados[i];
+                itensAtualizados[i] = item with {_ipi = cliente.PossuiSuframa ? 0 : item.Produto.Ipi.GetValueOrDefault(0)};
             }
 
-            var alterarCliente = new ModeloPedido(Id, cliente, _itens, _politicas, CondicaoPagamentoId, CriadorId, Representada, EmpresaId, ValorFrete, IdsDasTags, _temAcessoAoBetaDeCasasDecimais, _status, cliente.Endereco, TransportadoraId, ConfiguracaoRentabilidade);
+            var alterarCliente = new ModeloPedido(Id, cliente, itensAtualizados, _politicas, CondicaoPagamentoId, CriadorId, Representada, EmpresaId, ValorFrete, IdsDasTags, _temAcessoAoBetaDeCasasDecimais, _status, cliente.Endereco, TransportadoraId, ConfiguracaoRentabilidade);
             return ProcessarPoliticas(alterarCliente);
         }
 
