@@ -159,6 +159,23 @@ namespace Core.Tests
             Assert.Equal((5m, 0m), (pedido.Itens[0].Ipi, comSuframa.Itens[0].Ipi));
         }
 
+        [Fact]
+        public void ModeloItemDeGradeEDescontosEmLote_MantemOEnderecoDeEntregaEscolhido()
+        {
+            var deposito = new ModeloEndereco(110, "500", "Rua Marechal Deodoro", "Depósito", "PR", "80010-010", "Curitiba", "Centro");
+            var pedido = PedidoDoModelo(null, deposito, ItemDoModelo(1, 2, grupoGrade: "AVE-01"), ItemDoModelo(2, 1, grupoGrade: "AVE-01"));
+            var item = pedido.Itens[0];
+
+            var (comInformacoes, _) = pedido.AlterarInformacoesAdicionaisDoItem(item, "Bordado");
+            Assert.Equal(new[] { "Bordado", "Bordado" }, comInformacoes.Itens.Select(i => i.InformacoesAdicionais));
+            Assert.All(new[] { comInformacoes, pedido.AlterarPrecoTabelaDoItem(item, item.TabelaPreco).Item1,
+                pedido.AlterarDescontosDoVendedorDoItem(item, [5m]).Item1, pedido.AlterarAliquotaSTDoItem(item, 1).Item1,
+                pedido.AlterarDescontosDePoliticaDoItem(item, []).Item1, pedido.AlterarDescontosDePromocaoDoItem(item, []).Item1,
+                pedido.AlterarPrecoFinalDoItem(item, 9).Item1, pedido.AlterarCotacaoDoItem(item, 1).Item1,
+                pedido.AdicionarAcrescimosOuDescontosDoVendedorEmLote([5m]), pedido.SubstituirAcrescimosDoVendedorEmLote([-5m]),
+                pedido.SubstituirDescontosDoVendedorEmLote([5m]) }, p => Assert.Equal(110, p.EnderecoEntrega.Id));
+        }
+
         static readonly ModeloEndereco DoCliente = new(null, "1000", "Rua XV de Novembro", null, "PR", "80020-310", "Curitiba", "Centro");
 
         static ModeloItemPedido ItemDoModelo(int id, decimal quantidade, decimal ipi = 0, string grupoGrade = null) => new(

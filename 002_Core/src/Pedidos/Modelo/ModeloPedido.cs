@@ -728,8 +728,8 @@ namespace Core.Pedidos.Modelo
         }
 
         /// <summary>
-        /// The new order takes Cliente.Endereco as the delivery address instead of EnderecoEntrega.
-        /// Policies are not reprocessed on this path.
+        /// The new order keeps the chosen delivery address. Policies are not reprocessed on this
+        /// path.
         /// </summary>
         private ModeloPedido AlterarInformacoesAdicionaisDoItem(string grupoGrade, string informacoesAdicionais)
         {
@@ -746,7 +746,7 @@ namespace Core.Pedidos.Modelo
 
             return new ModeloPedido(Id, Cliente, itensAtualizados, _politicas, 
                 CondicaoPagamentoId, CriadorId, Representada, EmpresaId, ValorFrete, IdsDasTags, _temAcessoAoBetaDeCasasDecimais, _status, 
-                Cliente.Endereco, TransportadoraId, ConfiguracaoRentabilidade);
+                EnderecoEntrega, TransportadoraId, ConfiguracaoRentabilidade);
         }
 
         public (ModeloPedido, ModeloItemPedido) AlterarDescontosDePolitica(int itemId, Desconto[] descontos)
@@ -897,7 +897,7 @@ namespace Core.Pedidos.Modelo
         
         /// <summary>
         /// Lines with a manually set price are left unchanged. None of the bulk methods below
-        /// reprocess policies, and all of them take the delivery address from the client.
+        /// reprocess policies.
         /// </summary>
         public ModeloPedido AdicionarAcrescimosOuDescontosDoVendedorEmLote(decimal[] acrescimosOuDescontosVendedor)
         {
@@ -909,7 +909,7 @@ namespace Core.Pedidos.Modelo
                     itensAtualizados[i] = itensAtualizados[i].AdicionarAcrescimosOuDescontosDoVendedor(acrescimosOuDescontosVendedor);
             }
 
-            return new ModeloPedido(Id, Cliente, itensAtualizados, _politicas, CondicaoPagamentoId, CriadorId, Representada, EmpresaId, ValorFrete, IdsDasTags, _temAcessoAoBetaDeCasasDecimais, _status, Cliente.Endereco, TransportadoraId, ConfiguracaoRentabilidade);
+            return new ModeloPedido(Id, Cliente, itensAtualizados, _politicas, CondicaoPagamentoId, CriadorId, Representada, EmpresaId, ValorFrete, IdsDasTags, _temAcessoAoBetaDeCasasDecimais, _status, EnderecoEntrega, TransportadoraId, ConfiguracaoRentabilidade);
         }
 
         public ModeloPedido SubstituirAcrescimosDoVendedorEmLote(decimal[] acrescimosVendedor)
@@ -922,7 +922,7 @@ namespace Core.Pedidos.Modelo
                     itensAtualizados[i] = itensAtualizados[i].SubstituirAcrescimosDoVendedor(acrescimosVendedor);
             }
 
-            return new ModeloPedido(Id, Cliente, itensAtualizados, _politicas, CondicaoPagamentoId, CriadorId, Representada, EmpresaId, ValorFrete, IdsDasTags, _temAcessoAoBetaDeCasasDecimais, _status, Cliente.Endereco, TransportadoraId, ConfiguracaoRentabilidade);
+            return new ModeloPedido(Id, Cliente, itensAtualizados, _politicas, CondicaoPagamentoId, CriadorId, Representada, EmpresaId, ValorFrete, IdsDasTags, _temAcessoAoBetaDeCasasDecimais, _status, EnderecoEntrega, TransportadoraId, ConfiguracaoRentabilidade);
         }
         
         public ModeloPedido SubstituirDescontosDoVendedorEmLote(decimal[] descontosVendedor)
@@ -935,7 +935,7 @@ namespace Core.Pedidos.Modelo
                     itensAtualizados[i] = itensAtualizados[i].SubstituirDescontosDoVendedor(descontosVendedor);
             }
 
-            return new ModeloPedido(Id, Cliente, itensAtualizados, _politicas, CondicaoPagamentoId, CriadorId, Representada, EmpresaId, ValorFrete, IdsDasTags, _temAcessoAoBetaDeCasasDecimais, _status, Cliente.Endereco, TransportadoraId, ConfiguracaoRentabilidade);
+            return new ModeloPedido(Id, Cliente, itensAtualizados, _politicas, CondicaoPagamentoId, CriadorId, Representada, EmpresaId, ValorFrete, IdsDasTags, _temAcessoAoBetaDeCasasDecimais, _status, EnderecoEntrega, TransportadoraId, ConfiguracaoRentabilidade);
         }
 
         /// <summary>
@@ -1019,7 +1019,7 @@ namespace Core.Pedidos.Modelo
 
             return new ModeloPedido(Id, Cliente, itensAtualizados, _politicas, 
                 CondicaoPagamentoId, CriadorId, Representada, EmpresaId, ValorFrete, IdsDasTags, _temAcessoAoBetaDeCasasDecimais, _status, 
-                Cliente.Endereco, TransportadoraId, ConfiguracaoRentabilidade);
+                EnderecoEntrega, TransportadoraId, ConfiguracaoRentabilidade);
         }
 
         /// <summary>
@@ -1053,7 +1053,7 @@ namespace Core.Pedidos.Modelo
 
             return new ModeloPedido(Id, Cliente, itensAtualizados, _politicas, 
                 CondicaoPagamentoId, CriadorId, Representada, EmpresaId, ValorFrete, IdsDasTags, _temAcessoAoBetaDeCasasDecimais, _status, 
-                Cliente.Endereco, TransportadoraId, ConfiguracaoRentabilidade);
+                EnderecoEntrega, TransportadoraId, ConfiguracaoRentabilidade);
         }
         
         public (ModeloPedido, ModeloItemPedido) AlterarAliquotaSTDoItem(ModeloItemPedido itemPedido, decimal aliquotaST)
@@ -1083,7 +1083,7 @@ namespace Core.Pedidos.Modelo
 
             return new ModeloPedido(Id, Cliente, itensAtualizados, _politicas, 
                 CondicaoPagamentoId, CriadorId, Representada, EmpresaId, ValorFrete, IdsDasTags, _temAcessoAoBetaDeCasasDecimais, _status, 
-                Cliente.Endereco, TransportadoraId, ConfiguracaoRentabilidade);
+                EnderecoEntrega, TransportadoraId, ConfiguracaoRentabilidade);
         }
 
         public (ModeloPedido, ModeloItemPedido) AlterarDescontosDePoliticaDoItem(ModeloItemPedido itemPedido, Desconto[] descontos)
@@ -1113,7 +1113,7 @@ namespace Core.Pedidos.Modelo
 
             return new ModeloPedido(Id, Cliente, itensAtualizados, _politicas, 
                 CondicaoPagamentoId, CriadorId, Representada, EmpresaId, ValorFrete, IdsDasTags, _temAcessoAoBetaDeCasasDecimais, _status, 
-                Cliente.Endereco, TransportadoraId, ConfiguracaoRentabilidade);
+                EnderecoEntrega, TransportadoraId, ConfiguracaoRentabilidade);
         }
         
         public (ModeloPedido, ModeloItemPedido) AlterarDescontosDePromocaoDoItem(ModeloItemPedido itemPedido, Desconto[] descontos)
@@ -1143,7 +1143,7 @@ namespace Core.Pedidos.Modelo
 
             return new ModeloPedido(Id, Cliente, itensAtualizados, _politicas, 
                 CondicaoPagamentoId, CriadorId, Representada, EmpresaId, ValorFrete, IdsDasTags, _temAcessoAoBetaDeCasasDecimais, _status, 
-                Cliente.Endereco, TransportadoraId, ConfiguracaoRentabilidade);
+                EnderecoEntrega, TransportadoraId, ConfiguracaoRentabilidade);
         }
         
         /// <summary>
@@ -1179,7 +1179,7 @@ namespace Core.Pedidos.Modelo
 
             return new ModeloPedido(Id, Cliente, itensAtualizados, _politicas, 
                 CondicaoPagamentoId, CriadorId, Representada, EmpresaId, ValorFrete, IdsDasTags, _temAcessoAoBetaDeCasasDecimais, _status, 
-                Cliente.Endereco, TransportadoraId, ConfiguracaoRentabilidade);
+                EnderecoEntrega, TransportadoraId, ConfiguracaoRentabilidade);
         }
         
         public (ModeloPedido, ModeloItemPedido) AlterarCotacaoDoItem(ModeloItemPedido itemPedido, decimal cotacao)
@@ -1209,7 +1209,7 @@ namespace Core.Pedidos.Modelo
 
             return new ModeloPedido(Id, Cliente, itensAtualizados, _politicas, 
                 CondicaoPagamentoId, CriadorId, Representada, EmpresaId, ValorFrete, IdsDasTags, _temAcessoAoBetaDeCasasDecimais, _status, 
-                Cliente.Endereco, TransportadoraId, ConfiguracaoRentabilidade);
+                EnderecoEntrega, TransportadoraId, ConfiguracaoRentabilidade);
         }
 
         public ModeloPedido AdicionarItemAoModelo(ModeloItemPedido modeloItemPedido)
