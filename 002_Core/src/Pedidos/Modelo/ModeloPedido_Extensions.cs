@@ -182,10 +182,9 @@ namespace Core.Pedidos.Modelo
             var promocaoGateway = new PromocaoGatewaySQLite(DateTime.Today);
             var politicaDeDescontosGateway = new PoliticaDeDescontosGatewaySQLite();
             var produtoGateway = new ProdutoGatewaySQLite(Infraestrutura.Utils.Sessao.sessao.EmpresaLogada.ID);
-            // The saldo flex check is given the order id in the representada and creator
-            // positions, unlike CarregarModelo, which passes the order's RepresentadaID and
-            // CriadorID.
-            var usuarioPossuiAcessoAoSaldoFlex = PossuiAcessoAoSaldoFlexUseCaseFactory.Make().Executar(modeloPedido.EmpresaId, modeloPedido.Id, modeloPedido.Id);
+            // The saldo flex check takes the order's company, representada and creator, as in
+            // CarregarModelo.
+            var usuarioPossuiAcessoAoSaldoFlex = PossuiAcessoAoSaldoFlexUseCaseFactory.Make().Executar(modeloPedido.EmpresaId, modeloPedido.Representada.Id, modeloPedido.CriadorId);
             var temAcessoAoRecursoDeConfiguracaoSt = AcessoRecursoBetaServices.TemAcessoAoRecursoConfiguracaoSt();
             // The empty item starts at zero quantity in the line's grade version.
             var quantidade = new Quantidade(0m, itemPedido.VersaoGrade);
