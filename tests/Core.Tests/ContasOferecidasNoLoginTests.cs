@@ -43,6 +43,30 @@ namespace Core.Tests
         }
     }
 
+    /// <summary>The integrity check over every database file: a file too damaged to be checked at all is corrupt too.</summary>
+    [Collection("Banco")]
+    public class BancosCorrompidosTests
+    {
+        [Fact]
+        public void VerificarBancosCorrompidos_ArquivosQueNaoSaoBanco_ContamComoCorrompidos()
+        {
+            var danificados = new[] { MobileBD.CaminhoBd("991"), MobileBD.CaminhoBd("992") };
+            try
+            {
+                foreach (var arquivo in danificados) File.WriteAllText(arquivo, "isto não é um banco de dados SQLite, só texto");
+
+                var resultado = MobileBD.VerificarBancosCorrompidos();
+
+                Assert.True(resultado.TemBancoCorrompido);
+                Assert.Equal(danificados, resultado.BancosCorrompidos.OrderBy(b => b));
+            }
+            finally
+            {
+                foreach (var arquivo in danificados) File.Delete(arquivo);
+            }
+        }
+    }
+
     /// <summary>A session whose user is no longer in the server's account list has lost access: the sync stops there.</summary>
     public class PerdaDeAcessoTests
     {

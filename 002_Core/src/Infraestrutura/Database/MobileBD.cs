@@ -280,7 +280,8 @@ namespace Core.Infraestrutura.Database
 
         /// <summary>
         /// Opens every .db3 file in the system folder on its own short-lived connection, outside
-        /// the cache, and runs integrity_check on it. If an exception occurs, the loop stops and
+        /// the cache, and runs integrity_check on it; a file on which the check fails is listed as
+        /// corrupted and the next file is checked. If any other exception occurs, the loop stops and
         /// whatever was found up to that point is returned; nomeBancoCorrompido then names the file
         /// being checked when it failed.
         /// </summary>
@@ -308,15 +309,23 @@ namespace Core.Infraestrutura.Database
 
 
                     // integrity_check returns a first row of "ok" when the file is sound; only
-                    // that first row is read.
-                    if (ObterResultadoDeIntegridade(conexao).EstaCorrompido)
+                    // that first row is read. A file too damaged to run it counts as corrupted.
+                    bool estaCorrompido;
+                    try
+                    {
+                        estaCorrompido = ObterResultadoDeIntegridade(conexao).EstaCorrompido;
+                    }
+                    catch (SQLiteException)
+                    {
+                        estaCorrompido = true;
+                    }
+
+                    if (estaCorrompido)
                     {
                         resultado.TemBancoCorrompido = true;
                         resultado.BancosCorrompidos.Add(banco.FullName);
                     }
 
-                    // This line is skipped when an exception occurs, which leaves the connection
-                    // open.
                     conexao.Close();
                 }
                 
