@@ -167,8 +167,8 @@ namespace Core.Pedidos.Criacao
 
         private void EsconderCarregamento()
         {
-            // If an exit happens before ExibirCarregamento, _carregamento may still be null here.
-            // This line then throws inside finally.
+            // If an exit happens before ExibirCarregamento, _carregamento is still the default
+            // (hidden) state, a struct, so this only sends a hidden state again.
             Carregamento = _carregamento.Copiar(ehVisivel: false);
         }
 
