@@ -183,8 +183,8 @@ namespace Core.Pedidos.Modelo
             var politicaDeDescontosGateway = new PoliticaDeDescontosGatewaySQLite();
             var produtoGateway = new ProdutoGatewaySQLite(Infraestrutura.Utils.Sessao.sessao.EmpresaLogada.ID);
             // The saldo flex check takes the order's company, representada and creator, as in
-            // CarregarModelo.
-            var usuarioPossuiAcessoAoSaldoFlex = PossuiAcessoAoSaldoFlexUseCaseFactory.Make().Executar(modeloPedido.EmpresaId, modeloPedido.Representada.Id, modeloPedido.CriadorId);
+            // CarregarModelo; the use case's ModeloPedido overload reads them from the order.
+            var usuarioPossuiAcessoAoSaldoFlex = PossuiAcessoAoSaldoFlexUseCaseFactory.Make().Executar(modeloPedido);
             var temAcessoAoRecursoDeConfiguracaoSt = AcessoRecursoBetaServices.TemAcessoAoRecursoConfiguracaoSt();
             // The empty item starts at zero quantity in the line's grade version.
             var quantidade = new Quantidade(0m, itemPedido.VersaoGrade);
