@@ -562,6 +562,11 @@ namespace App.Droid.Pedidos.EdicaoItemPedidoPacote
 
         private void ConfigurarCamposDesconto()
         {
+            if (!_permiteAdicionarDesconto)
+            {
+                return;
+            }
+
             var descontos = _modeloItemPedido.ApenasDescontosDoVendedor.ToList();
 
             for (var i = 0; i < descontos.Count; i++)
