@@ -5,6 +5,7 @@ using System.Runtime.CompilerServices;
 using Core.Infraestrutura;
 using Core.CasasDecimais;
 using Core.Clientes;
+using Core.Clientes.TagDeClientes;
 using Core.Pedidos.Calculos;
 using Core.Pedidos.Calculos.Descontos;
 using Core.Pedidos.Modelo.ItemPedido;
@@ -952,8 +953,9 @@ namespace Core.Pedidos.Modelo
                 itensAtualizados[i] = item with {_ipi = cliente.PossuiSuframa ? 0 : item.Produto.Ipi.GetValueOrDefault(0)};
             }
 
-            var alterarCliente = new ModeloPedido(Id, cliente, itensAtualizados, _politicas, CondicaoPagamentoId, CriadorId, Representada, EmpresaId, ValorFrete, IdsDasTags, _temAcessoAoBetaDeCasasDecimais, _status, cliente.Endereco, TransportadoraId, ConfiguracaoRentabilidade);
-            return ProcessarPoliticas(alterarCliente);
+            var idsDasTags = VinculoDeTagDeClientesGatewaySQLiteFactory.Make().ObterTagsDoCliente(cliente.Id).Select(t => t.TagId).ToArray();
+            var alterarCliente = new ModeloPedido(Id, cliente, itensAtualizados, _politicas, CondicaoPagamentoId, CriadorId, Representada, EmpresaId, ValorFrete, idsDasTags, _temAcessoAoBetaDeCasasDecimais, _status, cliente.Endereco, TransportadoraId, ConfiguracaoRentabilidade);
+            return alterarCliente.ProcessarPoliticas(alterarCliente);
         }
 
         public ModeloPedido AlterarEnderecoDeEntrega(ModeloEndereco endereco)
