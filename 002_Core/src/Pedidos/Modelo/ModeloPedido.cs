@@ -976,7 +976,8 @@ namespace Core.Pedidos.Modelo
 
         public ModeloPedido AlterarVendedor(int criadorId)
         {
-            return new ModeloPedido(Id, Cliente, _itens, _politicas, CondicaoPagamentoId, criadorId, Representada, EmpresaId, ValorFrete, IdsDasTags, _temAcessoAoBetaDeCasasDecimais, _status, EnderecoEntrega, TransportadoraId, ConfiguracaoRentabilidade);
+            var pedidoAtualizado = new ModeloPedido(Id, Cliente, _itens, _politicas, CondicaoPagamentoId, criadorId, Representada, EmpresaId, ValorFrete, IdsDasTags, _temAcessoAoBetaDeCasasDecimais, _status, EnderecoEntrega, TransportadoraId, ConfiguracaoRentabilidade);
+            return pedidoAtualizado.ProcessarPoliticas(pedidoAtualizado);
         }
         
         public ModeloPedido AlterarTransportadora(int transportadoraId)
