@@ -1,4 +1,5 @@
 using Core.Administrativo.RecursosBeta;
+using Core.Clientes.TagDeClientes;
 using Core.Impostos;
 using Core.Infraestrutura.Database;
 using Core.Infraestrutura.Utils;
@@ -6,8 +7,10 @@ using Core.Pedidos;
 using Core.Pedidos.Calculos;
 using Core.Pedidos.Calculos.Descontos;
 using Core.Pedidos.Modelo;
+using Core.Pedidos.Modelo.Helpers;
 using Core.Pedidos.Modelo.ItemPedido;
 using Core.Impostos.Calculos;
+using Core.PoliticasComerciais;
 using Core.Produtos;
 using Xunit;
 
@@ -157,6 +160,37 @@ namespace Core.Tests
             var comSuframa = pedido.AlterarCliente(pedido.Cliente with { Id = 101, Suframa = "200400401" });
 
             Assert.Equal((5m, 0m), (pedido.Itens[0].Ipi, comSuframa.Itens[0].Ipi));
+        }
+
+        [Fact]
+        public void ModeloNovoClienteOuVendedor_RefazAsPoliticasComAsTagsDoClienteEOVendedorNovos()
+        {
+            // Policy 9070: 5% on products 200/201, 4% more for clients tagged 470, 7% more on orders of seller 2.
+            var bd = MobileBD.bd.database;
+            bd.Insert(new Politica { ID = 9070, Nome = "Política 9070", EmpresaID = BancoDeTestes.EmpresaId, RepresentadaID = 10,
+                Ativo = true, DataInicial = DateTime.Today.AddDays(-1), DataFinal = DateTime.Today.AddDays(30) });
+            const string produtos = """{"tipo":"Produto","parametros":{"ids":[200,201]}}""";
+            static string ComProdutos(string direita) => """{"tipo":"EFiltro","parametros":{"esquerda":""" + produtos + ""","direita":""" + direita + "}}";
+            void InserirRegra(int id, int desconto, string filtro) => bd.Insert(new Regra { ID = id, PoliticaID = 9070, EmpresaID = BancoDeTestes.EmpresaId,
+                Editavel = true, FiltroJson = filtro, EscalonamentoJson = $"{{\"desconto_maximo\":{desconto},\"desconto_sugerido\":{desconto}}}" });
+            InserirRegra(9071, 5, produtos);
+            InserirRegra(9073, 4, ComProdutos("""{"tipo":"TagDeCliente","parametros":{"ids":[470]}}"""));
+            InserirRegra(9074, 7, ComProdutos("""{"tipo":"Usuario","parametros":{"ids":[2]}}"""));
+            bd.Insert(new VinculoDeTagDeClientes { ClienteId = 100, EmpresaId = BancoDeTestes.EmpresaId, TagId = 470 });
+
+            // Loaded and converted as IniciarModeloPedidoUseCase does; the order of client 100 made by seller 1.
+            var politicas = Helper.ConverterPoliticaParaModelo(new PoliticaDeDescontosGatewaySQLite()
+                .ObterPoliticasAssociadasAoPedido(new Pedido { PoliticaPedido = new List<int> { 9070 } }));
+            var tags = VinculoDeTagDeClientesGatewaySQLiteFactory.Make().ObterTagsDoCliente(100).Select(v => v.TagId).ToArray();
+            var (pedido, _) = new ModeloPedido(1, new ModeloCliente(100, "Mercado Central Ltda", "Mercado Central", "PR", "J", null, null, DoCliente),
+                [ItemDoModelo(1, 1)], politicas, 50, 1, new ModeloRepresentada(10, "Fábrica Modelo", "Fábrica Modelo"), BancoDeTestes.EmpresaId,
+                null, tags, false, "0", DoCliente, 0).AlterarQuantidadeDoItem(1, new Quantidade(5));
+            static int[] Regras(ModeloPedido p) => p.Itens[0].DescontosDePolitica.Select(d => d.RegraId).ToArray();
+
+            Assert.Equal(new[] { 9071, 9073 }, Regras(pedido));
+            // Client 101 has no tag 470, so 9073 goes; seller 2 gets 9074.
+            Assert.Equal(new[] { 9071 }, Regras(pedido.AlterarCliente(pedido.Cliente with { Id = 101 })));
+            Assert.Equal(new[] { 9071, 9073, 9074 }, Regras(pedido.AlterarVendedor(2)));
         }
 
         [Fact]
