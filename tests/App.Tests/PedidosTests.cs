@@ -34,6 +34,7 @@ public class PedidosTests : IClassFixture<Compartilhado>
         [Column("tabela_preco_id")] public int? TabelaId { get; set; }
         [Column("quantidade_grade_string")] public string Grade { get; set; }
         [Column("produto_agregador_id")] public int? AgregadorId { get; set; }
+        [Column("descontos_integracao")] public string Descontos { get; set; }
     }
 
     [Table("pedidos_campocustompedido")]
@@ -145,6 +146,41 @@ public class PedidosTests : IClassFixture<Compartilhado>
         Assert.Equal(195.96m, Assert.Single(amb.NoAparelho<Pedido>("select * from pedidos_pedido")).Total);
         Assert.Equal(new[] { ("CAF-500", 6m, 17.96m, (int?)40), ("CAF-1K", 2m, 32.12m, 40) },
             Itens(amb).Select(i => (i.Codigo, i.Quantidade, i.PrecoFinal, i.TabelaId)));
+        amb.SemQuebra();
+    }
+
+    [Fact(Timeout = Limite)]
+    public async Task Item_com_desconto_do_vendedor_abre_e_salva_quando_o_limite_de_desconto_dele_vai_a_zero()
+    {
+        // A quote with CAF-500 and the rep's 3%; the phone then moves to a server of its own, where the office has set
+        // the rep's maximum discount for the represented company to 0 (representantes/ row 20).
+        using var amb = new Ambiente(TimeSpan.FromMilliseconds(Limite - 10_000));
+        JsonNode dados;
+        using (var antes = await fix.Aparelho("vendedor"))
+        {
+            await NovoPedidoDoVendedor(antes);
+            await antes.Comandos("tocar botaoProdutos", "tela");
+            await ItemDoCatalogo(antes, "CAF-500", "4", "digitar campoConteudo[0] 3");
+            await antes.Comandos("menu catalogo_salvar", "esperar", "menu acao_menu_salvar", "esperar");
+            await antes.Sair();
+            dados = JsonNode.Parse(File.ReadAllText(antes.ArquivoServidor));
+            Directory.Move(antes.DadosAparelho, amb.DadosAparelho);
+        }
+        dados["empresas"][0]["tabelas"]["representantes/"].AsArray().Single(r => (int)r["id"] == 20)["desconto_maximo"] = 0;
+        File.WriteAllText(amb.ArquivoServidor, dados.ToJsonString());
+        await amb.IniciarServidor();
+        amb.IniciarAparelho();
+        await amb.DoMenu("Sincronizar");
+        await amb.NaTela("ListagemPedidos2");
+
+        // The item opens from the order (no crash on the seller-discount fields), goes to 6 and keeps its 3%.
+        await amb.Comandos($"item list_view {amb.Posicao("\"Orçamento\"")}", "tela");
+        await amb.Comandos($"item itens_do_pedido_recyclerview {amb.Posicao("CAF-500")}", "tela");
+        amb.SemQuebra();
+        await amb.NaTela("EdicaoItemPedido");
+        await amb.Comandos("digitar inputTextQuantidade1 6", "menu botao_salvar", "menu acao_menu_salvar", "esperar", "tela");
+        await amb.NaTela("ListagemPedidos2");
+        Assert.Equal(("CAF-500", 6m, "3"), Itens(amb).Select(i => (i.Codigo, i.Quantidade, i.Descontos)).Single());
         amb.SemQuebra();
     }
 
